@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class AccessoryData : ProjectBehaviour
+{
+    /// <summary>
+    /// Holds the equipped accessory's parameters; null until assigned.
+    /// </summary>
+    public ItemAccessory param = null;
+
+    public override void Initialize()
+    {
+        //none
+    }
+
+}

@@ -1,0 +1,12 @@
+namespace AnimationOrTween
+{
+	/// <summary>
+	/// Reverse is -1 and Forward is 1, so the value can act as a sign multiplier; Toggle is 0.
+	/// </summary>
+	public enum Direction
+	{
+		Reverse = -1,
+		Toggle,
+		Forward,
+	}
+}

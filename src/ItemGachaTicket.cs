@@ -1,0 +1,105 @@
+using System;
+/// <summary>ガチャチケット.</summary>
+[Serializable]
+public class ItemGachaTicket : ItemModel
+{
+	/// <summary>アイテムID.</summary>
+	public int itemId;
+	/// <summary>アイテム名.</summary>
+	public string name;
+	/// <summary>アイテム説明.</summary>
+	public string info;
+	/// <summary>アイテム希少度.</summary>
+	public int rarity;
+	/// <summary>アイテム所有可能数.</summary>
+	public int stackMax;
+	/// <summary>アイテム フラグ.</summary>
+	public int itemFlag;
+	/// <summary>売却ゴールド.</summary>
+	public int salePrice;
+    
+    /// <summary>
+    /// Copies the protocol fields one by one; a null data object throws here.
+    /// </summary>
+    public ItemGachaTicket(ProtocolItemGachaTicketData data)
+    {
+        itemId = data.itemId;
+        name = data.itemName;
+        info = data.itemInfo;
+        rarity = data.rarity;
+        stackMax = data.stackMax;
+        itemFlag = data.itemFlag;
+        // Sale price is stored as given; nothing here blocks selling when it is zero.
+        salePrice = data.salePrice;
+    }
+
+	// ==========================================
+
+	/// <summary>画像名.</summary>
+	private static readonly string PREFIX_PROMOTE_IMG = "itemicon_";
+
+	/// <summary>
+	/// アイテムIDを取得します.
+	/// </summary>
+	/// <returns>アイテムID.</returns>
+	public int GetItemId(){return itemId;}
+
+	/// <summary>
+	/// アイテム購入種別を取得します.
+	/// </summary>
+	/// <returns>アイテム購入種別.</returns>
+	public ItemKind GetItemKind(){return ItemKind.GACHA_TICKET;}
+
+	/// <summary>
+	/// アイテム名を取得します.
+	/// </summary>
+	/// <returns>アイテム名.</returns>
+	public string GetItemName(){return name;}
+
+	/// <summary>
+	/// アイテム情報を取得します.
+	/// </summary>
+	/// <returns>アイテム情報.</returns>
+	public string GetItemInfo(){return info;}
+
+	/// <summary>
+	/// レアリティを取得します.
+	/// </summary>
+	/// <returns>レアリティ.</returns>
+	public int GetRarity(){return rarity;}
+
+	/// <summary>
+	/// 最大所持数を取得します.
+	/// </summary>
+	/// <returns>最大所持数.</returns>
+	public int GetStackMax(){return stackMax;}
+
+	/// <summary>
+	/// アイコン画像に使うアトラスを取得します.
+	/// </summary>
+	/// <returns>アイコン画像に使うアトラス.</returns>
+	public UIAtlas GetIconAtlas(){return DataManager.GetItemTable().itemAtlas;}
+
+	/// <summary>
+	/// アイコン画像名を取得します.
+	/// </summary>
+	/// <returns>アイコン画像名.</returns>
+	public string GetIconName(){return PREFIX_PROMOTE_IMG + itemId.ToString("D5");}
+
+	/// <summary>
+	/// シーンへ報酬アイテム獲得画面表示に対応しているかを取得します.
+	/// </summary>
+	/// <returns>対応時true.</returns>
+	public bool IsSceneItemView(){return ItemUtil.IsItemFlag(itemFlag, ItemFlagKind.SCENE_ITEM_VIEW);}
+
+	/// <summary>
+	/// 売却時の値段.
+	/// </summary>
+	/// <returns>金額.</returns>
+	public int GetSalePrice(){return salePrice;}
+	/// <summary>
+	/// アイテムの表示期限.
+	/// </summary>
+	/// <returns>アイテムの表示期限.</returns>
+	public long GetEndTime(){return 0;}
+}

@@ -1,0 +1,6 @@
+public class LeaderSkillParameter : AbnormalStatus
+{
+	public LeaderSkillParameter()
+	{
+	}
+}

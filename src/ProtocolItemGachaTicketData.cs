@@ -1,0 +1,17 @@
+/// <summary>
+/// Gacha ticket item master record from the server.
+/// </summary>
+public class ProtocolItemGachaTicketData
+{
+    public int itemId;
+    public string itemName;
+    public string itemInfo;
+    public int rarity;
+    public int stackMax;
+    public int itemFlag;
+    public int salePrice;
+
+    public ProtocolItemGachaTicketData()
+    {
+    }
+}
