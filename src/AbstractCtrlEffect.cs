@@ -1,5 +1,3 @@
-using Star;
-using Star.UI;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using ServerDataDefine;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,11 +1,6 @@
 using UnityEngine;
-using common;
 
-using common.mission;
 
-using Gsc.App;
-using Raderchart;
-using Carousel;
 
 public class BattleResultFriendWin : ProjectBehaviour
 {

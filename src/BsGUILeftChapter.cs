@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SMVarDef;
 
 public class BsGUILeftChapter : ProjectBehaviour {
 	public struct KeySet

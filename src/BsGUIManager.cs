@@ -1,4 +1,5 @@
 using UnityEngine;
+using ValtaTec.Project;
 
 /// <summary>
 /// Owns every panel of the battle selector screen. Initialize builds only the prefabs for one entry

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using QUARAVAN.PFW;
 
 // QuestList of GuildTower
 public class BsGUITowerQuestList : ProjectBehaviour

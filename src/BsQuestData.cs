@@ -1,4 +1,3 @@
-using FormulaBase;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

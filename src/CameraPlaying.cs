@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Diagnostics;
-using UI.SoulSelect;
 using Debug = UnityEngine.Debug;
 
 /// <summary>

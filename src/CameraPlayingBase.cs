@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Diagnostics;
-using UI.SoulSelect;
 using Debug = UnityEngine.Debug;
 
 /// <summary>

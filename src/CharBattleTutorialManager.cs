@@ -1,5 +1,3 @@
-using ExEnum;
-using Network;
 using UnityEngine;
 using System.Collections.Generic;
 using AEAuth3;

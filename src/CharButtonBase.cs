@@ -1,6 +1,5 @@
 using UnityEngine;
 using AEAuth3;
-using AEImpl;
 
 /// <summary>
 /// Shared layout of a character card; Initialize must run before SetChar or any display field is

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using CommonProtocol;
-using CommonEnum;
-using CommonDefine;
 
 //------------------------------------------------------------------------
 // 街作りシーン

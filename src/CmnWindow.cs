@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Mothership;
 
 public class CmnWindow : ProjectBehaviour {
 

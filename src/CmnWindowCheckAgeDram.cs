@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Exceed;
-using mcrs;
-using Heroes.ST;
 using AssetBundles;
 
 public class CmnWindowCheckAgeDram : MonoBehaviour

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using AssetBundles;
-using Heroes.ST;
 
 public class CmnWindowHeroTheory : ProjectBehaviour
 {

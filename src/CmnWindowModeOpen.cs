@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using GameUtil;
 
 /// <summary>
 /// Pop-up announcing a newly unlocked mode. Update drives INIT, WAIT, LIVE, FINISH, END and then

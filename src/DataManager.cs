@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using Quest;
-using MultiTools;
 
 /**
  *   全てのデータ管理を行うシングルトン.

@@ -1,8 +1,5 @@
 using UnityEngine;
 using UnityEngine.Experimental.Director;
-using Star;
-using Star.UI;
-using Cute;
 
 public class EffectData : AssetKindData
 {

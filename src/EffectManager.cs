@@ -1,10 +1,7 @@
 using System.Collections.Generic;
-using Star;
-using Cute;
 using System;
 using UnityEngine;
 using UnityEngine.Experimental.Director;
-using Star.UI;
 
 public class EffectManager
 {

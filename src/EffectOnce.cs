@@ -1,6 +1,4 @@
 using UnityEngine;
-using Star;
-using Cute;
 
 public class EffectOnce : ProjectBehaviour
 {

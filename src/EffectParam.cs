@@ -1,7 +1,4 @@
 using UnityEngine;
-using Star;
-using Star.UI;
-using Cute;
 
 public class EffectParam
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using CharTransferObject;
 
 public class GameManager {
 	public enum GAME_TYPE {

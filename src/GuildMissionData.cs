@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-using Protocol;
 
 /// <summary>
 /// Keeps the current and previous seasons between responses so that unchanged seasons are updated

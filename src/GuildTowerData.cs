@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
 
-using Protocol;
 
 public class GuildTowerInfo {
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 
-using Protocol;
 
 /// <summary>
 /// Holds the parent so it can read lastAttendTime and write back fields that belong to

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using Protocol;
 
 // --- ギルド出席報酬関係 ---
 

@@ -2,11 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
 
-public delegate void CbSetUserItemList(List<ProtocolItemData> list);
-public delegate void CbSetUserCharadata(UserCharaData data);
-public delegate void CbSetUserCityFacilityList(List<UserCityFacility> list);
-
-
 /// <summary>
 /// プレゼント受取
 /// </summary>

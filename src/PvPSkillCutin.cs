@@ -1,5 +1,4 @@
 using UnityEngine;
-using AEAuth;
 using AEAuth3;
 
 public class PvPSkillCutin : CutinController

@@ -1,6 +1,5 @@
 using System;
 
-using Protocol_CHARA_MST_DATA = ProtocolMstPvpMediumCharaData;
 
 /// <summary>
 /// ミコの魂の能力データ

@@ -1,6 +1,3 @@
-using Protocol_CHARA_MST_DATA = ProtocolMstPvpMediumCharaData;
-using Protocol_FIX_MST_DATA = ProtocolMstPvpMediumFixData;
-using Protocol_VO_MST_DATA = ProtocolMstPvpMediumVoicePattern;
 
 /// <summary>
 /// ミコの魂のデータ

@@ -1,5 +1,4 @@
 using UnityEngine;
-using React;
 
 public class ReGUIBgAnime : ProjectBehaviour
 {

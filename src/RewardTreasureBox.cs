@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using AEAuth;
 using AEAuth3;
 
 /// <summary>

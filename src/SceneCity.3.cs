@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DataTable;
-using UI.PartsDeck;
 
 public partial class SceneCity : AbstractScene {
 	//ゲーム部分更新

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using TownData;
 
 //====================================================================================================
 //拠点施設

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using AeGame4.MenuEventName;
 
 public partial class SceneCity : AbstractScene
 {
@@ -154,12 +153,6 @@ public partial class SceneCity : AbstractScene
 			}
 		}
 	}
-
-    class FriendList {
-        public Transform obj;
-        public CharData data;
-        public CharCardIcon icon;
-    }
 
 	private void calcFacility()
 	{

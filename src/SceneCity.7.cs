@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using AEAuth3;
-using FellowshipGacha;
 
 public partial class SceneCity : AbstractScene
 {

@@ -1,4 +1,3 @@
-using CommonGacha;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -7,11 +7,6 @@ using Ionic.Zlib;
 using UnityEngine.Rendering;
 using UnityEngine;
 using UnityEngine.UI;
-using Galvitia;
-using Galvitia.AssetBundles;
-using SiglusNpScriptEngine;
-using SERVER = GachaResultApi.ServerApi;
-using Server;
 
 
 public partial class SceneGacha : AbstractScene

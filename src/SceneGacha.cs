@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using GameDataUtil;
 using CriWare;
 using AEAuth3;
-using GachaUtil;
 
 //
 //	ガチャシーン
@@ -48,20 +46,7 @@ public partial class SceneGacha : AbstractScene
     private int mMikoDetailPhase = 0;
 
 	//タマシイ解放要求演出用
-	enum GOLD_AUTH_PHASE {
-		NONE,
-		PREPARE,
-		START,
-		MOVIE_00,
-		FLASH_00,
-		SCREAM,
-		MOVIE_01,
-		FLASH_01,
-		MOVIE_02,
-		END,
-	}
-	
-	private GOLD_AUTH_PHASE mGoldAuthPhase = GOLD_AUTH_PHASE.NONE;
+	private GOLD_AUTH_PHASE mGoldAuthPhase = GOLD_AUTH_PHASE.INIT;
 	
 	private string mNewSSRAuth = null;
 	private string mNewSSRModel = null;
@@ -86,19 +71,7 @@ public partial class SceneGacha : AbstractScene
 
     private bool isWaitLoadList = false;
 
-	public enum SELECT_GACHA_TOP_TAB
-	{
-		HERO,
-		TOUEN,
-		NUM
-	}
-	
 	//ガチャ選択用(召喚ベースOBJ)
-	private enum SELECT_AMOUNT
-	{
-		SINGLE,
-		MANY,
-	}
 	private SELECT_AMOUNT mSelectGachaAmount;
 
 	/// <summary>
@@ -109,7 +82,7 @@ public partial class SceneGacha : AbstractScene
 	private int mSelectGachaIdOld = -1;
 	private int mSelectGachaOrder = 0;
 	private int mSelectGachaOrderOld = -1;
-	private SELECT_GACHA_TOP_TAB mSelectGachaTab = SELECT_GACHA_TOP_TAB.HERO;
+	private SELECT_GACHA_TOP_TAB mSelectGachaTab = SELECT_GACHA_TOP_TAB.NORMAL;
 	private bool changeTab;
 
 	private List<GachaData.PlayParam> gachaParamSingle = new List<GachaData.PlayParam>();

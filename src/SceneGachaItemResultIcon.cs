@@ -1,5 +1,4 @@
 using UnityEngine;
-using Extensions;
 
 /// <summary>
 /// Stores the item id and its slot index on each result icon, so a click handler can find the item

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Extensions;
 using System;
 using AEAuth3;
 

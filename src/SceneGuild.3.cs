@@ -1,11 +1,8 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using mObject;
 using AEAuth3;
 using LitJson;
-using DownloadUtil;
-using Network_util;
 
 public partial class SceneGuild : AbstractScene
 {

@@ -1,11 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using DataController;
-using Network;
-using Guild;
-using CustomControls;
-using Network.GuildSchema.GuildConfigByKeyTowerSchema;
 using System.Linq;
 using System.Globalization;
 using AEAuth3;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using EverydayTools.Text;
 using Ionic.Zlib;
 using AEAuth3;
 

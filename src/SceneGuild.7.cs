@@ -1,5 +1,4 @@
 using UnityEngine;
-using Belverel;
 
 public partial class SceneGuild : AbstractScene {
 	void updateLobby() {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
-using Gsc.App.GameParts;
 
 public partial class SceneGuild : AbstractScene {
 	/// <summary>

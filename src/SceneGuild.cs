@@ -318,64 +318,6 @@ public partial class SceneGuild : AbstractScene {
 	private	GameObject					mUnUse;
 	private	bool						mEventRanking;
 
-	public enum STEP : int {
-		INIT = 0,
-		WAIT,
-		LIVE,
-		NEXT,
-		SLEEP,
-	}
-
-	public enum MODE : int {
-		INIT = 0,
-		ENTRY = 4,
-		/// <summary>
-		/// MODE values are partly explicit and out of order. The implicit ones follow SEARCH = 7,
-		/// so POWERUP is 8 through MEMBER_INVITE_SORT at 13, just below EDIT = 14 and TABLESETTING
-		/// = 15. Adding an implicit member after SEARCH would make it collide with EDIT.
-		/// </summary>
-		CREATE = 1,
-		LOBBY = 6,
-		MEMBER = 2,
-		EDIT = 14,
-		HERO = 3,
-		SETTING = 5,
-		SEARCH = 7,
-		POWERUP,
-		GUILDCHECK,
-		APPROVAL,
-		MEMBER_SORT,
-		MEMBER_INVITE,
-		MEMBER_INVITE_SORT,
-		TABLESETTING = 15,
-		TABLESETTING_INFO,
-		LEAVE,
-		BREAKUP,
-		GUILDINFO,
-		MEMBER_INVITE_ID,
-		MEMBER_SEARCH,
-		GUILD_SEARCH,
-		GUILD_JOIN,
-		INDEPEND,
-		USERINFO,
-		USERINFO_HERO,
-		ATTEND_REWORD,
-		MEMBER_RANKING,
-		GUILD_RANKING,
-		POWERUPRSLT,
-		GUILDUSER_COMMENT,
-		GUILDMISSION,
-		USERINFO_COMMENT,
-		TOWER_RESULT,
-		MISSION_INFO,
-		MISSION_CLEAR,
-		MISSION_TARGET,
-		MISSION_LVCOMP,
-		MISSION_ALLCOMP,
-		GUILDMESSAGE,
-		GUILDMESSAGE_EDIT,
-	}
-
 	private	static readonly string[]	LoadList	= new string[] {
 		"Guild/GUI/GUI_Guild",
 		"Guild/GUI/GUI_GuildWindow",

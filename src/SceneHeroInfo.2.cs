@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class SceneHeroInfo : AbstractScene
+public partial class SceneHeroInfo : AbstractScene
 {
 	public override void Update()
 	{

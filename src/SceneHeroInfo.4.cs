@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 using AEAuth3;
 using fastJSON;
-using jsondata;
 using UnityStandardAssets.ImageEffects;
 
 //========================================

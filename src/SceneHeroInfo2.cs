@@ -1,11 +1,9 @@
-using EltevioApplication2.Core.Network;
 
 using UnityEngine;
 using UnityEngine.UI;
 
 using System.Collections.Generic;
 
-using PN2.Voice;
 using SRF;
 using SRF.UI.Layout;
 

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// builds the UI once, LIVE handles input, CONNECT writes decks back, NEXT releases resources after
 /// the scene is hidden, SLEEP and RECONNECT rebuild state when the scene is shown again.
 /// </summary>
-public class SceneHeroSpirit : AbstractScene
+public partial class SceneHeroSpirit : AbstractScene
 {
 	public override void Initialize()
 	{

@@ -2,9 +2,8 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Raltero.Ssn;
 
-public class SceneHeroSpirit : AbstractScene {
+public partial class SceneHeroSpirit : AbstractScene {
 	private iconInfo makeIconInfo(Transform parent) {
 		iconInfo iInfo = new iconInfo();
 

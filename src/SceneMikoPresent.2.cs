@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using AEAuth3;
-using Effect;
 
 public partial class SceneMikoPresent : AbstractScene
 {

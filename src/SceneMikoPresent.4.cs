@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using AEAuth3;
-using StateMachineParam;
 
 public partial class SceneMikoPresent : AbstractScene
 {

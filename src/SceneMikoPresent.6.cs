@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using AEAuth3;
-using BsMiscUtil;
 using UnityEngine;
 
 public partial class SceneMikoPresent : AbstractScene {

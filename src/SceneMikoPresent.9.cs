@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public class SceneMikoPresent : AbstractScene {
+public partial class SceneMikoPresent : AbstractScene {
 
 	/// <summary>
 	/// Runs once per frame-tick of input handling. The pending button, tap target and long-press

@@ -5,11 +5,8 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Ionic.Zlib;
-using RenlaTra.NewUISystem;
 
-using comi.ProgressBars;
 
-using TorvatraRayBridge;
 
 /// <summary>
 /// 

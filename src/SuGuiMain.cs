@@ -1,5 +1,4 @@
 using UnityEngine;
-using ProjectCommon;
 using System.Collections.Generic;
 using System.IO;
 

@@ -2,7 +2,6 @@ namespace View
 {
 	using System;
 	using UnityEngine;
-	using Controller;
 
 	/// <summary>
 	/// Only exceptions are logged and reported; the handler is registered once, when this view is
