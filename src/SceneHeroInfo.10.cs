@@ -589,7 +589,7 @@ public partial class SceneHeroInfo : AbstractScene{
 		mGrowth = 0;
 		mIsAccessory = true;
 		mIsColchg = false;
-		mInfoReq = SceneHeroInfo.TYPE.ACCE;
+		mInfoReq = SceneHeroInfo.TYPE.ACCESSORY;
 		SoundManager.Play("srb_se_click", false, null, false);
 	}
 	void ClickInfoMenuCol()

@@ -86,7 +86,7 @@ public partial class SceneHeroInfo : AbstractScene {
 		}
 
 		// 読み込んだエピソードにキャラのシナリオが存在しないなら対象外.
-		Dictionary<int, bool>	dicQuestChara	= DataManager.GetAllQuestData ().questCharList;
+		Dictionary<int, CharQuestData>	dicQuestChara	= DataManager.GetAllQuestData ().questCharList;
 		if( dicQuestChara == null ) {
 			return;
 		}

@@ -447,7 +447,7 @@ public partial class SceneHeroInfo : AbstractScene
 			return;
 		}
 		ItemAccessory.Category cat = mInfoData.EquipAccessoryCategory [mInfoAccessory - 1];
-		if(cat == ItemAccessory.Category.EMPTY) {
+		if(cat == ItemAccessory.Category.INVALID) {
 			return;
 		}
 		// A sealed slot opens the unlock flow instead of the selection list.

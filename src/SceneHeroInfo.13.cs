@@ -146,7 +146,7 @@ public partial class SceneHeroInfo : AbstractScene {
 				string message = "以下のアクセサリを装備しますか？";
 				MstAccessoryConfig acc = CloneMstManager.GetInstance().GetMstAccessoryConfig();
 				ItemAccessory acs_model = ItemUtil.GetItemModel(acs) as ItemAccessory;
-				if(acc != null && acs_model != null && acc.GetRecoveryItemNum(acs_model) > 0){
+				if(acc != null && acs_model != null && acc.GetRecoveryItemNum(acs_model, false) > 0){
 					message += "\n※取り外すには分離のルーンが必要です";
 				}
 				// Empty slot and an owned copy: equip directly after the use confirmation,
@@ -220,7 +220,7 @@ public partial class SceneHeroInfo : AbstractScene {
 		int equip = mInfoData.userData.equipAccessory[index];
 		int acs = int.Parse(mInfoAcsSel.name);
 		mInfoAcsReq = 1;
-		DataManager.EquipAccessoryParam acsEq = new DataManager.EquipAccessoryParam(mInfoData.id, index, acs);
+		DataManager.EquipAccessoryParam acsEq = new DataManager.EquipAccessoryParam(mInfoData.id, index, acs, 0);
 		DataManager.RecoveryAccessoryParam acsRc = new DataManager.RecoveryAccessoryParam(mInfoData.id, index, equip);
 		// Removal of the old accessory and equip of the new one go in one request; the third
 		// parameter is null because no other hero is involved.
@@ -434,7 +434,7 @@ public partial class SceneHeroInfo : AbstractScene {
 		int index = mInfoAccessory - 1;
 		int equip = mInfoData.userData.equipAccessory[index];
 		int acs = int.Parse(mInfoAcsSel.name);
-		DataManager.EquipAccessoryParam acsEq = new DataManager.EquipAccessoryParam(mInfoData.id, index, acs);
+		DataManager.EquipAccessoryParam acsEq = new DataManager.EquipAccessoryParam(mInfoData.id, index, acs, 0);
 		DataManager.RecoveryAccessoryParam acsRpl = new DataManager.RecoveryAccessoryParam(mInfoData.id, index, equip);
 		index = 0;
 		UserCharaData rpluser = DataManager.GetUserCharadata(rpl);

@@ -95,14 +95,14 @@ public partial class SceneHeroInfo : AbstractScene
 				// The first-time help popups show once each. EndSingleTutorial marks them done so
 				// they never repeat. All of them require tutorial STEP5 or later, no capture, and
 				// btnOk.
-				if ( mIsWakeup && mIsCapture <= 0 && DataManager.GetUserData().TutorialNo >= UserData.Tutorial.STEP5
+				if ( mIsWakeup && mIsCapture <= 0 && DataManager.GetUserData().TutorialNo >= UserData.TutorialData.TD_5thScenario
 						&& !DataManager.GetUserData().IsFinishSingleTutorial( UserData.SingleTutorial.ST_FirstHeroGrowth ) && btnOk() )
 				{
 					CmnWindow.GetInstance().SetCmnWindowInfoOpen( true, CmnWindowInfoOpen.NOW_SCENE.GROWTH );
 					DataManager.GetUserData().EndSingleTutorial( UserData.SingleTutorial.ST_FirstHeroGrowth );
 				}
 
-				if ( mIsWakeup && mIsCapture <= 0 && DataManager.GetUserData().TutorialNo >= UserData.Tutorial.STEP5
+				if ( mIsWakeup && mIsCapture <= 0 && DataManager.GetUserData().TutorialNo >= UserData.TutorialData.TD_5thScenario
 						&& !DataManager.GetUserData().IsFinishSingleTutorial( UserData.SingleTutorial.ST_FirstHeroSkillLevelUp ) && btnOk() )
 				{
 					CmnWindow.GetInstance().SetCmnWindowInfoOpen( true, CmnWindowInfoOpen.NOW_SCENE.HERO_SKILL_LEVEL_UP );
@@ -110,7 +110,7 @@ public partial class SceneHeroInfo : AbstractScene
 				}
 
 				// This popup additionally needs promoteNum of 4 or more.
-				if ( mIsWakeup && mIsCapture <= 0 && DataManager.GetUserData().TutorialNo >= UserData.Tutorial.STEP5
+				if ( mIsWakeup && mIsCapture <= 0 && DataManager.GetUserData().TutorialNo >= UserData.TutorialData.TD_5thScenario
 						&& !DataManager.GetUserData().IsFinishSingleTutorial( UserData.SingleTutorial.ST_FirstHeroPromoteExtra ) && btnOk()
 						&& mInfoData != null && mInfoData.userData.promoteNum >= 4 )
 				{
@@ -118,7 +118,7 @@ public partial class SceneHeroInfo : AbstractScene
 					DataManager.GetUserData().EndSingleTutorial( UserData.SingleTutorial.ST_FirstHeroPromoteExtra );
 				}
 
-				if ( !DataManager.GetCloseModeState().IsOpenMemories() && mIsColchg && mIsCapture <= 0 && DataManager.GetUserData().TutorialNo >= UserData.Tutorial.STEP5
+				if ( !DataManager.GetCloseModeState().IsOpenMemories() && mIsColchg && mIsCapture <= 0 && DataManager.GetUserData().TutorialNo >= UserData.TutorialData.TD_5thScenario
 						&& !DataManager.GetUserData().IsFinishSingleTutorial( UserData.SingleTutorial.ST_FirstHeroColchg ) && btnOk() )
 				{
 					CmnWindow.GetInstance().SetCmnWindowInfoOpen( true, CmnWindowInfoOpen.NOW_SCENE.HERO_COLOR_VARIATIONS );
@@ -601,7 +601,7 @@ public partial class SceneHeroInfo : AbstractScene
 						// Effect options are shown only for three-star or higher heroes at the
 						// level cap that MaxLv gives for this rarity and type. Below that, the
 						// options are still created but kept hidden.
-						bool aw = ( mInfoData.rarelity >= Gacha.STAR_NUM.THREE ) && !( mInfoData.userData.level < CharBaseData.MaxLv( mInfoData.rarelity, mInfoData.charType, 4 ) );
+						bool aw = ( mInfoData.rarelity >= CharController.RARELITY.R ) && !( mInfoData.userData.level < CharBaseData.MaxLv( mInfoData.rarelity, mInfoData.charType, 4 ) );
 
 						int error  = 0;
 

@@ -621,7 +621,7 @@ public partial class SceneHeroInfo : AbstractScene
 				UISprite sprAccBar = ProjectUtil.GetComponentFromObj<UISprite>(mHeroInfoAccessory.transform, "AcceBar0" + (idx + 1));
 				ItemAccessory.Category catAcc = mInfoData.EquipAccessoryCategory[idx];
 				// 未指定
-				if (catAcc == ItemAccessory.Category.NONE)
+				if (catAcc == ItemAccessory.Category.INVALID)
 				{
 					sprAccSlot.spriteName = "acce_simple_slot_dis";
 					sprAccBar.spriteName = "acce_slotbase_dis";
@@ -760,7 +760,7 @@ public partial class SceneHeroInfo : AbstractScene
 				UISprite sprAccBar = ProjectUtil.GetComponentFromObj<UISprite>(mHeroInfoAccessory.transform, "AcceBar0" + (idx + 1));
 				ItemAccessory.Category catAcc = mInfoData.EquipAccessoryCategory[idx];
 				// 未指定
-				if (catAcc == ItemAccessory.Category.NONE)
+				if (catAcc == ItemAccessory.Category.INVALID)
 				{
 					sprAccSlot.spriteName = "acce_simple_slot_dis";
 					sprAccBar.spriteName = "acce_slotbase_dis";

@@ -177,11 +177,11 @@ public partial class SceneHeroInfo:AbstractScene {
 		// Any nonzero isAllExtra counts as true.
 		bool bAllExChg = mInfoData.userData.isAllExtra != 0;
 
-		setPromoteExtra(ProjectUtil.findObj(go, "Icon01"), mInfoData.userData.extraHpParam	, mInfoData.promoteExtra.maxHpParam		, mInfoData.promoteExtra.bonusHpParam	, 0, bAllExChg, this.checkExtra(1));
-		setPromoteExtra(ProjectUtil.findObj(go, "Icon02"), mInfoData.userData.extraPAtkParam, mInfoData.promoteExtra.maxPAtkParam		, mInfoData.promoteExtra.bonusPAtkParam	, 0, bAllExChg, this.checkExtra(2));
-		setPromoteExtra(ProjectUtil.findObj(go, "Icon03"), mInfoData.userData.extraMAtkParam, mInfoData.promoteExtra.maxMAtkParam		, mInfoData.promoteExtra.bonusMAtkParam	, 0, bAllExChg, this.checkExtra(3));
-		setPromoteExtra(ProjectUtil.findObj(go, "Icon04"), mInfoData.userData.extraPDefParam, mInfoData.promoteExtra.maxPDefParam		, mInfoData.promoteExtra.bonusPDefParam	, 0, bAllExChg, this.checkExtra(4));
-		setPromoteExtra(ProjectUtil.findObj(go, "Icon05"), mInfoData.userData.extraMDefParam, mInfoData.promoteExtra.maxMDefParam		, mInfoData.promoteExtra.bonusMDefParam	, 0, bAllExChg, this.checkExtra(5));
+		setPromoteExtra(ProjectUtil.findObj(go, "Icon01"), mInfoData.userData.extraHpParam	, mInfoData.promoteExtra.maxHpParam		, mInfoData.promoteExtra.bonusHpParam	, 0, bAllExChg, checkExtra(1));
+		setPromoteExtra(ProjectUtil.findObj(go, "Icon02"), mInfoData.userData.extraPAtkParam, mInfoData.promoteExtra.maxPAtkParam		, mInfoData.promoteExtra.bonusPAtkParam	, 0, bAllExChg, checkExtra(2));
+		setPromoteExtra(ProjectUtil.findObj(go, "Icon03"), mInfoData.userData.extraMAtkParam, mInfoData.promoteExtra.maxMAtkParam		, mInfoData.promoteExtra.bonusMAtkParam	, 0, bAllExChg, checkExtra(3));
+		setPromoteExtra(ProjectUtil.findObj(go, "Icon04"), mInfoData.userData.extraPDefParam, mInfoData.promoteExtra.maxPDefParam		, mInfoData.promoteExtra.bonusPDefParam	, 0, bAllExChg, checkExtra(4));
+		setPromoteExtra(ProjectUtil.findObj(go, "Icon05"), mInfoData.userData.extraMDefParam, mInfoData.promoteExtra.maxMDefParam		, mInfoData.promoteExtra.bonusMDefParam	, 0, bAllExChg, checkExtra(5));
 	}
 
 	//-------------------------------------------------------------------------

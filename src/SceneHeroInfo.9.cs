@@ -689,7 +689,7 @@ public partial class SceneHeroInfo : AbstractScene
 				this.mScnGrowthInfo.gameObject.SetActive(false);
 			}
 		}
-		this.mCampaign1.SetActive(this.mIsWakeup && DataManager.GetInstance().HereGrowCampaignType != DataManager.CampaignType.None);
+		this.mCampaign1.SetActive(this.mIsWakeup && DataManager.GetInstance().HereGrowCampaignType != 0);
 		this.mCampaign2.SetActive(this.mCampaign1.activeSelf && this.mInfoType == SceneHeroInfo.TYPE.LVUP);
 	}
 }
