@@ -148,7 +148,7 @@ public partial class SceneGuild : AbstractScene {
 		if (multi != null && multi.questId > 0) {
 			if (mData.isJoinGuild()) {
 				SceneBattleSelectorParam param = new SceneBattleSelectorParam();
-				param.state = mMultiActive ? BsConstans.JUMP_STATE.FOR_MULTI : BsConstans.JUMP_STATE.NONE;
+				param.state = mMultiActive ? BsConstans.JUMP_STATE.FOR_MULTI : BsConstans.JUMP_STATE.NORMAL;
 				param.fromGuildChat = true;
 				param.jumpQuestId = multi.questId;
 				param.isStamina = multi.isCost;
@@ -692,7 +692,7 @@ public partial class SceneGuild : AbstractScene {
 					if (mWinMissionClear.playAutomatically && !ProjectUtil.isAnimation(mWinMissionClear)) {
 						// Clear notices lead to level completions when any exist, otherwise to the
 						// main mission view.
-						mMission = mMissionLvComp.Count > 0 ? MISSION.LVCOMP : (mMission = MISSION.MAIN);
+						mMission = mMissionLvComp.Count > 0 ? MISSION.LVCOMP : (mMission = MISSION.TOP);
 					}
 				}
 				else if (btn == BUTTON.LEFT) {											// 戻る
@@ -714,7 +714,7 @@ public partial class SceneGuild : AbstractScene {
 					if (mWinMissionLvCompAuth.playLoop && mWinMissionLvCompAuth.playInTime > 0.5f) {
 						// The term label is filled only for seasons that are fully cleared, so an
 						// empty label skips the all-clear window.
-						mMission = string.IsNullOrEmpty(ProjectUtil.GetComponentFromObj<UILabel>(mWinMissionAllComp.transform, "num_term").text) ? MISSION.MAIN : MISSION.ALLCOMP;
+						mMission = string.IsNullOrEmpty(ProjectUtil.GetComponentFromObj<UILabel>(mWinMissionAllComp.transform, "num_term").text) ? MISSION.TOP : MISSION.ALLCOMP;
 					}
 				}
 				else if (btn == BUTTON.LEFT) {											// 戻る
@@ -903,7 +903,7 @@ public partial class SceneGuild : AbstractScene {
 				mBtnMissionLvCompL.SetActive(mMissionLvComp.Count > 1);
 				mBtnMissionLvCompR.SetActive(mMissionLvComp.Count > 1);
 
-                mMission = mMissionClear.Count > 0 ? MISSION.CLEAR : MISSION.MAIN;
+                mMission = mMissionClear.Count > 0 ? MISSION.CLEAR : MISSION.TOP;
 
 				// バッジ消灯
 				ProjectUtil.findObj(mBtnMission, "badge").gameObject.SetActive(false);
@@ -1087,7 +1087,7 @@ public partial class SceneGuild : AbstractScene {
 			// 協力バトル
 			else if (btn == BUTTON.MULTI) {
 				SceneBattleSelectorParam param = new SceneBattleSelectorParam();
-				param.state = mMultiActive ? BsConstans.JUMP_STATE.FOR_MULTI : BsConstans.JUMP_STATE.NONE;
+				param.state = mMultiActive ? BsConstans.JUMP_STATE.FOR_MULTI : BsConstans.JUMP_STATE.NORMAL;
 				param.fromGuildChat = false;
 				param.jumpQuestId = 0;
 				param.isStamina = false;
@@ -1450,10 +1450,10 @@ public partial class SceneGuild : AbstractScene {
 						// A plain member is promoted to sub-master. Any other role, or missing
 						// guild data, is demoted to member.
 						if (fund.guildData != null && fund.guildData.role == GuildUserRole.MEMBER) {	// 副委譲
-							typ = GuildBasicManager.RoleChangeType.ExchangeSubMasterByMaster;
+							typ = GuildBasicManager.RoleChangeType.Member2SumMastar;
 						}
 						else {											// 降格
-							typ = GuildBasicManager.RoleChangeType.ChangeMemberBySubMasterAndMaster;
+							typ = GuildBasicManager.RoleChangeType.SumMastar2Member;
 						}
 
 						mData.RequestActionRoleChange(typ, mGuildId, mMemberSetting);
@@ -1534,13 +1534,12 @@ public partial class SceneGuild : AbstractScene {
 
 			// ソート切替
 			else if(btn == BUTTON.SORT) {
-				// Each press advances: NONE, TIME, RANK, POWER, ATTEND, then back to NONE. Only
-				// master and sub-master get ATTEND; other members get ROLE there, which goes to
-				// NONE on the next press.
-				mSortMember = (mSortMember == SORT.NONE ? SORT.TIME :
+				// Each press advances: ROLE, TIME, RANK, POWER, ATTEND, then back to ROLE. Only
+				// master and sub-master get ATTEND; other members get ROLE there.
+				mSortMember = (mSortMember == SORT.ROLE ? SORT.TIME :
 								mSortMember == SORT.TIME ? SORT.RANK :
 								mSortMember == SORT.RANK ? SORT.POWER :
-								mSortMember == SORT.POWER ? SORT.ATTEND : SORT.NONE);
+								mSortMember == SORT.POWER ? SORT.ATTEND : SORT.ROLE);
 				if (mSortMember == SORT.ATTEND && mRole != GuildUserRole.MASTER && mRole != GuildUserRole.SUB_MASTER) {
 					mSortMember = SORT.ROLE;
 				}

@@ -629,7 +629,7 @@ public partial class SceneGuild : AbstractScene {
 					userData.limitOverNum = 4;
 					userData.level = hero.level;
 					userData.promoteNum = hero.promoteNum;
-					CharData card = new CharData(baseCharData, userData);
+					CharData card = new CharData(baseCharData, userData, new CityRateParam(), null, true);
 					
 					// カード作成してカードサイズを調節、空っぽの親オブジェクトを作成して角度をつけて親に置く、カード位置をその下にして空っぽの親を回転させる、数値を入れて完成.
 					Transform tableSettingBaseIconPos = new GameObject(idx.ToString()).transform;

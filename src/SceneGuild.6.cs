@@ -252,13 +252,13 @@ public partial class SceneGuild : AbstractScene
 	{
 		sortUser ( mLstMember[4] , mSortMember , mSortMemberUp );
 
-		mLblSortMember.text = ( mSortMember == SORT.TIME )?"最終プレイ順":( mSortMember == SORT.RANK )?"ランク順":( mSortMember == SORT.TOWER )?"タワー順":( mSortMember == SORT.NAME )?"役職順":( mSortMember == SORT.ATTEND )?"最終出席順":"総英霊力順";
+		mLblSortMember.text = ( mSortMember == SORT.TIME )?"最終プレイ順":( mSortMember == SORT.RANK )?"ランク順":( mSortMember == SORT.TOWER )?"タワー順":( mSortMember == SORT.ROLE )?"役職順":( mSortMember == SORT.ATTEND )?"最終出席順":"総英霊力順";
 
 		// For role, time and attendance the arrow is inverted relative to the flag. Their default
 		// order reads as ascending role or most recent first, so the flag's meaning is flipped for
 		// display.
 		bool upd = mSortMemberUp;
-		if ( ( mSortMember == SORT.NAME ) || ( mSortMember == SORT.TIME ) || ( mSortMember == SORT.ATTEND ) )
+		if ( ( mSortMember == SORT.ROLE ) || ( mSortMember == SORT.TIME ) || ( mSortMember == SORT.ATTEND ) )
 			upd = !upd;
 
 		mGuiSortMemberUp.SetActive ( upd );
@@ -286,9 +286,9 @@ public partial class SceneGuild : AbstractScene
 	{
 		sortUser ( mLstMember[1] , mSortSearch , mSortSearchUp );
 
-		mLblSortSearch.text = ( mSortSearch == SORT.TIME )?"最終プレイ順":( mSortSearch == SORT.RANK )?"ランク順":( mSortSearch == SORT.TOWER )?"タワー順":( mSortSearch == SORT.NAME )?"役職順":"総英霊力順";
-		mGuiSortSearchUp.SetActive ( ( mSortSearch == SORT.NAME ) || ( mSortSearch == SORT.TIME )?!mSortSearchUp:mSortSearchUp );
-		mGuiSortSearchDw.SetActive ( ( mSortSearch == SORT.NAME ) || ( mSortSearch == SORT.TIME )?mSortSearchUp:!mSortSearchUp );
+		mLblSortSearch.text = ( mSortSearch == SORT.TIME )?"最終プレイ順":( mSortSearch == SORT.RANK )?"ランク順":( mSortSearch == SORT.TOWER )?"タワー順":( mSortSearch == SORT.ROLE )?"役職順":"総英霊力順";
+		mGuiSortSearchUp.SetActive ( ( mSortSearch == SORT.ROLE ) || ( mSortSearch == SORT.TIME )?!mSortSearchUp:mSortSearchUp );
+		mGuiSortSearchDw.SetActive ( ( mSortSearch == SORT.ROLE ) || ( mSortSearch == SORT.TIME )?mSortSearchUp:!mSortSearchUp );
 	}
 
 	/// <summary>
@@ -321,7 +321,7 @@ public partial class SceneGuild : AbstractScene
 				usr.Sort ( sortUserTimeUp ); else
 				usr.Sort ( sortUserTime );
 		} else
-		if ( typ == SORT.NAME )
+		if ( typ == SORT.ROLE )
 		{
 			if ( up )
 				usr.Sort ( sortUserRoleUp ); else

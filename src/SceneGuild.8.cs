@@ -168,7 +168,7 @@ public partial class SceneGuild : AbstractScene {
 				ProjectUtil.GetComponentFromObj<UILabel>(mWinTblSetInfo, "txt_name").text = info.charName;
 				ProjectUtil.GetComponentFromObj<UILabel>(mWinTblSetInfo, "txt_version").text = info.variationName;
 				string rarityName = string.Empty;
-				if(info.rarelity == CharController.RARELITY.ZERO) {
+				if(info.rarelity == CharController.RARELITY.C) {
 					rarityName = "fnt_heroname_c";
 				} else if(info.rarelity == CharController.RARELITY.UC) {
 					rarityName = "fnt_heroname_uc";
@@ -554,7 +554,7 @@ public partial class SceneGuild : AbstractScene {
 		// --------------------------------------------------
 		// 施設強化
 
-		if (mPwrup != FacilityType.NONE && !mPwrupConfirm) {
+		if (mPwrup != GuildFacilityId.NONE && !mPwrupConfirm) {
 			if (!mWinPowerup.gameObject.activeSelf || !mWinPowerup.playAutomatically) {
 				mWinPowerup.gameObject.SetActive(true);
 				mWinPowerup.playAutomatically = true;
@@ -616,7 +616,7 @@ public partial class SceneGuild : AbstractScene {
 			}
 		}
 
-		if (mPwrupRslt != FacilityType.NONE) {
+		if (mPwrupRslt != GuildFacilityId.NONE) {
 			if (!mWinPowerupResult.gameObject.activeSelf || !mWinPowerupResult.playAutomatically) {
 				// The result window waits until the upgrade window is fully closed before opening.
 				if (!mWinPowerup.gameObject.activeSelf) {
@@ -982,7 +982,7 @@ public partial class SceneGuild : AbstractScene {
 		// --------------------------------------------------
 		// ギルドメッセージ編集
 
-		if (mMessageEdit != MESSAGEEDIT.NONE) {
+		if (mMessageEdit != 0) {
 			if (!mWinMessageEdit.gameObject.activeSelf || !mWinMessageEdit.playAutomatically) {
 				// The input and edit label are filled from the current message once on open, so
 				// typed text survives later frames.

@@ -209,14 +209,25 @@ class SceneHeroSpiritParam : SceneParam
 	public int guild;					// 編成ギルド
 	
 	/// <summary>
-	/// Defaults to NORM mode with the alice hero and the tendhouse guild, so a caller only sets the
-	/// fields that differ.
+	/// Defaults to NORM mode with no hero and no guild entry, so a caller only sets the fields that
+	/// differ.
 	/// </summary>
 	public SceneHeroSpiritParam()
 	{
 		mode = SceneHeroSpiritParam.MODE.NORM;
-		chara = ( int )SystemData.CHARA_TYPE.alice;
-		guild = ( int )SystemData.GUILD_TYPE.tendhouse;
+		chara = 0;
+		guild = ( int )SceneHeroSpiritParam.GUILD_KIND.INIT;
+	}
+	/// <summary>
+	/// The guild entry the GUILD modes come from (guild); 1 edits the round table and 3 the tower.
+	/// </summary>
+	public enum GUILD_KIND
+	{
+		INIT,		// ギルド初期
+		BUFF,		// 円卓
+		LOBBY,		// ロビー
+		TOWER,		// タワー
+		RAID,		// レイド
 	}
 	public enum MODE
 	{
