@@ -1,0 +1,127 @@
+// Stand-in of UnityEngine.Resources, AssetBundle(+Manifest, requests), TextAsset and ScriptableObject: no packed assets are here.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class TextAsset : Object
+	{
+		public string text { get { return ""; } }
+		public byte[] bytes { get { return new byte[0]; } }
+	}
+
+	public class ScriptableObject : Object
+	{
+		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+		public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
+	}
+
+	public class ResourceRequest : AsyncOperation
+	{
+		public Object asset { get; internal set; }
+	}
+
+	// A prefab (untyped or GameObject) is a blank placeholder: an empty GameObject named as the path's last part,
+	// kept out of the scene; a texture is a blank Texture2D; anything else is not found (null).
+	public static class Resources
+	{
+		static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
+
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+
+		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			if (string.IsNullOrEmpty(path)) return null;
+			string key = systemTypeInstance.FullName + ":" + path;
+			Object o;
+			if (s_Loaded.TryGetValue(key, out o) && o) return o;
+			string last = path.TrimEnd('/');
+			last = last.Substring(last.LastIndexOf('/') + 1);
+			if (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(GameObject))
+				o = GameObject.CreateAsset(last);
+			else if (systemTypeInstance == typeof(Texture) || systemTypeInstance == typeof(Texture2D))
+				o = new Texture2D(4, 4) { name = last };
+			else
+				return null;
+			s_Loaded[key] = o;
+			return o;
+		}
+
+		public static Object[] LoadAll(string path) { return new Object[0]; }
+		public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
+
+		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
+		public static ResourceRequest LoadAsync(string path, Type type)
+		{
+			ResourceRequest r = new ResourceRequest();
+			r.asset = Load(path, type);
+			r.m_IsDone = true;
+			return r;
+		}
+
+		public static AsyncOperation UnloadUnusedAssets()
+		{
+			AsyncOperation op = new AsyncOperation();
+			op.m_IsDone = true;
+			return op;
+		}
+
+		public static void UnloadAsset(Object assetToUnload) { }
+
+		internal static void Reset() { s_Loaded.Clear(); }
+	}
+
+	public class AssetBundleCreateRequest : AsyncOperation
+	{
+		public AssetBundle assetBundle { get; internal set; }
+	}
+
+	public class AssetBundleRequest : AsyncOperation
+	{
+		public Object asset { get; internal set; }
+		public Object[] allAssets { get; internal set; }
+	}
+
+	// Unity's bundle files can't be read here: every bundle is "not found".
+	public class AssetBundle : Object
+	{
+		public static AssetBundle LoadFromFile(string path) { return null; }
+
+		public static AssetBundleCreateRequest LoadFromFileAsync(string path)
+		{
+			AssetBundleCreateRequest r = new AssetBundleCreateRequest();
+			r.m_IsDone = true;
+			return r;
+		}
+
+		public string[] GetAllAssetNames() { return new string[0]; }
+		public Object LoadAsset(string name) { return null; }
+		public T LoadAsset<T>(string name) where T : Object { return null; }
+
+		public AssetBundleRequest LoadAssetAsync(string name)
+		{
+			AssetBundleRequest r = new AssetBundleRequest();
+			r.allAssets = new Object[0];
+			r.m_IsDone = true;
+			return r;
+		}
+
+		public AssetBundleRequest LoadAllAssetsAsync()
+		{
+			AssetBundleRequest r = new AssetBundleRequest();
+			r.allAssets = new Object[0];
+			r.m_IsDone = true;
+			return r;
+		}
+
+		public void Unload(bool unloadAllLoadedObjects) { Host.DestroyNow(this); }
+	}
+
+	public class AssetBundleManifest : Object
+	{
+		public string[] GetAllAssetBundles() { return new string[0]; }
+		public string[] GetAllDependencies(string assetBundleName) { return new string[0]; }
+	}
+}
