@@ -26,6 +26,8 @@ namespace UnityEngine
 		public string name { get; set; }
 		public AnimationClip clip { get; set; }
 		public int layer { get; set; }
+
+		public static implicit operator bool(AnimationState exists) { return exists != null; }
 	}
 
 	public sealed class AnimationEvent
@@ -98,6 +100,7 @@ namespace UnityEngine
 	{
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public float speed { get; set; } = 1f;
+		public bool applyRootMotion { get; set; }
 		public AnimatorCullingMode cullingMode { get; set; }
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
@@ -105,6 +108,8 @@ namespace UnityEngine
 		public void Play(string stateName, int layer) { }
 		public void Play(string stateName, int layer, float normalizedTime) { }
 		public void Play(int stateNameHash, int layer, float normalizedTime) { }
+		public void PlayInFixedTime(string stateName) { }
+		public void Stop() { }
 		public void Update(float deltaTime) { }
 		public void Rebind() { }
 		public void SetFloat(string name, float value) { }

@@ -96,7 +96,23 @@ namespace UnityEngine
 			return new Vector2(h * aspect, h);
 		}
 
-		public void Render() { }
+		public void CopyFrom(Camera other)
+		{
+			fieldOfView = other.fieldOfView;
+			nearClipPlane = other.nearClipPlane;
+			farClipPlane = other.farClipPlane;
+			orthographic = other.orthographic;
+			orthographicSize = other.orthographicSize;
+			depth = other.depth;
+			cullingMask = other.cullingMask;
+			clearFlags = other.clearFlags;
+			backgroundColor = other.backgroundColor;
+			rect = other.rect;
+			targetTexture = other.targetTexture;
+			useOcclusionCulling = other.useOcclusionCulling;
+			transform.position = other.transform.position;
+			transform.rotation = other.transform.rotation;
+		}
 	}
 
 	public class Shader : Object
@@ -150,6 +166,8 @@ namespace UnityEngine
 		public void SetColor(string name, Color value) { m_Props[name] = value; }
 		public Color GetColor(string name) { object v; return m_Props.TryGetValue(name, out v) ? (Color)v : Color.white; }
 		public void SetFloat(string name, float value) { m_Props[name] = value; }
+		public void SetVector(string name, Vector4 value) { m_Props[name] = value; }
+		public Vector4 GetVector(string name) { object v; return m_Props.TryGetValue(name, out v) ? (Vector4)v : Vector4.zero; }
 		public void Clear() { m_Props.Clear(); }
 	}
 
@@ -396,6 +414,7 @@ namespace UnityEngine
 		public LightShadows shadows { get; set; }
 		public float shadowStrength { get; set; } = 1f;
 		public int cullingMask { get; set; } = -1;
+		public Texture cookie { get; set; }
 	}
 
 	public class ParticleSystem : Component
