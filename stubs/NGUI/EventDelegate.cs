@@ -13,7 +13,7 @@ public class EventDelegate
 	}
 
 	// Runs every callback of the list in order; a callback may change the list while it runs.
-	public static void Execute(List<EventDelegate> list)
+	internal static void Execute(List<EventDelegate> list)
 	{
 		if (list == null) return;
 		EventDelegate[] copy = list.ToArray();

@@ -146,21 +146,21 @@ public class UIScrollView : MonoBehaviour
 
 public class UIDragScrollView : MonoBehaviour
 {
-	public UIScrollView scrollView;
+	UIScrollView mScrollView;
 
 	UIScrollView Find()
 	{
-		for (Transform t = transform; scrollView == null && t != null; t = t.parent) scrollView = t.GetComponent<UIScrollView>();
-		return scrollView;
+		for (Transform t = transform; mScrollView == null && t != null; t = t.parent) mScrollView = t.GetComponent<UIScrollView>();
+		return mScrollView;
 	}
 
 	void OnPress(bool pressed)
 	{
-		if (Find() != null) scrollView.Press(pressed);
+		if (Find() != null) mScrollView.Press(pressed);
 	}
 
 	void OnDrag(Vector2 delta)
 	{
-		if (Find() != null) scrollView.Drag(delta);
+		if (Find() != null) mScrollView.Drag(delta);
 	}
 }

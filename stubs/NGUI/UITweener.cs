@@ -7,7 +7,7 @@ public abstract class UITweener : MonoBehaviour
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 	public float duration = 1f;
 	// UIPlayTween plays the tweens of its group.
-	public int tweenGroup = 0;
+	internal int tweenGroup = 0;
 
 	float mFactor = 0f;
 	float mDirection = 1f;
@@ -31,7 +31,7 @@ public abstract class UITweener : MonoBehaviour
 		}
 	}
 
-	public void Play(bool forward)
+	internal void Play(bool forward)
 	{
 		mDirection = forward ? 1f : -1f;
 		enabled = true;
