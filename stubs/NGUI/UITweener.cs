@@ -1,5 +1,6 @@
 // Stand-in for NGUI's UITweener, TweenAlpha, TweenScale and TweenPosition: values move from 'from' to 'to' over duration, by the engine's Time.deltaTime.
 using System.Collections.Generic;
+using AnimationOrTween;
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
@@ -10,15 +11,15 @@ public abstract class UITweener : MonoBehaviour
 	internal int tweenGroup = 0;
 
 	float mFactor = 0f;
-	float mDirection = 1f;
+	Direction mDirection = Direction.Forward;
 
 	// Sets the tweened value for factor 0 (from) .. 1 (to).
 	protected abstract void OnUpdate(float factor, bool isFinished);
 
 	protected void Update()
 	{
-		mFactor += (duration > 0f ? Time.deltaTime / duration : 1f) * mDirection;
-		if (mDirection > 0f ? mFactor >= 1f : mFactor <= 0f)
+		mFactor += (duration > 0f ? Time.deltaTime / duration : 1f) * (int)mDirection;
+		if (mDirection == Direction.Forward ? mFactor >= 1f : mFactor <= 0f)
 		{
 			mFactor = Mathf.Clamp01(mFactor);
 			OnUpdate(mFactor, true);
@@ -33,7 +34,7 @@ public abstract class UITweener : MonoBehaviour
 
 	internal void Play(bool forward)
 	{
-		mDirection = forward ? 1f : -1f;
+		mDirection = forward ? Direction.Forward : Direction.Reverse;
 		enabled = true;
 	}
 
@@ -45,7 +46,7 @@ public abstract class UITweener : MonoBehaviour
 	// Back to the start of the current direction.
 	public void ResetToBeginning()
 	{
-		mFactor = mDirection > 0f ? 0f : 1f;
+		mFactor = mDirection == Direction.Forward ? 0f : 1f;
 		OnUpdate(mFactor, false);
 	}
 }
