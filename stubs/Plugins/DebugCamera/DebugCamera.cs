@@ -1,0 +1,6 @@
+// Stand-in for the DebugCamera component the test scenes look up on the main camera.
+using UnityEngine;
+
+public class DebugCamera : MonoBehaviour
+{
+}
