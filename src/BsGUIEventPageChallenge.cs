@@ -146,7 +146,7 @@ public class BsGUIEventPageChallenge : BsGUIEventPage
     this.bossTex = ProjectUtil.findObj(this.rightTrf, "img_enemy").GetComponent<UITexture>();
 
     //twitterEnableType : 0が無効・1が本番
-    if (GlobalDefine.TwitterEnableType.INVALID == DataManager.GetAppConfig().twitterEnableType ||
+    if (AppConfig.TwitterEnableType.DISABLE == DataManager.GetAppConfig().twitterEnableType ||
        0 >= DataManager.GetEventData().twitterEnable)
     {
       ProjectUtil.findObj(this.transform, "Btn_sns").gameObject.SetActive(false);

@@ -1746,7 +1746,7 @@ public class CityFieldManager:ProjectBehaviour
 		bool mod = false;
 		List<int> lst = new List<int>();
 		foreach (KeyValuePair<int, areaInfo> kvp in mAreaData) {
-			if (kvp.Value.user.status == (int)CommonDefine.CityAreaUseStatus.IMPOSSIBLE) {
+			if (kvp.Value.user.status == (int)SceneCity.AREA_STATUS.CLOSE) {
 				if (!mFriend && kvp.Value.data.openHeadquatersLevel <= head) {
 					lst.Add(kvp.Key);
 				}
@@ -1754,7 +1754,7 @@ public class CityFieldManager:ProjectBehaviour
 				// An open area whose required level is above head is forced closed. Its facilities
 				// are set to status 3 and their objects removed; the selected one is dropped
 				// through cancelFacility.
-				kvp.Value.user.status = (int)CommonDefine.CityAreaUseStatus.IMPOSSIBLE;
+				kvp.Value.user.status = (int)SceneCity.AREA_STATUS.CLOSE;
 				kvp.Value.user.level = 0;
 				kvp.Value.user.workTime = 0L;
 				areaClose(kvp.Value);
@@ -1792,40 +1792,40 @@ public class CityFieldManager:ProjectBehaviour
 					num += uf.level;
 				}
 				ProtocolMstCityAreaPackData pad = SceneCity.GetCityAreaData(kvp.Value.user.areaId);
-				CityAreaLevel lvl = pad == null || kvp.Value.user.status < (int)CommonDefine.CityAreaUseStatus.POSSIBLE ? null : pad.csvCityAreaLevelList.Find((dat)=>{return dat.level == kvp.Value.user.level;});
+				CityAreaLevel lvl = pad == null || kvp.Value.user.status < (int)SceneCity.AREA_STATUS.OPEN ? null : pad.csvCityAreaLevelList.Find((dat)=>{return dat.level == kvp.Value.user.level;});
 				long wrk = 0;
 				if (lvl != null) {
 					//ダウンチェック
 					if (lvl.downFacility >= num) {
-						if (kvp.Value.user.status != (int)CommonDefine.CityAreaUseStatus.DOWN) {
-							kvp.Value.user.status = (int)CommonDefine.CityAreaUseStatus.DOWN;
+						if (kvp.Value.user.status != (int)SceneCity.AREA_STATUS.DOWNGRADE) {
+							kvp.Value.user.status = (int)SceneCity.AREA_STATUS.DOWNGRADE;
 							kvp.Value.user.workTime = now;
 						}
 						wrk = lvl.downTime;
 					} else {
-						if (kvp.Value.user.status == (int)CommonDefine.CityAreaUseStatus.DOWN) {
-							kvp.Value.user.status = (int)CommonDefine.CityAreaUseStatus.POSSIBLE;
+						if (kvp.Value.user.status == (int)SceneCity.AREA_STATUS.DOWNGRADE) {
+							kvp.Value.user.status = (int)SceneCity.AREA_STATUS.OPEN;
 						}
 					}
 				}
 
-				lvl = pad == null || kvp.Value.user.status < (int)CommonDefine.CityAreaUseStatus.POSSIBLE ? null : pad.csvCityAreaLevelList.Find((dat)=>{return dat.level == kvp.Value.user.level + 1;});
+				lvl = pad == null || kvp.Value.user.status < (int)SceneCity.AREA_STATUS.OPEN ? null : pad.csvCityAreaLevelList.Find((dat)=>{return dat.level == kvp.Value.user.level + 1;});
 				if (lvl != null) {
 					//アップチェック
 					if (lvl.upFacility <= num) {
-						if (kvp.Value.user.status != (int)CommonDefine.CityAreaUseStatus.UP) {
-							kvp.Value.user.status = (int)CommonDefine.CityAreaUseStatus.UP;
+						if (kvp.Value.user.status != (int)SceneCity.AREA_STATUS.UPGRADE) {
+							kvp.Value.user.status = (int)SceneCity.AREA_STATUS.UPGRADE;
 							kvp.Value.user.workTime = now;
 						}
 						wrk = lvl.upTime;
 					} else {
-						if (kvp.Value.user.status == (int)CommonDefine.CityAreaUseStatus.UP) {
-							kvp.Value.user.status = (int)CommonDefine.CityAreaUseStatus.POSSIBLE;
+						if (kvp.Value.user.status == (int)SceneCity.AREA_STATUS.UPGRADE) {
+							kvp.Value.user.status = (int)SceneCity.AREA_STATUS.OPEN;
 						}
 					}
 				}
 
-				if (kvp.Value.user.status == (int)CommonDefine.CityAreaUseStatus.POSSIBLE) {
+				if (kvp.Value.user.status == (int)SceneCity.AREA_STATUS.OPEN) {
 					continue;
 				}
 				// workTime is in ticks, and the level durations are scaled by SceneCity.TIME_BASE.
@@ -1834,12 +1834,12 @@ public class CityFieldManager:ProjectBehaviour
 				if (wrk > now) {
 					continue;
 				}
-				if (kvp.Value.user.status == (int)CommonDefine.CityAreaUseStatus.UP) {
+				if (kvp.Value.user.status == (int)SceneCity.AREA_STATUS.UPGRADE) {
 					kvp.Value.user.level++;
-				} else if (kvp.Value.user.status == (int)CommonDefine.CityAreaUseStatus.DOWN) {
+				} else if (kvp.Value.user.status == (int)SceneCity.AREA_STATUS.DOWNGRADE) {
 					kvp.Value.user.level--;
 				}
-				kvp.Value.user.status = (int)CommonDefine.CityAreaUseStatus.POSSIBLE;
+				kvp.Value.user.status = (int)SceneCity.AREA_STATUS.OPEN;
 				areaOpen(kvp.Value);
 				mod = true;
 			}
@@ -1995,14 +1995,14 @@ public class CityFieldManager:ProjectBehaviour
 			string build = mBuildPutup.name;
 			UserCityFacility uf = null;
 			if (mUserFacility.TryGetValue(int.Parse(tp.name), out uf)) {
-				if (uf.status == (int)CommonDefine.CityFacilityUseStatus.UP) {
+				if (uf.status == (int)SceneCity.FACILITY_STATUS.UPGRADE) {
 					//建設中
 					if (uf.IsActionComplete(TimeManager.Now) > 0L) {
 						build = mBuildPutup.name;
 					} else {
 						build = mBuildComp.name;
 					}
-				} else if (uf.status == (int)CommonDefine.CityFacilityUseStatus.BUILD && uf.areaId >= 0) {
+				} else if (uf.status == (int)SceneCity.FACILITY_STATUS.BUILD && uf.areaId >= 0) {
 					//建設中
 					if (uf.IsActionComplete(TimeManager.Now) > 0L) {
 						build = mBuildPutup.name;
@@ -2254,12 +2254,12 @@ public class CityFieldManager:ProjectBehaviour
 	public void openArea(int id)
 	{
 		areaInfo inf = null;
-		if (!mAreaData.TryGetValue(id, out inf) || inf.user.status != (int)CommonDefine.CityAreaUseStatus.IMPOSSIBLE) {
+		if (!mAreaData.TryGetValue(id, out inf) || inf.user.status != (int)SceneCity.AREA_STATUS.CLOSE) {
 			return;
 		}
 		// Applies the opening locally right away: it plays the effect, glides the camera to the
 		// area centre, and removes that area's info marker.
-		inf.user.status = (int)CommonDefine.CityAreaUseStatus.RELEASE;
+		inf.user.status = (int)SceneCity.AREA_STATUS.RELEASE;
 		inf.user.level = 0;
 		inf.user.workTime = 0L;
 		setAreaEffect(inf);
@@ -2290,7 +2290,7 @@ public class CityFieldManager:ProjectBehaviour
 		if (!mAreaData.TryGetValue(id, out inf)) {
 			return;
 		}
-		inf.user.status = (int)CommonDefine.CityAreaUseStatus.IMPOSSIBLE;
+		inf.user.status = (int)SceneCity.AREA_STATUS.CLOSE;
 		inf.user.level = 0;
 		inf.user.workTime = 0L;
 		areaClose(inf);
@@ -2304,7 +2304,7 @@ public class CityFieldManager:ProjectBehaviour
 		int apiId = -1;
 		if (mSelFacility != null) {
 			// A facility with no area and status NONE is a new build rather than a move.
-			bool build = mSelFacility.areaId < 0 && mSelFacility.status == (int)CommonDefine.CityFacilityUseStatus.NONE;
+			bool build = mSelFacility.areaId < 0 && mSelFacility.status == (int)SceneCity.FACILITY_STATUS.NONE;
 			if (mSelArea < 0) {
 				if (build) {
 					cancelFacility();
@@ -2317,10 +2317,10 @@ public class CityFieldManager:ProjectBehaviour
 				if (build) {
 					se = "srb_se_facility_build";
 					apiId = DataManager.GetUserCityData().RequestActionBuildRequest(mSelFacility.facilityId, mSelFacility.areaId, mSelFacility.posX, mSelFacility.posY);
-				} else if (mSelFacility.status == (int)CommonDefine.CityFacilityUseStatus.BUILD_PLACE) {
-					mSelFacility.status = (int)CommonDefine.CityFacilityUseStatus.NONE;
+				} else if (mSelFacility.status == (int)SceneCity.FACILITY_STATUS.KEEP) {
+					mSelFacility.status = (int)SceneCity.FACILITY_STATUS.NONE;
 					apiId = DataManager.GetUserCityData().RequestActionSetMove(mSelFacility.dataId, mSelFacility.facilityId, mSelFacility.areaId, mSelFacility.posX, mSelFacility.posY);
-				} else if (mSelFacility.status == (int)CommonDefine.CityFacilityUseStatus.NONE || mSelFacility.dataId >= 99999) {
+				} else if (mSelFacility.status == (int)SceneCity.FACILITY_STATUS.NONE || mSelFacility.dataId >= 99999) {
 					cancelFacility();
 				} else {
 					apiId = DataManager.GetUserCityData().RequestActionSetMove(mSelFacility.dataId, mSelFacility.facilityId, mSelFacility.areaId, mSelFacility.posX, mSelFacility.posY);
@@ -2341,7 +2341,7 @@ public class CityFieldManager:ProjectBehaviour
 	{
 		int apiId = -1;
 		if (mSelFacility != null) {
-			mSelFacility.status = (int)CommonDefine.CityFacilityUseStatus.BUILD_PLACE;
+			mSelFacility.status = (int)SceneCity.FACILITY_STATUS.KEEP;
 			SoundManager.Play("srb_se_facility_remove", false);
 			apiId = DataManager.GetUserCityData().RequestActionKeep(mSelFacility.dataId);
 		}
@@ -2386,16 +2386,16 @@ public class CityFieldManager:ProjectBehaviour
 					if (mFacilityObj.TryGetValue(uf.dataId, out obj)) {
 						GameObject go = null;
 						switch (lst[0].itemId) {
-						case (int)CommonDefine.ItemId.COIN:
+						case ItemDef.ITEM_ID_GOOLD:
 							go = Instantiate(mGoldEffect) as GameObject;
 							break;
-						case (int)CommonDefine.ItemId.FACILITY_WOOD:
+						case ItemDef.ITEM_ID_CITY_MATERIAL000:
 							go = Instantiate(mWoodEffect) as GameObject;
 							break;
-						case (int)CommonDefine.ItemId.FACILITY_STONE:
+						case ItemDef.ITEM_ID_CITY_MATERIAL001:
 							go = Instantiate(mStoneEffect) as GameObject;
 							break;
-						case (int)CommonDefine.ItemId.FACILITY_JEWELRY:
+						case ItemDef.ITEM_ID_CITY_MATERIAL002:
 							go = Instantiate(mJewelEffect) as GameObject;
 							break;
 						}
@@ -2426,7 +2426,7 @@ public class CityFieldManager:ProjectBehaviour
 	{
 		int apiId = -1;
 		if (mSelObj != null && mSelFacility != null) {
-			mSelFacility.status = (int)CommonDefine.CityFacilityUseStatus.UP;
+			mSelFacility.status = (int)SceneCity.FACILITY_STATUS.UPGRADE;
 			SoundManager.Play("srb_se_facility_build", false);
 			apiId = DataManager.GetUserCityData().RequestActionUpgradeRequest(mSelFacility.dataId, stone);
 		}
@@ -2442,7 +2442,7 @@ public class CityFieldManager:ProjectBehaviour
 		int apiId = -1;
 		// A result of 0 or less from IsActionComplete is taken to mean the timer has finished.
 		if (mSelObj != null && mSelFacility != null && mSelFacility.IsActionComplete(TimeManager.Now) <= 0L) {
-			mSelFacility.status = (int)CommonDefine.CityFacilityUseStatus.NONE;
+			mSelFacility.status = (int)SceneCity.FACILITY_STATUS.NONE;
 			mSelFacility.level++;
 			setTargetPos(mSelObj);
 			setCompleteEffect();
@@ -2460,7 +2460,7 @@ public class CityFieldManager:ProjectBehaviour
 		if (uf == null) {
 			uf = mSelFacility;
 		}
-		if (uf != null && uf.status == (int)CommonDefine.CityFacilityUseStatus.UP) {
+		if (uf != null && uf.status == (int)SceneCity.FACILITY_STATUS.UPGRADE) {
 			apiId = DataManager.GetUserCityData().RequestActionUpgradeForce(uf.dataId);
 		}
 		return apiId;
@@ -2472,8 +2472,8 @@ public class CityFieldManager:ProjectBehaviour
 	public int productionReqFacility()
 	{
 		int apiId = -1;
-		if (mSelFacility != null && mSelFacility.status == (int)CommonDefine.CityFacilityUseStatus.WORK_PLACE) {
-			mSelFacility.status = (int)CommonDefine.CityFacilityUseStatus.NONE;
+		if (mSelFacility != null && mSelFacility.status == (int)SceneCity.FACILITY_STATUS.IN_SERVICE) {
+			mSelFacility.status = (int)SceneCity.FACILITY_STATUS.NONE;
 			apiId = DataManager.GetUserCityData().RequestActionWorkRequest(mSelFacility.dataId);
 		}
 		return apiId;
@@ -2485,8 +2485,8 @@ public class CityFieldManager:ProjectBehaviour
 	public int productionCollectFacility(UserCityFacility uf)
 	{
 		int apiId = -1;
-		if (uf != null && uf.status == (int)CommonDefine.CityFacilityUseStatus.WORK) {
-			uf.status = (int)CommonDefine.CityFacilityUseStatus.NONE;
+		if (uf != null && uf.status == (int)SceneCity.FACILITY_STATUS.WORKING) {
+			uf.status = (int)SceneCity.FACILITY_STATUS.NONE;
 			apiId = DataManager.GetUserCityData().RequestActionWorkComplete(uf.dataId);
 		}
 		return apiId;
@@ -2538,7 +2538,7 @@ public class CityFieldManager:ProjectBehaviour
 		uf.dataId = 99999;
 		uf.facilityId = id;
 		uf.level = 1;
-		uf.status = (int)CommonDefine.CityFacilityUseStatus.NONE;
+		uf.status = (int)SceneCity.FACILITY_STATUS.NONE;
 		uf.areaId = -1;
 		uf.posX = uf.posY = 0;
 		uf.actionStartTime = 0L;
@@ -2590,7 +2590,7 @@ public class CityFieldManager:ProjectBehaviour
 			setCompleteEffect();
 			// The tutorial facility shows the completion effect but sends no completion request.
 			if (mTutorialId != mSelFacility.dataId) {
-				mSelFacility.status = (int)CommonDefine.CityFacilityUseStatus.NONE;
+				mSelFacility.status = (int)SceneCity.FACILITY_STATUS.NONE;
 				apiId = DataManager.GetUserCityData().RequestActionBuildComplete(mSelFacility.dataId);
 			}
 		}
@@ -2606,7 +2606,7 @@ public class CityFieldManager:ProjectBehaviour
 		if (uf == null) {
 			uf = mSelFacility;
 		}
-		if (uf != null && uf.status == (int)CommonDefine.CityFacilityUseStatus.BUILD) {
+		if (uf != null && uf.status == (int)SceneCity.FACILITY_STATUS.BUILD) {
 			apiId = DataManager.GetUserCityData().RequestActionBuildForce(uf.dataId);
 		}
 		return apiId;
