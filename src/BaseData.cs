@@ -5,7 +5,7 @@
 /// </summary>
 public abstract class BaseData
 {
-	protected bool	mInit;		// データ取得済み
+	public bool		mInit;		// データ取得済み (DataManager reads it too)
 	protected bool	mReq;		// リクエスト送信済み
 	protected int	mReqId;		// 送信したリクエストのID
 
