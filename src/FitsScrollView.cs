@@ -131,8 +131,9 @@ public class FitsScrollView : MonoBehaviour
 		}
 
 		// The bar shows while the list moved on the last frame.
-		if (bar != null) {
-			bar.alpha = isDispBar ? 1.0f : 0.0f;
+		UIWidget barWidget = (bar != null) ? bar.GetComponent<UIWidget>() : null;
+		if (barWidget != null) {
+			barWidget.alpha = isDispBar ? 1.0f : 0.0f;
 		}
 		isDispBar = false;
 

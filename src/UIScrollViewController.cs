@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Fills an NGUI scroll view (and the grid in it) with rows, and moves it: OffsetPos is how far
-/// the panel has scrolled from where it was at Initialize.
+/// the panel has scrolled down from where it was at Initialize.
 /// </summary>
 public class UIScrollViewController : MonoBehaviour
 {
@@ -30,29 +30,18 @@ public class UIScrollViewController : MonoBehaviour
 		mDragReq = false;
 	}
 
-	private bool isHorizontal()
-	{
-		return mScrollView.movement == UIScrollView.Movement.Horizontal;
-	}
-
+	// How far the list has scrolled down.
 	public float OffsetPos
 	{
 		get {
-			Vector3 pos = mPanel.transform.localPosition;
-			return isHorizontal() ? (mBasePos.x - pos.x) : (pos.y - mBasePos.y);
+			return mPanel.transform.localPosition.y - mBasePos.y;
 		}
 		set {
 			// The panel moves and its clip moves back, as a drag does.
-			Vector3 pos = mBasePos;
-			Vector2 clip = mBaseClip;
-			if (isHorizontal()) {
-				pos.x -= value;
-				clip.x += value;
-			}
-			else {
-				pos.y += value;
-				clip.y -= value;
-			}
+			Vector3 pos = mPanel.transform.localPosition;
+			Vector2 clip = mPanel.clipOffset;
+			pos.y = mBasePos.y + value;
+			clip.y = mBaseClip.y - value;
 			mPanel.transform.localPosition = pos;
 			mPanel.clipOffset = clip;
 		}
