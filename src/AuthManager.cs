@@ -113,9 +113,7 @@ public class AuthManager {
 	public static void AuthInitialize(AuthData data, Vector3 pos, Transform parent = null) {
 		AuthManager self = GetInstance();
 
-		if (self.mData != null || self.mAuthObj != null) {
-			AuthDestroy(true);
-		}
+		AuthDestroy(true);
 		if (parent == null) {
 			parent = self.mParent;
 		}
