@@ -104,9 +104,9 @@ public class CmnWindowBuyItemBar : ProjectBehaviour
             //現在のネットワーク状態を確認し、次の状態に進める
             case 0:
                 {
-                    // The purchase request is held until the network is in WAIT, then sent once
+                    // The purchase request is held until the network is idle (NONE), then sent once
                     // with this bar's list index.
-                    if (NetworkManager.Stat == NetStat.WAIT)
+                    if (NetworkManager.Stat == NETWORK_STATUS.NONE)
                     {
                         PurchaseManager.GetInstance().ResuestPurchase(mIndex);
                         networkPhase++;

@@ -330,9 +330,9 @@ public class CmnWindowCanipod : ProjectBehaviour
                             //開始
                             case 0:
                                 {
-                                    // The purchase is only requested once the network is OPEN.
+                                    // The purchase is only requested once the network is idle (NONE).
                                     // Until then phase 0 is repeated on the next frame.
-                                    if (NetworkManager.Stat != NetworkManager.State.OPEN)
+                                    if (NetworkManager.Stat != NETWORK_STATUS.NONE)
                                     {
                                         break;
                                     }

@@ -37,7 +37,7 @@ class NoahData{
         this.result = result;
 
 		// Only a successful reply hands the id to NoahManager.
-		if ( this.result == (int)NetworkManager.ResultCodeNoRes.RESULTCODE_SUCCESS )
+		if ( this.result == (int)NOAH_ID_RESULT.SUCCESS )
 		{
 			NoahManager.SetUserId(friendId);
 		}

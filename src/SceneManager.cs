@@ -1249,7 +1249,7 @@ public class SceneManager : ProjectBehaviour
 			{
 				// Waits until the network is stopped and no data update is pending, then returns
 				// to UPDATE or, if the scene has ended meanwhile, to FADE.
-				if(NetworkManager.Stat != NetworkManager.State.STOP)
+				if(NetworkManager.Stat != NETWORK_STATUS.NONE)
 				{
 					break;
 				}

@@ -228,7 +228,7 @@ public class SceneScenario: AbstractScene {
 
 				// Outside memories mode, loading waits until the network is idle, so the quest
 				// start response arrives before play.
-				if( !DataManager.GetCloseModeState().IsOpenMemories() && NetworkManager.Stat != NetworkManager.STATE.NONE ){
+				if( !DataManager.GetCloseModeState().IsOpenMemories() && NetworkManager.Stat != NETWORK_STATUS.NONE ){
 					break;
 				}
 

@@ -1047,7 +1047,7 @@ public class SceneTitle : AbstractScene
 
 		if(DataManager.GetCloseModeState().IsOpenMemories() == false)
 		{
-			if (NetworkManager.Stat != NetworkManager.ERROR.NONE)
+			if (NetworkManager.Stat != NETWORK_STATUS.NONE)
 			{
 				load = true;
 			}
