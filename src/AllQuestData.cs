@@ -244,7 +244,7 @@ public partial class AllQuestData : BaseData
 
 		// オフライン状態の場合はクエストデータを全部表示したい
 		// チュートリアル状態の場合は対象クエストのみ表示したい
-		if(DataManager.GetCloseModeState().GetState() == DataManager.CloseModeState.CLOSE_MODE.NONE) {
+		if(DataManager.GetCloseModeState().GetState() == DataManager.CloseModeState.STATE.IN_SERVICE) {
 			isTutorial = DataManager.IsNowTutorial();
 		}
 		

@@ -2530,13 +2530,13 @@ public class AssetManager : ProjectBehaviour {
 	}
 
 	/// <summary>
-	/// Data is applied within one frame at quality level 0 or when close mode is not Open.
+	/// Data is applied within one frame at quality level 0 or when the close-mode state is not IN_SERVICE.
 	/// </summary>
 	private bool UseCharBattleCoroutine() {
 		if(QualitySettings.GetQualityLevel() == 0) {
 			return false;
 		}
-		if(DataManager.GetCloseModeState().GetState() != DataManager.CloseModeState.StateType.Open) {
+		if(DataManager.GetCloseModeState().GetState() != DataManager.CloseModeState.STATE.IN_SERVICE) {
 			return false;
 		}
 		return true;

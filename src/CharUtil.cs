@@ -177,9 +177,9 @@ public class CharUtil
 					bData.partsData[i].hideFlags = HideFlags.HideInInspector;
 				}
 			}
-			// The promote data is filled only in the CLOSED state. In any other state promoteData
+			// The promote data is filled only in service (IN_SERVICE). In any other state promoteData
 			// is left as the copy has it.
-			if(Def.CLOSE_MODE_TYPE.CLOSED == DataManager.GetCloseModeState().GetState())
+			if(DataManager.CloseModeState.STATE.IN_SERVICE == DataManager.GetCloseModeState().GetState())
 			{
 				bData.promoteData
 					= new CharPromoteData(CloneMstManager.GetInstance().cloneMstData.mCharaPromoteEquipData.getList().FindAll(item => item.charaId == id));

@@ -357,7 +357,7 @@ public class SceneManager : ProjectBehaviour
 	private bool isResidentScene(Type scn)
 	{
 		//オフライン状態のときにはスルー
-		if(DataManager.GetCloseModeState().GetState() == (int)CloseModeState.STATE.OFF)
+		if(DataManager.GetCloseModeState().GetState() == DataManager.CloseModeState.STATE.IN_SERVICE)
 		{
 			// 本能チュートリアル終了前にキャラクター画面に飛ばされるのを防止
 			// 本能は街チュートリアル、ギルドチュートリアルが終了していれば開く
@@ -664,7 +664,7 @@ public class SceneManager : ProjectBehaviour
 					mTipsType = TIPS_TYPE.MAX;
 				}
 				// 本能10回順になるまでの間は1章のTipsを出す
-				else if (DataManager.GetCloseModeState().GetState() == (int)CloseModeState.STATE.OFF &&
+				else if (DataManager.GetCloseModeState().GetState() == DataManager.CloseModeState.STATE.IN_SERVICE &&
 					(int)DataManager.GetUserData().TutorialNo <= 14)
 				{
 					var _tips = new List<CmnWindowTipsData.TipsText>();
@@ -1483,7 +1483,7 @@ public class SceneManager : ProjectBehaviour
 
 		// When a non-individual scene has just become live, the resident scenes are preloaded
 		// hidden. AddScene ignores types already loaded, so repeat calls are harmless.
-		if(DataManager.GetCloseModeState().GetState() == (int)CloseModeState.STATE.OFF && !scn_live)
+		if(DataManager.GetCloseModeState().GetState() == DataManager.CloseModeState.STATE.IN_SERVICE && !scn_live)
 		{
 			if(mScene.IsLive() && !isIndividualScene(scn_key))
 			{

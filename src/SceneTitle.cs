@@ -326,7 +326,7 @@ public class SceneTitle : AbstractScene
 
 						int	flag = PlayerPrefs.GetInt(PREFS_POLICY, 0);
 						mBtnFirst.gameObject.SetActive((DataManager.IsStateOffLine() == false && flag == 0));
-						mBtnStart.gameObject.SetActive((DataManager.GetCloseModeState().GetState() == DataManager.CloseModeState.STATE.REPAY || (DataManager.IsStateOffLine() == true && DataManager.GetCloseModeState().IsOpenMemories() == true) || (DataManager.GetCloseModeState().GetState() == DataManager.CloseModeState.STATE.NONE && flag != 0)));
+						mBtnStart.gameObject.SetActive((DataManager.GetCloseModeState().GetState() == DataManager.CloseModeState.STATE.REPAY || (DataManager.IsStateOffLine() == true && DataManager.GetCloseModeState().IsOpenMemories() == true) || (DataManager.GetCloseModeState().GetState() == DataManager.CloseModeState.STATE.IN_SERVICE && flag != 0)));
 						mBtnDorbetorID.gameObject.SetActive((DataManager.IsStateOffLine() == false && flag != 0 && DataManager.IsRegistDorbetorId() == false));
 						mBtnRecovery.gameObject.SetActive(DataManager.IsStateOffLine() == false);
 						mBtnRule.gameObject.SetActive(DataManager.IsStateOffLine() == false);
@@ -497,7 +497,7 @@ public class SceneTitle : AbstractScene
 							mDorbetorID = 0;
 							mDorbetorID2 = 0;
 
-							if(DataManager.GetCloseModeState().GetState() == DataManager.CloseModeState.STATE.NONE)
+							if(DataManager.GetCloseModeState().GetState() == DataManager.CloseModeState.STATE.IN_SERVICE)
 							{
 								mStart = true;
 							}
@@ -624,7 +624,7 @@ public class SceneTitle : AbstractScene
 			case STEP.UPDATE:
 				// Only the normal state signs in and loads full data. Other close modes load just
 				// the tables the memories or repayment paths need, using non-tutorial battle data.
-				if(DataManager.GetCloseModeState().GetState() == DataManager.CloseModeState.STATE.NONE)
+				if(DataManager.GetCloseModeState().GetState() == DataManager.CloseModeState.STATE.IN_SERVICE)
 				{
 
 					// The step is polled each frame until user data exists and any reload has
@@ -1287,7 +1287,7 @@ public class SceneTitle : AbstractScene
 		{
 			mDorbetorID = 0;
 			mDorbetorID2 = 0;
-			if(DataManager.GetCloseModeState().GetState() == DataManager.CloseModeState.STATE.NONE)
+			if(DataManager.GetCloseModeState().GetState() == DataManager.CloseModeState.STATE.IN_SERVICE)
 			{
 				mStart = true;
 			}
@@ -1379,7 +1379,7 @@ public class SceneTitle : AbstractScene
 			type = typeof(SceneRecollect);
 			return type;
 		}
-		else if(DataManager.GetCloseModeState().GetState() != DataManager.CloseModeState.STATE.NONE)
+		else if(DataManager.GetCloseModeState().GetState() != DataManager.CloseModeState.STATE.IN_SERVICE)
 		{
 			type = typeof(SceneTitle);
 			return type;
