@@ -54,7 +54,7 @@ public class ActionCodeAttack : ActionParamBase {
     public override string GetSkillTypeName() {
         // アクションスキルは攻撃倍率か追加ダメージが設定されていれば攻撃スキル扱い
         if((this.damageRate > 0f) || (this.addDamage > 0)) {
-            return ((this.damageType == DAM_TYPE.ATTACK)? "skilltype_atack" : "skilltype_magic");
+            return ((this.damageType == UnitBase.DAMAGE_TYPE.PHYSICS)? "skilltype_atack" : "skilltype_magic");
         } else {
             return (base.GetSkillTypeName());
         }

@@ -36,7 +36,7 @@ public class ActionCodeRush : ActionParamBase
 	{
 		// An action with no damage rate and no added damage falls back to the base type name.
 		if( this.damageRate > 0.0f || this.addDamage > 0 ) {
-			return ( this.damageType == UnitBase.DAMAGE_TYPE.PHYSIC ) ? "skilltype_atack" : "skilltype_magic";
+			return ( this.damageType == UnitBase.DAMAGE_TYPE.PHYSICS ) ? "skilltype_atack" : "skilltype_magic";
 		} else {
 			return base.GetSkillTypeName();
 		}
