@@ -669,7 +669,7 @@ public abstract class ActionBase
 			if( gameType == GameManager.GAME_TYPE.PVP ) { return false; }		// PvP ではスキル発動中も無敵になれない
 			if( myChar != null )
 			{
-				if( myChar.BelongTeam.TeamType == TeamController.TEAM_TYPE.ALLY )
+				if( myChar.BelongTeam.TeamType == TeamController.TEAM_TYPE.FRIEND )
 				{
 					return ( IsActionSkill && IsActionNow && !IsChargeNow() );
 				}
@@ -1581,7 +1581,7 @@ public abstract class ActionBase
 				{
 					// Combo and chain bonuses apply to allies, or to both sides in PvP. An enemy
 					// outside PvP keeps a chain of 0.
-					if( ( myChar.BelongTeam.TeamType == TeamController.TEAM_TYPE.ALLY ) ||
+					if( ( myChar.BelongTeam.TeamType == TeamController.TEAM_TYPE.FRIEND ) ||
 						( gameType == GameManager.GAME_TYPE.PVP ) )
 					{
 						myChar.BelongTeam.ComboCntroller.IncrementCombo( myChar );	// コンボ数加算

@@ -794,7 +794,7 @@ public class CharBattleHUD : ProjectBehaviour {
 		bossActionGauge				= null;
 		bossActionGaugeBaseScale	= Vector3.one;
 		
-		if( teamType == TeamController.TEAM_TYPE.PLAYER ) {
+		if( teamType == TeamController.TEAM_TYPE.FRIEND ) {
 			gauge.spriteName = "player_hp_meter";
 			// 味方のダメージ表示
 			GameObject numObj = AssetUtil.InstantiateEmptyGameObject();
@@ -925,7 +925,7 @@ public class CharBattleHUD : ProjectBehaviour {
 		
 		// 敵味方でターゲットのマーカーの参照作成
 		GameObject targetObj;
-		if( Unit.BelongTeam.TeamType == TeamController.TEAM_TYPE.PLAYER ) {
+		if( Unit.BelongTeam.TeamType == TeamController.TEAM_TYPE.FRIEND ) {
 			targetObj = myTransform.Find( "Player_target" ).gameObject;
 		} else {
 			targetObj = myTransform.Find( "Enemy_target_attack" ).gameObject;

@@ -261,7 +261,7 @@ public class CharController : UnitBase
 	{
 		get {
 			// On the player's team, a manual target takes priority unless the fighter is charmed.
-			if(belongTeam.TeamType == TeamController.TEAM_TYPE.MYTEAM && !IsCharmed && charManager.TargetUnit != null) {
+			if(belongTeam.TeamType == TeamController.TEAM_TYPE.FRIEND && !IsCharmed && charManager.TargetUnit != null) {
 				return charManager.TargetUnit;
 			}
 			return BattleTarget;
@@ -2853,7 +2853,7 @@ public class CharController : UnitBase
 		}
 		// Enemy passives use the WAVE category. It is exempt from timed expiry, the same as
 		// ABILITY.
-		var addBuffCategory = belongTeam.TeamType == TeamController.TEAM_TYPE.MYTEAM ? BuffParameter.BUFF_CATEGORY.ABILITY : BuffParameter.BUFF_CATEGORY.ABILITY_WAVE;
+		var addBuffCategory = belongTeam.TeamType == TeamController.TEAM_TYPE.FRIEND ? BuffParameter.BUFF_CATEGORY.ABILITY : BuffParameter.BUFF_CATEGORY.ABILITY_WAVE;
 		foreach(AbilitySkill ability in abilityList) {
 			switch(ability.type) {
 			case AbilityParameter.TYPE.BUFF:
@@ -3015,7 +3015,7 @@ public class CharController : UnitBase
 			case AbilityParameter.TYPE.BUFF_PERWAVE:
 				// WAVE数条件を満たした場合に発動
 				if(ability.time >= gameManager.NowWave) {
-					var cate = belongTeam.TeamType == TeamController.TEAM_TYPE.MYTEAM ? BuffParameter.BUFF_CATEGORY.ABILITY : BuffParameter.BUFF_CATEGORY.ABILITY_WAVE;
+					var cate = belongTeam.TeamType == TeamController.TEAM_TYPE.FRIEND ? BuffParameter.BUFF_CATEGORY.ABILITY : BuffParameter.BUFF_CATEGORY.ABILITY_WAVE;
 					SetAbilityBuff(ability, cate);
 				}
 				break;
@@ -3172,7 +3172,7 @@ public class CharController : UnitBase
 		belongFormation.KillEnemyCount++;
 		List<AbilitySkill> killAbilityList = abilityList.FindAll(item => item.type == AbilityParameter.TYPE.BUFF_AT_KILL || item.type == AbilityParameter.TYPE.BARRIER_AT_KILL);
 		if(killAbilityList.Count > 0) {
-			var addBuffCategory = belongTeam.TeamType == TeamController.TEAM_TYPE.MYTEAM ? BuffParameter.BUFF_CATEGORY.ABILITY : BuffParameter.BUFF_CATEGORY.ABILITY_WAVE;
+			var addBuffCategory = belongTeam.TeamType == TeamController.TEAM_TYPE.FRIEND ? BuffParameter.BUFF_CATEGORY.ABILITY : BuffParameter.BUFF_CATEGORY.ABILITY_WAVE;
 			foreach(AbilitySkill ability in killAbilityList) {
 				if(CheckAbilityOnUnitKill(ability)) {
 					SetAbilityBuff(ability, ability.type == AbilityParameter.TYPE.BARRIER_AT_KILL ? BuffParameter.BUFF_CATEGORY.SKILL : addBuffCategory);
@@ -3621,7 +3621,7 @@ public class CharController : UnitBase
 		}
 
 		// 味方キャラ（PVPは両陣営）には無敵を付与する
-		if(belongTeam.TeamType == TeamController.TEAM_TYPE.MYTEAM || gameManager.GameType == GameManager.GAME_TYPE.PVP) {
+		if(belongTeam.TeamType == TeamController.TEAM_TYPE.FRIEND || gameManager.GameType == GameManager.GAME_TYPE.PVP) {
 			// 戦闘中は一定時間無敵を付与
 			if(belongFormation.FormState == FormationController.FORMATION_STATE.BATTLE) {
 				BuffParameter param = new BuffParameter();

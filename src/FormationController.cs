@@ -291,7 +291,7 @@ public class FormationController : ProjectBehaviour
 					wkChar.HideAllEffects();
 					
 					// クールダウン軽減
-					if (this.TeamType == TeamController.TEAM_TYPE.PLAYER)
+					if (this.TeamType == TeamController.TEAM_TYPE.FRIEND)
 					{
 						wkChar.ActionSkill.ReduceCoolDown(wkChar.ActionSkill.IsActionNow ? 1.0f : SceneCharBattle.BattleParam.reduceCoolTimeByWave);
 					}
@@ -351,7 +351,7 @@ public class FormationController : ProjectBehaviour
 					target.CheckAbilityOnWaveStart(enemyFormationIsBoss);
 
 					// 戦闘開始時に登場するモーション
-					if (belongTeam.TeamType == TeamController.TEAM_TYPE.PLAYER || gameManager.GameType == GameManager.GAME_TYPE.PVP)
+					if (belongTeam.TeamType == TeamController.TEAM_TYPE.FRIEND || gameManager.GameType == GameManager.GAME_TYPE.PVP)
 					{
 						target.PlayEntryMotion = true;
 					}
@@ -363,7 +363,7 @@ public class FormationController : ProjectBehaviour
 				}
 				
 				// スキルのゲージ初期増加
-				if (belongTeam.TeamType == TeamController.TEAM_TYPE.PLAYER || gameManager.GameType == GameManager.GAME_TYPE.PVP)
+				if (belongTeam.TeamType == TeamController.TEAM_TYPE.FRIEND || gameManager.GameType == GameManager.GAME_TYPE.PVP)
 				{
 					// The gauge bonus for entering a battle is queued with no delay, so DoCount
 					// applies it.
@@ -400,7 +400,7 @@ public class FormationController : ProjectBehaviour
 		}
 		
 		if (formState == FORMATION_STATE.BATTLE &&
-			this.TeamType == TeamController.TEAM_TYPE.PLAYER)
+			this.TeamType == TeamController.TEAM_TYPE.FRIEND)
 		{
 			Vector3 goalPos = targetForm.transform.position;
 			
@@ -456,7 +456,7 @@ public class FormationController : ProjectBehaviour
 				return false;
 			}
 
-			if (this.TeamType == TeamController.TEAM_TYPE.PLAYER || gameManager.GameType == GameManager.GAME_TYPE.PVP)
+			if (this.TeamType == TeamController.TEAM_TYPE.FRIEND || gameManager.GameType == GameManager.GAME_TYPE.PVP)
 			{
 				// During the START or INTERVAL camera the group holds still, unless the stage is
 				// in show-only mode or the game is PvP.
@@ -530,7 +530,7 @@ public class FormationController : ProjectBehaviour
 		if (belongTeam != null)
 		{
 			belongTeam.AddFormation(this);
-			if (belongTeam.TeamType == TeamController.TEAM_TYPE.PLAYER || gameManager.GameType == GameManager.GAME_TYPE.PVP)
+			if (belongTeam.TeamType == TeamController.TEAM_TYPE.FRIEND || gameManager.GameType == GameManager.GAME_TYPE.PVP)
 			{
 				// The maximum is the base 5 plus the bonus, capped at 12. A bonus of 9 still gives
 				// 12.
@@ -750,7 +750,7 @@ public class FormationController : ProjectBehaviour
 				float wait = inAppearWait;
 				if (wait > 0)
 				{
-					if (this.BelongTeam.TeamType == TeamController.TEAM_TYPE.PLAYER || gameManager.GameType == GameManager.GAME_TYPE.PVP)
+					if (this.BelongTeam.TeamType == TeamController.TEAM_TYPE.FRIEND || gameManager.GameType == GameManager.GAME_TYPE.PVP)
 					{//通常プレイヤーキャラは詰め気味
 						// Appearances are staggered by slot. Player/PvP slot 3 waits an extra 0.9
 						// s. Other teams spread their entries over 2 s, so with 5 members slot 3
@@ -892,7 +892,7 @@ public class FormationController : ProjectBehaviour
 				{
 					// Non-PvP player characters get up to 2 s of random delay. Other characters
 					// act at once.
-					target.ActionSkill.AiWait = (this.TeamType == TeamController.TEAM_TYPE.PLAYER && gameManager.GameType != GameManager.GAME_TYPE.PVP) ? Random.Range(0.0f,2.0f) : 0.0f;
+					target.ActionSkill.AiWait = (this.TeamType == TeamController.TEAM_TYPE.FRIEND && gameManager.GameType != GameManager.GAME_TYPE.PVP) ? Random.Range(0.0f,2.0f) : 0.0f;
 					actionUserList.Add(target);
 					target.IsRegistAction = true;
 				}
@@ -909,7 +909,7 @@ public class FormationController : ProjectBehaviour
 			{
 				isNow = false;
 			}else
-			if (this.TeamType == TeamController.TEAM_TYPE.PLAYER ||  gameManager.GameType == GameManager.GAME_TYPE.PVP)
+			if (this.TeamType == TeamController.TEAM_TYPE.FRIEND ||  gameManager.GameType == GameManager.GAME_TYPE.PVP)
 			{
 				foreach(CharController charC in charList)
 				{
@@ -924,7 +924,7 @@ public class FormationController : ProjectBehaviour
 			if (isNow)
 			{
 				//ActionSkillの整理
-				if (this.TeamType == TeamController.TEAM_TYPE.PLAYER || gameManager.GameType == GameManager.GAME_TYPE.PVP)
+				if (this.TeamType == TeamController.TEAM_TYPE.FRIEND || gameManager.GameType == GameManager.GAME_TYPE.PVP)
 				{
 					// Player/PvP takes only the head of the queue. If the head cannot act, the
 					// whole queue is dropped and rebuilt on a later frame.
@@ -1095,7 +1095,7 @@ public class FormationController : ProjectBehaviour
 					CharController swapChar = compCharList[0];
 					if (SwapReserverInternal(swapChar))
 					{
-						if (this.TeamType == TeamController.TEAM_TYPE.PLAYER && gameManager.GameType != GameManager.GAME_TYPE.MULTI_COOP)
+						if (this.TeamType == TeamController.TEAM_TYPE.FRIEND && gameManager.GameType != GameManager.GAME_TYPE.MULTI_COOP)
 						{
 							this.guiManager.SetActiveReserverButton(false);
 						}
@@ -1126,7 +1126,7 @@ public class FormationController : ProjectBehaviour
 			newChar.GoalPos = newChar.BattleGoalPos = pos;
 			newChar.transform.position = pos;
 			
-			if(this.TeamType == TeamController.TEAM_TYPE.PLAYER && gameManager.GameType != GameManager.GAME_TYPE.MULTI_COOP)
+			if(this.TeamType == TeamController.TEAM_TYPE.FRIEND && gameManager.GameType != GameManager.GAME_TYPE.MULTI_COOP)
 			{
 				this.guiManager.ChangeCharButton(newChar, inSwapChar);
 			}
@@ -1622,7 +1622,7 @@ public class FormationController : ProjectBehaviour
 	//キャラの出現条件計算
 	private bool CheckAppearCondition(int inIndex)
 	{
-		if (this.TeamType == TeamController.TEAM_TYPE.PLAYER || gameManager.GameType == GameManager.GAME_TYPE.PVP)
+		if (this.TeamType == TeamController.TEAM_TYPE.FRIEND || gameManager.GameType == GameManager.GAME_TYPE.PVP)
 		{
 			// Player and PvP members appear unless they are held in reserve. The HP conditions
 			// below only apply to other teams.

@@ -39,11 +39,11 @@ public class FormationManager
 			var teamId = inDatas.formationDataList [i].teamId;
 			var team = inTeamManager.GetTeamById (teamId);
 			// Enemy formations face the opposite way along Z from player formations.
-			float scaleZ = (team.TeamType == TeamController.TEAM_TYPE.PLAYER) ? 1.0f : -1.0f;
+			float scaleZ = (team.TeamType == TeamController.TEAM_TYPE.FRIEND) ? 1.0f : -1.0f;
 
 			//teamIndexを振る
 			int teamIndex;
-			if (team.TeamType == TeamController.TEAM_TYPE.PLAYER) {
+			if (team.TeamType == TeamController.TEAM_TYPE.FRIEND) {
 				teamIndex = teamPlayerIndex;
 				teamPlayerIndex++;
 			} else {
@@ -63,7 +63,7 @@ public class FormationManager
 		// If no player formation exists, currentFormation stays null and ProjectUpdate would throw
 		// on its first line.
 		foreach (var form in formList) {
-			if (form.TeamType == TeamController.TEAM_TYPE.PLAYER) {
+			if (form.TeamType == TeamController.TEAM_TYPE.FRIEND) {
 				currentFormation = form;
 				break;
 			}
@@ -161,7 +161,7 @@ public class FormationManager
 			// removed.
 			if (afterState == FormationController.FORMATION_STATE.STOP) {
 				//プレイヤーチーム
-				if (currentFormation.BelongTeam.TeamType == TeamController.TEAM_TYPE.PLAYER) {
+				if (currentFormation.BelongTeam.TeamType == TeamController.TEAM_TYPE.FRIEND) {
 					guiManager.StartWipeOutCutin();
 				}
 

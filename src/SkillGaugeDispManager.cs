@@ -162,7 +162,7 @@ public class SkillGaugeDispManager : ProjectBehaviour
 		{
 			// In PVP the pop-up sits at x 354 for the ally side and x 32 for the other side; other
 			// game types keep the origin.
-			pos.x = inFormation.TeamType == TeamController.TEAM_TYPE.ALLY ? 354f : 32f;
+			pos.x = inFormation.TeamType == TeamController.TEAM_TYPE.FRIEND ? 354f : 32f;
 		}
 		disp.transform.localPosition = pos;
 		disp.transform.SetParent(transform, false);
