@@ -117,9 +117,9 @@ public class AbnormalStatus : ProjectBehaviour {
 	/// </summary>
 	public float			successRate = 1.0f;
 	public int				recoverMask;
-	public CharController.SEX	sexMask = CharController.SEX.SEX_MASK;
-	public CharController.ATTRIBUTE attrMask = CharController.ATTRIBUTE.ATTRIBUTE_MASK;
-	public CharController.POSITION positionMask = CharController.POSITION.POSITION_MASK;
+	public CharController.SEX	sexMask = CharController.SEX_MASKALL;
+	public CharController.ATTRIBUTE attrMask = CharController.ATTR_MASKALL;
+	public CharController.POSITION positionMask = CharController.POSITION_MASKALL;
 	public	ApplyRange multiApplyRange;
 
 	// ***********************************************

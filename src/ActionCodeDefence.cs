@@ -20,9 +20,9 @@ public class ActionCodeDefence : ActionParamBase
 	public float	bulletInterval;	// 弾間隔
 	public bool		dispObjOnce = true;	// エフェクトを1回だけ表示するフラグ
 	public bool		enableAllBuff;	// 弾ごとに必ずバフを乗せるフラグ
-	public CharController.SEX sexMask = CharController.SEX.SEX_AII;				// 対象とする性別のビットマスク
-	public CharController.ATTRIBUTE attrMask = CharController.ATTRIBUTE.ALL;	// 対象とする属性のビットマスク
-	public CharController.POSITION positionMask = CharController.POSITION.ALL;	// 対象とする戦闘位置のビットマスク
+	public CharController.SEX sexMask = CharController.SEX_MASKALL;				// 対象とする性別のビットマスク
+	public CharController.ATTRIBUTE attrMask = CharController.ATTR_MASKALL;	// 対象とする属性のビットマスク
+	public CharController.POSITION positionMask = CharController.POSITION_MASKALL;	// 対象とする戦闘位置のビットマスク
 	
 	// for counter bullet
 	[Header( "COUNTER" )]

@@ -36,9 +36,9 @@ public class ActionDefence : ActionBase
 		this.dispObjOnce		= inParam.dispObjOnce;
 		this.enableAllBuff		= inParam.enableAllBuff;
 		// Masks are cut down to the defined bits, so stray bits in data can never match a target.
-		this.sexMask			= inParam.sexMask & CharController.SEX.SEX_AII;
-		this.attrMask			= inParam.attrMask & CharController.ATTRIBUTE.ALL;
-		this.positionMask		= inParam.positionMask & CharController.POSITION.ALL;
+		this.sexMask			= inParam.sexMask & CharController.SEX_MASKALL;
+		this.attrMask			= inParam.attrMask & CharController.ATTR_MASKALL;
+		this.positionMask		= inParam.positionMask & CharController.POSITION_MASKALL;
 		this.speed				= inParam.speed;
 		this.startNodePos		= inParam.startNodePos;
 		this.startOffsetY		= inParam.startOffsetY;
@@ -142,9 +142,9 @@ public class ActionDefence : ActionBase
 			// 回復力算出
 			CharController targetChar = inTarget as CharController;
 			if( targetChar != null ) {
-				// A target with SEX_NONE passes; otherwise all of its bits must lie inside the
+				// A target with SEX.UNKNOWN passes; otherwise all of its bits must lie inside the
 				// mask. Attribute and position work the same way.
-				if( targetChar.Sex != CharController.SEX.SEX_NONE && ( this.sexMask & targetChar.Sex ) != targetChar.Sex ) {
+				if( targetChar.Sex != CharController.SEX.UNKNOWN && ( this.sexMask & targetChar.Sex ) != targetChar.Sex ) {
 					return res;
 				}
 				if( targetChar.Attribute != CharController.ATTRIBUTE.NONE && ( this.attrMask & targetChar.Attribute ) != targetChar.Attribute ) {

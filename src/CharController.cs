@@ -18,6 +18,7 @@ public class CharController : UnitBase
 
 	public enum POSITION
 	{
+		NONE = 0,
 		FRONT = 1 << 0,
 		MIDDLE = 1 << 1,
 		BACK = 1 << 2,

@@ -129,9 +129,9 @@ public class SoulArtsAction
 		effectDisp = inParam.effectDisp;
 		effectOffset = inParam.effectOffset;
 		// Bits outside each ALL mask are cleared, so CheckMask only compares known flags.
-		sexMask = inParam.sexMask & CharController.SEX.ALL;
-		attrMask = inParam.attrMask & CharController.ATTRIBUTE.ALL;
-		positionMask = inParam.positionMask & CharController.POSITION.ALL;
+		sexMask = inParam.sexMask & CharController.SEX_MASKALL;
+		attrMask = inParam.attrMask & CharController.ATTR_MASKALL;
+		positionMask = inParam.positionMask & CharController.POSITION_MASKALL;
 		growthRate = inParam.growthRate;
 		synergyType = inParam.synergyType;
 		damageType = inParam.damageType;
@@ -211,17 +211,17 @@ public class SoulArtsAction
 	/// <param name="inUnit">対象のユニット</param>
 	private bool CheckMask( UnitBase inUnit )
 	{
-		// Each flag must be fully inside the mask. A unit whose value is UNSET passes that check
+		// Each flag must be fully inside the mask. A unit whose value is UNKNOWN/NONE passes that check
 		// whatever the mask holds.
-		if (inUnit.Sex != CharController.SEX.UNSET	// Sexの設定がないユニットは属性の判定対象外
+		if (inUnit.Sex != CharController.SEX.UNKNOWN	// Sexの設定がないユニットは属性の判定対象外
 			&& (sexMask & inUnit.Sex) != inUnit.Sex) {
 			return false;
 		}
-		if (inUnit.Attribute != CharController.ATTRIBUTE.UNSET	// Attributeの設定がないユニットは属性の判定対象外
+		if (inUnit.Attribute != CharController.ATTRIBUTE.NONE	// Attributeの設定がないユニットは属性の判定対象外
 			&& (attrMask & inUnit.Attribute) != inUnit.Attribute) {
 			return false;
 		}
-		if (inUnit.Position != CharController.POSITION.UNSET	// Positionの設定がないユニットは属性の判定対象外
+		if (inUnit.Position != CharController.POSITION.NONE	// Positionの設定がないユニットは属性の判定対象外
 			&& (positionMask & inUnit.Position) != inUnit.Position) {
 			return false;
 		}

@@ -84,15 +84,15 @@ public class SoulArtsParameter : ProjectBehaviour
 	/// <summary>
 	/// 性別マスク
 	/// </summary>
-	public CharController.SEX sexMask = CharController.SEX.ALL;
+	public CharController.SEX sexMask = CharController.SEX_MASKALL;
 	/// <summary>
 	/// 属性マスク
 	/// </summary>
-	public CharController.ATTRIBUTE attrMask = CharController.ATTRIBUTE.ALL;
+	public CharController.ATTRIBUTE attrMask = CharController.ATTR_MASKALL;
 	/// <summary>
 	/// 配置マスク
 	/// </summary>
-	public CharController.POSITION positionMask = CharController.POSITION.ALL;
+	public CharController.POSITION positionMask = CharController.POSITION_MASKALL;
 	/// <summary>
 	/// 強化時成長率
 	/// </summary>
