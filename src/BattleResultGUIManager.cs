@@ -678,7 +678,7 @@ public class BattleResultGUIManager
           // ローカルのみリーダー
           ldr = null;
           foreach (CharController charController in formation.CharList) {
-            if ( ( charController.PlayerType == PLAYER_TYPE.LOCAL )
+            if ( ( charController.PlayerType == CharController.PLAYER_TYPE.PLAYER )
                 && ( charController.IsLeader ) ) {
               ldr = charController;
               break;
@@ -865,7 +865,7 @@ public class BattleResultGUIManager
 
                   // マルチは左右反転する為、インデックスで計算出来ない
                   if ( ( gameManager.GameType == GameManager.GAME_TYPE.MULTI_COOP )
-                        && ( formation.CharList[ i ].PlayerType != PLAYER_TYPE.LOCAL ) ) {
+                        && ( formation.CharList[ i ].PlayerType != CharController.PLAYER_TYPE.PLAYER ) ) {
 
                     // ローカル以外はデータがない為、デフォルト状態で使われる
                     isExp = false;
@@ -906,7 +906,7 @@ public class BattleResultGUIManager
                                                                   "result_multi_base" );
 
                     // プレイヤー
-                    if ( formation.CharList[ i ].PlayerType == PLAYER_TYPE.LOCAL ) { 
+                    if ( formation.CharList[ i ].PlayerType == CharController.PLAYER_TYPE.PLAYER ) { 
                       multiUndeveloped.transform.Find( "mark_you" ).gameObject.SetActive( true );    
                     }
 

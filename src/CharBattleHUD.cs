@@ -943,7 +943,7 @@ public class CharBattleHUD : ProjectBehaviour {
 		if( gameManager.GameType == GameManager.GAME_TYPE.MULTI_COOP ) {
 			CharController charCntr = unit as CharController;
 			if( charCntr != null ) {
-				if( charCntr.PlayerType == CharController.PLAYER_TYPE.SELF ) {
+				if( charCntr.PlayerType == CharController.PLAYER_TYPE.PLAYER ) {
 					myTransform.Find( "mark_you" ).gameObject.SetActive( true );
 				}
 			}

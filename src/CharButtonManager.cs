@@ -52,7 +52,7 @@ public class CharButtonManager : ProjectBehaviour
 			_charList = new List<CharController>();
 			foreach (CharController seekChar in inCurrentFormation.CharList){
 				//ローカル↓
-				if (seekChar.PlayerType == CharController.PLAYER_TYPE.LOCAL){
+				if (seekChar.PlayerType == CharController.PLAYER_TYPE.PLAYER){
 					_charList.Add (seekChar);
 				}
 			}

@@ -1488,7 +1488,7 @@ public class FormationController : ProjectBehaviour
 	{
 		foreach(CharController charC in charList)
 		{
-			if (charC.PlayerType == CharParam.PLAYER_TYPE.PLAYER)
+			if (charC.PlayerType == CharController.PLAYER_TYPE.PLAYER)
 			{
 				if (sw)
 				{

@@ -364,7 +364,7 @@ public class GameManager {
 				// Walks the friend team's list and skips IsFriend units, so only own-party heroes
 				// are reported. In co-op, other players' heroes are left out as well.
 				if(cc.IsFriend) continue;
-				if(gameType == GAME_TYPE.MULTI_COOP && cc.PlayerType != CharController.PLAYER_TYPE.MINE) continue;
+				if(gameType == GAME_TYPE.MULTI_COOP && cc.PlayerType != CharController.PLAYER_TYPE.PLAYER) continue;
 				counter.heroActionList.Add(new DataManager.QuestPlayCounter.HeroAction(
 					cc.Id,
 					cc.ActionSkill.UseCount,
@@ -400,14 +400,14 @@ public class GameManager {
 		if(gameType == GAME_TYPE.MULTI_COOP) {
 			int index =0;
 			foreach(CharController cc in inFormation.CharList) {
-				if(cc.PlayerType != CharController.PLAYER_TYPE.MINE) continue;
+				if(cc.PlayerType != CharController.PLAYER_TYPE.PLAYER) continue;
 				charaList[index] = new AuthCharaData(cc.MainModelName, index+1, "A");
 				charaList[index].SetCharaObj(cc.TransferCharModel());
 				index++;
 				lstVoiced.Add(cc);
 			}
 			foreach(CharController cc in inFormation.CharList) {
-				if(cc.PlayerType == CharController.PLAYER_TYPE.MINE) continue;
+				if(cc.PlayerType == CharController.PLAYER_TYPE.PLAYER) continue;
 				charaList[index] = new AuthCharaData(cc.MainModelName, index+1, "A");
 				charaList[index].SetCharaObj(cc.TransferCharModel());
 				index++;
