@@ -112,7 +112,7 @@ public class ActionAttack : ActionBase {
 		base.StartAction( inTargetUnit, inRandomSeed );
 
 		// アクションの種類を確認
-		if( this.targetType == TARGET.OP_DIRECTION ) {
+		if( this.targetType == ActionParamBase.TARGET.OP_DIRECTION ) {
 			// 向きを設定
 			SetDirection( shotDir );
 
@@ -120,8 +120,8 @@ public class ActionAttack : ActionBase {
 			if( this.dispMarker == null && this.dispMarkerObjectName != null ) {
 				// Straight shots get a rectangular marker sized to the full flight path; every
 				// other bullet type uses the base marker.
-				if(( this.bulletType == BULLET.STRAIGHT_BLOCK )
-				|| ( this.bulletType == BULLET.STRAIGHT_THROUGH )) {
+				if(( this.bulletType == ActionParamBase.BULLET.STRAIGHT_BLOCK )
+				|| ( this.bulletType == ActionParamBase.BULLET.STRAIGHT_THROUGH )) {
 					this.dispMarker = EffectManager.InstantiateEffect( this.dispMarkerObjectName, null );
 					if( this.dispMarker != null ) {
 						this.dispMarker.transform.position = myChar.transform.position;
@@ -169,7 +169,7 @@ public class ActionAttack : ActionBase {
 
 		// 種類で処理を分岐
 		switch( this.bulletType ) {
-		case BULLET.STRAIGHT_BLOCK:
+		case ActionParamBase.BULLET.STRAIGHT_BLOCK:
 			{
 				// GameObject作って(空だよ)...
 				GameObject obj = AssetUtil.InstantiateEmptyGameObject( null );
@@ -193,7 +193,7 @@ public class ActionAttack : ActionBase {
 				myBullet = comp;
 			}
 			break;
-		case BULLET.STRAIGHT_THROUGH:
+		case ActionParamBase.BULLET.STRAIGHT_THROUGH:
 			{
 				// GameObject作って(空だよ)...
 				GameObject obj = AssetUtil.InstantiateEmptyGameObject( null );
@@ -235,7 +235,7 @@ public class ActionAttack : ActionBase {
 
 		// 種類で処理を分岐
 		switch( this.bulletType ) {
-		case BULLET.AREA_CIRCLE:
+		case ActionParamBase.BULLET.AREA_CIRCLE:
 			{
 				// GameObject作って(空だよ)...
 				GameObject obj = AssetUtil.InstantiateEmptyGameObject( null );
@@ -260,7 +260,7 @@ public class ActionAttack : ActionBase {
 				myBullet = comp;
 			}
 			break;
-		case BULLET.AREA_SQUARE:
+		case ActionParamBase.BULLET.AREA_SQUARE:
 			{
 				// GameObject作って(空だよ)...
 				GameObject obj = AssetUtil.InstantiateEmptyGameObject( null );
@@ -303,7 +303,7 @@ public class ActionAttack : ActionBase {
 
 		// 種類で処理を分岐
 		switch( this.bulletType ) {
-		case BULLET.PROJECT:
+		case ActionParamBase.BULLET.PROJECT:
 			{
 				// GameObject作って(空だよ)...
 				GameObject obj = AssetUtil.InstantiateEmptyGameObject( null );
@@ -328,7 +328,7 @@ public class ActionAttack : ActionBase {
 				myBullet = comp;
 			}
 			break;
-		case BULLET.INSTANT_EACH:
+		case ActionParamBase.BULLET.INSTANT_EACH:
 			{
 				// GameObject作って(空だよ)...
 				GameObject obj = AssetUtil.InstantiateEmptyGameObject( null );
@@ -351,7 +351,7 @@ public class ActionAttack : ActionBase {
 				myBullet = comp;
 			}
 			break;
-		case BULLET.STRAIGHT_BLOCK:
+		case ActionParamBase.BULLET.STRAIGHT_BLOCK:
 			{
                 // 射線
                 Vector3 direction = ( inTarget.BasePosition - myChar.transform.position );
@@ -374,7 +374,7 @@ public class ActionAttack : ActionBase {
                 myBullet = LaunchBulletDirection( direction, inFirstBullet, inEnableBuff );
 			}
 			break;
-		case BULLET.STRAIGHT_THROUGH:
+		case ActionParamBase.BULLET.STRAIGHT_THROUGH:
 			{
                 // 射線
                 Vector3 direction = ( inTarget.BasePosition - myChar.transform.position );
@@ -382,8 +382,8 @@ public class ActionAttack : ActionBase {
                 myBullet = LaunchBulletDirection( direction, inFirstBullet, inEnableBuff );
 			}
 			break;
-		case BULLET.AREA_CIRCLE:
-		case BULLET.AREA_SQUARE:
+		case ActionParamBase.BULLET.AREA_CIRCLE:
+		case ActionParamBase.BULLET.AREA_SQUARE:
 			{
                 // 射線
                 Vector3 direction = ( inTarget.BasePosition - myChar.transform.position );
@@ -416,24 +416,24 @@ public class ActionAttack : ActionBase {
 		// アクションスキルかどうか
 		if( this.IsActionSkill ) {
 			// 攻撃対象ターゲットの種類を確認
-			if( this.targetType == TARGET.OP_DIRECTION ) {
+			if( this.targetType == ActionParamBase.TARGET.OP_DIRECTION ) {
 				// 方向指定の場合の弾の種類を確認
-				if( this.bulletType == BULLET.STRAIGHT_THROUGH ) {
+				if( this.bulletType == ActionParamBase.BULLET.STRAIGHT_THROUGH ) {
 					// 当たり判定チェック(直線貫通弾)
 					UpdateHitUnitDirection( myChar.BelongTeam.EnemyTeam.UnitList, (this.speed * bulletLifeTime), (this.collisionRadius * 2), 1f );
-				} else if( this.bulletType == BULLET.AREA_CIRCLE ) {
+				} else if( this.bulletType == ActionParamBase.BULLET.AREA_CIRCLE ) {
 					// 当たり判定チェック(範囲円)
 					UpdateHitUnitCircle( myChar.BelongTeam.EnemyTeam.UnitList, 1f );
-				} else if( this.bulletType == BULLET.AREA_SQUARE ) {
+				} else if( this.bulletType == ActionParamBase.BULLET.AREA_SQUARE ) {
 					// 当たり判定チェック(範囲四角)
 					UpdateHitUnitSquare( myChar.BelongTeam.EnemyTeam.UnitList, 1f, 1f );
 				}
-			} else if( this.targetType == TARGET.OP_POSITION ) {
+			} else if( this.targetType == ActionParamBase.TARGET.OP_POSITION ) {
 				// 座標指定の場合の弾の種類を確認
-				if( this.bulletType == BULLET.AREA_CIRCLE ) {
+				if( this.bulletType == ActionParamBase.BULLET.AREA_CIRCLE ) {
 					// 当たり判定チェック(範囲円)
 					UpdateHitUnitCircle( myChar.BelongTeam.EnemyTeam.UnitList, 1f );
-				} else if( this.bulletType == BULLET.AREA_SQUARE ) {
+				} else if( this.bulletType == ActionParamBase.BULLET.AREA_SQUARE ) {
 					// 当たり判定チェック(範囲四角)
 					UpdateHitUnitSquare( myChar.BelongTeam.EnemyTeam.UnitList, 1f, 1f );
 				}
@@ -453,24 +453,24 @@ public class ActionAttack : ActionBase {
 		// アクションスキルかどうか
 		if( this.IsActionSkill ) {
 			// 攻撃対象ターゲットの種類を確認
-			if( this.targetType == TARGET.OP_DIRECTION ) {
+			if( this.targetType == ActionParamBase.TARGET.OP_DIRECTION ) {
 				// 方向指定の場合の弾の種類を確認
-				if( this.bulletType == BULLET.STRAIGHT_THROUGH ) {
+				if( this.bulletType == ActionParamBase.BULLET.STRAIGHT_THROUGH ) {
 					// 当たり判定チェック(直線貫通弾)
 					UpdateHitUnitDirection( myChar.BelongTeam.EnemyTeam.UnitList, (this.speed * bulletLifeTime), (this.collisionRadius * 2), CollisionScale );
-				} else if( this.bulletType == BULLET.AREA_CIRCLE ) {
+				} else if( this.bulletType == ActionParamBase.BULLET.AREA_CIRCLE ) {
 					// 当たり判定チェック(範囲円)
 					UpdateHitUnitCircle( myChar.BelongTeam.EnemyTeam.UnitList, CollisionScale );
-				} else if( this.bulletType == BULLET.AREA_SQUARE ) {
+				} else if( this.bulletType == ActionParamBase.BULLET.AREA_SQUARE ) {
 					// 当たり判定チェック(範囲四角)
 					UpdateHitUnitSquare( myChar.BelongTeam.EnemyTeam.UnitList, CollisionScale, CollisionScale2 );
 				}
-			} else if( this.targetType == TARGET.OP_POSITION ) {
+			} else if( this.targetType == ActionParamBase.TARGET.OP_POSITION ) {
 				// 座標指定の場合の弾の種類を確認
-				if( this.bulletType == BULLET.AREA_CIRCLE ) {
+				if( this.bulletType == ActionParamBase.BULLET.AREA_CIRCLE ) {
 					// 当たり判定チェック(範囲円)
 					UpdateHitUnitCircle( myChar.BelongTeam.EnemyTeam.UnitList, CollisionScale );
-				} else if( this.bulletType == BULLET.AREA_SQUARE ) {
+				} else if( this.bulletType == ActionParamBase.BULLET.AREA_SQUARE ) {
 					// 当たり判定チェック(範囲四角)
 					UpdateHitUnitSquare( myChar.BelongTeam.EnemyTeam.UnitList, CollisionScale, CollisionScale2 );
 				}
@@ -493,10 +493,10 @@ public class ActionAttack : ActionBase {
 			bool IsEnableAllBuff = this.enableAllBuff || firstBullet;
 			// 攻撃対象ターゲットの種類を確認
 			switch( this.targetType ) {
-			case TARGET.OP_DIRECTION:
+			case ActionParamBase.TARGET.OP_DIRECTION:
 				{
 					// 弾を発射
-					if( ( this.bulletType == BULLET.AREA_CIRCLE ) || ( this.bulletType == BULLET.AREA_SQUARE ) ) {
+					if( ( this.bulletType == ActionParamBase.BULLET.AREA_CIRCLE ) || ( this.bulletType == ActionParamBase.BULLET.AREA_SQUARE ) ) {
 						// 弾発射(フリック操作範囲、エリア弾)
                         this.bulletManager.AddBullet( LaunchBulletPosition( this.collisionPos, this.collisionAngle, firstBullet, IsEnableAllBuff ) );
 					} else {
@@ -516,7 +516,7 @@ public class ActionAttack : ActionBase {
 					}
 				}
 				break;
-			case TARGET.OP_POSITION:
+			case ActionParamBase.TARGET.OP_POSITION:
 				{
 					// 弾発射(座標指定、エリア弾)
                     this.bulletManager.AddBullet( LaunchBulletPosition( this.collisionPos, this.collisionAngle, firstBullet, IsEnableAllBuff ) );
@@ -525,7 +525,7 @@ public class ActionAttack : ActionBase {
 			default:
 				{
 					// 弾発射種類確認
-					if( this.bulletType == BULLET.INSTANT_CENTER ) {
+					if( this.bulletType == ActionParamBase.BULLET.INSTANT_CENTER ) {
 						// 移し身番兵対応
                         GameObject obj = AssetUtil.InstantiateEmptyGameObject(null);
 						// One bullet covers the whole targetList instead of one bullet per target.
@@ -551,7 +551,7 @@ public class ActionAttack : ActionBase {
 						}
 					}
 					// RANDOM targets are picked again between volleys, but not after the last one.
-					if((this.targetType == TARGET.RANDOM) && (this.restBulletNum > 1)) {
+					if((this.targetType == ActionParamBase.TARGET.RANDOM) && (this.restBulletNum > 1)) {
 						// ターゲットを決め直す
 						DecideTarget( myChar.BelongTeam.EnemyTeam.UnitList );
 					}
@@ -589,10 +589,10 @@ public class ActionAttack : ActionBase {
     /// </summary>
     public override void ProjectUpdate() {
 		// 攻撃対象ターゲットの種類を確認
-		if( this.targetType == TARGET.OP_DIRECTION ) {
+		if( this.targetType == ActionParamBase.TARGET.OP_DIRECTION ) {
 			// 指定方向の計算実行
 			CalcDirection( myChar.BelongTeam.EnemyTeam.UnitList );
-		} else if( this.targetType == TARGET.OP_POSITION ) {
+		} else if( this.targetType == ActionParamBase.TARGET.OP_POSITION ) {
 			// 指定座標の計算実行
 			CalcCollisionPos();
 		}

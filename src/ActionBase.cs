@@ -200,9 +200,9 @@ public abstract class ActionBase
 		coolDownTime = new ScrFloat( inParam.coolDownTime );
 		coolDownInitialRate = inParam.coolDownInitialRate;
 		coolDownInitialRandom = inParam.coolDownInitialRandom;
-		// Only the five listed growth flags survive. Any other bit in the data is dropped, so
+		// Only the five growth flags survive. Any other bit in the data is dropped, so
 		// CheckGrowth never reports it.
-		growthMask = inParam.growthMask & ( ActionParamBase.GROWTH.CONSTANT | ActionParamBase.GROWTH.DAMAGE_RATE | ActionParamBase.GROWTH.MOTION_DELAY | ActionParamBase.GROWTH.INTERVAL | ActionParamBase.GROWTH.COOLDOWN_TIME );
+		growthMask = inParam.growthMask & ActionParamBase.GROWTH_MASKALL;
 		growthRate = inParam.growthRate;
 		damageType = inParam.damageType;
 		damageRate = inParam.damageRate;

@@ -22,10 +22,10 @@ public class ActionBossAttack : ActionAttack {
 
         // HIT_COUNT takes priority over DAMAGE when both mask bits are set; with neither, the raid
         // scaling does nothing.
-        if ((this.breakCondMask & BREAKCOND.HIT_COUNT) != 0) {
+        if ((this.breakCondMask & ActionParamBase.BREAKCOND.HIT_COUNT) != 0) {
             this.raidBreakCondLvMax = inParam.bossParam.raidBreakCondLvMax;
             this.raidBreakCondParamMax = inParam.bossParam.raidBreakCondHitCountMax;
-        } else if ((this.breakCondMask & BREAKCOND.DAMAGE) != 0) {
+        } else if ((this.breakCondMask & ActionParamBase.BREAKCOND.DAMAGE) != 0) {
             this.raidBreakCondLvMax = inParam.bossParam.raidBreakCondLvMax;
             this.raidBreakCondParamMax = inParam.bossParam.raidBreakCondDamageMax;
         } else {

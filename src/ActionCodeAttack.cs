@@ -40,7 +40,7 @@ public class ActionCodeAttack : ActionParamBase {
             return ("skillicon_atk_vertical");
         } else if(this.targetType == TARGET.SAME_POSITION) {
             return ("skillicon_atk_horizontal");
-        } else if(this.targetType == TARGET.NEAR_DEFAULT || this.targetType == TARGET.LOWER_HP || this.targetType == TARGET.FAR_DISTANCE) {
+        } else if(this.targetType == TARGET.DEFAULT || this.targetType == TARGET.LOWER_HP || this.targetType == TARGET.FAR_DISTANCE) {
             return ("skillicon_atk_one");
         } else {
             return (base.GetSkillIconName());

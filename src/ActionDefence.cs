@@ -163,14 +163,14 @@ public class ActionDefence : ActionBase
 			// エフェクトを1回だけ表示する設定なら、初回だけ表示フラグをONにしておく
 			bool enableFirstBulletDisp = ( ! this.dispObjOnce || inFirstBullet ) ? true : false;
 
-			if( this.dispObjectTargetMulti == TARGET.SAME_PLAYER )	// 同プレイヤーの
+			if( this.dispObjectTargetMulti == ActionParamBase.TARGET.SAME_PLAYER )	// 同プレイヤーの
 			{
 				// SAME_PLAYER and EXCEPT_PLAYER only hide the effect; the heal still lands.
 				if( this.myChar.MatchingIndexRaw != inTarget.MatchingIndexRaw ) {
 					enableFirstBulletDisp = false;
 				}
 
-			} else if( this.dispObjectTargetMulti == TARGET.EXCEPT_PLAYER )	// 別プレイヤーの
+			} else if( this.dispObjectTargetMulti == ActionParamBase.TARGET.EXCEPT_PLAYER )	// 別プレイヤーの
 			{
 				if( this.myChar.MatchingIndexRaw == inTarget.MatchingIndexRaw ) {
 					enableFirstBulletDisp = false;
@@ -202,7 +202,7 @@ public class ActionDefence : ActionBase
 		if( this.actionType == ActionCodeDefence.TYPE.COUNTER ) {
 			
 			// 攻撃力に向け、成長度係数を適用
-			float multipl = this.damageRate * this.CalcGrowthCoefficient( GROWTH.DAMAGE_RATE );
+			float multipl = this.damageRate * this.CalcGrowthCoefficient( ActionParamBase.GROWTH.DAMAGE_RATE );
 
 			switch( this.bulletType ) {
 				case ActionParamBase.BULLET.PROJECT:
@@ -410,7 +410,7 @@ public class ActionDefence : ActionBase
 	{
 		// Heal = target max HP × healRate + attack × damageRate × growth; e.g. 1000×0.1 +
 		// 200×0.5×1 = 200, then the multipliers below apply.
-		float ret = inTarget.Mhp * this.healRate + this.GetAttackPower() * this.damageRate * this.CalcGrowthCoefficient( GROWTH.DAMAGE_RATE );
+		float ret = inTarget.Mhp * this.healRate + this.GetAttackPower() * this.damageRate * this.CalcGrowthCoefficient( ActionParamBase.GROWTH.DAMAGE_RATE );
 
 		// 威力補正
 		ret *= this.AttackScale;
