@@ -6,6 +6,12 @@ using System;
 /// </summary>
 public class EventGuildRaidCmd : AbstractCmd 
 {
+    /// <summary>cmdType values; EVENT_n sends n (the manager reads reply 2 as the info fetch).</summary>
+    public enum CMD_TYPE
+    {
+        EVENT_2_GET_TOWER_INFO = 2,
+    }
+
     private EventGuildRaidCmd.Request request;
     private EventGuildRaidCmd.CbResult cbResult;
 

@@ -8,6 +8,13 @@ using LitJson;
 /// </summary>
 public class EventPreRaidCmd : AbstractCmd
 {
+	/// <summary>cmdType values, numbered from 1 as the other event commands.</summary>
+	public enum CMD_TYPE
+	{
+		RECOVERY_STAMINA = 1,
+		UPDATE_ENEMY,
+		FINISH_TUTORIAL,
+	}
 	 
 	private Request request;
 	private CbResult cbResult;

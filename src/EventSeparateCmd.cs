@@ -7,6 +7,13 @@ using LitJson;
 /// </summary>
 public class EventSeparateCmd : AbstractCmd
 {
+	/// <summary>cmdType values, as EventSeparateManager sends them.</summary>
+	public enum CMD_TYPE
+	{
+		GRACE = 1,
+		USE_DRINK = 2,
+		CHOICE_BELONG = 3,
+	}
 	
 	private Request request;
 	private CbResult cbResult;

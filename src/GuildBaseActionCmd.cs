@@ -8,6 +8,31 @@ using LitJson;
 /// </summary>
 public class GuildBaseActionCmd : AbstractCmd
 {
+	/// <summary>cmdType values; BASE_n sends n. REFERENCE and CHECK carry no number in their names.</summary>
+	public enum CMD_TYPE
+	{
+		REFERENCE = 0,
+		BASE_1_ESTABLISH_GUILD = 1,
+		BASE_2_REQUEST_JOIN = 2,
+		BASE_3_REQUEST_JOIN = 3,
+		BASE_4_ACCEPT_JOIN = 4,
+		BASE_5_ACCEPT_JOIN = 5,
+		BASE_6_LEAVE_GUILD = 6,
+		BASE_7_LEAVE_GUILD = 7,
+		BASE_8_DISMANTLE_GUILD = 8,
+		BASE_10_SETTING_GUILD_CONFIG = 10,
+		BASE_11_CHANGE_MEMBER_ROLE = 11,
+		BASE_12_CHANGE_MEMBER_ROLE = 12,
+		BASE_13_CHANGE_MEMBER_ROLE = 13,
+		BASE_14_CHANGE_MEMBER_ROLE = 14,
+		BASE_16_DELETE_REQUEST = 16,
+		BASE_17_DELETE_REQUEST = 17,
+		BASE_18_GROW_FACILITY = 18,
+		BASE_20_SETTING_GUILD_INFORMATION = 20,
+		BASE_21_REQUEST_JOIN_LIMITED = 21,
+		CHECK,
+	}
+
 	public delegate void CbResult(Response respons);
 	
 	private Request request;

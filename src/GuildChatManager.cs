@@ -180,7 +180,7 @@ public class GuildChatManager : ProjectBehaviour
   public void ReqSendChat (string inText, int inStampId)
   {
     Request(new ChatWriteCmd(
-      ChatWriteCmd.PostType.CHAT, inText, inStampId, 0));
+      (int)ChatWriteCmd.CHAT_WRITE_TYPE.CHAT, inText, inStampId, 0));
   }
 
   // チャット送信タイプ（複数クエスト）

@@ -8,6 +8,13 @@ using LitJson;
 /// </summary>
 public class GuildUserActionCmd : AbstractCmd
 {
+	/// <summary>cmdType values; USER_n sends n.</summary>
+	public enum CMD_TYPE
+	{
+		USER_1_ATTEND_GUILD = 1,
+		USER_2_UPDATE = 2,
+	}
+
 	public delegate void CbResult(Response respons);
 	
 	private Request request;

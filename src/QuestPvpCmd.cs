@@ -4,6 +4,16 @@ using System.Collections.Generic;
 public class QuestPvpCmd : AbstractCmd {
 	public delegate void CbResult(Response respons);
 
+	/// <summary>cmdType values; BASE and SIM_PVP are added together, and their sum is ALL.</summary>
+	public enum RequestType {
+		NONE = 0,
+		BASE = 1,
+		SIM_PVP = 2,
+		ALL = BASE + SIM_PVP,
+		ENEMY_INFO,
+		RECOVERY_STAMINA,
+	}
+
 	/// <summary>
 	/// cmdType selects the server operation and is echoed back in Response.cmdType, so one callback
 	/// can branch on it.

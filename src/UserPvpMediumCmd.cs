@@ -3,6 +3,17 @@ using LitJson;
 
 public class UserPvpMediumCmd : AbstractCmd
 {
+    /// <summary>cmdType values, numbered from 1.</summary>
+    public enum CmdType
+    {
+        SELL = 1,
+        LOCK,
+        UN_LOCK,
+        RAIN_FORCE_SOULARTS,
+        RAIN_FORCE_ABILITY,
+        MOVE_ABILITY,
+    }
+
     #region Request/Responseクラス定義
     public class Request : RequestData
     {

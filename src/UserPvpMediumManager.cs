@@ -57,7 +57,7 @@ public class UserPvpMediumManager
     {
         UserPvpMediumCmd.Request request = new UserPvpMediumCmd.Request
         {
-            cmdType = UserPvpMediumCmd.CmdType.SELL,
+            cmdType = (int)UserPvpMediumCmd.CmdType.SELL,
             targetPvpCardDataIdList = new List<long>(targetDbidList)
         };
         // Every request sends its reply to CallBackCmd, which applies the changed cards and items.
@@ -68,7 +68,7 @@ public class UserPvpMediumManager
     {
         UserPvpMediumCmd.Request request = new UserPvpMediumCmd.Request
         {
-            cmdType = UserPvpMediumCmd.CmdType.LOCK,
+            cmdType = (int)UserPvpMediumCmd.CmdType.LOCK,
             targetPvpCardDataIdList = new List<long>()
         };
         request.targetPvpCardDataIdList.Add(targetDbid);
@@ -79,7 +79,7 @@ public class UserPvpMediumManager
     {
         UserPvpMediumCmd.Request request = new UserPvpMediumCmd.Request
         {
-            cmdType = UserPvpMediumCmd.CmdType.UN_LOCK,
+            cmdType = (int)UserPvpMediumCmd.CmdType.UN_LOCK,
             targetPvpCardDataIdList = new List<long>()
         };
         request.targetPvpCardDataIdList.Add(targetDbid);
@@ -90,7 +90,7 @@ public class UserPvpMediumManager
     {
         UserPvpMediumCmd.Request request = new UserPvpMediumCmd.Request
         {
-            cmdType = UserPvpMediumCmd.CmdType.RAIN_FORCE_SOULARTS,
+            cmdType = (int)UserPvpMediumCmd.CmdType.RAIN_FORCE_SOULARTS,
             targetPvpCardDataIdList = new List<long>(feedDbidList)
         };
         // The base card must come first, with the feed cards after it. For example, base 10 and
@@ -103,7 +103,7 @@ public class UserPvpMediumManager
     {
         UserPvpMediumCmd.Request request = new UserPvpMediumCmd.Request
         {
-            cmdType = UserPvpMediumCmd.CmdType.RAIN_FORCE_ABILITY,
+            cmdType = (int)UserPvpMediumCmd.CmdType.RAIN_FORCE_ABILITY,
             targetPvpCardDataIdList = new List<long>(feedDbidList),
             targetAbIndexByBase = baseAbilityIndex
         };
@@ -117,7 +117,7 @@ public class UserPvpMediumManager
     {
         UserPvpMediumCmd.Request request = new UserPvpMediumCmd.Request
         {
-            cmdType = UserPvpMediumCmd.CmdType.MOVE_ABILITY,
+            cmdType = (int)UserPvpMediumCmd.CmdType.MOVE_ABILITY,
             targetPvpCardDataIdList = new List<long>(),
             targetAbIndexByBase = baseAbilityIndex,
             targetAbIndexByFeed = feedAbilityIndex
