@@ -158,7 +158,7 @@ public class BsGUIFriendList : ProjectBehaviour {
     public void ClickDetailButton(GameObject obj)
     {
         //チュートリアル中ならずに抜ける
-        if ((int)DataManager.GetUserData().TutorialNo < (int)UserData.TUTORIAL_NO.FIRST_QUEST_END)   //※クエストチュートリアルが終わったらリストの詳細確認が押せるようにする
+        if ((int)DataManager.GetUserData().TutorialNo <= (int)UserData.TutorialData.TD_3rdBattle)   //※クエストチュートリアルが終わったらリストの詳細確認が押せるようにする
         {
             return;
         }
@@ -326,7 +326,7 @@ public class BsGUIFriendList : ProjectBehaviour {
             startCurrentIndex = -1;
 
             //ゲスト救助チュートリアル＋ゲスト救助クエストならゲストチュートリアルウィンドウを開く
-            if (DataManager.GetUserData().TutorialNo >= UserData.TUTORIAL_NO.FIRST_QUEST_END &&
+            if (DataManager.GetUserData().TutorialNo > UserData.TutorialData.TD_3rdBattle &&
                 phaseManager.QuestList[phaseManager.SelectedQuestId].IsGuest() == true &&
                 DataManager.GetUserData().IsFinishSingleTutorial(UserData.SingleTutorial.ST_GuestQuest) == false)
             {
@@ -365,7 +365,7 @@ public class BsGUIFriendList : ProjectBehaviour {
             // Under NORMAL only friends are re-sorted; the guild list is used in its given order.
             friendDataList = new List<BsFriendData>(friendBaseDataList);
             // ソートチャレンジイベント↓
-            if (DataManager.GetUserData().TutorialNo >= UserData.TUTORIAL_NO.FIRST_QUEST_END && DataManager.GetEventData().eventType == EventData.Type.CHALLENGE)
+            if (DataManager.GetUserData().TutorialNo > UserData.TutorialData.TD_3rdBattle && DataManager.GetEventData().eventType == EventData.Type.CHALLENGE)
             {
                 // The challenge point bonus ordering applies only to the NONE, SUB and CHAR
                 // categories. Other categories fall back to follow state and reward.
@@ -518,7 +518,7 @@ public class BsGUIFriendList : ProjectBehaviour {
                     int bonusRatio = 0;
                     // Before the first quest tutorial ends, the ratio stays 0, so no bonus mark is
                     // shown.
-                    if(DataManager.GetUserData().TutorialNo < UserData.TUTORIAL_NO.FIRST_QUEST_END)//クエストチュートリアル終了前はエラーしないベースを表示
+                    if(DataManager.GetUserData().TutorialNo <= UserData.TutorialData.TD_3rdBattle)//クエストチュートリアル終了前はエラーしないベースを表示
                     {
 
                     }

@@ -1605,7 +1605,7 @@ public class DataManager : ProjectBehaviour
 		ItemTable d = GetInstance().mItemTable.GetData() as ItemTable;
 		return d == null ? null : d.itemGachaTicketTable;
 	}
-	public static Dictionary<int, ItemStamina> GetItemStamina(UserData.StaminaInfoType type = UserData.StaminaInfoType.BATTLE)
+	public static Dictionary<int, ItemStamina> GetItemStamina(UserData.StaminaInfoType type = UserData.StaminaInfoType.NORMAL)
 	{
 		ItemTable d = GetInstance().mItemTable.GetData() as ItemTable;
 		return d == null ? null : d.itemStaminaTable;

@@ -558,8 +558,8 @@ public class SceneHome : AbstractScene {
 			mNext = CmnMenu.MENU.NONE;
 			IsEnd(false);
 			mLogin = false;
-			// Login bonus and quest restart handling apply only after the rank-up tutorial.
-			if( DataManager.GetUserData().TutorialNo >= UserData.TutorialData.TD_RankUp_Complete )
+			// Login bonus and quest restart handling apply only once the tutorial is over (TD_1stChapter).
+			if( DataManager.GetUserData().TutorialNo >= UserData.TutorialData.TD_1stChapter )
 			{
 				mLogin = true;
 				// A null login bonus means data is still loading, so the LOGIN step is retried
@@ -1115,25 +1115,25 @@ public class SceneHome : AbstractScene {
 			update = DataManager.GetUserData().IsFinishSingleTutorial(UserData.SingleTutorial.ST_FirstGuildOpen);
 			// Each of these one-time notices opens only when no other window is up. Its tutorial
 			// flag is set at once, so it shows a single time.
-			if( DataManager.GetUserData().TutorialNo >= UserData.TutorialData.EVENT_2nd_Complete && !update && !isActiveWindow())
+			if( DataManager.GetUserData().TutorialNo >= UserData.TutorialData.TD_MultiQuestOpenEnd && !update && !isActiveWindow())
 			{
 				CmnWindow.GetInstance().SetCmnWindowModeOpen(true,CmnWindowModeOpen.TYPE.GUILD);
 				DataManager.GetUserData().EndSingleTutorial(UserData.SingleTutorial.ST_FirstGuildOpen);
 			}
 			update = DataManager.GetUserData().IsFinishSingleTutorial(UserData.SingleTutorial.ST_FirstMikoOpen);
-			if( DataManager.GetUserData().TutorialNo >= UserData.TutorialData.EVENT_2nd_Complete && !update && !isActiveWindow())
+			if( DataManager.GetUserData().TutorialNo >= UserData.TutorialData.TD_MultiQuestOpenEnd && !update && !isActiveWindow())
 			{
 				CmnWindow.GetInstance().SetCmnWindowModeOpen(true,CmnWindowModeOpen.TYPE.MIKO3);
 				DataManager.GetUserData().EndSingleTutorial(UserData.SingleTutorial.ST_FirstMikoOpen);
 			}
 			update = DataManager.GetUserData().IsFinishSingleTutorial(UserData.SingleTutorial.ST_FirstPvpOpen);
-			if( DataManager.GetUserData().TutorialNo >= UserData.TutorialData.CARD_3rd_Complete && !update && !isActiveWindow())
+			if( DataManager.GetUserData().TutorialNo >= UserData.TutorialData.TD_7thMikoOpen && !update && !isActiveWindow())
 			{
 				CmnWindow.GetInstance().SetCmnWindowModeOpen(true,CmnWindowModeOpen.TYPE.PVP);
 				DataManager.GetUserData().EndSingleTutorial(UserData.SingleTutorial.ST_FirstPvpOpen);
 			}
 			update = DataManager.GetUserData().IsFinishSingleTutorial2(UserData.SingleTutorial2.ST2_Volume02Open);
-			if( DataManager.GetUserData().TutorialNo >= UserData.TutorialData.CARD_3rd_Complete && !update && DataManager.GetAllQuestData().CheckCanPlayVolume(BsConstans.VOLUME_TYPE.SECOND) && !isActiveWindow())
+			if( DataManager.GetUserData().TutorialNo >= UserData.TutorialData.TD_7thMikoOpen && !update && DataManager.GetAllQuestData().CheckCanPlayVolume(BsConstans.VOLUME_TYPE.SECOND) && !isActiveWindow())
 			{
 				CmnWindow.GetInstance().SetCmnWindowModeOpen(true,CmnWindowModeOpen.TYPE.VOLUME2_START_TOP);
 				DataManager.GetUserData().EndSingleTutorial2(UserData.SingleTutorial2.ST2_Volume02Open);
@@ -1936,7 +1936,7 @@ public class SceneHome : AbstractScene {
 			if ( DataManager.GetUserData().TutorialNo < UserData.TutorialData.TD_3rdScenario ) {
 				ret = "scenario_001";
 			}
-			else if ( DataManager.GetUserData().TutorialNo < UserData.TutorialData.TD_HeroZoom ) {
+			else if ( DataManager.GetUserData().TutorialNo < UserData.TutorialData.TD_2ndBattle ) {
 				ret = "scenario_002";
 			}
 			else if ( DataManager.GetUserData().TutorialNo < UserData.TutorialData.TD_HeroEquip ) {
@@ -2802,9 +2802,9 @@ public class SceneHome : AbstractScene {
 		mTutorialBlack = null;
 		mTutorialTouch = null;
 		mTutorialArrow = null;
-		// The tutorial mask is built only before CARD_6th_Complete. setTutorial uses its child
+		// The tutorial mask is built only before TD_2ndChapter (past the city tutorial). setTutorial uses its child
 		// objects for tutorial stages.
-		if ( DataManager.GetUserData().TutorialNo < UserData.TutorialData.CARD_6th_Complete ) {	// 通常ここではも図っ点にならないが一応入れてある
+		if ( DataManager.GetUserData().TutorialNo < UserData.TutorialData.TD_2ndChapter ) {	// 通常ここではも図っ点にならないが一応入れてある
 			mTutorialMask = AssetUtil.InstantiateAssetBundle("GUI_Tutorial_City",mScene.transform);
 			ProjectUtil.destroyComponent<UIPlaySound>(mTutorialMask.transform);
 			ProjectUtil.destroyObj(mTutorialMask.transform,"tutorial_success");

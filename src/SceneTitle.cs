@@ -645,7 +645,7 @@ public class SceneTitle : AbstractScene
 					{
 						// Debug tutorial override; number 0 also resets both single-tutorial flags
 						// so the tutorial starts fresh.
-						if( titleDebug.tutorialNo < UserData.TutorialData.NO )
+						if( titleDebug.tutorialNo < UserData.TutorialData.Max )
 						{
 							DataManager.GetUserData().setNowTutNo((int)titleDebug.tutorialNo);
 							if((int)titleDebug.tutorialNo == 0)
@@ -1422,7 +1422,7 @@ public class SceneTitle : AbstractScene
 		}
 
 		//チュートリアルを終わらせている場合はログイン受付を行う
-		if ( type == typeof(SceneHome) && DataManager.GetUserData().TutorialNo >= UserData.TutorialData.TD_SingleDeckEquip )
+		if ( type == typeof(SceneHome) && DataManager.GetUserData().TutorialNo >= UserData.TutorialData.TD_1stChapter )
 		{
 			DataManager.GetLoginBonus();
 		}
