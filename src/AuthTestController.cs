@@ -168,26 +168,26 @@ public class AuthTestController : MonoBehaviour {
 	public void LoadSeq() {
 		SoundManager.LoadCueSheet( "se_cb" );
 		//カメラプレハブをロード
-		AssetUtil.LoadAssetBundle( "CharBattle/Auth/AuthCamera" , AssetManager.OWNER.CmnWindow );
+		AssetUtil.LoadAssetBundle( "CharBattle/Auth/AuthCamera" , AssetManager.OWNER.CmnWindow, 0 );
 		//シナリオデータプレハブをロード
-		AssetUtil.LoadAssetBundle( "CharBattle/Auth/DebugAuthData", AssetManager.OWNER.CmnWindow );
+		AssetUtil.LoadAssetBundle( "CharBattle/Auth/DebugAuthData", AssetManager.OWNER.CmnWindow, 0 );
 		//ステージカラー変更用NewLightをロード
-		AssetUtil.LoadAssetBundle( "CharBattle/Light/SA_Light_OT_0001_a", AssetManager.OWNER.CmnWindow );
-		AssetUtil.LoadAssetBundle( "CharBattle/Light/SA_Light_OT_0001_b", AssetManager.OWNER.CmnWindow );
+		AssetUtil.LoadAssetBundle( "CharBattle/Light/SA_Light_OT_0001_a", AssetManager.OWNER.CmnWindow, 0 );
+		AssetUtil.LoadAssetBundle( "CharBattle/Light/SA_Light_OT_0001_b", AssetManager.OWNER.CmnWindow, 0 );
 		//ステージをロード
 		if ( mStagePathList != null && mStagePathList.Count > 0 ) {
 			// Only the first stage and sky are loaded up front, because InitSeq instantiates
 			// mStageList[0] and mSkyList[0]. Other entries are loaded on demand when picked in the
 			// list.
-			AssetUtil.LoadAssetBundle( mStagePathList[ 0 ], AssetManager.OWNER.CmnWindow );
+			AssetUtil.LoadAssetBundle( mStagePathList[ 0 ], AssetManager.OWNER.CmnWindow, 0 );
 		}
 		if ( mSkyPathList != null && mSkyPathList.Count > 0 ) {
-			AssetUtil.LoadAssetBundle( mSkyPathList[ 0 ], AssetManager.OWNER.CmnWindow );
+			AssetUtil.LoadAssetBundle( mSkyPathList[ 0 ], AssetManager.OWNER.CmnWindow, 0 );
 		}
 		//シーンセッティングをロード
-		AssetUtil.LoadAssetBundleAll( "RenderSettingParameters", AssetManager.OWNER.CmnWindow );
+		AssetUtil.LoadAssetBundleAll( "RenderSettingParameters", AssetManager.OWNER.CmnWindow, 0 );
 		//カットインをロード
-		AssetUtil.LoadAssetBundle( "CharBattle/GUI/Auth_Cutin_SA_R", AssetManager.OWNER.CmnWindow );
+		AssetUtil.LoadAssetBundle( "CharBattle/GUI/Auth_Cutin_SA_R", AssetManager.OWNER.CmnWindow, 0 );
 
 		// Cached character data is cleared before the reload so the reload does not mix with stale
 		// entries.
@@ -426,7 +426,7 @@ public class AuthTestController : MonoBehaviour {
 		}
 		switch ( stageSeq ) {
 		case DBG_AUTH_SEQ.LOAD:
-			AssetUtil.LoadAssetBundle( mStagePathList[ stageIndex ], AssetManager.OWNER.CmnWindow, AssetUtil.DESTROY_CATE.STAGE );
+			AssetUtil.LoadAssetBundle( mStagePathList[ stageIndex ], AssetManager.OWNER.CmnWindow, 0 );
 			stageSeq = DBG_AUTH_SEQ.LOAD_WAIT;
 			break;
 		case DBG_AUTH_SEQ.LOAD_WAIT:
@@ -477,7 +477,7 @@ public class AuthTestController : MonoBehaviour {
 		switch ( skySeq ) {
 		case DBG_AUTH_SEQ.LOAD:
 			// The sky bundle is loaded by its short name, while the stage uses its path list.
-			AssetUtil.LoadAssetBundle( mSkyList[ skyIndex ], AssetManager.OWNER.CmnWindow, AssetUtil.DESTROY_CATE.STAGE );
+			AssetUtil.LoadAssetBundle( mSkyList[ skyIndex ], AssetManager.OWNER.CmnWindow, 0 );
 			skySeq = DBG_AUTH_SEQ.LOAD_WAIT;
 			break;
 		case DBG_AUTH_SEQ.LOAD_WAIT:
@@ -549,8 +549,8 @@ public class AuthTestController : MonoBehaviour {
 				mainData = dbgAuthData.DebugAuthMain[selIndex];
 				currentAuthName = mainData.AuthName;
 				
-				AssetUtil.LoadAssetBundle( "CharBattle/Auth/" + mainData.AuthName, AssetManager.OWNER.CmnWindow, AssetUtil.DESTROY_CATE.BATTLE);
-				AssetUtil.LoadAssetBundleAll( "CharBattle/Effect/auth/" + mainData.AuthName, AssetManager.OWNER.CmnWindow , AssetUtil.DESTROY_CATE.BATTLE);
+				AssetUtil.LoadAssetBundle( "CharBattle/Auth/" + mainData.AuthName, AssetManager.OWNER.CmnWindow, 0);
+				AssetUtil.LoadAssetBundleAll( "CharBattle/Effect/auth/" + mainData.AuthName, AssetManager.OWNER.CmnWindow , 0);
 
 				charaData = new AuthCharaData[mainData.DebugAuthCharaData.Length];
 				for (int i = 0; i < charaData.Length; i++) {
@@ -570,7 +570,7 @@ public class AuthTestController : MonoBehaviour {
 					int itemId = int.Parse(tmpName);
 					CharBaseData charBaseData = ItemUtil.GetItemModel(itemId) as CharBaseData;
 
-					AssetUtil.LoadAssetBundle( "CharBattle/Char/" + charName, AssetManager.OWNER.CmnWindow, AssetUtil.DESTROY_CATE.BATTLE);
+					AssetUtil.LoadAssetBundle( "CharBattle/Char/" + charName, AssetManager.OWNER.CmnWindow, 0);
 
 					// mOptionName is recreated for each character, so only the last character's
 					// option names carry over to MAKE_OPT. Slots 0 and 1 are never filled.
@@ -581,7 +581,7 @@ public class AuthTestController : MonoBehaviour {
 							if ( string.IsNullOrEmpty( mOptionName[j] ) ) {
 								continue;
 							}
-							AssetUtil.LoadAssetBundle("CharBattle/Effect/option/" + mOptionName[j], AssetManager.OWNER.CmnWindow, AssetUtil.DESTROY_CATE.BATTLE);
+							AssetUtil.LoadAssetBundle("CharBattle/Effect/option/" + mOptionName[j], AssetManager.OWNER.CmnWindow, 0);
 						}
 					}
 					charaData[i] = new AuthCharaData( charName , charaObj.index, charaObj.CharaKind );
@@ -617,7 +617,7 @@ public class AuthTestController : MonoBehaviour {
 						if ( AssetUtil.IsLoadingAssetBundle( "CharBattle/Light/" + s ) || AssetUtil.CheckAssetBundleLoaded( "CharBattle/Light/" + s ) ) {
 							continue;
 						}
-						AssetUtil.LoadAssetBundle("CharBattle/Light/" + s, AssetManager.OWNER.CmnWindow);
+						AssetUtil.LoadAssetBundle("CharBattle/Light/" + s, AssetManager.OWNER.CmnWindow, 0 );
 					}
 					GameObject.Destroy(oldAuthObj);
 					++mLoadCharaPhase;

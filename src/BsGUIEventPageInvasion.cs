@@ -57,7 +57,7 @@ public class BsGUIEventPageInvasion : BsGUIEventPage
 		// second load is never queued for the same path.
 		if( AssetUtil.CheckAssetBundleLoaded( bossTexPath ) == false && AssetUtil.IsLoadingAssetBundle( bossTexPath ) == false )
 		{
-			AssetUtil.LoadAssetBundle( bossTexPath, AssetManager.OWNER.SceneBattleSelector, AssetUtil.ASSET_TYPE.TEXTURE );
+			AssetUtil.LoadAssetBundle( bossTexPath, AssetManager.OWNER.SceneBattleSelector, 3 );
 		}
 		// From here ProjectUpdate polls for the bundle and assigns the texture when it arrives.
 		// While the step is TEX_LOADING the boss entry animation is held back.

@@ -139,7 +139,7 @@ public class CmnWindowModeOpen : ProjectBehaviour
 				ProjectUtil.GetComponentFromObj<UILabel>(transform, "txt_info").text = mData.message;
 				ProjectUtil.GetComponentFromObj<UILabel>(transform, "txt_serif").text = mData.serif;
 				ProjectUtil.GetComponentFromObj<UILabel>(transform, "txt_go").text = mData.jump;
-				AssetUtil.LoadAssetBundle("Textures/ModeOpen/" + mData.info, AssetManager.OWNER.CmnInfo, MasterData.RESOURCE_VERSION.NONE);
+				AssetUtil.LoadAssetBundle("Textures/ModeOpen/" + mData.info, AssetManager.OWNER.CmnInfo, 0);
 				// The texture is cleared until the asset bundle finishes loading in WAIT.
 				ProjectUtil.GetComponentFromObj<UITexture>(transform, "Texture").mainTexture = null;
 

@@ -87,7 +87,7 @@ public class ReGUIBgAnime : ProjectBehaviour
                 // loading.
                 if (!AssetUtil.CheckAssetBundleLoaded(lastTexPath) && !AssetUtil.IsLoadingAssetBundle(lastTexPath))
                 {
-                    AssetUtil.LoadAssetBundle(lastTexPath, AssetManager.OWNER.SceneBattleSelector, AssetManager.RESOURCES_TYPE.TEXTURE);
+                    AssetUtil.LoadAssetBundle(lastTexPath, AssetManager.OWNER.SceneBattleSelector, 3);
                 }
                 // The step moves on even when no load was started, because the TEX_LOADING step
                 // just waits until the bundle counts as loaded.

@@ -164,7 +164,7 @@ public class SceneTitle : AbstractScene
 				{
 					if (AssetUtil.IsLoadingAssetBundle(this.GetType()))
 					{
-						AssetUtil.ChangeLoadAssetBundlePriority(this.GetType(), AssetManager.PRIORITY.Seq);
+						AssetUtil.ChangeLoadAssetBundlePriority(this.GetType(), 0);
 					}
 					else
 					{

@@ -145,7 +145,7 @@ public class SuGuiWindowCard : ProjectBehaviour
 		// marked for unloading.
 		if(!AssetUtil.CheckAssetBundleLoaded(_TexPathInfo.texPath) && !AssetUtil.IsLoadingAssetBundle(_TexPathInfo.texPath))
 		{
-			AssetUtil.LoadAssetBundle(_TexPathInfo.texPath, AssetManager.OWNER.SceneBattleSelector, PRIORITY.L3);
+			AssetUtil.LoadAssetBundle(_TexPathInfo.texPath, AssetManager.OWNER.SceneBattleSelector, 3);
 			_TexPathInfo.isLoad = true;
 		}
 	}

@@ -204,7 +204,7 @@ public class SuGuiWindowModeOpen : ProjectBehaviour
 		// leaves isLoad false and will not be unloaded by this window.
 		if(!AssetUtil.CheckAssetBundleLoaded(_TexPathInfo.texPath) && !AssetUtil.IsLoadingAssetBundle(_TexPathInfo.texPath))
 		{
-			AssetUtil.LoadAssetBundle(_TexPathInfo.texPath, AssetManager.OWNER.SceneBattleSelector, PRIORITY.L3);
+			AssetUtil.LoadAssetBundle(_TexPathInfo.texPath, AssetManager.OWNER.SceneBattleSelector, 3);
 			_TexPathInfo.isLoad = true;
 		}
 	}
