@@ -266,7 +266,7 @@ public abstract class ActionBase
 		}
 		// At most one synergy entry comes from data. A NONE type leaves the list empty, and
 		// CalcSynergyCoefficient then returns 1.
-		if( inParam.synergyType != SynergyParameter.SYNERGY_TYPE.NONE )
+		if( inParam.synergyType != SynergyParameter.TYPE.NONE )
 		{
 			synergyParams.Add( new SynergyParameter( inParam.synergyType, inParam.synergyMask, inParam.synergyCoefficient ) );
 		}

@@ -939,7 +939,7 @@ public class QuestStartData
 		get{return this.questData.multiClassLeaderIndex;}
 	}
 	public int multiClassMineIndex = 0;
-	public EventData.Type eventType = EventData.Type.NONE;
+	public EventData.Type eventType = EventData.Type.INVALID;
 	public int totalEventBonusRatio = 0;
 	public string waveObjName;	// バトル背景のプレハブの名前
 	public bool isRestartBattle = false;

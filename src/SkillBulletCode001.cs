@@ -16,7 +16,7 @@ public class SkillBulletCode001 : BulletBase {
 	                        string                      inDispObjName, ActionBase.DispObjParam inDispObjParam,
 	                        string                      inBurstEffectName,
 	                        float                       inPower, UnitBase inUser, UnitBase inTarget, bool inEnableBuff,
-	                        CharController.BONE_KIND    inStartNode = CharController.BONE_KIND.ROOT, float inStartOffsetY = 0.0f, float inGoalOffsetY = 0.0f) {
+	                        BONE_KIND    inStartNode = BONE_KIND.ROOT, float inStartOffsetY = 0.0f, float inGoalOffsetY = 0.0f) {
         Initialize(inActionBase, inPreparation, inUser, inTarget, inPower, inEnableBuff);
 
 		speed = inSpeed;
@@ -32,7 +32,7 @@ public class SkillBulletCode001 : BulletBase {
 
 		startTrans = null;
 		// When a bone is given, the projectile starts there with the offset added instead.
-		if (user is CharController && inStartNode != CharController.BONE_KIND.ROOT) {
+		if (user is CharController && inStartNode != BONE_KIND.ROOT) {
 			CharController caster = (CharController)user;
 			startTrans = caster.GetBoneTransform (inStartNode);
 			if (startTrans != null) {
