@@ -139,9 +139,9 @@ public partial class AllQuestData : BaseData
 			}
 		}
 
-		if(this.allQuestList[(int)BsConstans.QUEST_CATEGORY.SINGLE] != null && this.allQuestList[(int)BsConstans.QUEST_CATEGORY.SINGLE].Count > 0){
-			for (int j = 0; j < this.allQuestList[(int)BsConstans.QUEST_CATEGORY.SINGLE].Count; j++){
-				int charId = this.allQuestList[(int)BsConstans.QUEST_CATEGORY.SINGLE][j].charId;
+		if(this.allQuestList[(int)BsConstans.QUEST_CATEGORY.CHAR] != null && this.allQuestList[(int)BsConstans.QUEST_CATEGORY.CHAR].Count > 0){
+			for (int j = 0; j < this.allQuestList[(int)BsConstans.QUEST_CATEGORY.CHAR].Count; j++){
+				int charId = this.allQuestList[(int)BsConstans.QUEST_CATEGORY.CHAR][j].charId;
 				// Chapters without a character are left out of the per-character view but stay in
 				// allQuestList.
 				if(charId == CharBaseData.CHAR_ID_INVALID){
@@ -158,7 +158,7 @@ public partial class AllQuestData : BaseData
 				if (questItem.chapterList == null){
 					questItem.chapterList = new List<ChapterData>();
 				}
-				questItem.chapterList.Add(this.allQuestList[(int)BsConstans.QUEST_CATEGORY.SINGLE][j]);
+				questItem.chapterList.Add(this.allQuestList[(int)BsConstans.QUEST_CATEGORY.CHAR][j]);
 			}
 		}
 
@@ -206,7 +206,7 @@ public partial class AllQuestData : BaseData
 				// Add throws on a duplicate chapter id across categories, the same rule as the
 				// main chapter map.
 				this.scenarioChapterList.Add (this.allRecollectionScenarioList[i][count].chapterId, this.allRecollectionScenarioList[i][count]);
-				if (i == (int)BsConstans.QUEST_CATEGORY.SINGLE) {
+				if (i == (int)BsConstans.QUEST_CATEGORY.CHAR) {
 					int charId = this.allRecollectionScenarioList[i][count].charId;
 					if (this.senarioQuestCharList.ContainsKey (charId) == true) {
 						this.senarioQuestCharList[charId].chapterList.Add (this.allRecollectionScenarioList[i][count]);

@@ -146,7 +146,7 @@ public class BsGUIEventPageChallenge : BsGUIEventPage
     this.bossTex = ProjectUtil.findObj(this.rightTrf, "img_enemy").GetComponent<UITexture>();
 
     //twitterEnableType : 0が無効・1が本番
-    if (GlobalDefine.TwitterEnableType.INVALID == DataManager.GetAppConfig().twitterEnableType ||
+    if (AppConfig.TwitterEnableType.DISABLE == DataManager.GetAppConfig().twitterEnableType ||
        0 >= DataManager.GetEventData().twitterEnable)
     {
       ProjectUtil.findObj(this.transform, "Btn_sns").gameObject.SetActive(false);
@@ -625,7 +625,7 @@ public class BsGUIEventPageChallenge : BsGUIEventPage
     for (int i = 0; i < questBtllDetailList.Count; i++)
     {
       int kind = DataManager.GetAllEventData().GetEventChallengeManager().getMasterData().getQuestKind(questBtllDetailList[i].questId);
-      // The NEW badge is shown only when an open quest of kind 1 or 2 is still in the OPEN state.
+      // The NEW badge is shown only when an open quest of kind 1 or 2 is still in the NEW state.
       // The event quest button is shown when any such quest is open, and the top button is shown
       // otherwise.
       if ((kind == 1)||(kind == 2)) // 高難易度・通常は閉鎖対象
@@ -633,7 +633,7 @@ public class BsGUIEventPageChallenge : BsGUIEventPage
         if (questBtllDetailList[i].isOpen)
         {
           isOpenChapter = true;
-          if (questBtllDetailList[i].questState == QuestState.OPEN) // 見てなければNEW表示
+          if (questBtllDetailList[i].questState == BsConstans.QUEST_STATE.NEW) // 見てなければNEW表示
           {
             clearFlg = true;
             break;

@@ -367,9 +367,9 @@ public class BsGUIFriendList : ProjectBehaviour {
             // ソートチャレンジイベント↓
             if (DataManager.GetUserData().TutorialNo > UserData.TutorialData.TD_3rdBattle && DataManager.GetEventData().eventType == EventData.Type.CHALLENGE)
             {
-                // The challenge point bonus ordering applies only to the NONE, SUB and CHAR
+                // The challenge point bonus ordering applies only to the STORY, SUB and CHAR
                 // categories. Other categories fall back to follow state and reward.
-                if (phaseManager.SelectedCategory == BsConstans.QUEST_CATEGORY.NONE || phaseManager.SelectedCategory == BsConstans.QUEST_CATEGORY.SUB || phaseManager.SelectedCategory == BsConstans.QUEST_CATEGORY.CHAR)
+                if (phaseManager.SelectedCategory == BsConstans.QUEST_CATEGORY.STORY || phaseManager.SelectedCategory == BsConstans.QUEST_CATEGORY.SUB || phaseManager.SelectedCategory == BsConstans.QUEST_CATEGORY.CHAR)
                 {
                     friendDataList.Sort(sortFriendEventChallengeNormal);
                 }
@@ -526,12 +526,12 @@ public class BsGUIFriendList : ProjectBehaviour {
                     {
                         // A boss challenge uses the buff ratio, which also depends on the
                         // character's promote count. Other challenge quests use the point ratio
-                        // only in the NONE, SUB and CHAR categories.
+                        // only in the STORY, SUB and CHAR categories.
                         if(phaseManager.SelectedIsBossChallenge)
                         {
                             bonusRatio = DataManager.GetAllEventData().GetEventChallengeManager().getMasterData().GetBonusBuffRatio(charData.id, charData.userData.promoteNum);
                         }
-                        else if (phaseManager.SelectedCategory == BsConstans.QUEST_CATEGORY.NONE || phaseManager.SelectedCategory == BsConstans.QUEST_CATEGORY.SUB || phaseManager.SelectedCategory == BsConstans.QUEST_CATEGORY.CHAR)
+                        else if (phaseManager.SelectedCategory == BsConstans.QUEST_CATEGORY.STORY || phaseManager.SelectedCategory == BsConstans.QUEST_CATEGORY.SUB || phaseManager.SelectedCategory == BsConstans.QUEST_CATEGORY.CHAR)
                         {
                             bonusRatio = DataManager.GetAllEventData().GetEventChallengeManager().getMasterData().GetBonusPointRatio(charData.id);
                         }

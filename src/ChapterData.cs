@@ -441,8 +441,8 @@ public class ChapterData
 		{
 			if (questList[i].questType == BsConstans.QUEST_TYPE.SCENARIO)
 			{
-				// Any state other than NONE counts as cleared here.
-				if (questList[i].questState != BsConstans.QUEST_STATE.NONE)
+				// Any state other than NEW counts as cleared here.
+				if (questList[i].questState != BsConstans.QUEST_STATE.NEW)
 				{
 					isClearScenario = true;
 					break;
@@ -679,7 +679,7 @@ public class ChapterData
 			if (!isWithOutScenario || questList[i].questType == BsConstans.QUEST_TYPE.BATTLE)
 			{
 				if (questList[i].mode == inMode &&
-					questList[i].questState == BsConstans.QUEST_STATE.NONE &&
+					questList[i].questState == BsConstans.QUEST_STATE.NEW &&
 					questList[i].specialQuestType != BsConstans.SPECIAL_QUEST_TYPE.ENDING &&
 					questList[i].specialQuestType != BsConstans.SPECIAL_QUEST_TYPE.OUTBREAK &&
 					questList[i].specialQuestType != BsConstans.SPECIAL_QUEST_TYPE.ENDING2
