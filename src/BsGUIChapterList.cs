@@ -781,14 +781,14 @@ public class BsGUIChapterList : ProjectBehaviour
 		if (this.isVokumeChaging)
 		{
 			// A volume switch happens in two stages. At WAIT (the midpoint), the list is rebuilt
-			// behind the animation. At ANIME_END, the switch finishes. leftChapter must be
+			// behind the animation. Back at NONE (out animation over), the switch finishes. leftChapter must be
 			// non-null here because only its buttons start a switch.
 			if (this.leftChapter.VaStep == BsGUILeftChapter.VOLUME_ANIME_STEP.WAIT)
 			{
 				this.VolumeDisp();
 				this.leftChapter.PlayVolumeAnime(false);
 			}
-			else if (this.leftChapter.VaStep == BsGUILeftChapter.VOLUME_ANIME_STEP.ANIME_END)
+			else if (this.leftChapter.VaStep == BsGUILeftChapter.VOLUME_ANIME_STEP.NONE)
 			{
 				this.isVokumeChaging = false;
 				this.leftChapter.StopVolumeAnime();

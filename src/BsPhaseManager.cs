@@ -1254,14 +1254,15 @@ public class BsPhaseManager
 	
 	public void SetBgDisp(BsConstans.QUEST_CATEGORY inCategory, BsConstans.BS_PHASE inBefore, BsConstans.BS_PHASE inAfter){
 		
-		// Both backgrounds are set each time: the first with true and the second with false. The
-		// fade animation plays only when the two types differ.
+		// Both backgrounds are set each time: the first with true and the second with false (NONE
+		// means the selected chapter's own map). The fade animation plays only when the two types
+		// differ.
 		BsGUIBgAnime.TEXTURE_TYPE bgType1 = GetBgType(inCategory, inBefore);
 		BsGUIBgAnime.TEXTURE_TYPE bgType2 = GetBgType(inCategory,  inAfter);
 		
-		if(bgType1 != BsGUIBgAnime.TEXTURE_TYPE.MAPBG){ guiManager.GetBgAnimeIncetance().SetTexture(bgType1, true); }
+		if(bgType1 != BsGUIBgAnime.TEXTURE_TYPE.NONE){ guiManager.GetBgAnimeIncetance().SetTexture(bgType1, true); }
 		else{ guiManager.GetBgAnimeIncetance().SetTexture(ChapterList[selectedChapterId].mapPath, true); }
-		if(bgType2 != BsGUIBgAnime.TEXTURE_TYPE.MAPBG){ guiManager.GetBgAnimeIncetance().SetTexture(bgType2, false); }
+		if(bgType2 != BsGUIBgAnime.TEXTURE_TYPE.NONE){ guiManager.GetBgAnimeIncetance().SetTexture(bgType2, false); }
 		else{ guiManager.GetBgAnimeIncetance().SetTexture(ChapterList[selectedChapterId].mapPath, false); }
 		BsGUIBgAnime.ANIMATION_TYPE type = BsGUIBgAnime.ANIMATION_TYPE.CMN_FADE;
 		if(bgType1 != bgType2){guiManager.GetBgAnimeIncetance().SetAnimation(type);}
@@ -1272,7 +1273,7 @@ public class BsPhaseManager
 		// The default background is the first- or second-volume map, depending on whether any
 		// second-volume content is cleared.
 		bool isSecondVolume = DataManager.GetAllQuestData().CheckclearAnythingVolume(BsConstans.VOLUME_TYPE.SECOND);
-		BsGUIBgAnime.TEXTURE_TYPE bgType = (isSecondVolume) ? BsGUIBgAnime.TEXTURE_TYPE.MAPBG_SECOND : BsGUIBgAnime.TEXTURE_TYPE.MAPBG_FIRST;
+		BsGUIBgAnime.TEXTURE_TYPE bgType = (isSecondVolume) ? BsGUIBgAnime.TEXTURE_TYPE.CMN_SECOND : BsGUIBgAnime.TEXTURE_TYPE.CMN;
 
 		//PVP共通
 		if(inCategory == BsConstans.QUEST_CATEGORY.PVP) {
