@@ -26,7 +26,7 @@ public class AssetUtil {
 	/// <summary>
 	/// 【非同期】AssetBundleを読み込む
 	/// </summary>
-	public static void LoadAssetBundle(string file, AssetManager.OWNER owner, int priority) {
+	public static void LoadAssetBundle(string file, AssetManager.OWNER owner, int priority = 0) {
 		// The file is only queued under the given owner and priority, so its asset is not yet
 		// available when this returns.
 		AssetManager.GetInstance().LoadAssetBundle(file, owner, priority);
@@ -34,7 +34,7 @@ public class AssetUtil {
 	/// <summary>
 	/// 【非同期】AssetBundleを読み込む（まとめて読み込み）
 	/// </summary>
-	public static void LoadAssetBundles(string[] file, AssetManager.OWNER owner, int priority) {
+	public static void LoadAssetBundles(string[] file, AssetManager.OWNER owner, int priority = 0) {
 		foreach(string load_file in file) {
 			AssetManager.GetInstance().LoadAssetBundle(load_file, owner, priority);
 		}
@@ -42,7 +42,7 @@ public class AssetUtil {
 	/// <summary>
 	/// 【非同期】AssetBundleを読み込む
 	/// </summary>
-	public static void LoadAssetBundle(string file, System.Type type, int priority) {
+	public static void LoadAssetBundle(string file, System.Type type, int priority = 0) {
 		try {
 			// The type's ToString() is its namespace-qualified name, so only a type whose plain
 			// name equals an OWNER member can match. Otherwise Enum.Parse throws, nothing is
@@ -55,7 +55,7 @@ public class AssetUtil {
 	/// <summary>
 	/// 【非同期】AssetBundleを読み込む（まとめて読み込み）
 	/// </summary>
-	public static void LoadAssetBundles(string[] file, System.Type type, int priority) {
+	public static void LoadAssetBundles(string[] file, System.Type type, int priority = 0) {
 		try {
 			// If parsing fails, no file in the list is queued, because the owner is resolved
 			// before the loop starts.
@@ -69,13 +69,13 @@ public class AssetUtil {
 	/// <summary>
 	/// AssetBundleを読み込む（パス以下の全てのアセット）
 	/// </summary>
-	public static void LoadAssetBundleAll(string path, AssetManager.OWNER owner, int priority) {
+	public static void LoadAssetBundleAll(string path, AssetManager.OWNER owner, int priority = 0) {
 		AssetManager.GetInstance().LoadAssetBundleAll(path, owner, priority);
 	}
 	/// <summary>
 	/// AssetBundleを読み込む（パス以下の全てのアセット）
 	/// </summary>
-	public static void LoadAssetBundleAll(string path, System.Type type, int priority) {
+	public static void LoadAssetBundleAll(string path, System.Type type, int priority = 0) {
 		try {
 			AssetManager.OWNER owner = (AssetManager.OWNER)System.Enum.Parse(typeof(AssetManager.OWNER), type.ToString());
 			AssetManager.GetInstance().LoadAssetBundleAll(path, owner, priority);
@@ -85,7 +85,7 @@ public class AssetUtil {
 	/// <summary>
 	/// 【非同期】AssetBundleのMovieを読み込む
 	/// </summary>
-	public static void LoadMovie(string path, System.Type type, int pri){
+	public static void LoadMovie(string path, System.Type type, int pri = 0){
 		// The opening movie is never loaded through this helper.
 		if (path == AssetManager.MOVIE_OPENING) {
 			return;
@@ -97,7 +97,7 @@ public class AssetUtil {
 	/// <summary>
     /// 【非同期】AssetBundleのSoundを読み込む
 	/// </summary>
-	public static void LoadSound(string path, System.Type type, int pri){
+	public static void LoadSound(string path, System.Type type, int pri = 0){
 		LoadAssetBundle(AssetManager.SOUND_PATH+path+AssetManager.SOUND_ACB, type, pri);
 		//se以外はawbも読み込む
 		if (path.IndexOf("se_") != 0) {

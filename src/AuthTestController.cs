@@ -168,26 +168,26 @@ public class AuthTestController : MonoBehaviour {
 	public void LoadSeq() {
 		SoundManager.LoadCueSheet( "se_cb" );
 		//カメラプレハブをロード
-		AssetUtil.LoadAssetBundle( "CharBattle/Auth/AuthCamera" , AssetManager.OWNER.CmnWindow, 0 );
+		AssetUtil.LoadAssetBundle( "CharBattle/Auth/AuthCamera" , AssetManager.OWNER.CmnWindow );
 		//シナリオデータプレハブをロード
-		AssetUtil.LoadAssetBundle( "CharBattle/Auth/DebugAuthData", AssetManager.OWNER.CmnWindow, 0 );
+		AssetUtil.LoadAssetBundle( "CharBattle/Auth/DebugAuthData", AssetManager.OWNER.CmnWindow );
 		//ステージカラー変更用NewLightをロード
-		AssetUtil.LoadAssetBundle( "CharBattle/Light/SA_Light_OT_0001_a", AssetManager.OWNER.CmnWindow, 0 );
-		AssetUtil.LoadAssetBundle( "CharBattle/Light/SA_Light_OT_0001_b", AssetManager.OWNER.CmnWindow, 0 );
+		AssetUtil.LoadAssetBundle( "CharBattle/Light/SA_Light_OT_0001_a", AssetManager.OWNER.CmnWindow );
+		AssetUtil.LoadAssetBundle( "CharBattle/Light/SA_Light_OT_0001_b", AssetManager.OWNER.CmnWindow );
 		//ステージをロード
 		if ( mStagePathList != null && mStagePathList.Count > 0 ) {
 			// Only the first stage and sky are loaded up front, because InitSeq instantiates
 			// mStageList[0] and mSkyList[0]. Other entries are loaded on demand when picked in the
 			// list.
-			AssetUtil.LoadAssetBundle( mStagePathList[ 0 ], AssetManager.OWNER.CmnWindow, 0 );
+			AssetUtil.LoadAssetBundle( mStagePathList[ 0 ], AssetManager.OWNER.CmnWindow );
 		}
 		if ( mSkyPathList != null && mSkyPathList.Count > 0 ) {
-			AssetUtil.LoadAssetBundle( mSkyPathList[ 0 ], AssetManager.OWNER.CmnWindow, 0 );
+			AssetUtil.LoadAssetBundle( mSkyPathList[ 0 ], AssetManager.OWNER.CmnWindow );
 		}
 		//シーンセッティングをロード
-		AssetUtil.LoadAssetBundleAll( "RenderSettingParameters", AssetManager.OWNER.CmnWindow, 0 );
+		AssetUtil.LoadAssetBundleAll( "RenderSettingParameters", AssetManager.OWNER.CmnWindow );
 		//カットインをロード
-		AssetUtil.LoadAssetBundle( "CharBattle/GUI/Auth_Cutin_SA_R", AssetManager.OWNER.CmnWindow, 0 );
+		AssetUtil.LoadAssetBundle( "CharBattle/GUI/Auth_Cutin_SA_R", AssetManager.OWNER.CmnWindow );
 
 		// Cached character data is cleared before the reload so the reload does not mix with stale
 		// entries.
@@ -617,7 +617,7 @@ public class AuthTestController : MonoBehaviour {
 						if ( AssetUtil.IsLoadingAssetBundle( "CharBattle/Light/" + s ) || AssetUtil.CheckAssetBundleLoaded( "CharBattle/Light/" + s ) ) {
 							continue;
 						}
-						AssetUtil.LoadAssetBundle("CharBattle/Light/" + s, AssetManager.OWNER.CmnWindow, 0 );
+						AssetUtil.LoadAssetBundle("CharBattle/Light/" + s, AssetManager.OWNER.CmnWindow);
 					}
 					GameObject.Destroy(oldAuthObj);
 					++mLoadCharaPhase;

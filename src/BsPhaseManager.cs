@@ -747,7 +747,7 @@ public class BsPhaseManager
 			guiManager.SetTutorialNextText(null);
 
 			//次のシーン用アセットのリソースを読んでおく
-			SceneCharBattle.ReqPreloadAsset(SceneCharBattle.Param.BackgroundType.FIELD_SPRING);
+			SceneCharBattle.ReqPreloadAsset(90);
 		}
 
 		//ギルドタワー or レイド なら全てギルド
@@ -799,7 +799,7 @@ public class BsPhaseManager
 			//デッキ画面へ
 			StartDeckSelect();
 			//次のシーン用アセットのリソースを読んでおく
-			SceneCharBattle.ReqPreloadAsset(SceneCharBattle.Param.BackgroundType.FIELD_SPRING);
+			SceneCharBattle.ReqPreloadAsset(90);
 		}
 	}
 	
@@ -814,7 +814,7 @@ public class BsPhaseManager
 		//デッキ画面へ
 		StartDeckSelect();
 		//次のシーン用アセットのリソースを読んでおく
-		SceneCharBattle.ReqPreloadAsset(SceneCharBattle.Param.BackgroundType.FIELD_SPRING);
+		SceneCharBattle.ReqPreloadAsset(90);
 	}
 	
 	public void StartDeckSelect(){

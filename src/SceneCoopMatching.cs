@@ -78,7 +78,7 @@ public class SceneCoopMatching : AbstractScene {
         AssetUtil.LoadAssetBundle("Common/GUI/UserTitle", GetType());
         AssetUtil.LoadAssetBundle("CharBattle/Other/DummyChar", GetType());
         EffectManager.ReqLoadEffect("Ef_info_hero_warp");
-        SceneCharBattle.ReqPreloadAsset();
+        SceneCharBattle.ReqPreloadAsset(90);
         AssetUtil.LoadSound("se_cb_gui", GetType());
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
     }
