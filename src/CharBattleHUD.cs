@@ -1243,8 +1243,8 @@ public class CharBattleHUD : ProjectBehaviour {
 			return false;
 		}
 		
-		if( cameraManager.NowCameraType != CameraManager.CAMERA_TYPE.ACTION ) {
-			// Outside the action camera, only bosses in raid or challenge modes stay visible.
+		if( cameraManager.NowCameraType != CameraManager.CAMERA_TYPE.PLAYING ) {
+			// Outside the playing camera, only bosses in raid or challenge modes stay visible.
 			if( GameTypeExt.IsRaidType( gameManager.GameType ) || gameManager.GameType == GameManager.GAME_TYPE.CHALLENGE ) {
 				// Raid/Challengeは表示したいけど他は撮影モードでは無表示
 				bool isBoss = false;

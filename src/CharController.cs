@@ -696,7 +696,7 @@ public class CharController : UnitBase
 				return false;
 			}
 			break;
-		case FormationController.FORMATION_STATE.MOVING:
+		case FormationController.FORMATION_STATE.MOVE:
 			// 目標位置の計算
 			targetPos = this.GoalPos;
 			// 通常移動速度の計算
@@ -2118,7 +2118,7 @@ public class CharController : UnitBase
 				}
 				if(appearWait <= 0) {
 					if(belongTeam.TeamType == TeamController.TEAM_TYPE.ENEMY && gameManager.GameType != GameManager.GAME_TYPE.PVP) {
-						if(belongFormation.FormState == FormationController.FORMATION_STATE.MOVING && belongFormation.IsBossFormation() && belongFormation.BossAuthName != string.Empty) {
+						if(belongFormation.FormState == FormationController.FORMATION_STATE.MOVE && belongFormation.IsBossFormation() && belongFormation.BossAuthName != string.Empty) {
 							charDispController.SetVisible(true, 0f);
 							charDispController.SetMotion(MotionManager.MOTION_TYPE.ENTRY);
 						}
@@ -2156,7 +2156,7 @@ public class CharController : UnitBase
 		}
 
 		// 陣形に合わせてアクションを停止する
-		if(belongFormation.FormState == FormationController.FORMATION_STATE.MOVING) {
+		if(belongFormation.FormState == FormationController.FORMATION_STATE.MOVE) {
 			DisableAllAction();
 		}
 		// 中断条件を満たしたアクションを停止する

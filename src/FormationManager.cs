@@ -115,7 +115,7 @@ public class FormationManager
 					float vs_count_count_second = 0.0f;
 					if (formation.BelongTeam.TeamType == TeamController.TEAM_TYPE.ENEMY) {
 						//配置
-						if (cameraManager.NowCameraType == CameraManager.CAMERA_TYPE.NONE) {
+						if (cameraManager.NowCameraType == CameraManager.CAMERA_TYPE.PLAYING) {
 							cameraManager.RequestCamera (CameraManager.CAMERA_TYPE.INTERVAL, 0.5f);
 							formation.ReqLoad (10);
 						}
@@ -157,9 +157,9 @@ public class FormationManager
 		var afterState = currentFormation.FormState;
 
 		if (beforeState != afterState) {
-			// When the current formation stops, the combo is cut and any bullets still flying are
-			// removed.
-			if (afterState == FormationController.FORMATION_STATE.STOP) {
+			// When the current formation leaves battle (back to MOVE), the combo is cut and any
+			// bullets still flying are removed.
+			if (afterState == FormationController.FORMATION_STATE.MOVE) {
 				//プレイヤーチーム
 				if (currentFormation.BelongTeam.TeamType == TeamController.TEAM_TYPE.FRIEND) {
 					guiManager.StartWipeOutCutin();

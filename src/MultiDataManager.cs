@@ -377,7 +377,7 @@ public class MultiDataManager : ProjectBehaviour {
 				if (teamManager != null) {
 					FormationController friendForm = teamManager.GetTeamByType(TeamController.TEAM_TYPE.FRIEND).CurrentFormation;
 					FormationController enemyForm = teamManager.GetTeamByType(TeamController.TEAM_TYPE.ENEMY).CurrentFormation;
-					if (friendForm.FormState != FormationController.FORM_STATE.OPERATING && gameManager.WinState != GameManager.WIN_STATE.FRIEND_WIN) {
+					if (friendForm.FormState != FormationController.FORMATION_STATE.MOVE && gameManager.WinState != GameManager.WIN_STATE.FRIEND_WIN) {
 						foreach (UnitBase unit in friendForm.UnitList) {
 							if (unit.MatchingIndexMulti == MyIndex) {
 								if (unit.IsDead() || unit.IsForDeath()) {

@@ -255,7 +255,7 @@ public class SoulArtsSkill : SkillBase
 		}
 		// カメラ切り替え中
 		if( gameManager.GameType == GameManager.GAME_TYPE.PVP ){
-			if( cameraManager.NowCameraType != CameraManager.EVENT_CAMERA_TYPE.FREE_CAMERA
+			if( cameraManager.NowCameraType != CameraManager.CAMERA_TYPE.PLAYING
 			||	cameraManager.IsChangeNow ){
 				return false;
 			}
