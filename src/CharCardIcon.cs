@@ -353,7 +353,7 @@ public class CharCardIcon : MonoBehaviour {
 							// A slot whose item id resolves to no ItemAccessory shows the empty
 							// mark even when its category is set, and adds nothing to the star
 							// total.
-							if (cate == ItemAccessory.Category.NONE || ac == null) {
+							if (cate == ItemAccessory.Category.INVALID || ac == null) {
 								acs.spriteName = "acceinfo_none";
 							} else if (cate == ItemAccessory.Category.AMULET) {
 								acs.spriteName = "acceinfo_a";

@@ -1050,7 +1050,7 @@ public class CharCardMiddle : MonoBehaviour {
                 if(iconPress != null) {
                     // An empty but open slot shows "acceinfo_none" in the summary, as a closed one
                     // does.
-                    if(categ == ItemAccessory.Category.NONE || shellEquipAccessory == null) {
+                    if(categ == ItemAccessory.Category.INVALID || shellEquipAccessory == null) {
                         iconPress.spriteName = "acceinfo_none";
                     } else if(categ == ItemAccessory.Category.AMULET) {
                         iconPress.spriteName = "acceinfo_a";
@@ -1070,7 +1070,7 @@ public class CharCardMiddle : MonoBehaviour {
                 }
                 UISprite acce2 = ProjectUtil.GetComponentFromObj<UISprite>(acce, "AcceItem_00" + num);
                 if(acce2 != null) {
-                    if(categ == ItemAccessory.Category.NONE) {
+                    if(categ == ItemAccessory.Category.INVALID) {
                         acce2.spriteName = "card_acceslot_dis";
                         foreach(Transform child in acce2.transform) {
                             child.gameObject.SetActive(false);

@@ -137,7 +137,7 @@ public class CloneMstManager : ProjectBehaviour
             foreach (ProtocolMstCloneMst serverData in serverMstVersionData.getList())
             {
                 CloneMstData.ID id = (CloneMstData.ID)serverData.cloneMstId;
-                if (id == CloneMstData.ID.ERROR)
+                if (id == CloneMstData.ID.INVALID)
                 {
                     continue;
                 }
@@ -169,11 +169,11 @@ public class CloneMstManager : ProjectBehaviour
         {
             //オフライン時は全て各データリストが作成されるまで待つ
             mCloneMstData.IsFinishSetup = false;
-            // This loop walks every ID from CLONE_MST to EVOLUTION_SKIP_RECIPE_M, so a table with
+            // This loop walks every ID from CLONE_MST to the last one, ITEM_PROMOTE_EXTRA, so a table with
             // an ID after that range is never loaded offline.
-            for (CloneMstData.ID eachId = CloneMstData.ID.CLONE_MST; eachId <= CloneMstData.ID.EVOLUTION_SKIP_RECIPE_M; eachId++)
+            for (CloneMstData.ID eachId = CloneMstData.ID.CLONE_MST; eachId <= CloneMstData.ID.ITEM_PROMOTE_EXTRA; eachId++)
             {
-                if (eachId == CloneMstData.ID.ERROR)
+                if (eachId == CloneMstData.ID.INVALID)
                 {
                     continue;
                 }
@@ -209,7 +209,7 @@ public class CloneMstManager : ProjectBehaviour
             foreach (ProtocolMstCloneMst serverData in serverMstVersionData.getList())
             {
                 CloneMstData.ID id = (CloneMstData.ID)serverData.cloneMstId;
-                if (id == CloneMstData.ID.ERROR)
+                if (id == CloneMstData.ID.INVALID)
                 {
                     continue;
                 }
@@ -256,7 +256,7 @@ public class CloneMstManager : ProjectBehaviour
             {
 
                 //通常時も、オフライン時は更新確認しないので全データをストレージに書いておく
-                for (CloneMstData.ID eachId = CloneMstData.ID.CLONE_MST; eachId <= CloneMstData.ID.EVOLUTION_SKIP_RECIPE_M; eachId++)
+                for (CloneMstData.ID eachId = CloneMstData.ID.CLONE_MST; eachId <= CloneMstData.ID.ITEM_PROMOTE_EXTRA; eachId++)
                 {
                     CloneMstControllerIF cmci = mCloneMstData.GetInterface(eachId);
                     if (cmci == null)
@@ -302,7 +302,7 @@ public class CloneMstManager : ProjectBehaviour
         this.mRevesionBySetup = new Dictionary<CloneMstData.ID, int>();
         if (DataManager.IsStateOffLine() == true)
         {
-            for (CloneMstData.ID eachId = CloneMstData.ID.CLONE_MST; eachId <= CloneMstData.ID.EVOLUTION_SKIP_RECIPE_M; eachId++)
+            for (CloneMstData.ID eachId = CloneMstData.ID.CLONE_MST; eachId <= CloneMstData.ID.ITEM_PROMOTE_EXTRA; eachId++)
             {
                 CloneMstControllerIF cmci = mCloneMstData.GetInterface(eachId);
                 // Every ID in the range gets revision 0 offline. GetMstQuestInfo indexes this
