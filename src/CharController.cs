@@ -2545,7 +2545,7 @@ public class CharController : UnitBase
 		bool bDamaged = base.ReceiveDamage(inBasePower, inAddPower, inPowerCoefficient, inType, inCriticalCoefficient, inSynergyCoefficient, inReduceRate, inHitRate, inAttackScale, inAttackedUnit, isSkill, ref bCritical);
 
 		if(bDamaged) {
-			if((int)gameManager.GameState >= (int)GameManager.GAME_STATE.BATTLE) {
+			if((int)gameManager.GameState >= (int)GameManager.GAME_STATUS.PLAYING) {
 
 				// アニメーションモーション割り込み
 				charDispController.ReqCharaDamage();
@@ -2970,7 +2970,7 @@ public class CharController : UnitBase
 		foreach(AbilitySkill ability in abilityList) {
 			switch(ability.type) {
 			case AbilityParameter.TYPE.HEAL_AT_WAVE:
-				if(ability.target == AbilityParameter.TARGET.OWN) {
+				if(ability.target == AbilityParameter.TARGET.SELF) {
 					AddHealBullet(this, Mhp * ability.effect);
 				}
 				else {
@@ -3052,7 +3052,7 @@ public class CharController : UnitBase
 				// 死亡時に自身または仲間を蘇生
 				FormationController.ResurrectInfo info = new FormationController.ResurrectInfo();
 				info.hpRate = ability.skillRate;
-				if(ability.target == AbilityParameter.TARGET.OWN) {
+				if(ability.target == AbilityParameter.TARGET.SELF) {
 					info.num = 1;
 					info.fixedChar = this;
 				}
@@ -3200,7 +3200,7 @@ public class CharController : UnitBase
 			buffParam.conditionParam = inAbility.skillRate;
 		}
 
-		if(inAbility.target == AbilityParameter.TARGET.OWN) {
+		if(inAbility.target == AbilityParameter.TARGET.SELF) {
 			CheckAbnormalStatus(buffParam, inCategory, BuffParameter.PAEAMETER_TYPE.BUFF);
 		}
 		else {
@@ -3225,7 +3225,7 @@ public class CharController : UnitBase
 			buffParam.Effect = 1f + (physicsAttack.Val * inAbility.effect * 0.01f);
 		}
 
-		if(inAbility.target == AbilityParameter.TARGET.OWN) {
+		if(inAbility.target == AbilityParameter.TARGET.SELF) {
 			CheckAbnormalStatus(buffParam, inCategory, BuffParameter.PAEAMETER_TYPE.BUFF);
 		}
 		else {

@@ -524,7 +524,7 @@ public abstract class UnitBase : ProjectBehaviour {
 		}
 
 		// プレイ開始したら演出
-		if( gameManager.GameState >= GameManager.STATE.PLAY ) {
+		if( gameManager.GameState >= GameManager.GAME_STATUS.PLAYING ) {
 			if( effType != EFFECT_TYPE.EFFECT_TYPE_MAX ) {
 				SetHitEffect( effType, true, forward, 0f, 1f ); 
 			}
@@ -563,7 +563,7 @@ public abstract class UnitBase : ProjectBehaviour {
 		addDropGaugeRateByDeath = ( chara != null )? chara.AddDropGaugeRateByDefeat : 0f;
 		
 		// 過剰削り対応
-		if( gameManager.GameState >= GameManager.STATE.PLAY ) {
+		if( gameManager.GameState >= GameManager.GAME_STATUS.PLAYING ) {
 			int forceKill = 0;
 			if( inAttackedUnit == this && isSkill ) {
 				forceKill = 1;
