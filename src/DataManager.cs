@@ -1205,10 +1205,10 @@ public class DataManager : ProjectBehaviour
 	}
 	public static void RequestAnswerQuestReStart(bool isApply)
 	{
-		// true sends DECK_RESTART and false sends RELEASE.
+		// true sends APPLY and false sends CANCEL.
 		GetInstance().mUpdateId.Add(
 			GetInstance().mAllQuestData.RestartQuestAction(
-				isApply ? QuestRestartCmd.ActionType.DECK_RESTART : QuestRestartCmd.ActionType.RELEASE, GetInstance().mUserData, GetInstance().mItemTable));
+				isApply ? QuestRestartCmd.ActionType.APPLY : QuestRestartCmd.ActionType.CANCEL, GetInstance().mUserData, GetInstance().mItemTable));
 	}
 	// マルチクエスト
 	public static void StartSingleMultiQuest(int questId, int playerIndex, List<int> deckJob, List<int> deckId)

@@ -777,7 +777,7 @@ public class FormationController : ProjectBehaviour
 			{
 				// This brings in conditional members once their appear condition becomes true. The
 				// tiny wait is still a nonzero delay.
-				if (charList[i].UnitStatus == UnitBase.UNIT_STATUS.NO_EXIST &&
+				if (charList[i].UnitStatus == UnitBase.UNIT_STATUS.HIDE &&
 					CheckAppearCondition(i))
 				{
 					charList[i].Revive(1.0f,1.0f/1000.0f);

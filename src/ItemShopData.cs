@@ -27,6 +27,15 @@ public class ItemShopData : BaseData {
         ERROR_BUY_MAX = 6,
     }
 
+    // resetType of a shop item (0 = never reset)
+    public enum RESET_INTERVAL
+    {
+        NONE = 0,
+        DAY,
+        WEEK,
+        MONTH,
+    }
+
     // =========================================
     // 購入処理を行わない場合のクリアメソッド
     public void ClearData ()

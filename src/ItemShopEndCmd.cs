@@ -31,7 +31,7 @@ public class ItemShopEndCmd : AbstractCmd
         // Status is recorded before the list update so failures can be reported; the shop list is
         // replaced only on OK.
         DataManager.SetItemShopDataBuyStatus(json.itemShopResponseStatus);
-        if (json.itemShopResponseStatus == (int)ItemShopStatus.OK)
+        if (json.itemShopResponseStatus == (int)ItemShopData.ResponseStatus.OK)
         {
             DataManager.SetItemShopData(json.shopCategoryList, json.shopItemList);
         }
