@@ -41,7 +41,7 @@ public class ScenarioGUIColorful : ProjectBehaviour
 	
 	public void SetColorful(ScenarioConstans.COLORFUL_TYPE inType)
 	{
-		if (inType == ScenarioConstans.COLORFUL_TYPE.NORMAL)
+		if (inType == ScenarioConstans.COLORFUL_TYPE.NONE)
 		{
 			anime.Stop();
 			

@@ -129,9 +129,9 @@ public class ScenarioGUIEffect : ProjectBehaviour
 			objOverList[animeOverIndex].SetActive(false);
 		}
 		
-		if (inType != ScenarioConstans.OVER_EFFECT_TYPE.NORMAL)
+		if (inType != ScenarioConstans.OVER_EFFECT_TYPE.NONE)
 		{
-			// Enum value 1 maps to index 0. Passing NORMAL only hides the current effect.
+			// Enum value 1 maps to index 0. Passing NONE only hides the current effect.
 			animeOverIndex = (int)inType - 1;
 			
 			objOverList[animeOverIndex].SetActive(true);
@@ -161,7 +161,7 @@ public class ScenarioGUIEffect : ProjectBehaviour
 			objUnderList[animeUnderIndex].SetActive(false);
 		}
 		
-		if (inType != ScenarioConstans.UNDER_EFFECT_TYPE.NORMAL)
+		if (inType != ScenarioConstans.UNDER_EFFECT_TYPE.NONE)
 		{
 			animeUnderIndex = (int)inType - 1;
 			

@@ -970,7 +970,7 @@ public class ScenarioManager
 
     private void DoOrderEffect(ScenarioRowData data)
     {
-        if (data.intParam[0] == (int)ScenarioConstans.EFFECT_OVER_UNDER_TYPE.OVER)
+        if (data.intParam[0] == (int)ScenarioConstans.EFFECT_LAYER_TYPE.OVER)
         {
             bool flag = true;
             int length = System.Enum.GetNames(typeof(ScenarioConstans.OVER_EFFECT_TYPE)).Length;
@@ -998,7 +998,7 @@ public class ScenarioManager
 
     private void DoOrderAllEffect(ScenarioRowData data)
     {
-        if (data.intParam[0] == (int)ScenarioConstans.EFFECT_OVER_UNDER_TYPE.OVER)
+        if (data.intParam[0] == (int)ScenarioConstans.EFFECT_LAYER_TYPE.OVER)
         {
             bool flag = true;
             int length = System.Enum.GetNames(typeof(ScenarioConstans.ALL_OVER_EFFECT_TYPE)).Length;
@@ -1140,7 +1140,7 @@ public class ScenarioManager
 
     private void DoOrderAllFade(ScenarioRowData data)
     {
-        if (data.intParam[0] == (int)ScenarioConstans.EFFECT_OVER_UNDER_TYPE.OVER)
+        if (data.intParam[0] == (int)ScenarioConstans.EFFECT_LAYER_TYPE.OVER)
         {
             bool flag = true;
             int length = System.Enum.GetNames(typeof(ScenarioConstans.ALL_OVER_FADE_TYPE)).Length;
