@@ -3,7 +3,7 @@ using UnityEngine;
 public class ScenarioGUIColorful : ProjectBehaviour 
 {	
 	/// <summary>
-	/// Indexed by COLORFUL_TYPE; NORMAL is empty because it stops the effect instead of playing
+	/// Indexed by COLORFUL_TYPE; NONE (index 0) is empty because it stops the effect instead of playing
 	/// one.
 	/// </summary>
 	public static readonly string[] COLORFUL_ANIME = 

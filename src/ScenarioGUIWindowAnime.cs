@@ -33,7 +33,7 @@ public class ScenarioGUIWindowAnime : ProjectBehaviour
     {
         gameObject.SetActive(false);
 
-        // One slot per WINDOW_TYPE except NORMAL. Only types in inList are loaded; the other slots
+        // One slot per WINDOW_TYPE except NONE. Only types in inList are loaded; the other slots
         // stay null.
         prefabList = new GameObject[System.Enum.GetNames(typeof(ScenarioConstans.WINDOW_TYPE)).Length - 1];
 
@@ -51,7 +51,7 @@ public class ScenarioGUIWindowAnime : ProjectBehaviour
     }
 
     /// <summary>
-    /// Hides the previous frame first. NORMAL hides the whole window. Any other type must have been
+    /// Hides the previous frame first. NONE hides the whole window. Any other type must have been
     /// in the Initialize list, or its slot is null.
     /// </summary>
     public void SetAnime(ScenarioConstans.WINDOW_TYPE inType)
