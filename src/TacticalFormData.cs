@@ -720,7 +720,7 @@ public abstract class ActionParamBase : ProjectBehaviour {
     /// Base value, applies only when HIT_COUNT is in breakCondMask.
     /// </summary>
     public int breakCondHitCount;       //  受けたヒット数が x を超えたら反撃 (基礎値)
-    public AbnormalStatus.MaskedType breakCondAbnormalMask = AbnormalStatus.MaskedType.SLOW | AbnormalStatus.MaskedType.STOP | AbnormalStatus.MaskedType.FROST | AbnormalStatus.MaskedType.BURN;  //  各種状態異常
+    public AbnormalStatus.MaskedType breakCondAbnormalMask = AbnormalStatus.MaskedType.STONE | AbnormalStatus.MaskedType.STUN | AbnormalStatus.MaskedType.FREEZE | AbnormalStatus.MaskedType.BURN;  //  各種状態異常
 
     /// @note ターゲットに関する設定
     public TARGET targetType;
