@@ -368,7 +368,7 @@ public class SceneLoginBonus : AbstractScene
 				// and are not searched again.
 				if (DataManager.GetLoginBonus().normal == null && DataManager.GetLoginBonus().eventList == null && DataManager.GetLoginBonus().userWonderPotList != null)
 				{
-                    for (CanipodManager.CanipodType type = mNowCanipodType; type < CanipodManager.CanipodType.CaniPodType_MAX; ++type)
+                    for (CanipodManager.CanipodType type = mNowCanipodType; type < CanipodManager.CanipodType.CaniPodType_End; ++type)
                     {
                         foreach (UserWonderPot uwp in CanipodManager.GetInstance().GetUserWonderpot(type))
                         {

@@ -668,7 +668,7 @@ public class SceneShop : AbstractScene
                 long                    continuedFinishTime = 0L;
                 // 購入アイコン（継続購入がある場合は"shop_icon_buy"、購入可能なポッドがある場合は"shop_icon_receipt"、それ以外は""）
                 for (CanipodManager.CanipodType dispIndex = CanipodManager.CanipodType.CaniPodType_First; 
-                    dispIndex < CanipodManager.CanipodType.CaniPodType_Max; 
+                    dispIndex < CanipodManager.CanipodType.CaniPodType_End; 
                     dispIndex++)
                 {
                     // Among the pods with continued purchase, the latest sale finish time is kept
@@ -697,7 +697,7 @@ public class SceneShop : AbstractScene
                 else
                 {
                     for (CanipodManager.CanipodType dispIndex = CanipodManager.CanipodType.CaniPodType_First; 
-                    dispIndex < CanipodManager.CanipodType.CaniPodType_Max; 
+                    dispIndex < CanipodManager.CanipodType.CaniPodType_End; 
                     dispIndex++)
                     {
                         if (CanipodManager.GetInstance().CheckPurchasePod(dispIndex))
