@@ -40,7 +40,7 @@ public class ActionCodeAttack : ActionParamBase {
             return ("skillicon_atk_vertical");
         } else if(this.targetType == TARGET.SAME_POSITION) {
             return ("skillicon_atk_horizontal");
-        } else if(this.targetType == TARGET.NEAR_DEFAULT || this.targetType == TARGET.LOWER_HP || this.targetType == TARGET.FAR_DISTANCE) {
+        } else if(this.targetType == TARGET.DEFAULT || this.targetType == TARGET.LOWER_HP || this.targetType == TARGET.FAR_DISTANCE) {
             return ("skillicon_atk_one");
         } else {
             return (base.GetSkillIconName());
@@ -54,7 +54,7 @@ public class ActionCodeAttack : ActionParamBase {
     public override string GetSkillTypeName() {
         // アクションスキルは攻撃倍率か追加ダメージが設定されていれば攻撃スキル扱い
         if((this.damageRate > 0f) || (this.addDamage > 0)) {
-            return ((this.damageType == DAM_TYPE.ATTACK)? "skilltype_atack" : "skilltype_magic");
+            return ((this.damageType == UnitBase.DAMAGE_TYPE.PHYSICS)? "skilltype_atack" : "skilltype_magic");
         } else {
             return (base.GetSkillTypeName());
         }

@@ -426,7 +426,7 @@ public class AuthTestController : MonoBehaviour {
 		}
 		switch ( stageSeq ) {
 		case DBG_AUTH_SEQ.LOAD:
-			AssetUtil.LoadAssetBundle( mStagePathList[ stageIndex ], AssetManager.OWNER.CmnWindow, AssetUtil.DESTROY_CATE.STAGE );
+			AssetUtil.LoadAssetBundle( mStagePathList[ stageIndex ], AssetManager.OWNER.CmnWindow, 0 );
 			stageSeq = DBG_AUTH_SEQ.LOAD_WAIT;
 			break;
 		case DBG_AUTH_SEQ.LOAD_WAIT:
@@ -477,7 +477,7 @@ public class AuthTestController : MonoBehaviour {
 		switch ( skySeq ) {
 		case DBG_AUTH_SEQ.LOAD:
 			// The sky bundle is loaded by its short name, while the stage uses its path list.
-			AssetUtil.LoadAssetBundle( mSkyList[ skyIndex ], AssetManager.OWNER.CmnWindow, AssetUtil.DESTROY_CATE.STAGE );
+			AssetUtil.LoadAssetBundle( mSkyList[ skyIndex ], AssetManager.OWNER.CmnWindow, 0 );
 			skySeq = DBG_AUTH_SEQ.LOAD_WAIT;
 			break;
 		case DBG_AUTH_SEQ.LOAD_WAIT:
@@ -549,8 +549,8 @@ public class AuthTestController : MonoBehaviour {
 				mainData = dbgAuthData.DebugAuthMain[selIndex];
 				currentAuthName = mainData.AuthName;
 				
-				AssetUtil.LoadAssetBundle( "CharBattle/Auth/" + mainData.AuthName, AssetManager.OWNER.CmnWindow, AssetUtil.DESTROY_CATE.BATTLE);
-				AssetUtil.LoadAssetBundleAll( "CharBattle/Effect/auth/" + mainData.AuthName, AssetManager.OWNER.CmnWindow , AssetUtil.DESTROY_CATE.BATTLE);
+				AssetUtil.LoadAssetBundle( "CharBattle/Auth/" + mainData.AuthName, AssetManager.OWNER.CmnWindow, 0);
+				AssetUtil.LoadAssetBundleAll( "CharBattle/Effect/auth/" + mainData.AuthName, AssetManager.OWNER.CmnWindow , 0);
 
 				charaData = new AuthCharaData[mainData.DebugAuthCharaData.Length];
 				for (int i = 0; i < charaData.Length; i++) {
@@ -570,7 +570,7 @@ public class AuthTestController : MonoBehaviour {
 					int itemId = int.Parse(tmpName);
 					CharBaseData charBaseData = ItemUtil.GetItemModel(itemId) as CharBaseData;
 
-					AssetUtil.LoadAssetBundle( "CharBattle/Char/" + charName, AssetManager.OWNER.CmnWindow, AssetUtil.DESTROY_CATE.BATTLE);
+					AssetUtil.LoadAssetBundle( "CharBattle/Char/" + charName, AssetManager.OWNER.CmnWindow, 0);
 
 					// mOptionName is recreated for each character, so only the last character's
 					// option names carry over to MAKE_OPT. Slots 0 and 1 are never filled.
@@ -581,7 +581,7 @@ public class AuthTestController : MonoBehaviour {
 							if ( string.IsNullOrEmpty( mOptionName[j] ) ) {
 								continue;
 							}
-							AssetUtil.LoadAssetBundle("CharBattle/Effect/option/" + mOptionName[j], AssetManager.OWNER.CmnWindow, AssetUtil.DESTROY_CATE.BATTLE);
+							AssetUtil.LoadAssetBundle("CharBattle/Effect/option/" + mOptionName[j], AssetManager.OWNER.CmnWindow, 0);
 						}
 					}
 					charaData[i] = new AuthCharaData( charName , charaObj.index, charaObj.CharaKind );

@@ -1203,10 +1203,10 @@ public class DataManager : ProjectBehaviour
 	}
 	public static void RequestAnswerQuestReStart(bool isApply)
 	{
-		// true sends DECK_RESTART and false sends RELEASE.
+		// true sends APPLY and false sends CANCEL.
 		GetInstance().mUpdateId.Add(
 			GetInstance().mAllQuestData.RestartQuestAction(
-				isApply ? QuestRestartCmd.ActionType.DECK_RESTART : QuestRestartCmd.ActionType.RELEASE, GetInstance().mUserData, GetInstance().mItemTable));
+				isApply ? QuestRestartCmd.ActionType.APPLY : QuestRestartCmd.ActionType.CANCEL, GetInstance().mUserData, GetInstance().mItemTable));
 	}
 	// マルチクエスト
 	public static void StartSingleMultiQuest(int questId, int playerIndex, List<int> deckJob, List<int> deckId)
@@ -1603,7 +1603,7 @@ public class DataManager : ProjectBehaviour
 		ItemTable d = GetInstance().mItemTable.GetData() as ItemTable;
 		return d == null ? null : d.itemGachaTicketTable;
 	}
-	public static Dictionary<int, ItemStamina> GetItemStamina(UserData.StaminaInfoType type = UserData.StaminaInfoType.BATTLE)
+	public static Dictionary<int, ItemStamina> GetItemStamina(UserData.StaminaInfoType type = UserData.StaminaInfoType.NORMAL)
 	{
 		ItemTable d = GetInstance().mItemTable.GetData() as ItemTable;
 		return d == null ? null : d.itemStaminaTable;

@@ -3,7 +3,7 @@ using UnityEngine;
 public class ScenarioGUIColorful : ProjectBehaviour 
 {	
 	/// <summary>
-	/// Indexed by COLORFUL_TYPE; NORMAL is empty because it stops the effect instead of playing
+	/// Indexed by COLORFUL_TYPE; NONE (index 0) is empty because it stops the effect instead of playing
 	/// one.
 	/// </summary>
 	public static readonly string[] COLORFUL_ANIME = 
@@ -41,7 +41,7 @@ public class ScenarioGUIColorful : ProjectBehaviour
 	
 	public void SetColorful(ScenarioConstans.COLORFUL_TYPE inType)
 	{
-		if (inType == ScenarioConstans.COLORFUL_TYPE.NORMAL)
+		if (inType == ScenarioConstans.COLORFUL_TYPE.NONE)
 		{
 			anime.Stop();
 			
