@@ -794,7 +794,7 @@ public class CharBattleHUD : ProjectBehaviour {
 		bossActionGauge				= null;
 		bossActionGaugeBaseScale	= Vector3.one;
 		
-		if( teamType == TeamController.TEAM_TYPE.PLAYER ) {
+		if( teamType == TeamController.TEAM_TYPE.FRIEND ) {
 			gauge.spriteName = "player_hp_meter";
 			// 味方のダメージ表示
 			GameObject numObj = AssetUtil.InstantiateEmptyGameObject();
@@ -925,7 +925,7 @@ public class CharBattleHUD : ProjectBehaviour {
 		
 		// 敵味方でターゲットのマーカーの参照作成
 		GameObject targetObj;
-		if( Unit.BelongTeam.TeamType == TeamController.TEAM_TYPE.PLAYER ) {
+		if( Unit.BelongTeam.TeamType == TeamController.TEAM_TYPE.FRIEND ) {
 			targetObj = myTransform.Find( "Player_target" ).gameObject;
 		} else {
 			targetObj = myTransform.Find( "Enemy_target_attack" ).gameObject;
@@ -943,7 +943,7 @@ public class CharBattleHUD : ProjectBehaviour {
 		if( gameManager.GameType == GameManager.GAME_TYPE.MULTI_COOP ) {
 			CharController charCntr = unit as CharController;
 			if( charCntr != null ) {
-				if( charCntr.PlayerType == CharController.PLAYER_TYPE.SELF ) {
+				if( charCntr.PlayerType == CharController.PLAYER_TYPE.PLAYER ) {
 					myTransform.Find( "mark_you" ).gameObject.SetActive( true );
 				}
 			}
@@ -1243,8 +1243,8 @@ public class CharBattleHUD : ProjectBehaviour {
 			return false;
 		}
 		
-		if( cameraManager.NowCameraType != CameraManager.CAMERA_TYPE.ACTION ) {
-			// Outside the action camera, only bosses in raid or challenge modes stay visible.
+		if( cameraManager.NowCameraType != CameraManager.CAMERA_TYPE.PLAYING ) {
+			// Outside the playing camera, only bosses in raid or challenge modes stay visible.
 			if( GameTypeExt.IsRaidType( gameManager.GameType ) || gameManager.GameType == GameManager.GAME_TYPE.CHALLENGE ) {
 				// Raid/Challengeは表示したいけど他は撮影モードでは無表示
 				bool isBoss = false;
