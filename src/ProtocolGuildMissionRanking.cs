@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Gs2.Util.LitJson;
 
 /// <summary>
 /// Holds the per-user ranking for a single mission within a season.

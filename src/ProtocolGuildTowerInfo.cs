@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
-using Gs2.Util.LitJson;
 
 /// <summary> ギルドタワー開催情報 </summary>
 public class ProtocolGuildTowerInfo

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 
 using AEAuth3;
-using fastJSON;
 using UnityStandardAssets.ImageEffects;
 
 //========================================

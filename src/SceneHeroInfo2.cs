@@ -4,8 +4,6 @@ using UnityEngine.UI;
 
 using System.Collections.Generic;
 
-using SRF;
-using SRF.UI.Layout;
 
 using AEAuth3;
 

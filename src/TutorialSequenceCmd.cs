@@ -1,5 +1,4 @@
 using LitJson;
-using MiniJSON;
 
 /// <summary>
 /// Cmd:チュートリアル進行

@@ -1,5 +1,4 @@
 using LitJson;
-using MiniJSON;
 
 /// <summary>
 /// リクエスト:ユーザーコメント設定
