@@ -504,7 +504,7 @@ public partial class SceneHeroInfo : AbstractScene {
 			}
 
 			// 素材表示.
-			GameObject	item	= Instantiate<GameObject>( mItem );
+			GameObject	item	= UnityEngine.Object.Instantiate<GameObject>( mItem );
 			item.name			= mat.itemId.ToString();
 			item.transform.SetParent( mHeroInfoWinUseList.transform, false );
 			ProjectUtil.GetComponentFromObj<UILabel>( item, "num_own" ).text	= ( mat.num > num ? "[ff0000ff]" : "[ffffffff]" ) + num.ToString() + "[ffffffff]/" + mat.num.ToString();

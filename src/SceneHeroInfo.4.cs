@@ -177,8 +177,8 @@ public partial class SceneHeroInfo : AbstractScene
 		mAnmRebirth = mHeroInfoRebirth.GetComponentFromObj<NGUIAEImage>( "RebirthBoard" );
 		// Clips are instantiated as copies, so changing one at runtime leaves the asset bundle's
 		// original untouched.
-		mClipRebirthLock = Instantiate( AssetUtil.GetAssetBundle( "HeroInfo_New_Rebirth_Changeboard_lock" ) ) as AEAuth3.SourceClip;
-		mClipRebirthOpen = Instantiate( AssetUtil.GetAssetBundle( "HeroInfo_New_Rebirth_Changeboard_open" ) ) as AEAuth3.SourceClip;
+		mClipRebirthLock = UnityEngine.Object.Instantiate( AssetUtil.GetAssetBundle( "HeroInfo_New_Rebirth_Changeboard_lock" ) ) as AEAuth3.SourceClip;
+		mClipRebirthOpen = UnityEngine.Object.Instantiate( AssetUtil.GetAssetBundle( "HeroInfo_New_Rebirth_Changeboard_open" ) ) as AEAuth3.SourceClip;
 		// The board starts on the lock clip with playback off, and plays only when code elsewhere
 		// asks. The front and back full-open animations start hidden.
 		mAnmRebirth.sourceClip = mClipRebirthLock;
@@ -253,15 +253,15 @@ public partial class SceneHeroInfo : AbstractScene
 		// Four result clips, indexed 0 to 3: three result grades, plus index 3 for rebirth. Front
 		// and back must stay in the same order, since the same index picks both.
 		mClipGrowthFront = new AEAuth3.SourceClip[ 4 ];
-		mClipGrowthFront[ 0 ] = Instantiate( AssetUtil.GetAssetBundle( "HeroPowerUp_HeroPowerup_Result01_Front" ) ) as AEAuth3.SourceClip;
-		mClipGrowthFront[ 1 ] = Instantiate( AssetUtil.GetAssetBundle( "HeroPowerUp_HeroPowerup_Result02_Front" ) ) as AEAuth3.SourceClip;
-		mClipGrowthFront[ 2 ] = Instantiate( AssetUtil.GetAssetBundle( "HeroPowerUp_HeroPowerup_Result03_Front" ) ) as AEAuth3.SourceClip;
-		mClipGrowthFront[ 3 ] = Instantiate( AssetUtil.GetAssetBundle( "HeroPowerUp_HeroPowerup_Rebirth_Front" ) ) as AEAuth3.SourceClip;
+		mClipGrowthFront[ 0 ] = UnityEngine.Object.Instantiate( AssetUtil.GetAssetBundle( "HeroPowerUp_HeroPowerup_Result01_Front" ) ) as AEAuth3.SourceClip;
+		mClipGrowthFront[ 1 ] = UnityEngine.Object.Instantiate( AssetUtil.GetAssetBundle( "HeroPowerUp_HeroPowerup_Result02_Front" ) ) as AEAuth3.SourceClip;
+		mClipGrowthFront[ 2 ] = UnityEngine.Object.Instantiate( AssetUtil.GetAssetBundle( "HeroPowerUp_HeroPowerup_Result03_Front" ) ) as AEAuth3.SourceClip;
+		mClipGrowthFront[ 3 ] = UnityEngine.Object.Instantiate( AssetUtil.GetAssetBundle( "HeroPowerUp_HeroPowerup_Rebirth_Front" ) ) as AEAuth3.SourceClip;
 		mClipGrowthBack = new AEAuth3.SourceClip[ 4 ];
-		mClipGrowthBack[ 0 ] = Instantiate( AssetUtil.GetAssetBundle( "HeroPowerUp_HeroPowerup_Result01_Back" ) ) as AEAuth3.SourceClip;
-		mClipGrowthBack[ 1 ] = Instantiate( AssetUtil.GetAssetBundle( "HeroPowerUp_HeroPowerup_Result02_Back" ) ) as AEAuth3.SourceClip;
-		mClipGrowthBack[ 2 ] = Instantiate( AssetUtil.GetAssetBundle( "HeroPowerUp_HeroPowerup_Result03_Back" ) ) as AEAuth3.SourceClip;
-		mClipGrowthBack[ 3 ] = Instantiate( AssetUtil.GetAssetBundle( "HeroPowerUp_HeroPowerup_Rebirth_Back" ) ) as AEAuth3.SourceClip;
+		mClipGrowthBack[ 0 ] = UnityEngine.Object.Instantiate( AssetUtil.GetAssetBundle( "HeroPowerUp_HeroPowerup_Result01_Back" ) ) as AEAuth3.SourceClip;
+		mClipGrowthBack[ 1 ] = UnityEngine.Object.Instantiate( AssetUtil.GetAssetBundle( "HeroPowerUp_HeroPowerup_Result02_Back" ) ) as AEAuth3.SourceClip;
+		mClipGrowthBack[ 2 ] = UnityEngine.Object.Instantiate( AssetUtil.GetAssetBundle( "HeroPowerUp_HeroPowerup_Result03_Back" ) ) as AEAuth3.SourceClip;
+		mClipGrowthBack[ 3 ] = UnityEngine.Object.Instantiate( AssetUtil.GetAssetBundle( "HeroPowerUp_HeroPowerup_Rebirth_Back" ) ) as AEAuth3.SourceClip;
 		
 		//========================================================
 		// スキルレベルアップ
@@ -326,8 +326,8 @@ public partial class SceneHeroInfo : AbstractScene
 		mAnmRebirthWin = mHeroInfoWinRebirth.GetComponentFromObj<NGUIAEImage>( "Auth" );
 		mHeroInfoWinRebirthCmn = mHeroInfo.transform.findObj( "Window_RebirthInfo_cmn" ).gameObject;
 		mAnmRebirthWinCmn = mHeroInfoWinRebirthCmn.GetComponentFromObj<NGUIAEImage>( "Auth" );
-		mClipRebirthWin = Instantiate( AssetUtil.GetAssetBundle( "HeroInfo_New_Auth_RebirthInfo_window" ) ) as AEAuth3.SourceClip;
-		mClipRebirthNon = Instantiate( AssetUtil.GetAssetBundle( "HeroInfo_New_Auth_RebirthInfo" ) ) as AEAuth3.SourceClip;
+		mClipRebirthWin = UnityEngine.Object.Instantiate( AssetUtil.GetAssetBundle( "HeroInfo_New_Auth_RebirthInfo_window" ) ) as AEAuth3.SourceClip;
+		mClipRebirthNon = UnityEngine.Object.Instantiate( AssetUtil.GetAssetBundle( "HeroInfo_New_Auth_RebirthInfo" ) ) as AEAuth3.SourceClip;
 		// Both rebirth info windows start with no clip. One of the two clips loaded just above is
 		// assigned when a window opens.
 		mAnmRebirthWin.sourceClip = mAnmRebirthWinCmn.sourceClip = null;
@@ -368,9 +368,9 @@ public partial class SceneHeroInfo : AbstractScene
 		// A disabled UILabel on WindowAll gives the window bounds, in the same way as on the skill
 		// bars.
 		mHeroInfoWinUseEx.transform.findObj( "WindowAll" ).gameObject.AddComponent<UILabel>().enabled = false;
-		mClipPromoteExUp = Instantiate( AssetUtil.GetAssetBundle( "HeroInfo_New_rebirth_ex_1up" ) ) as AEAuth3.SourceClip;
-		mClipPromoteExMax = Instantiate( AssetUtil.GetAssetBundle( "HeroInfo_New_rebirth_ex_1up_gagemax" ) ) as AEAuth3.SourceClip;
-		mClipPromoteExFull = Instantiate( AssetUtil.GetAssetBundle( "HeroInfo_New_rebirth_ex_1up_fullcomp" ) ) as AEAuth3.SourceClip;
+		mClipPromoteExUp = UnityEngine.Object.Instantiate( AssetUtil.GetAssetBundle( "HeroInfo_New_rebirth_ex_1up" ) ) as AEAuth3.SourceClip;
+		mClipPromoteExMax = UnityEngine.Object.Instantiate( AssetUtil.GetAssetBundle( "HeroInfo_New_rebirth_ex_1up_gagemax" ) ) as AEAuth3.SourceClip;
+		mClipPromoteExFull = UnityEngine.Object.Instantiate( AssetUtil.GetAssetBundle( "HeroInfo_New_rebirth_ex_1up_fullcomp" ) ) as AEAuth3.SourceClip;
 		
 		//========================================================
 		// アクセサリ詳細

@@ -81,7 +81,7 @@ public partial class SceneHeroSpirit : AbstractScene
 					// A multi deck is a grid. For example, with job l = 1, slot m = 2 and
 					// mDeckSingleMax = 5, the rank is 1 + 10 + 900 = 911. If m * mDeckSingleMax
 					// reaches 100, the rank spills into the next base band.
-					int rank = l + m * this.mDeckSingleMax + ((this.mMode == SceneHeroSpirit.MODE.MULTI || this.mMode == SceneHeroSpirit.MODE.MULTICHG) ? 900 : 300);
+					int rank = l + m * mDeckSingleMax + ((this.mMode == SceneHeroSpirit.MODE.MULTI || this.mMode == SceneHeroSpirit.MODE.MULTICHG) ? 900 : 300);
 					foreach (int charaId in this.mDeckMulti[l][m].charaId)
 					{
 						bool hitA = charaId == a && rankA <= rank;
@@ -184,7 +184,7 @@ public partial class SceneHeroSpirit : AbstractScene
 			{
 				for (int m = 0; m < this.mDeckMulti[l].Count; m++)
 				{
-					int rank = l + m * this.mDeckSingleMax + ((this.mMode == SceneHeroSpirit.MODE.MULTI || this.mMode == SceneHeroSpirit.MODE.MULTICHG) ? 100 : 500);
+					int rank = l + m * mDeckSingleMax + ((this.mMode == SceneHeroSpirit.MODE.MULTI || this.mMode == SceneHeroSpirit.MODE.MULTICHG) ? 100 : 500);
 					foreach (int charaId in this.mDeckMulti[l][m].charaId)
 					{
 						bool hitA = charaId == a && rankA >= rank;
@@ -271,7 +271,7 @@ public partial class SceneHeroSpirit : AbstractScene
 		// mRecommend packs two values as paramType * mDeckSingleMax + (attribute choice + 1). A
 		// remainder of 1 to 3 selects an attribute rotation, and any other remainder skips the
 		// attribute step.
-		int attrShift = this.mRecommend % this.mDeckSingleMax - 1;
+		int attrShift = this.mRecommend % mDeckSingleMax - 1;
 		bool byAttribute = attrShift >= 0 && attrShift < 3;
 		if (byAttribute)
 		{
@@ -314,7 +314,7 @@ public partial class SceneHeroSpirit : AbstractScene
 		// Values 2 to 6 select hp, physical attack, magic attack, physical defence or magic
 		// defence. Any other value falls back to totalPoint. All of these compare descending, and
 		// HeroSort's direction never applies to them.
-		int paramType = this.mRecommend / this.mDeckSingleMax;
+		int paramType = this.mRecommend / mDeckSingleMax;
 		bool tie = result == 0;
 		if (tie)
 		{

@@ -104,7 +104,7 @@ public partial class SceneHeroSpirit : AbstractScene
 				{
 					foreach (int num3 in this.mAcsRmvLst[num2])
 					{
-						if (heroInfo.data.EquipAccessoryCategory[num3] != CharaView.AccessoryCategory.None)
+						if (heroInfo.data.EquipAccessoryCategory[num3] != ItemAccessory.Category.INVALID)
 						{
 							if (!heroInfo.data.userData.isAccessoryEquipSeal[num3])
 							{

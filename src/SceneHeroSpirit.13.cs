@@ -91,7 +91,7 @@ public partial class SceneHeroSpirit : AbstractScene
 					ProjectUtil.GetComponentFromObj<UILabel>(resultSlot, "txt_art_name").text = ((abilityData.id <= 0) ? "設定なし" : ((itemPvpAbility != null) ? itemPvpAbility.GetItemName() : ("<" + abilityData.id + ">")));
 					ProjectUtil.GetComponentFromObj<UILabel>(resultSlot, "num_lv").text = this.mPvpLvupOld.ToString().PadLeft(2);
 					ProjectUtil.GetComponentFromObj<UILabel>(resultSlot, "num_lv_after").text = this.mPvpLvupNew.ToString().PadLeft(2);
-					int nextPvpMediumAbilityLevelExp = UserUtil.GetNextPvpMediumAbilityLevelExp((uint)this.mPvpLvupOld);
+					int nextPvpMediumAbilityLevelExp = UserUtil.GetNextPvpMediumAbilityLevelExp(this.mPvpLvupOld);
 					// The old exp comes from the text still shown on the level-up panel, so that
 					// label must hold a plain integer or int.Parse throws. It is clamped to the
 					// next-level requirement so the gauge never goes past full. For example, exp
@@ -104,7 +104,7 @@ public partial class SceneHeroSpirit : AbstractScene
 					// A requirement of 0 or less is treated as max level, so the gauge shows full.
 					// This also avoids dividing by zero.
 					this.mPvpLvupGageOld = ((nextPvpMediumAbilityLevelExp <= 0) ? 1f : ((float)exp / (float)nextPvpMediumAbilityLevelExp));
-					nextPvpMediumAbilityLevelExp = UserUtil.GetNextPvpMediumAbilityLevelExp((uint)this.mPvpLvupNew);
+					nextPvpMediumAbilityLevelExp = UserUtil.GetNextPvpMediumAbilityLevelExp(this.mPvpLvupNew);
 					int newExp = (int)abilityData.exp;
 					if (newExp > nextPvpMediumAbilityLevelExp)
 					{
@@ -140,7 +140,7 @@ public partial class SceneHeroSpirit : AbstractScene
 							abilityData = ((user.abilityList != null && user.abilityList.Length > i) ? user.abilityList[i] : default(UserPvpMediumData.AbilityData));
 							if (abilityData.id > 0)
 							{
-								if (UserUtil.GetNextPvpMediumAbilityLevelExp((uint)abilityData.level) > 0)
+								if (UserUtil.GetNextPvpMediumAbilityLevelExp(abilityData.level) > 0)
 								{
 									this.mPvpRsltBase = this.mPvpBaseNo;
 								}
@@ -200,7 +200,7 @@ public partial class SceneHeroSpirit : AbstractScene
 					GameObject part = ProjectUtil.findObj(slotObj, "num_lv").gameObject;
 					part.SetActive(ability.id > 0);
 					part.GetComponent<UILabel>().text = ability.level.ToString().PadLeft(2);
-					int nextExp = UserUtil.GetNextPvpMediumAbilityLevelExp((uint)ability.level);
+					int nextExp = UserUtil.GetNextPvpMediumAbilityLevelExp(ability.level);
 					int exp = (int)ability.exp;
 					if (exp > nextExp)
 					{
@@ -262,7 +262,7 @@ public partial class SceneHeroSpirit : AbstractScene
 				{
 					afterObj.gameObject.SetActive(true);
 					CharBaseData.SoulArtsData pvpSoulArts = this.mPvpList[this.mPvpBaseNo].data.pvpSoulArts;
-					uint soulArtsLevel = this.mPvpList[this.mPvpBaseNo].user.soulArtsLevel;
+					int soulArtsLevel = this.mPvpList[this.mPvpBaseNo].user.soulArtsLevel;
 					GameObject skillObj = CharBattleUtil.GetSkill(pvpSoulArts.actionObjectName);
 					SoulArtsParameter[] soulParams = (skillObj == null) ? null : skillObj.GetComponents<SoulArtsParameter>();
 					ProjectUtil.GetComponentFromObj<UILabel>(afterObj, "txt_mikoart_name").text = pvpSoulArts.actionName;
@@ -636,7 +636,7 @@ public partial class SceneHeroSpirit : AbstractScene
 						for (int n = 0; n < (int)info.art; n++)
 						{
 							UserPvpMediumData.AbilityData slotAbility = (info.user.abilityList != null && info.user.abilityList.Length > n) ? info.user.abilityList[n] : default(UserPvpMediumData.AbilityData);
-							if (UserUtil.GetNextPvpMediumAbilityLevelExp((uint)slotAbility.level) > 0)
+							if (UserUtil.GetNextPvpMediumAbilityLevelExp(slotAbility.level) > 0)
 							{
 								disable = 1;
 								break;
@@ -658,7 +658,7 @@ public partial class SceneHeroSpirit : AbstractScene
 					{
 						info.disable = disable;
 						Color color = (info.disable != 0) ? ProjectUtil.GetColorFromInt(90, 90, 90, 255) : ProjectUtil.GetColorFromInt(255, 255, 255, 255);
-						ProjectUtil.SetColor(info.obj, color, this.mPvpIconOmit);
+						ProjectUtil.SetColor(info.obj, color, mPvpIconOmit);
 					}
 					if (this.mSelect != null && selected)
 					{
@@ -693,7 +693,7 @@ public partial class SceneHeroSpirit : AbstractScene
 		button = ProjectUtil.GetComponentFromObj<UIButton>(this.mScnPvpPwrup, "Btn_ok");
 		button.isEnabled = (gold <= DataManager.GetUserData().gold && selectCount > 0);
 		ProjectUtil.findObj(button.transform, "txt_gold").gameObject.SetActive(!button.isEnabled && selectCount > 0);
-		uint baseLevel = (baseInfo.user == null) ? 0u : baseInfo.user.soulArtsLevel;
+		int baseLevel = (baseInfo.user == null) ? 0 : baseInfo.user.soulArtsLevel;
 		// The preview assumes one level per material: base level 3 with 2 materials shows 5. This
 		// label also feeds pwrupFull on the next frame.
 		ProjectUtil.GetComponentFromObj<UILabel>(this.mScnPvpPwrup, "num_lv_after").text = (baseLevel + selectCount).ToString();

@@ -561,11 +561,11 @@ public partial class SceneHeroSpirit : AbstractScene
 	private bool btnOK1()
 	{
 		// Refuses taps while any dialog, menu, info panel, pending confirm or PvP presentation is
-		// active. Accessory-removal states from HERO upward still allow taps.
+		// active.
 		return !isActiveInfo()
 			&& !CmnWindow.GetInstance().isActive()
 			&& !CmnMenu.GetInstance().isMenu()
-			&& (mAcsRmvConfirm == ACCERMV.NONE || mAcsRmvConfirm >= ACCERMV.HERO)
+			&& mAcsRmvConfirm == ACCERMV.NONE
 			&& (mPvpLvupConfirm <= 0 && mPvpTakeConfirm <= 0 && mPvpPwrupConfirm <= 0 && mPvpSaleConfirm <= 0 && mPvpStrat <= 0 && !mPvpTakeSlotInfo && mPvpAuth <= 0)
 			&& !mPvpChoice;
 	}

@@ -533,7 +533,7 @@ public partial class SceneHeroSpirit : AbstractScene
         ProjectUtil.GetComponentFromObj<UILabel>(mWinBossInfo.transform, "txt_bossinfo").text = (info == null) ? string.Empty : info.flavorText;
 
         //--------
-        CharUtil.setTex(mTexBossInfo);
+        CharUtil.setTex(mTexBossInfo, null, null, null);
     }
 
     //--------

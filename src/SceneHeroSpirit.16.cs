@@ -66,7 +66,7 @@ public partial class SceneHeroSpirit : AbstractScene {
 		}
 		else if (this.mMode == SceneHeroSpirit.MODE.ACCESSORY && this.mAcsRmv)
 		{
-			if (this.mAcsRmvConfirm == SceneHeroSpirit.ACCERMV.INIT)
+			if (this.mAcsRmvConfirm == SceneHeroSpirit.ACCERMV.NONE)
 			{
 				if (this.mAcsRmvLst.ContainsKey(num))
 				{

@@ -327,11 +327,11 @@ public partial class SceneHeroSpirit : AbstractScene
 								// Guides are shown only once the tutorial has advanced far enough
 								// (14 for type info, 22 for positions), and each shows at most
 								// once because it is marked finished right away.
-								if (DataManager.GetUserData().TutorialNo >= 14) {
+								if ((int)DataManager.GetUserData().TutorialNo >= 14) {
 									CmnWindow.GetInstance().SetCmnWindowInfoOpen(true, CmnWindowInfoOpen.NOW_SCENE.TYPE_INFO);
 									DataManager.GetUserData().EndSingleTutorial(UserData.SingleTutorial.ST_FirstTypeInfo);
 								}
-							} else if ((!DataManager.GetUserData().IsFinishSingleTutorial(UserData.SingleTutorial.ST_FirstPartyPosition)) && (DataManager.GetUserData().TutorialNo >= 22)) {
+							} else if ((!DataManager.GetUserData().IsFinishSingleTutorial(UserData.SingleTutorial.ST_FirstPartyPosition)) && ((int)DataManager.GetUserData().TutorialNo >= 22)) {
 								CmnWindow.GetInstance().SetCmnWindowInfoOpen(true, CmnWindowInfoOpen.NOW_SCENE.POSITION);
 								DataManager.GetUserData().EndSingleTutorial(UserData.SingleTutorial.ST_FirstPartyPosition);
 								// Stores the current tactic tab count under PREFS_KEY when the
@@ -353,8 +353,8 @@ public partial class SceneHeroSpirit : AbstractScene
 					}
 				}
 
-				// Relies on every PvP companion mode sorting at or after MODE.PVP in the enum.
-				if ((mMode == MODE.TOP2) || (mMode >= MODE.PVP)) {
+				// Relies on every PvP companion mode sorting at or after MODE.PVPPARTY in the enum.
+				if ((mMode == MODE.TOP2) || (mMode >= MODE.PVPPARTY)) {
 					if (!noClick) {
 						if (!CmnWindow.GetInstance().isActive()) {
 							if (!DataManager.GetUserData().IsFinishSingleTutorial(UserData.SingleTutorial.ST_FirstPvpMikoMenu)) {
@@ -418,7 +418,7 @@ public partial class SceneHeroSpirit : AbstractScene
 				if (mNext == CmnMenu.MENU.HERO_SPIRIT)
 				{
 					mNext = CmnMenu.MENU.NONE;
-					mMode = (mMode >= MODE.PVP) ? MODE.TOP2 : MODE.TOP;
+					mMode = (mMode >= MODE.PVPPARTY) ? MODE.TOP2 : MODE.TOP;
 					mChgDeckSingle = mChgDeckRelics = mChgDeckMulti = mChgDeckTower = mChgDeckPvp = 0;
 					mChgPvp = 0;
 					mChgLeader = -1;
@@ -566,7 +566,7 @@ public partial class SceneHeroSpirit : AbstractScene
 				// The day-change check runs once per entry, and only when no tutorial or window is
 				// on screen and the camera is live.
 				if (!mCheckChangeDay) {
-					if (mTutorial == TUTORIAL_STEP.NONE) {
+					if (mTutorial == TUTORIAL.NONE) {
 						if (mCamera.enabled) {
 							if (!CmnWindow.GetInstance().isActive()) {
 								NetworkManager.GetInstance().CheckChangeDay();

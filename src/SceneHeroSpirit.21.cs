@@ -99,6 +99,29 @@ public partial class SceneHeroSpirit : AbstractScene
 		PVPSALE,	// 神子売却
 		PVPSALESEL,	// 神子売却選択
 	};
+	/// <summary>
+	/// おすすめ編成の属性 (mRecommend % mDeckSingleMax; 1 to 3 put that attribute first).
+	/// </summary>
+	private enum ATR
+	{
+		ALL,	// 全属性
+		SOL,	// ソル
+		TERA,	// テラ
+		LUNA,	// ルナ
+	};
+	/// <summary>
+	/// おすすめ編成の優先ステータス (mRecommend / mDeckSingleMax; 2 to 6 sort by that stat, any
+	/// other value by total power). SOLAR is 1, so a recommendation is never 0.
+	/// </summary>
+	private enum STA
+	{
+		SOLAR = 1,	// 英霊力
+		HP,		// HP
+		ATK,	// 攻撃力
+		MATK,	// 魔法力
+		DEF,	// 防御力
+		MDEF,	// 魔防力
+	};
 	private enum SORT_DIR
 	{
 		down,	// 降順(３→２→１

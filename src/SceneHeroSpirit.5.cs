@@ -230,7 +230,7 @@ public partial class SceneHeroSpirit : AbstractScene {
 	// UI更新
 	private void updateDisp(bool inf) {
 		// カメラ表示切り替え
-		mOptCamera.enabled	= (mPosition || mRecommend != 0 || mChgLeader >= 0 || mAcsRmvConfirm != AcsRmvConfirm.NON || !string.IsNullOrEmpty(mNameChg) || mBossInfo >= 0 || mPvpLvupConfirm > 0 || mPvpTakeConfirm > 0 || mPvpPwrupConfirm > 0 || mPvpSaleConfirm > 0 || mPvpStrat > 0 || mPvpChoice) && !inf;
+		mOptCamera.enabled	= (mPosition || mRecommend != 0 || mChgLeader >= 0 || mAcsRmvConfirm != ACCERMV.NONE || !string.IsNullOrEmpty(mNameChg) || mBossInfo >= 0 || mPvpLvupConfirm > 0 || mPvpTakeConfirm > 0 || mPvpPwrupConfirm > 0 || mPvpSaleConfirm > 0 || mPvpStrat > 0 || mPvpChoice) && !inf;
 		mCamera.enabled		= !mOptCamera.enabled && !inf;
 		CmnMenu.GetInstance().setBlur(!mCamera.enabled);
 		mOptCamera.gameObject.SetActive(!inf);
@@ -274,7 +274,7 @@ public partial class SceneHeroSpirit : AbstractScene {
 		mBtnRecommend.gameObject.SetActive(mMode != MODE.TOWER && mMode != MODE.PVPPARTY);
 
 		// TUTORIAL_20151223 UIを動かす
-		if(mTutorial == TUTORIAL.NON) {
+		if(mTutorial == TUTORIAL.NONE) {
 			bool	rev			= mMode == MODE.TOWER || mMode == MODE.PVPPARTY;
 			Vector3	pos			= mBtnPosition.localPosition;
 			pos.y				= rev ? (mMode == MODE.TOWER ? -185 : mPosLeader) : mPosPosition;

@@ -72,9 +72,9 @@ public partial class SceneHeroSpirit : AbstractScene
             }
         }
 
-		// Rows are destroyed only in the CANT state and only once the window is fully hidden, so
-		// the close animation never shows an empty list.
-		if (mLstAcceRmv.Count > 0 && mAcsRmvConfirm == ACCERMV.CANT && !mWinAcceRmv.gameObject.activeSelf)
+		// Rows are destroyed only once the removal is over (NONE) and the window is fully hidden,
+		// so the close animation never shows an empty list.
+		if (mLstAcceRmv.Count > 0 && mAcsRmvConfirm == ACCERMV.NONE && !mWinAcceRmv.gameObject.activeSelf)
 		{
 			foreach (Transform trsScrAcceRmv in mLstAcceRmv)
 			{
@@ -359,7 +359,7 @@ public partial class SceneHeroSpirit : AbstractScene
             {
                 mScnTop.gameObject.SetActive(true);
                 // マルチ開放チェック
-                bool blRet = DataManager.GetUserData().TutorialNo >= 24;
+                bool blRet = (int)DataManager.GetUserData().TutorialNo >= 24;
                 mBtnMulti.isEnabled = blRet;
                 ProjectUtil.findObj(mBtnMulti.transform, "mark_lock").gameObject.SetActive(!blRet);
                 blRet = DataManager.GetUserData().IsFinishSingleTutorial(UserData.SingleTutorial.ST_ProveOpen);

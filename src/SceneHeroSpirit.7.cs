@@ -125,7 +125,7 @@ public partial class SceneHeroSpirit : AbstractScene {
             else if (heroInfo.data.position == CharController.POSITION.BACK)
               heroInfo.filter |= this.filterMask(SceneHeroSpirit.FILTER.back);
             if (heroInfo.data.mainProperClass.isProper) {
-              if (heroInfo.data.mainProperClass.proper == MediumData.MATCHING_CLASS.ATTACK)
+              if (heroInfo.data.mainProperClass.proper == MediumData.MATCHING_CLASS.ATTACKER)
                 heroInfo.filter |= this.filterMask(SceneHeroSpirit.FILTER.job01);
               else if (heroInfo.data.mainProperClass.proper == MediumData.MATCHING_CLASS.TANKER)
                 heroInfo.filter |= this.filterMask(SceneHeroSpirit.FILTER.job02);
@@ -133,7 +133,7 @@ public partial class SceneHeroSpirit : AbstractScene {
                 heroInfo.filter |= this.filterMask(SceneHeroSpirit.FILTER.job03);
             }
             if (heroInfo.data.subProperClass.isProper) {
-              if (heroInfo.data.subProperClass.proper == MediumData.MATCHING_CLASS.ATTACK)
+              if (heroInfo.data.subProperClass.proper == MediumData.MATCHING_CLASS.ATTACKER)
                 heroInfo.filter |= this.filterMask(SceneHeroSpirit.FILTER.job01);
               else if (heroInfo.data.subProperClass.proper == MediumData.MATCHING_CLASS.TANKER)
                 heroInfo.filter |= this.filterMask(SceneHeroSpirit.FILTER.job02);
@@ -623,7 +623,7 @@ public partial class SceneHeroSpirit : AbstractScene {
           pvpInfo.user = (UserPvpMediumData) null;
           pvpInfo.data = (PvpMediumData) null;
           if ((UnityEngine.Object) pvpInfo.card != (UnityEngine.Object) null)
-            pvpInfo.card.info = (SceneHeroSpirit.pvpInfo) null;
+            pvpInfo.card.info = (UserPvpMediumData) null;
           this.mSortPvp = true;
         }
       }

@@ -853,7 +853,7 @@ public partial class SceneHeroSpirit : AbstractScene {
 			// Bit 1 marks an accessory category that passes checkAccessory; bit 2 marks an
 			// equipped accessory above five stars while the removal filter is on, so a value of 3
 			// means both.
-			if(dat.EquipAccessoryCategory[ii] != EquipAccessoryCategory.None && SceneHeroInfo.checkAccessory(dat.EquipAccessoryCategory[ii],dat.id)){
+			if(dat.EquipAccessoryCategory[ii] != ItemAccessory.Category.INVALID && SceneHeroInfo.checkAccessory(dat.EquipAccessoryCategory[ii],dat.id)){
 				tValue |= 1;
 			}
 			ItemAccessory item = ItemUtil.GetItemModel(dat.userData.equipAccessory[ii]) as ItemAccessory;

@@ -186,7 +186,7 @@ public partial class SceneHeroSpirit : AbstractScene
 	}
 
 	private STEP mStep = STEP.NONE;
-	private MODE mMode = MODE.DECK;
+	private MODE mMode = MODE.PARTY;
 	private bool mFromBattle = false;
 	private int mFromBattleChara = 0;
 	private int mFromGuild = 0;
@@ -256,9 +256,9 @@ public partial class SceneHeroSpirit : AbstractScene
 	private List<long> mPvpMatTmp = new List<long>();
 	private int mPvpStrat = 0;
 	private int mPvpStratHero = 0;
-	private SkillBase.START_COND mPvpStratHeroCnd = SkillBase.START_COND.NONE;
+	private SkillBase.START_COND mPvpStratHeroCnd = SkillBase.START_COND.ALWAYS;
 	private float mPvpStratHeroPrm = 0.0f;
-	private SkillBase.START_COND mPvpStratMikoCnd = SkillBase.START_COND.NONE;
+	private SkillBase.START_COND mPvpStratMikoCnd = SkillBase.START_COND.ALWAYS;
 	private float mPvpStratMikoPrm = 0.0f;
 	private int mPvpAuth = 0;
 	private string mPvpVoice = "";
@@ -488,7 +488,7 @@ public partial class SceneHeroSpirit : AbstractScene
 	private UICamera mOptCamera = null;
 	private SceneHeroInfoParam mHeroInfoParam = null;
 	private SceneMikoInfoParam mMikoInfoParam = null;
-	private CityRateParam mCity = null;
+	private CityRateParam mCity = default(CityRateParam);
 
 	private Dictionary<long, pvpInfo> mPvpList = new Dictionary<long, pvpInfo>();
 	private List<long> mPvpSort = new List<long>();		//!< ソートしたリスト

@@ -266,7 +266,7 @@ public partial class SceneMikoPresent : AbstractScene {
 				return CharUtil.GetMikoSort(b).CompareTo(CharUtil.GetMikoSort(a));
 			});
 			foreach (int id in l) {
-				Transform t = Instantiate(mBarSelector).transform;
+				Transform t = UnityEngine.Object.Instantiate(mBarSelector).transform;
 				t.SetParent(mScrSelector.transform, false);
 				// The child's name holds the chara id; the code below recovers the id with
 				// int.Parse.

@@ -88,7 +88,7 @@ public partial class SceneMikoPresent : AbstractScene
 					for( int i = 0; i < mLstCraftChoice.Count; ++i )
 					{
 						int itemId = mLstCraftChoice[ i ].itemId;
-						GameObject obj = Instantiate( mMatCraftAfter ) as GameObject;
+						GameObject obj = UnityEngine.Object.Instantiate( mMatCraftAfter ) as GameObject;
 						mScrCraftAfter.Add( obj );
 						obj.name = itemId.ToString();
 						ItemIcon.setItemIcon( ProjectUtil.findObj( obj.transform, "img_item" ), ItemUtil.GetItemModel( itemId ), null );
@@ -624,7 +624,7 @@ public partial class SceneMikoPresent : AbstractScene
 			}
 
 			// インスタンス作成
-			GameObject obj = Instantiate( mBarRecipe ) as GameObject;
+			GameObject obj = UnityEngine.Object.Instantiate( mBarRecipe ) as GameObject;
 			mScrRecipe.Add( obj );
 			// The "D3" index prefix fixes the id at offset 4, which the Substring(4) parses rely
 			// on; more than 999 rows would break that offset.
@@ -708,7 +708,7 @@ public partial class SceneMikoPresent : AbstractScene
 					{
 						continue;
 					}
-					recipe = Instantiate( mMatCraftFront ) as GameObject;
+					recipe = UnityEngine.Object.Instantiate( mMatCraftFront ) as GameObject;
 					recipe.transform.SetParent( mScrCraftFront.transform, false );
 					recipe.name = itemID.ToString();
 					ItemIcon.setItemIcon( ProjectUtil.findObj( recipe.transform, "img_item" ), itemModel, null );
@@ -721,7 +721,7 @@ public partial class SceneMikoPresent : AbstractScene
 					ProjectUtil.findObj( recipe.transform, "Mikocraft_itm_ material" ).gameObject.AddComponent<NGUIOnClick>().add( new NGUIOnClick.Callback( ClickMaterialItem ) );
 
 					// クラフト効果プレビュー
-					recipe = Instantiate( mIcnPwrup ) as GameObject;
+					recipe = UnityEngine.Object.Instantiate( mIcnPwrup ) as GameObject;
 					recipe.transform.SetParent( mScrCraftBefore.transform, false );
 					recipe.name = itemID.ToString();
 					ItemIcon.setItemIcon( ProjectUtil.findObj( recipe.transform, "ItemIcon" ), itemModel, null );
@@ -752,7 +752,7 @@ public partial class SceneMikoPresent : AbstractScene
 						continue;
 					}
 
-					recipe = Instantiate( mMatCraftBack ) as GameObject;
+					recipe = UnityEngine.Object.Instantiate( mMatCraftBack ) as GameObject;
 					mScrCraftBack.Add( recipe );
 					recipe.name = groupID.ToString();
 					ItemIcon.setItemIcon( ProjectUtil.findObj( recipe.transform, "img_item" ), null, group );

@@ -498,7 +498,7 @@ public partial class SceneMikoPresent : AbstractScene {
 					mLstCraftChoice.Add( new ProtocolItemData( id, num ) );
 
 					// 決定結果作成
-					GameObject obj = Instantiate(mMatCraftAfter) as GameObject;
+					GameObject obj = UnityEngine.Object.Instantiate(mMatCraftAfter) as GameObject;
 					mScrCraftAfter.Add(obj);
 					obj.name = tObj.name;
 					ItemIcon.setItemIcon( ProjectUtil.findObj(obj.transform,"img_item"), ItemUtil.GetItemModel(id) );
