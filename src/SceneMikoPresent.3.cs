@@ -211,7 +211,7 @@ public partial class SceneMikoPresent : AbstractScene {
                             // stops at the first level the character has not reached.
                             if (userData.level < mediumLevel.level) break;
                             QuestData data = null;
-                            if (DataManager.GetAllQuestData().questList.TryGetValue(mediumLevel.questId, out data) && data.questState == QUEST_STATE.OPEN)
+                            if (DataManager.GetAllQuestData().questList.TryGetValue(mediumLevel.questId, out data) && data.questState == BsConstans.QUEST_STATE.NEW)
                             {
                                 bNew = true;
                                 break;
@@ -219,8 +219,8 @@ public partial class SceneMikoPresent : AbstractScene {
                         }
                         if (bNew) break;
                     }
-                    // The marker is shown when any reached level's quest is still in the OPEN
-                    // state.
+                    // The marker is shown when any reached level's quest is still NEW (not played
+                    // yet).
                     ProjectUtil.findObj(ProjectUtil.findObj(mAnmTop.transform, "Btn_top_mikoscenario"),"img_New").gameObject.SetActive(bNew);
 				}
 			}
@@ -332,7 +332,7 @@ public partial class SceneMikoPresent : AbstractScene {
 			Color cc2 = b ? Color.white : mColSelector;
 			cc2.a = f;
 			ut.color = cc2;
-			t.GetComponent<CharCardScenario>().face = b ? CharCardScenario.FACE.SEXY : CharCardScenario.FACE.NORMAL;
+			t.GetComponent<CharCardScenario>().face = b ? CharCardScenario.FACE.FINE : CharCardScenario.FACE.NORMAL;
 
 			// 矢印の表示
 			if (b) {
@@ -398,7 +398,7 @@ public partial class SceneMikoPresent : AbstractScene {
                         {
                             if (userData.level < mediumLevel.level) break;
                             QuestData data = null;
-                            if (DataManager.GetAllQuestData().questList.TryGetValue(mediumLevel.questId, out data) && data.questState == QUEST_STATE.OPEN)
+                            if (DataManager.GetAllQuestData().questList.TryGetValue(mediumLevel.questId, out data) && data.questState == BsConstans.QUEST_STATE.NEW)
                             {
                                 bNew = true;
                                 break;

@@ -408,7 +408,7 @@ public partial class SceneMikoPresent : AbstractScene {
             auth.playTime = 0;
         }
         // The face switches to the bonus face from the two-star border.
-        mImgCraftChoice.face = GetMikoCraftFace(mCraftMikoId, cs < step2 ? FACE.NORMAL : FACE.BONUS);
+        mImgCraftChoice.face = GetMikoCraftFace(mCraftMikoId, cs < step2 ? FACE.NORMAL : FACE.FINE, 0);
     }
 
     private void updateCraftSoulGage(Transform tmp) {
@@ -460,7 +460,7 @@ public partial class SceneMikoPresent : AbstractScene {
         mAnmCraftRsltCutin.playTime = 0;
         mAnmCraftRsltCutin.gameObject.SetActive(mAnmCraftRsltCutin.sourceClip != null);
         mImgCraftRsltCharIn.id = mCraftMikoId;
-        mImgCraftRsltCharIn.face = GetMikoCraftFace(mCraftMikoId, FACE.CUTIN);
+        mImgCraftRsltCharIn.face = GetMikoCraftFace(mCraftMikoId, FACE.CUTIN, 0);
         mImgCraftRsltChar.id = mCraftMikoId;
         mImgCraftRsltChar.face = GetMikoCraftFace(mCraftMikoId, FACE.RESULT, aobj == null ? 0 : aobj.starRare);
         mTexCraftRsltCutin.mainTexture = null;
