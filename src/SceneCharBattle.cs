@@ -493,8 +493,8 @@ public class SceneCharBattle : AbstractScene
         loadListTemporary.AddRange(InitialLoadTemporaryList);
 
         AssetUtil.LoadAssetBundleAll("CharBattle/GUI/SourceClip", GetType());
-        CharEffectController.ReqLoadEffect(AssetManager.OWNER.SceneCharBattle);
-        UnitBase.ReqLoadEffect(AssetManager.OWNER.SceneCharBattle);
+        CharEffectController.ReqLoadEffect(AssetManager.OWNER.SceneCharBattle, 0);
+        UnitBase.ReqLoadEffect(AssetManager.OWNER.SceneCharBattle, 0);
         EffectManager.ReqLoadEffect("Ef_other_ge_shadow_circle");
         ReqLoadAssetList();
 
@@ -778,7 +778,7 @@ public class SceneCharBattle : AbstractScene
         }
         else if (questData.category == BsConstans.QUEST_CATEGORY.EVENT && questData.eventType == EventData.Type.RAID)
         {
-            gameType = questData.isGuildRaid ? GameManager.GAME_TYPE.RAID_GUILD : GameManager.GAME_TYPE.RAID_SOLO;
+            gameType = questData.isGuildRaid ? GameManager.GAME_TYPE.RAID_GUILD : GameManager.GAME_TYPE.CONQURE;
         }
         else if (questData.category == BsConstans.QUEST_CATEGORY.EVENT && questData.eventType == EventData.Type.CHALLENGE)
         {
@@ -888,8 +888,8 @@ public class SceneCharBattle : AbstractScene
                 editData.matchingClass = data.matchingClass;
                 editData.TeamType = TeamController.TEAM_TYPE.FRIEND;
                 // Only the deck whose matching index equals this client's index is the player; the
-                // others run as friend AI.
-                editData.PlayerType = (data.MatchingIndex == myIndex) ? CharController.PLAYER_TYPE.PLAYER : CharController.PLAYER_TYPE.PLAYER_FRIEND_AI;
+                // others are the matching partners.
+                editData.PlayerType = (data.MatchingIndex == myIndex) ? CharController.PLAYER_TYPE.PLAYER : CharController.PLAYER_TYPE.MATCHING;
                 editData.MatchingIndex = data.MatchingIndex;
                 editData.MatchingPos = i;
                 editData.CityParam = data.CityParam;
@@ -1603,8 +1603,8 @@ public class SceneCharBattle : AbstractScene
         }
         
         cameraManager.ProjectUpdate(deltaTime);
-        // The stage is not updated before the battle has started (NULL or READY).
-        if (gameManager.GameState != GameManager.GAME_STATUS.NULL &&
+        // The stage is not updated before the battle has started (PREPARATION or READY).
+        if (gameManager.GameState != GameManager.GAME_STATUS.PREPARATION &&
             gameManager.GameState != GameManager.GAME_STATUS.READY)
         {
             stageManager.ProjectUpdate(deltaTime);
@@ -1719,8 +1719,8 @@ public class SceneCharBattle : AbstractScene
 
                     // Only each team's current formation is loaded here; WAIT calls FinishLoad
                     // only for the friend formation.
-                    teamManager.GetTeamByType(TeamController.TEAM_TYPE.FRIEND).CurrentFormation.ReqLoad();
-                    teamManager.GetTeamByType(TeamController.TEAM_TYPE.ENEMY).CurrentFormation.ReqLoad();
+                    teamManager.GetTeamByType(TeamController.TEAM_TYPE.FRIEND).CurrentFormation.ReqLoad(0);
+                    teamManager.GetTeamByType(TeamController.TEAM_TYPE.ENEMY).CurrentFormation.ReqLoad(0);
 
                     mStep = STEP.WAIT;
                 }
