@@ -7,4 +7,5 @@ public enum GACHA_KIND
 	HERO,
 	GOLD,
 	ITEM,
+	PVPMEDIUM,
 }

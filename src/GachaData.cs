@@ -30,6 +30,25 @@ public class GachaData
 		DAY_HIDE_CHANGE_COST = 1000,	// 日次で非表示 , Price種別がある 4.11.1から追加 
 	}
 
+	/// <summary>
+	/// Price items and kinds of gacha lines that this version's data has none of; the reveals
+	/// compare with them, and no price item id or kind equals -1.
+	/// </summary>
+	public const int RAGGIROCK_GOLD_S_ID = -1;
+	public const int RAGGIROCK_SILVER_S_ID = -1;
+	public const int RAGGIROCK_BRONZE_S_ID = -1;
+	public const int RAGGIROCK_GOLD_M_ID = -1;
+	public const int TW_RAGGI_PASS = -1;
+	public const int TW_FREE_HIGH_ID = -1;
+	public const int TW_FREE_LOW_ID = -1;
+	public const int LM_TOUEN_1 = -1;
+	public const int LM_TOUEN_4 = -1;
+	public const int CARNIVAL_SUPPLY_ID = -1;
+	public const int KIND_PERSONAL = -1;
+	public const int KIND_TWELVE_CAMPAIGN = -1;
+	public const int KIND_FRIEND = -1;
+	public const int KIND_DISHRAPTURE = -1;
+
 	// コンストラクタ(サーバーからの値を突っ込みます)
 	public GachaData(ProtocolMstGachaInfo mst, GachaMutableData _mu)
 	{

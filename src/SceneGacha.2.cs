@@ -46,7 +46,7 @@ public partial class SceneGacha : AbstractScene
 			}
 			// A new start request is only sent while the network is idle, and only once per entry,
 			// because startCmd stays set until SLEEP clears it.
-			if (NetworkManager.Stat != NetworkManager.NetStat.WAIT)
+			if (NetworkManager.Stat != NETWORK_STATUS.NONE)
 			{
 				flag = true;
 			}
@@ -487,7 +487,7 @@ public partial class SceneGacha : AbstractScene
 			}
 			break;
 		case SceneGacha.STEP.RECONNECT:
-			if (NetworkManager.Stat != NetworkManager.NetStat.WAIT)
+			if (NetworkManager.Stat != NETWORK_STATUS.NONE)
 			{
 				flag = true;
 			}

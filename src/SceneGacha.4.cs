@@ -114,7 +114,7 @@ public partial class SceneGacha : AbstractScene
                 // and found again later, so a repeat draw does not stack copies.
                 if (iconTable.Find("HeroIcon") == null)
                 {
-                    getObject = Instantiate(mCardIcon);
+                    getObject = UnityEngine.Object.Instantiate(mCardIcon);
                     ProjectUtil.destroyObj(getObject.transform, "fnt_get");
                     ProjectUtil.destroyObj(getObject.transform, "gacha_info");
                     ProjectUtil.destroyObj(getObject.transform, "AcceInfo");

@@ -78,9 +78,8 @@ public partial class SceneGacha : AbstractScene
 					new AuthCharaData("CharBattle/Char/ch_9999_a",1,"A"),
 					new AuthCharaData("CharBattle/Char/ch_9998_a",2,"A"),
 				};
-                // Slots 0 to 2 count token cards by bronze, silver and gold board, and slot 3
-                // counts every non-token card. A token card that matches none of the three boards
-                // is counted nowhere.
+                // Slots 0 to 2 count R, SR and SSR cards (the bronze, silver and gold tiers), and
+                // slot 3 counts every lower card.
                 int[] rareCount = new int[4] { 0, 0, 0, 0 };
                 int rarelitySCount = 0, rarelitySSCount = 0;
                 foreach (var result in mikoList)
@@ -105,21 +104,16 @@ public partial class SceneGacha : AbstractScene
                         default:
                             break;
                     }
-                    switch (pData.is_token)
+                    switch (pData.GetPvpMediumData().rarelity)
                     {
-                        case 1:
-                            if (pData.IsBronzeBoard())
-                            {
-                                rareCount[0]++;
-                            }
-                            else if (pData.IsSilverBoard())
-                            {
-                                rareCount[1]++;
-                            }
-                            else if (pData.IsGoldBoard())
-                            {
-                                rareCount[2]++;
-                            }
+                        case CharController.RARELITY.R:
+                            rareCount[0]++;
+                            break;
+                        case CharController.RARELITY.SR:
+                            rareCount[1]++;
+                            break;
+                        case CharController.RARELITY.SSR:
+                            rareCount[2]++;
                             break;
                         default:
                             rareCount[3]++;
@@ -130,7 +124,7 @@ public partial class SceneGacha : AbstractScene
                 // The intro is chosen from the best result drawn. The gold board is checked first,
                 // then silver, then bronze. The numbers passed to GetRandomIndex are per-index
                 // weights for the intro name table; each set shown sums to 100.
-                if (mPriceItemId == GachaData.STONE_ID || mPriceItemId == GachaData.TOUEN_STONE_ID)
+                if (mPriceItemId == ItemDef.ITEM_ID_HERO_STONE_UNION || mPriceItemId == ItemDef.ITEM_ID_SOUL_COIN)
                 {
                     if (rareCount[2] > 0)
                     {
@@ -149,7 +143,7 @@ public partial class SceneGacha : AbstractScene
                         authData = new AuthData(AuthName[GetRandomIndex(100, 0, 0, 0, 0, 0, 0)], charaDatas, null, null);
                     }
                 }
-                else if (mPriceItemId == GachaData.TOUEN_SUPPLY_ID ||
+                else if (mPriceItemId == ItemDef.ITEM_ID_MEDIUM_TICKET_NORMAL ||
                          mPriceItemId == GachaData.RAGGIROCK_GOLD_S_ID ||
                          mPriceItemId == GachaData.RAGGIROCK_SILVER_S_ID ||
                          mPriceItemId == GachaData.RAGGIROCK_BRONZE_S_ID ||
@@ -186,12 +180,6 @@ public partial class SceneGacha : AbstractScene
                 mNewSSRStage.SetActive(false);
                 mNewSSRSky.SetActive(false);
                 gachaCount = 0;
-                // The tutorial draw counter is decreased once per reveal, at load time, so it does
-                // not drop again for each card in a multi-card draw.
-                if (CmnTutorial.GetInstance().stateType == (int)GachaPermissionHandler.GachaState.TUTOGACHA)
-                {
-                    DataManager.DmUserDataManager.TutoGachaCnt--;
-                }
                 ++mAuthPhase;
                 break;
 
@@ -710,13 +698,14 @@ public partial class SceneGacha : AbstractScene
                 }
 
                 mAuth = null;
+                GachaData nowGacha = gachaDataList_show[mSelectGachaOrder];
                 // Only these kinds use Gacha_Auth. Every other kind loads the carnival variant,
                 // but the object is renamed the same so later lookups by name still work.
-                if (mGachaData.kind == GachaData.KIND_NORMAL_GACHA
-                    || mGachaData.kind == GachaData.KIND_GOLD_GACHA
-                    || mGachaData.kind == GachaData.KIND_PERSONAL
-                    || mGachaData.kind == GachaData.KIND_TOUEN_NORMAL
-                    || mGachaData.kind == GachaData.KIND_TWELVE_CAMPAIGN)
+                if (nowGacha.kind == (int)GACHA_KIND.HERO
+                    || nowGacha.kind == (int)GACHA_KIND.GOLD
+                    || nowGacha.kind == GachaData.KIND_PERSONAL
+                    || nowGacha.kind == (int)GACHA_KIND.PVPMEDIUM
+                    || nowGacha.kind == GachaData.KIND_TWELVE_CAMPAIGN)
                 {
                     mAuth = AssetUtil.InstantiateAssetBundle("Gacha_Auth", mScene.transform);
                 }
@@ -764,21 +753,16 @@ public partial class SceneGacha : AbstractScene
                         default:
                             break;
                     }
-                    switch (chDat.is_token)
+                    switch (chDat.rarelity)
                     {
-                        case 1:
-                            if (chDat.IsBronzeBoard())
-                            {
-                                rareCount[0]++;
-                            }
-                            else if (chDat.IsSilverBoard())
-                            {
-                                rareCount[1]++;
-                            }
-                            else if (chDat.IsGoldBoard())
-                            {
-                                rareCount[2]++;
-                            }
+                        case CharController.RARELITY.R:
+                            rareCount[0]++;
+                            break;
+                        case CharController.RARELITY.SR:
+                            rareCount[1]++;
+                            break;
+                        case CharController.RARELITY.SSR:
+                            rareCount[2]++;
                             break;
                         default:
                             rareCount[3]++;
@@ -792,7 +776,7 @@ public partial class SceneGacha : AbstractScene
 				};
 
                 AuthData authData = null;
-                if (mPriceItemId == GachaData.STONE_ID)
+                if (mPriceItemId == ItemDef.ITEM_ID_HERO_STONE_UNION)
                 {
                     if (rareCount[2] > 0)
                     {
@@ -811,33 +795,33 @@ public partial class SceneGacha : AbstractScene
                         authData = new AuthData(AuthName[GetRandomIndex(100, 0, 0, 0, 0, 0, 0)], charaDatas, null, null);
                     }
                 }
-                else if (mPriceItemId == GachaData.PREMIUM_STONE_ID ||
-                         mPriceItemId == GachaData.FRIEND_TICKET ||
-                         mPriceItemId == GachaData.SUPPLY_ID ||
+                else if (mPriceItemId == ItemDef.ITEM_ID_HERO_STONE_CHARGE ||
+                         mPriceItemId == ItemDef.ITEM_ID_FRIEND_POINT ||
+                         mPriceItemId == ItemDef.ITEM_ID_HERO_TICKET ||
                          mPriceItemId == GachaData.CARNIVAL_SUPPLY_ID ||
-                         mPriceItemId == GachaData.TOUEN_SUPPLY_ID &&
-                         mGachaData.kind == GachaData.KIND_FRIEND
+                         mPriceItemId == ItemDef.ITEM_ID_MEDIUM_TICKET_NORMAL &&
+                         nowGacha.kind == GachaData.KIND_FRIEND
                         )
                 {
                     if (rarelitySSCount > 0)
                     {
-                        authData = new AuthData(FreeAuthName[GetRandomFreeIndex(10, 50, 40, 0, 0, 0)], charaDatas, null, null);
+                        authData = new AuthData(TicketAuthName[GetRandomIndex(10, 50, 40, 0, 0, 0)], charaDatas, null, null);
                     }
                     else if (rarelitySCount > 0)
                     {
-                        authData = new AuthData(FreeAuthName[GetRandomFreeIndex(20, 60, 20, 0, 0, 0)], charaDatas, null, null);
+                        authData = new AuthData(TicketAuthName[GetRandomIndex(20, 60, 20, 0, 0, 0)], charaDatas, null, null);
                     }
                     else
                     {
-                        authData = new AuthData(FreeAuthName[GetRandomFreeIndex(95, 5, 0, 0, 0, 0)], charaDatas, null, null);
+                        authData = new AuthData(TicketAuthName[GetRandomIndex(95, 5, 0, 0, 0, 0)], charaDatas, null, null);
                     }
                 }
-                else if (mPriceItemId == GachaData.TOUEN_SUPPLY_ID ||
+                else if (mPriceItemId == ItemDef.ITEM_ID_MEDIUM_TICKET_NORMAL ||
                          mPriceItemId == GachaData.RAGGIROCK_GOLD_S_ID ||
                          mPriceItemId == GachaData.RAGGIROCK_SILVER_S_ID ||
                          mPriceItemId == GachaData.RAGGIROCK_BRONZE_S_ID ||
                          mPriceItemId == GachaData.TW_RAGGI_PASS ||
-                         (mGachaData.kind == GachaData.KIND_TWELVE_CAMPAIGN &&
+                         (nowGacha.kind == GachaData.KIND_TWELVE_CAMPAIGN &&
                          (mPriceItemId == GachaData.TW_FREE_HIGH_ID || mPriceItemId == GachaData.TW_FREE_LOW_ID)))
                 {
                     if (rarelitySSCount > 0)
@@ -853,16 +837,16 @@ public partial class SceneGacha : AbstractScene
                         authData = new AuthData(MediumTicketAuthName[GetRandomIndex(100, 0, 0, 0, 0, 0, 0)], charaDatas, null, null);
                     }
                 }
-                else if (mPriceItemId == GachaData.RAGGIROCK_GOLD_M_ID && mGachaData.kind == GachaData.KIND_PERSONAL)
+                else if (mPriceItemId == GachaData.RAGGIROCK_GOLD_M_ID && nowGacha.kind == GachaData.KIND_PERSONAL)
                 {
                     authData = new AuthData("AT@AT_OT_GAC_R_0003_", charaDatas, null, null);
                 }
-                else if (mPriceItemId == GachaData.TOUEN_STONE_ID &&
-                        mGachaData.kind == GachaData.KIND_PERSONAL)
+                else if (mPriceItemId == ItemDef.ITEM_ID_SOUL_COIN &&
+                        nowGacha.kind == GachaData.KIND_PERSONAL)
                 {
                     authData = new AuthData("AT@AT_OT_GAC_R_0004_", charaDatas, null, null);
                 }
-                else if (mGachaData.kind == GachaData.KIND_DISHRAPTURE)
+                else if (nowGacha.kind == GachaData.KIND_DISHRAPTURE)
                 {
                     // Range(0, 100) on integers returns 0 to 99, so the first intro is chosen for
                     // 15 of the 100 values.
@@ -880,17 +864,16 @@ public partial class SceneGacha : AbstractScene
                 {
                     authData = new AuthData("AT@AT_OT_GAC_R_0008_", charaDatas, null, null);
                 }
-                else if (mGachaData.kind == GachaData.KIND_NORMAL_GACHA
-                    || mGachaData.kind == GachaData.KIND_GOLD_GACHA)
+                else if (nowGacha.kind == (int)GACHA_KIND.HERO
+                    || nowGacha.kind == (int)GACHA_KIND.GOLD)
                 {
                     // ゴールドガチャ演出
                     authData = new AuthData(AuthName[0], charaDatas, null, null);
                 }
                 else
                 {
-                    // The fallback takes its intro from the carnival table, which covers every
-                    // kind not listed above.
-                    authData = new AuthData(CarnivalAuthName[GetRandomCarnivalIndex(75, 0, 10, 10, 5)], charaDatas, null, null);
+                    // Every kind not listed above gets the default intro, as in the hero reveal.
+                    authData = new AuthData(AuthName[0], charaDatas, null, null);
                 }
 
                 SceneAuth.play(authData, true, 17);

@@ -148,7 +148,7 @@ public partial class SceneGacha : AbstractScene
 			AssetUtil.LoadSound( mVoice, GetType() );
 			// A card drawn beyond its limit (limitOverNum above 0) uses the exceed voice line
 			// instead of the normal get line.
-			mVoiceType = (spiritList[gachaCount].limitOverNum > 0)? VOICE_TYPE.GACHA_GET_EXCEEG : VOICE_TYPE.GACHA_GET;
+			mVoiceType = (spiritList[gachaCount].limitOverNum > 0)? VOICE_TYPE.LIMIT_OVER01 : VOICE_TYPE.GACHA01;
 		}
 
 		// 演出のタイミング調整

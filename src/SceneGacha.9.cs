@@ -395,7 +395,8 @@ public partial class SceneGacha : AbstractScene
 		TUTORIAL,
 		GACHA_GOLD_PRODUCTION,
 		GACHA_GOLD_RESULT,
-		MODE_MAX
+		MODE_MAX,
+		MODE_NONE
 	}
 
 	private enum SELECT_AMOUNT
@@ -456,6 +457,7 @@ public partial class SceneGacha : AbstractScene
 
 	private enum TUTORIAL_MODE
 	{
+		NONE = 0,
 		PREPARE_WINDOW = 10,
 		WAIT_BUTTON_PUSH,
 		DESTOROY_BTN,
