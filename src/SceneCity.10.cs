@@ -180,7 +180,7 @@ public partial class SceneCity : AbstractScene {
 				// The real menu button is copied into the mask layer so it shows above the black
 				// overlay. The copy has its own click handler and must be destroyed once the step
 				// ends.
-				mTutorialBtn = Instantiate(mGuiRightCity);
+				mTutorialBtn = UnityEngine.Object.Instantiate(mGuiRightCity);
 				mTutorialBtn.transform.SetParent(mTutorialMask.transform, false);
 				mTutorialBtn.transform.position = mGuiRightCity.transform.position;
 				ProjectUtil.SetLayer(mTutorialBtn, mTutorialMask.layer);
@@ -215,7 +215,7 @@ public partial class SceneCity : AbstractScene {
 		case TUTORIAL.BUILD_BUILDUP_BTN:		//施設配置生産メニュー選択
 			if(mTutorialClick)
 			{
-				mTutorialBtn = Instantiate(mGuiCategoryProduct.gameObject);
+				mTutorialBtn = UnityEngine.Object.Instantiate(mGuiCategoryProduct.gameObject);
 				mTutorialBtn.transform.SetParent(mTutorialMask.transform, false);
 				mTutorialBtn.transform.position = mGuiCategoryProduct.transform.position;
 				ProjectUtil.SetLayer(mTutorialBtn, mTutorialMask.layer);
@@ -246,7 +246,7 @@ public partial class SceneCity : AbstractScene {
 						// The tutorial only offers the copied list entry while facility 40002 in
 						// slot 2 is still in the EXE state. In any other state the build section
 						// jumps to BUILD_END with the "already placed" message.
-						if( uc.facilityId == 40002 && uc.status == (int)UserCityManager.FACILITY_STATE.EXE )
+						if( uc.facilityId == 40002 && uc.status == (int)SceneCity.FACILITY_STATUS.IN_SERVICE )
 						{
 							//施設が選択出来る状態で配置可能(配置削除、手動による配置削除などした場合は表示されない！)
 							hit = true;
@@ -256,17 +256,17 @@ public partial class SceneCity : AbstractScene {
 				}
 				if( hit )
 				{
-					mTutorialBtn = Instantiate( mFacilityProduct[0] );
+					mTutorialBtn = UnityEngine.Object.Instantiate( mFacilityProduct[0] );
 					mTutorialBtn.name = mFacilityProduct[0].name;
 
 					// Drag-scroll components are removed so that a drag on the copy cannot scroll
 					// the list under the overlay.
-					Destroy( mTutorialBtn.GetComponent<UIDragScrollView>() );
-					Destroy( ProjectUtil.GetComponentFromObj<UIDragScrollView>( mTutorialBtn, "Btn_info" ) );
+					UnityEngine.Object.Destroy( mTutorialBtn.GetComponent<UIDragScrollView>() );
+					UnityEngine.Object.Destroy( ProjectUtil.GetComponentFromObj<UIDragScrollView>( mTutorialBtn, "Btn_info" ) );
 
-					Destroy( ProjectUtil.findObj( mTutorialBtn.transform, "txt_condition" ).gameObject );
-					Destroy( ProjectUtil.findObj( mTutorialBtn.transform, "icon_null" ).gameObject );
-					Destroy( ProjectUtil.findObj( mTutorialBtn.transform, "num_pay" ).gameObject );
+					UnityEngine.Object.Destroy( ProjectUtil.findObj( mTutorialBtn.transform, "txt_condition" ).gameObject );
+					UnityEngine.Object.Destroy( ProjectUtil.findObj( mTutorialBtn.transform, "icon_null" ).gameObject );
+					UnityEngine.Object.Destroy( ProjectUtil.findObj( mTutorialBtn.transform, "num_pay" ).gameObject );
 					// The counters are forced to a fixed "0/1" style display so the copy does not
 					// show the live numbers.
 					ProjectUtil.GetComponentFromObj<UILabel>( mTutorialBtn, "num_city" ).text = "0/1";
@@ -443,7 +443,7 @@ public partial class SceneCity : AbstractScene {
 				{
 					if( uc.dataId == 2 )
 					{
-						if( uc.facilityId == 40002 && uc.status == (int)UserCityManager.FACILITY_STATE.EXE )
+						if( uc.facilityId == 40002 && uc.status == (int)SceneCity.FACILITY_STATUS.IN_SERVICE )
 						{
 							// Only a facility that has an icon in mIconFacility can be collected
 							// from. Without one, the section skips straight to GOLD_END with the
@@ -550,7 +550,7 @@ public partial class SceneCity : AbstractScene {
 							uf = uc;
 							break;
 						}
-						else if( uc.status == (int)UserCityManager.FACILITY_STATE.UPGRADE )
+						else if( uc.status == (int)SceneCity.FACILITY_STATUS.UPGRADE )
 						{
 							//Lvアップ可能
 							uf = uc;
@@ -563,7 +563,7 @@ public partial class SceneCity : AbstractScene {
 					mTutorialMsg.text = "Lvアップできる施設がありません";
 					mTutorial = TUTORIAL.UPGRADE_END2;
 				}
-				else if( uf.status == (int)UserCityManager.FACILITY_STATE.UPGRADE )
+				else if( uf.status == (int)SceneCity.FACILITY_STATUS.UPGRADE )
 				{
 					//Lvアップ中なので完了へ
 					mTutorialClick = true;
@@ -597,10 +597,10 @@ public partial class SceneCity : AbstractScene {
 			{
 				mTutorialFrame.SetActive(false);
 
-				mTutorialBtn = Instantiate(mGuiBtmUpgrade);
+				mTutorialBtn = UnityEngine.Object.Instantiate(mGuiBtmUpgrade);
 				// SpringPosition is removed so the copy stays where it is placed instead of
 				// animating toward the original's tween target.
-				Destroy(mTutorialBtn.GetComponent<SpringPosition>());
+				UnityEngine.Object.Destroy(mTutorialBtn.GetComponent<SpringPosition>());
 				mTutorialBtn.transform.SetParent(mTutorialMask.transform, false);
 				mTutorialBtn.transform.position = mGuiBtmUpgrade.transform.position;
 				ProjectUtil.SetLayer(mTutorialBtn, mTutorialMask.layer);
@@ -627,7 +627,7 @@ public partial class SceneCity : AbstractScene {
 			if(mBtmUpgrade)
 			{
 				ProjectUtil.destroyObj( mTutorialBtn );
-				mTutorialBtn = Instantiate(mGuiUpgradeOK.gameObject);
+				mTutorialBtn = UnityEngine.Object.Instantiate(mGuiUpgradeOK.gameObject);
 				mTutorialBtn.transform.SetParent(mTutorialMask.transform, false);
 				mTutorialBtn.transform.position = mGuiUpgradeOK.transform.position;
 				ProjectUtil.SetLayer(mTutorialBtn, mTutorialMask.layer);
@@ -970,7 +970,7 @@ public partial class SceneCity : AbstractScene {
 
 		foreach(UserCityFacility uf in ucfList)
 		{
-			if((uf.status != (int)UserCityManager.FACILITY_STATE.EXE) && (uf.status != (int)UserCityManager.FACILITY_STATE.UPGRADE))
+			if((uf.status != (int)SceneCity.FACILITY_STATUS.IN_SERVICE) && (uf.status != (int)SceneCity.FACILITY_STATUS.UPGRADE))
 			{
 				continue;
 			}
@@ -979,7 +979,7 @@ public partial class SceneCity : AbstractScene {
 			{
 				continue;
 			}
-			if( mf.csvCityFacilityData.facilityType != (int)UserCityManager.FACILITY_TYPE.SP )
+			if( mf.csvCityFacilityData.facilityType != (int)SceneCity.FACILITY_TYPE.BUILDUP )
 			{
 				continue;	//特殊施設のみ参照
 			}

@@ -32,6 +32,7 @@ public partial class SceneCity : AbstractScene
 		KEEP,     // キープ
 		IN_SERVICE, // 稼働中
 		WORKING, // 作成中
+		MAX,     // 以上 (no stored status reaches it)
 	}
 
 	/// <summary>
@@ -117,5 +118,14 @@ public partial class SceneCity : AbstractScene
 		ALL = 0,
 		PRODUCT,
 		BUILDUP,
+		NONE,	// 未選択
+	}
+
+	/// <summary>
+	/// Minutes of remaining work that one hero stone completes at once.
+	/// </summary>
+	private enum TimeAmount
+	{
+		ONE_AWAKE_STONE_TIME_MIN = 10,
 	}
 }

@@ -219,7 +219,7 @@ public partial class SceneCity : AbstractScene
 			}
 			// Facilities are still counted in mOwnFacility before this skip; only the area sum
 			// excludes area ids up to 1 and VOID (stored) facilities.
-			if(uf.areaId<=1||uf.status==(int)UserCityFacility.STATUS.VOID)
+			if(uf.areaId<=1||uf.status==(int)SceneCity.FACILITY_STATUS.KEEP)
 				continue;
 			ProtocolMstCityFacilityPackData fdat = GetCityFacilityData(uf.facilityId);
 			if(fdat==null)
@@ -269,7 +269,7 @@ public partial class SceneCity : AbstractScene
 				ProtocolMstCityFacilityPackData fdat = GetCityFacilityData(uf.facilityId);
 				// Only VOID (stored) facilities with master data keep a storage entry; any other
 				// entry for the same dataId is destroyed.
-				if(fdat==null||uf.status!=(int)UserCityFacility.STATUS.VOID) {
+				if(fdat==null||uf.status!=(int)SceneCity.FACILITY_STATUS.KEEP) {
 					if(obj!=null) {
 						mFacilityStorage.Remove(obj);
 						ProjectUtil.destroyObj(obj);
@@ -298,12 +298,12 @@ public partial class SceneCity : AbstractScene
 						continue;
 				
 					List<GameObject> guilist = null;
-					if(pdat.csvCityFacilityData.facilityType==(int)UserCityFacility.TYPE.PRODUCT||
-					   pdat.csvCityFacilityData.facilityType==(int)UserCityFacility.TYPE.WORKS||
-					   pdat.csvCityFacilityData.facilityType==(int)UserCityFacility.TYPE.KAKOSEKI) {
+					if(pdat.csvCityFacilityData.facilityType==(int)SceneCity.FACILITY_TYPE.PRODUCT||
+					   pdat.csvCityFacilityData.facilityType==(int)SceneCity.FACILITY_TYPE.STORAGE||
+					   pdat.csvCityFacilityData.facilityType==(int)SceneCity.FACILITY_TYPE.COMPOSE) {
 						guilist = mFacilityProduct;
 					}
-					else if(pdat.csvCityFacilityData.facilityType==(int)UserCityFacility.TYPE.BUILDUP) {
+					else if(pdat.csvCityFacilityData.facilityType==(int)SceneCity.FACILITY_TYPE.BUILDUP) {
 						guilist = mFacilityBuildup;
 					}
 					else
@@ -437,13 +437,13 @@ public partial class SceneCity : AbstractScene
 					GetCityFacilityData(cf.facilityId);
 				if(fdat!=null) {
 					if(fdat.csvCityFacilityData.facilityType==
-					    (int)UserCityFacility.TYPE.WORKS&&
+					    (int)SceneCity.FACILITY_TYPE.STORAGE&&
 					   mIconFacility.Count>0) {
 						// A finished WORKS facility is not completed while collection icons exist;
 						// if collect-all starts it is kept in mStoFacility and handled after
 						// collect-all ends.
-						if(cf.status==(int)UserCityFacility.STATUS.BUILDING||
-						   cf.status==(int)UserCityFacility.STATUS.UPGRADE) {
+						if(cf.status==(int)SceneCity.FACILITY_STATUS.BUILD||
+						   cf.status==(int)SceneCity.FACILITY_STATUS.UPGRADE) {
 							if(chkCollectAll()) {
 								mStoFacility = cf;
 							}
@@ -453,9 +453,9 @@ public partial class SceneCity : AbstractScene
 						}
 					}
 				}
-				if(cf!=null&&cf.status==(int)UserCityFacility.STATUS.BUILDING)
+				if(cf!=null&&cf.status==(int)SceneCity.FACILITY_STATUS.BUILD)
 					cmd = mField.buildFinishFacility();
-				else if(cf!=null&&cf.status==(int)UserCityFacility.STATUS.UPGRADE)
+				else if(cf!=null&&cf.status==(int)SceneCity.FACILITY_STATUS.UPGRADE)
 					cmd = mField.upgradeFinishFacility();
 			}
 			if(cf!=null) {
@@ -466,7 +466,7 @@ public partial class SceneCity : AbstractScene
 					if(!mCompFacility.ContainsKey(cf.dataId)) {
 						GameObject obj = UnityEngine.Object.Instantiate(mAnimComplete);
 						obj.transform.SetParent(mGuiIcon, false);
-						AeGame4.NGUIExt.NGUIAEImageExt.Play(
+						NGUIAEImageExt.Play(
 							obj.GetComponent<AEAuth3.NGUIAEImage>());
 						mCompFacility.Add(cf.dataId,obj);
 					}
@@ -479,20 +479,20 @@ public partial class SceneCity : AbstractScene
 					if(!mCompFacility.ContainsKey(cf.dataId)) {
 						GameObject obj = UnityEngine.Object.Instantiate(mAnimComplete);
 						obj.transform.SetParent(mGuiIcon, false);
-						AeGame4.NGUIExt.NGUIAEImageExt.Play(
+						NGUIAEImageExt.Play(
 							obj.GetComponent<AEAuth3.NGUIAEImage>());
 						mCompFacility.Add(cf.dataId,obj);
 					}
 					mField.cancelFacility();
 					cf = null;
 				}
-				else if(cf.status==(int)UserCityFacility.STATUS.WORKS_END&&
+				else if(cf.status==(int)SceneCity.FACILITY_STATUS.WORKING&&
 				        mIconFacility.ContainsKey(cf.dataId)) {
 	                collectProduction(cf);
 					mField.cancelFacility();
 					cf = null;
 	            }
-				else if(cf.status==(int)UserCityFacility.STATUS.KAKOSEKI_END&&
+				else if(cf.status==(int)SceneCity.FACILITY_STATUS.IN_SERVICE&&
 				        mIconFacility.ContainsKey(cf.dataId)) {
 					collectMatrial(cf);
 					mField.cancelFacility();
@@ -502,7 +502,7 @@ public partial class SceneCity : AbstractScene
 					ProtocolMstCityFacilityPackData fdat =
 						GetCityFacilityData(cf.facilityId);
 					if (fdat == null || fdat.csvCityFacilityData.facilityType == (
-						int)UserCityFacility.TYPE.FIXED) {
+						int)SceneCity.FACILITY_TYPE.HOMEBASE) {
 						mCharRelics = true;
 						mField.cancelFacility();
 						cf = null;
@@ -529,9 +529,9 @@ public partial class SceneCity : AbstractScene
 			// With nothing selected, tapping a facility that has a collection icon collects it and
 			// then starts collect-all on the field.
 			if(cf!=null&&mIconFacility.ContainsKey(cf.dataId)) {
-				if(cf.status==(int)UserCityFacility.STATUS.WORKS_END)
+				if(cf.status==(int)SceneCity.FACILITY_STATUS.WORKING)
 					collectProduction(cf);
-				else if(cf.status==((int)UserCityFacility.STATUS.KAKOSEKI_END))
+				else if(cf.status==((int)SceneCity.FACILITY_STATUS.IN_SERVICE))
 					collectMatrial(cf);
 				mField.setCollectAll();
 			}
@@ -560,15 +560,15 @@ public partial class SceneCity : AbstractScene
 		mComposeLevel = 0;
 
 		foreach(UserCityFacility uf in mUserFacility) {
-			if(uf.status != (int)UserCityFacility.STATUS.KAKOSEKI_END &&
-			   uf.status != (int)UserCityFacility.STATUS.UPGRADE) {
+			if(uf.status != (int)SceneCity.FACILITY_STATUS.IN_SERVICE &&
+			   uf.status != (int)SceneCity.FACILITY_STATUS.UPGRADE) {
 				continue;
 			}
 			ProtocolMstCityFacilityPackData fdat = GetCityFacilityData(uf.facilityId);
 			if(fdat==null)
 				continue;
 			if(fdat.csvCityFacilityData.facilityType==
-			   (int)UserCityFacility.TYPE.WORKS) {
+			   (int)SceneCity.FACILITY_TYPE.STORAGE) {
 				CityFacilityLevel cl = fdat.csvCityFacilityLevelList.Find (
                 	delegate(CityFacilityLevel dat) {
                     return(dat.level==uf.level);
@@ -585,7 +585,7 @@ public partial class SceneCity : AbstractScene
 				}
 			}
 			else if(fdat.csvCityFacilityData.facilityType==
-			    (int)UserCityFacility.TYPE.KAKOSEKI) {
+			    (int)SceneCity.FACILITY_TYPE.COMPOSE) {
 				if(mComposeLevel<uf.level) {
 					mComposeLevel = uf.level;
 				}
@@ -604,13 +604,13 @@ public partial class SceneCity : AbstractScene
                 delegate(CityFacilityLevel dat) {
                     return(dat.level==uf.level);
             });
-			if(cl==null||fdat.csvCityFacilityData.facilityType!=(int)UserCityFacility.TYPE.PRODUCT||
+			if(cl==null||fdat.csvCityFacilityData.facilityType!=(int)SceneCity.FACILITY_TYPE.PRODUCT||
 			   cl.effectValueB<=0) {
 				continue;
 			}
 			if(fdat.csvCityFacilityData.isWorkType) {
 				// Work-type production is shown only for the player's own finished jobs.
-				if(mFriendData!=null||uf.status!=(int)UserCityFacility.STATUS.WORKS_END||
+				if(mFriendData!=null||uf.status!=(int)SceneCity.FACILITY_STATUS.WORKING||
 				   uf.IsActionComplete(TimeManager.Now)>0) {
 					continue;
 				}
@@ -618,8 +618,8 @@ public partial class SceneCity : AbstractScene
 					mSelCollect = cl.effectValueB;
 			}
 			else {
-				if(uf.status!=(int)UserCityFacility.STATUS.KAKOSEKI_END&&uf.status!=(int)UserCityFacility.STATUS.UPGRADE
-				   &&uf.status!=(int)UserCityFacility.STATUS.WORKS_END) {
+				if(uf.status!=(int)SceneCity.FACILITY_STATUS.IN_SERVICE&&uf.status!=(int)SceneCity.FACILITY_STATUS.UPGRADE
+				   &&uf.status!=(int)SceneCity.FACILITY_STATUS.WORKING) {
 					continue;
 				}
 				int space = 0;
@@ -633,19 +633,19 @@ public partial class SceneCity : AbstractScene
 					continue;
 				
 				if(fdat.csvCityFacilityData.faciltyEffectA==
-				   (int)UserCityFacility.DISP_TYPE.GOLD) {
+				   ItemDef.ITEM_ID_GOOLD) {
 					mSumGold += cl.effectValueA;
 				}
 				else if(fdat.csvCityFacilityData.faciltyEffectA==
-				    (int)UserCityFacility.DISP_TYPE.WOOD){
+				    ItemDef.ITEM_ID_CITY_MATERIAL000){
 					mSumWood += cl.effectValueA;
 				}
 				else if(fdat.csvCityFacilityData.faciltyEffectA==
-				        (int)UserCityFacility.DISP_TYPE.STONE){
+				        ItemDef.ITEM_ID_CITY_MATERIAL001){
 					mSumStone += cl.effectValueA;
 				}
 				else if(fdat.csvCityFacilityData.faciltyEffectA==
-				        (int)UserCityFacility.DISP_TYPE.GEM){
+				        ItemDef.ITEM_ID_CITY_MATERIAL002){
 					mSumGem += cl.effectValueA;
 				}
 				
@@ -655,7 +655,7 @@ public partial class SceneCity : AbstractScene
 				if(mSelFacility!=null&&mSelFacility.dataId==uf.dataId) {
 					mSelCollect = get;
 				}
-				if(uf.status!=(int)UserCityFacility.STATUS.KAKOSEKI_END)
+				if(uf.status!=(int)SceneCity.FACILITY_STATUS.IN_SERVICE)
 					continue;
 				
 				// During tutorial steps 300 to 302 gold producers always get an icon; otherwise
@@ -663,7 +663,7 @@ public partial class SceneCity : AbstractScene
 				// ICON_RATE percent of the ceiling is filled.
 				if(((int)mTutorial<300||(int)mTutorial>302||
 				   fdat.csvCityFacilityData.faciltyEffectA!=
-				   (int)UserCityFacility.DISP_TYPE.GOLD)) {
+				   ItemDef.ITEM_ID_GOOLD)) {
 					if(mTutorial!=TUTORIAL.NONE||mGoHome)
 						continue;
 					int rate = (int)(get*100.0/max);
@@ -680,27 +680,27 @@ public partial class SceneCity : AbstractScene
 				obj.AddComponent<NGUIOnClick>().add(new NGUIOnClick.Callback(ClickIcon));
 				UISprite ust = ProjectUtil.GetComponentFromObj<UISprite>(obj,"img_icon");
 				if(fdat.csvCityFacilityData.faciltyEffectA
-				   ==(int)UserCityFacility.DISP_TYPE.GOLD) {
+				   ==ItemDef.ITEM_ID_GOOLD) {
 					ust.spriteName = "icon_gold";
 				}
 				else if(fdat.csvCityFacilityData.faciltyEffectA
-				        ==(int)UserCityFacility.DISP_TYPE.WOOD) {
+				        ==ItemDef.ITEM_ID_CITY_MATERIAL000) {
 					ust.spriteName = "icon_wood";
 				}
 				else if(fdat.csvCityFacilityData.faciltyEffectA
-				        ==(int)UserCityFacility.DISP_TYPE.STONE) {
+				        ==ItemDef.ITEM_ID_CITY_MATERIAL001) {
 					ust.spriteName = "icon_stone";
 				}
 				else if(fdat.csvCityFacilityData.faciltyEffectA
-				        ==(int)UserCityFacility.DISP_TYPE.GEM) {
+				        ==ItemDef.ITEM_ID_CITY_MATERIAL002) {
 					ust.spriteName = "icon_gem";
 				}
 				else if(fdat.csvCityFacilityData.faciltyEffectA
-				        ==(int)UserCityFacility.DISP_TYPE.ATK_KEY) {
+				        ==ItemDef.ITEM_ID_KEY_ATR) {
 					ust.spriteName = "icon_key_atr";
 				}
 				else if(fdat.csvCityFacilityData.faciltyEffectA
-				        ==(int)UserCityFacility.DISP_TYPE.GLOW_KEY) {
+				        ==ItemDef.ITEM_ID_KEY_GLOW) {
 					ust.spriteName = "icon_key_glow";
 				}
 				else {
@@ -737,10 +737,10 @@ public partial class SceneCity : AbstractScene
 		if(mCollect<=0&&mCollectAll!=null) {
 			if(mCollectAll.Count>0) {
 				if(mCollectAllItvl<=0.0f) {
-					if(mCollectAll[0].status==(int)UserCityFacility.STATUS.WORKS_END) {
+					if(mCollectAll[0].status==(int)SceneCity.FACILITY_STATUS.WORKING) {
 	                    collectProduction(mCollectAll[0]);
 	                }
-					else if(mCollectAll[0].status==(int)UserCityFacility.STATUS.KAKOSEKI_END) {
+					else if(mCollectAll[0].status==(int)SceneCity.FACILITY_STATUS.IN_SERVICE) {
 						collectMatrial(mCollectAll[0],true);
 					}
 					mField.setTargetPos(mCollectAll[0].areaId);
@@ -758,11 +758,11 @@ public partial class SceneCity : AbstractScene
 			mField.setSelFacility(mStoFacility);
 			ProtocolMstCityFacilityPackData fdat = GetCityFacilityData(mStoFacility.facilityId);
 			if(fdat!=null&&fdat.csvCityFacilityData.facilityType==
-			   (int)UserCityFacility.TYPE.WORKS) {
-				if(mStoFacility.status==(int)UserCityFacility.STATUS.VOID)
+			   (int)SceneCity.FACILITY_TYPE.STORAGE) {
+				if(mStoFacility.status==(int)SceneCity.FACILITY_STATUS.KEEP)
 					mField.relocateFacility(mStoFacility.dataId);
-				else if(mStoFacility.status!=(int)UserCityFacility.STATUS.BUILDING&&
-				        mStoFacility.status!=(int)UserCityFacility.STATUS.UPGRADE) {
+				else if(mStoFacility.status!=(int)SceneCity.FACILITY_STATUS.BUILD&&
+				        mStoFacility.status!=(int)SceneCity.FACILITY_STATUS.UPGRADE) {
 					int cmd = mField.storageFacility();
 					if(cmd>=0)
 						mCmd.Add(cmd);

@@ -17,7 +17,7 @@ public partial class SceneCity : AbstractScene {
 			// 配置済み施設なら
 			foreach(UserCityFacility uf in mUserFacility) {
 				// 配置済みフィールド？
-				if(uf.areaId < 0 || uf.status != (int)UserCityFacility.STATUS.BUILT) {
+				if(uf.areaId < 0 || uf.status != (int)SceneCity.FACILITY_STATUS.IN_SERVICE) {
 					continue;
 				}
 				// 施設データを調べて建物じゃない場合はスルー
@@ -51,7 +51,7 @@ public partial class SceneCity : AbstractScene {
 					}
 					int itemID		= facilityLevelData.needMaterial[i];
 					// ゴールドならゴールド確認に回す
-					if(itemID == (int)ItemConstant.ITEM.GOLD) {
+					if(itemID == ItemDef.ITEM_ID_GOOLD) {
 						// Gold entries are summed rather than checked one by one, so two gold rows
 						// of 300 and 200 need 500 gold in total.
 						needGold	+= num2;
@@ -72,20 +72,20 @@ public partial class SceneCity : AbstractScene {
 				}
 				// チュートリアル中はこの施設を強化できない
 				if(mTutorial != TUTORIAL.NONE &&
-				   mTutorial < TUTORIAL.CITY_STEP1 &&
+				   mTutorial < TUTORIAL.UPGRADE_START &&
 				   uf.facilityId == 40002) {
 					continue;
 				}
 				// チュートリアルが終了していない場合は強化できない
 				if(facilityPack.csvCityFacilityData.facilityType == 0 &&
-				   DataManager.GetUserData().TutorialNo < 21) {
+				   (int)DataManager.GetUserData().TutorialNo < 21) {
 					continue;
 				}
 				// 持ってるリストに追加
 				ownFacility.Add(uf.dataId);
 				// 表示されていない場合は、強化可能をつける
 				if(!mLvUpFacility.ContainsKey(uf.dataId)) {
-					GameObject obj	= Instantiate(mGuiLvUp) as GameObject;
+					GameObject obj	= UnityEngine.Object.Instantiate(mGuiLvUp) as GameObject;
 					obj.name = "lvup_" + uf.dataId.ToString("D5");
 					obj.transform.SetParent(mGuiIcon, false);
 					mLvUpFacility.Add(uf.dataId,obj);
@@ -120,7 +120,7 @@ public partial class SceneCity : AbstractScene {
 			// Areas without a user record produce no window.
 			if(mUserArea.TryGetValue(data.areaId,out area)) {
 				// 未開放の場合
-				if(area.status == (int)UserCityArea.STATUS.NOT_OPEN) {
+				if(area.status == (int)SceneCity.AREA_STATUS.CLOSE) {
 					string	info	= string.Empty;
 					// 解放可能
 					if(data.openHeadquatersLevel <= mBaseLevel) {
@@ -159,7 +159,7 @@ public partial class SceneCity : AbstractScene {
 			(mTutorial != TUTORIAL.NONE || mFriendData != null || mGreeting) &&
 			!mChar;
 		// チュートリアルが終了していないと終了
-		if(DataManager.GetUserData().TutorialNo < 15) {
+		if((int)DataManager.GetUserData().TutorialNo < 15) {
 			// These checks run after the combined condition and can only turn the buttons off.
 			userBtn	= false;
 		}
@@ -506,11 +506,11 @@ public partial class SceneCity : AbstractScene {
 				// A mark appears while the player owns fewer of a facility than mNumFacility
 				// allows, for example 1 owned with 2 allowed.
 				if(ownNum < facilityNum.num) {
-					if(pack.csvCityFacilityData.facilityType == (int)ProjectConstant.CITY_FACILITY_TYPE.CASTLE ||
-					   pack.csvCityFacilityData.facilityType == (int)ProjectConstant.CITY_FACILITY_TYPE.PRODUCT ||
-					   pack.csvCityFacilityData.facilityType == (int)ProjectConstant.CITY_FACILITY_TYPE.SHOP_PACK) {
+					if(pack.csvCityFacilityData.facilityType == (int)SceneCity.FACILITY_TYPE.STORAGE ||
+					   pack.csvCityFacilityData.facilityType == (int)SceneCity.FACILITY_TYPE.PRODUCT ||
+					   pack.csvCityFacilityData.facilityType == (int)SceneCity.FACILITY_TYPE.COMPOSE) {
 						castMark	= true;
-					} else if(pack.csvCityFacilityData.facilityType == (int)ProjectConstant.CITY_FACILITY_TYPE.UPPER) {
+					} else if(pack.csvCityFacilityData.facilityType == (int)SceneCity.FACILITY_TYPE.BUILDUP) {
 						upperMark	= true;
 					}
 				}

@@ -21,7 +21,7 @@ public partial class SceneCity : AbstractScene
 			return;
 		}
 
-		ProtocolMstCityFacilityPackData pd = this.GetCityFacilityData(uf.facilityId);
+		ProtocolMstCityFacilityPackData pd = GetCityFacilityData(uf.facilityId);
 		if( pd != null )
 		{
 			// A negative result means the field issued no command, so nothing is recorded.
@@ -41,7 +41,7 @@ public partial class SceneCity : AbstractScene
 		{
 			mCmd.Add(no);
 
-			ProtocolMstCityFacilityPackData pd = this.GetCityFacilityData(uf.facilityId);
+			ProtocolMstCityFacilityPackData pd = GetCityFacilityData(uf.facilityId);
 			if( pd != null )
 			{
 				CityFacilityLevel cf = pd.csvCityFacilityLevelList.Find(
@@ -85,7 +85,7 @@ public partial class SceneCity : AbstractScene
 			Transform parent = mFacilityPlace;
 			if( mCategory == CATEGORY.STORAGE )
 			{
-				if( mTab == TAB.SEL )
+				if( mTab == TAB.ALL )
 				{
 					parent = mGuiFacilityList.transform;
 				}
@@ -95,7 +95,7 @@ public partial class SceneCity : AbstractScene
 					UserCityFacility uf = getUserFacility(int.Parse(go.name.Substring(1)));
 					if( uf != null )
 					{
-						ProtocolMstCityFacilityPackData pd = this.GetCityFacilityData(uf.facilityId);
+						ProtocolMstCityFacilityPackData pd = GetCityFacilityData(uf.facilityId);
 						if( pd != null )
 						{
 							if( mTab == TAB.PRODUCT )
@@ -268,7 +268,7 @@ public partial class SceneCity : AbstractScene
 		Dictionary<int, List<long>> build = new Dictionary<int, List<long>>();
 		foreach( UserCityFacility uf in mUserFacility )
 		{
-			ProtocolMstCityFacilityPackData fd = this.GetCityFacilityData(uf.facilityId);
+			ProtocolMstCityFacilityPackData fd = GetCityFacilityData(uf.facilityId);
 			if( fd == null )
 			{	// マスタなし
 				continue;
@@ -276,15 +276,15 @@ public partial class SceneCity : AbstractScene
 
 			bool stop = false;
 			List<long> vals = new List<long>();
-			// While the tutorial is between steps 211 and 212, facility 40002 is held as finished
+			// While the tutorial is between BUILD_COMPLETE and BUILD_INFO, facility 40002 is held as finished
 			// (-1, 0) whatever its real state, so no countdown is shown for it.
-			if( mTutorial >= TUTORIAL._211 && mTutorial <= TUTORIAL._212 && uf.facilityId == 40002 )
+			if( mTutorial >= TUTORIAL.BUILD_COMPLETE && mTutorial <= TUTORIAL.BUILD_INFO && uf.facilityId == 40002 )
 			{	// 防具の作成前はマリオンを止めておく
 				stop = true;
 				vals.Add(-1);
 				vals.Add(0);
 			}
-			else if( uf.status == (int)CityFacility.Status.BUILD )
+			else if( uf.status == (int)SceneCity.FACILITY_STATUS.BUILD )
 			{	// 建設中
 				int build_num;
 				if( mOwnFacility.TryGetValue(uf.facilityId, out build_num) == false )
@@ -314,7 +314,7 @@ public partial class SceneCity : AbstractScene
 					}
 				}
 			}
-			else if( uf.status == (int)CityFacility.Status.LVUP )
+			else if( uf.status == (int)SceneCity.FACILITY_STATUS.UPGRADE )
 			{	// L上中
 				CityFacilityLevel ld = fd.csvCityFacilityLevelList.Find(
 					delegate(CityFacilityLevel dat){ return dat.level == uf.level + 1; }
@@ -336,7 +336,7 @@ public partial class SceneCity : AbstractScene
 					}
 				}
 			}
-			else if( uf.status == (int)CityFacility.Status.COLLECT )
+			else if( uf.status == (int)SceneCity.FACILITY_STATUS.WORKING )
 			{	// 資材開放
 				CityFacilityLevel cd = fd.csvCityFacilityLevelList.Find(
 					delegate(CityFacilityLevel dat){ return dat.level == uf.level; }
@@ -363,7 +363,7 @@ public partial class SceneCity : AbstractScene
 			}
 			// At least two values are needed because the display loop reads indexes 0 and 1;
 			// entries whose master row is missing produce no timer.
-			if( uf.status != (int)CityFacility.Status.MAX && vals.Count >= 2 )
+			if( uf.status != (int)SceneCity.FACILITY_STATUS.MAX && vals.Count >= 2 )
 			{
 				build.Add(uf.dataId, vals);
 			}
@@ -538,11 +538,11 @@ public partial class SceneCity : AbstractScene
 			// request is still dropped from the queue.
 			if( uf != null && uf.level > 1 )
 			{
-				ProtocolMstCityFacilityPackData fd = this.GetCityFacilityData(uf.facilityId);
+				ProtocolMstCityFacilityPackData fd = GetCityFacilityData(uf.facilityId);
 				if( fd != null )
 				{
 					string text = fd.csvCityFacilityData.name + "のLvが上がりました";
-					if( fd.csvCityFacilityData.facilityType == (int)CityFacility.Type.HQ )
+					if( fd.csvCityFacilityData.facilityType == (int)SceneCity.FACILITY_TYPE.HOMEBASE )
 					{	// 本部
 						IList<ProtocolMstCityAreaPackData> ad = GetCityAreaData();
 						if( ad != null )
@@ -577,7 +577,7 @@ public partial class SceneCity : AbstractScene
 									text += "\n\n生産量が増えました";
 								}
 							}
-							else if( fd.csvCityFacilityData.facilityType == (int)CityFacility.Type.CRAFT )
+							else if( fd.csvCityFacilityData.facilityType == (int)SceneCity.FACILITY_TYPE.PRODUCT )
 							{
 								bool add = false;
 								if( lup.effectValueA > llow.effectValueA )
@@ -594,61 +594,61 @@ public partial class SceneCity : AbstractScene
 									text += "\n貯蔵量が増えました";
 								}
 							}
-							else if( fd.csvCityFacilityData.facilityType == (int)CityFacility.Type.COMMAND )
+							else if( fd.csvCityFacilityData.facilityType == (int)SceneCity.FACILITY_TYPE.BUILDUP )
 							{
 								text += "\n\n";
-								if( fd.csvCityFacilityData.faciltyEffectA == CityFacility.EFFECT.HP )
+								if( fd.csvCityFacilityData.faciltyEffectA == 35001 )
 								{
 									text += "最大HP増加";
 								}
-								else if( fd.csvCityFacilityData.faciltyEffectA == CityFacility.EFFECT.PHYSIC_POWER )
+								else if( fd.csvCityFacilityData.faciltyEffectA == 35002 )
 								{
 									text += "物理攻撃力";
 								}
-								else if( fd.csvCityFacilityData.faciltyEffectA == CityFacility.EFFECT.MAGIC_POWER )
+								else if( fd.csvCityFacilityData.faciltyEffectA == 35003 )
 								{
 									text += "魔法攻撃力";
 								}
-								else if( fd.csvCityFacilityData.faciltyEffectA == CityFacility.EFFECT.PHYSIC_DEF )
+								else if( fd.csvCityFacilityData.faciltyEffectA == 35004 )
 								{
 									text += "物理防御力";
 								}
-								else if( fd.csvCityFacilityData.faciltyEffectA == CityFacility.EFFECT.MAGIC_DEF )
+								else if( fd.csvCityFacilityData.faciltyEffectA == 35005 )
 								{
 									text += "魔法防御力";
 								}
-								else if( fd.csvCityFacilityData.faciltyEffectA == CityFacility.EFFECT.SP )
+								else if( fd.csvCityFacilityData.faciltyEffectA == 35006 )
 								{
 									text += "SP最大値";
 								}
-								else if( fd.csvCityFacilityData.faciltyEffectA == CityFacility.EFFECT.ACTION_LVUP )
+								else if( fd.csvCityFacilityData.faciltyEffectA == 35007 )
 								{
 									text += "アクションLv";
 								}
-								else if( fd.csvCityFacilityData.faciltyEffectA == CityFacility.EFFECT.AUTO_LVUP )
+								else if( fd.csvCityFacilityData.faciltyEffectA == 35008 )
 								{
 									text += "オートアタックLv";
 								}
-								else if( fd.csvCityFacilityData.faciltyEffectA == CityFacility.EFFECT.SOUL_LVUP )
+								else if( fd.csvCityFacilityData.faciltyEffectA == 35009 )
 								{
 									text += "ソウルアーツLv";
 								}
 								text += "が+";
 								// Effects listed before SP are stored in tenths of a percent: 25
 								// shows as "2.5%". SP and later effects show the raw value.
-								text += (fd.csvCityFacilityData.faciltyEffectA < CityFacility.EFFECT.SP)
+								text += (fd.csvCityFacilityData.faciltyEffectA < 35006)
 									? (lup.effectValueA * 0.1f).ToString("0.#") + "%"
 									: lup.effectValueA.ToString();
 								text += "になりました";
 							}
-							else if( fd.csvCityFacilityData.facilityType == (int)CityFacility.Type.STORAGE )
+							else if( fd.csvCityFacilityData.facilityType == (int)SceneCity.FACILITY_TYPE.STORAGE )
 							{
 								if( lup.effectValueA > llow.effectValueA )
 								{
 									text += "\n\n貯蔵量が増えました";
 								}
 							}
-							else if( fd.csvCityFacilityData.facilityType == (int)CityFacility.Type.SPA )
+							else if( fd.csvCityFacilityData.facilityType == (int)SceneCity.FACILITY_TYPE.COMPOSE )
 							{
 								List<ItemComposeShopOneData> ldata = new List<ItemComposeShopOneData>(DataManager.GetItemComposeShopData().getComposeShopList());
 
@@ -657,7 +657,7 @@ public partial class SceneCity : AbstractScene
 
 								foreach (var srcData in ldata) {
 									if (srcData.needFacilityLevel == uf.level) {
-										if (srcData.decomposeItemId == ItemModel.ID.AWAKE_ORE && srcData.decomposeItemNum > 0) {
+										if (srcData.decomposeItemId == ItemDef.ITEM_ID_AWAKE_PIECE && srcData.decomposeItemNum > 0) {
 											gou1 = true;
 										}
 
@@ -667,7 +667,7 @@ public partial class SceneCity : AbstractScene
 										TimeSpan spanStart = (DateTime.FromBinary(srcData.startTime) - now);
 										TimeSpan spanEnd = (DateTime.FromBinary(srcData.endTime) - now);
 										int num = srcData.getExchangeableNum();
-										if (srcData.composeItemId == ItemModel.ID.AWAKE_ORE && srcData.composeItemNum > 0 && num != 0 ) {
+										if (srcData.composeItemId == ItemDef.ITEM_ID_AWAKE_PIECE && srcData.composeItemNum > 0 && num != 0 ) {
 											if (spanStart.TotalSeconds < 0 && spanEnd.TotalSeconds > 0) {
 												gou2 = true;
 											}
@@ -711,11 +711,11 @@ public partial class SceneCity : AbstractScene
 	private void setItemWorks()
 	{
 		mItemAwakeOwn = 0;
-		ItemModel awake = ItemUtil.GetItemModel(ItemModel.ID.AWAKE_ORE);
+		ItemModel awake = ItemUtil.GetItemModel(ItemDef.ITEM_ID_AWAKE_PIECE);
 		// A missing ore model gives a stack maximum of 0.
 		mItemAwakeStackMax = (awake == null)? 0: awake.GetStackMax();
 		ItemData id = null;
-		if( DataManager.GetUserItemCommon().TryGetValue(ItemModel.ID.AWAKE_ORE, out id) == true )
+		if( DataManager.GetUserItemCommon().TryGetValue(ItemDef.ITEM_ID_AWAKE_PIECE, out id) == true )
 		{
 			mItemAwakeOwn = id.num;
 		}
@@ -755,7 +755,7 @@ public partial class SceneCity : AbstractScene
 				continue;
 			}
 
-			if( dat.decomposeItemId != ItemModel.ID.AWAKE_ORE || dat.decomposeItemNum <= 0 )
+			if( dat.decomposeItemId != ItemDef.ITEM_ID_AWAKE_PIECE || dat.decomposeItemNum <= 0 )
 			{	// 対象ではない
 				continue;
 			}
@@ -830,7 +830,7 @@ public partial class SceneCity : AbstractScene
 				continue;
 			}
 
-			if( dat.composeItemId != ItemModel.ID.AWAKE_ORE || dat.composeItemNum <= 0 )
+			if( dat.composeItemId != ItemDef.ITEM_ID_AWAKE_PIECE || dat.composeItemNum <= 0 )
 			{	// 対象ではない
 				continue;
 			}

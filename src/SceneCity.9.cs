@@ -44,14 +44,14 @@ public partial class SceneCity : AbstractScene
 			// bar, and every sixth item starts a new one; slots are named Item01 to Item05.
 			if (cnt >= 5)
 			{
-				chk = (Instantiate(mBarItemBreakChk) as GameObject).transform;
+				chk = (UnityEngine.Object.Instantiate(mBarItemBreakChk) as GameObject).transform;
 				chk.SetParent(mScrItemBreakChk.transform, false);
 				cnt = 0;
 			}
 			
 			cnt++;
 			
-			Transform icon = (Instantiate(mGuiItemStack) as GameObject).transform;
+			Transform icon = (UnityEngine.Object.Instantiate(mGuiItemStack) as GameObject).transform;
 			int pos = item.name.IndexOf('-');
 			// Item rows are named "index-id". The icon takes the part before the dash as its name,
 			// and ClickItemBreakDone later parses that name back as the request id.

@@ -701,10 +701,10 @@ public partial class SceneGacha : AbstractScene
                 GachaData nowGacha = gachaDataList_show[mSelectGachaOrder];
                 // Only these kinds use Gacha_Auth. Every other kind loads the carnival variant,
                 // but the object is renamed the same so later lookups by name still work.
-                if (nowGacha.kind == (int)GACHA_KIND.HERO
-                    || nowGacha.kind == (int)GACHA_KIND.GOLD
+                if (nowGacha.kind == (int)global::GACHA_KIND.HERO
+                    || nowGacha.kind == (int)global::GACHA_KIND.GOLD
                     || nowGacha.kind == GachaData.KIND_PERSONAL
-                    || nowGacha.kind == (int)GACHA_KIND.PVPMEDIUM
+                    || nowGacha.kind == (int)global::GACHA_KIND.PVPMEDIUM
                     || nowGacha.kind == GachaData.KIND_TWELVE_CAMPAIGN)
                 {
                     mAuth = AssetUtil.InstantiateAssetBundle("Gacha_Auth", mScene.transform);
@@ -864,8 +864,8 @@ public partial class SceneGacha : AbstractScene
                 {
                     authData = new AuthData("AT@AT_OT_GAC_R_0008_", charaDatas, null, null);
                 }
-                else if (nowGacha.kind == (int)GACHA_KIND.HERO
-                    || nowGacha.kind == (int)GACHA_KIND.GOLD)
+                else if (nowGacha.kind == (int)global::GACHA_KIND.HERO
+                    || nowGacha.kind == (int)global::GACHA_KIND.GOLD)
                 {
                     // ゴールドガチャ演出
                     authData = new AuthData(AuthName[0], charaDatas, null, null);

@@ -12,7 +12,7 @@ public partial class SceneCity : AbstractScene
 		// Every click handler that opens a new mode checks this first; any open panel, window,
 		// warning, cut-in, fade, pending completion or running collect-all blocks input, which
 		// keeps two modes from opening at once.
-		return	(mNext == NEXT.NONE &&
+		return	(mNext == CmnMenu.MENU.NONE &&
 				mPlacement<=0 &&
 				(mFriendMode==false || mFriendData!=null) &&
 				mItemWorks<=0 &&
@@ -105,7 +105,7 @@ public partial class SceneCity : AbstractScene
 			{
 				UserCityFacility wUfc = wUf;
 				ProtocolMstCityFacilityPackData wCfp = GetCityFacilityData(wUfc.facilityId);
-				if (wCfp == null || wCfp.csvCityFacilityData.facilityType!=Constant.CITYFACILITY_TYPE_PRODUCT)
+				if (wCfp == null || wCfp.csvCityFacilityData.facilityType!=(int)SceneCity.FACILITY_TYPE.PRODUCT)
 				{
 					continue;
 				}
@@ -114,7 +114,7 @@ public partial class SceneCity : AbstractScene
 				// level.
 				if (wCfp.csvCityFacilityData.isWorkType)
 				{
-					if (wUfc.status != Constant.FACILITY_STATUS_WORK)
+					if (wUfc.status != (int)SceneCity.FACILITY_STATUS.WORKING)
 					{
 						continue;
 					}
@@ -125,7 +125,7 @@ public partial class SceneCity : AbstractScene
 				}
 				else
 				{
-					if (wUfc.status != Constant.FACILITY_STATUS_BUILD)
+					if (wUfc.status != (int)SceneCity.FACILITY_STATUS.IN_SERVICE)
 					{
 						continue;
 					}
@@ -391,7 +391,7 @@ public partial class SceneCity : AbstractScene
 					if (wUf!=null && wUf.status == 3)
 					{
 						ProtocolMstCityFacilityPackData wCfp = GetCityFacilityData(wUf.facilityId);
-						if (wCfp!=null && wCfp.csvCityFacilityData.facilityType==Constant.CITYFACILITY_TYPE_STORAGE && mIconFacility.Count>0)
+						if (wCfp!=null && wCfp.csvCityFacilityData.facilityType==(int)SceneCity.FACILITY_TYPE.STORAGE && mIconFacility.Count>0)
 						{
 							if (chkCollectAll())
 							{
@@ -743,7 +743,7 @@ public partial class SceneCity : AbstractScene
 			// Storing a storage-type facility while icons are listed first triggers collect-all;
 			// the facility is held in mStoFacility and stored once collection ends, and
 			// mBtmStorage is cleared so the direct store below is skipped.
-			if (wCfp!=null && wCfp.csvCityFacilityData.facilityType==Constant.CITYFACILITY_TYPE_STORAGE && mIconFacility.Count>0)
+			if (wCfp!=null && wCfp.csvCityFacilityData.facilityType==(int)SceneCity.FACILITY_TYPE.STORAGE && mIconFacility.Count>0)
 			{
 				if (chkCollectAll())
 				{
@@ -843,11 +843,11 @@ public partial class SceneCity : AbstractScene
 		UserCityFacility wUf = getUserFacility(wFaid);
 		if (wUf != null)
 		{
-			if (wUf.status == Constant.FACILITY_STATUS_WORK)
+			if (wUf.status == (int)SceneCity.FACILITY_STATUS.WORKING)
 			{
 				collectProduction(wUf);
 			}
-			else if (wUf.status == Constant.FACILITY_STATUS_BUILD)
+			else if (wUf.status == (int)SceneCity.FACILITY_STATUS.IN_SERVICE)
 			{
 				collectMatrial(wUf, false);
 			}
