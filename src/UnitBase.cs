@@ -906,7 +906,7 @@ public abstract class UnitBase : ProjectBehaviour {
 		}
 
 		// マルチの場合は同期
-		if( inCategory == BuffParameter.BUFF_CATEGORY.MONSTER_SKILL || inCategory == BuffParameter.BUFF_CATEGORY.SOUL_ARTS ) {
+		if( inCategory == BuffParameter.BUFF_CATEGORY.SKILL || inCategory == BuffParameter.BUFF_CATEGORY.SOUL_ARTS ) {
 			MultiDataManager multi = gameManager.GetMultiDataManager;
 
 			if( multi != null ) {
