@@ -265,7 +265,7 @@ public class BsGUILeftTower : ProjectBehaviour {
 					break;
 				}
 
-				GuildMemberInfo info1 = data.getJoinGuildMember(userName);
+				FriendUserData info1 = data.getJoinGuildMember(userName);
 				UILabel memberText = ProjectUtil.findObj(memberInfo, "txt_membernamer" + (i + 1).ToString("D2")).GetComponent<UILabel>();
 				// Each name must resolve to a current guild member; otherwise info1 is null and
 				// this line throws.
