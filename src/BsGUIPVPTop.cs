@@ -58,6 +58,8 @@ public class BsGUIPVPTop : ProjectBehaviour
 		set { BsGUIPVPTop.isSimulatedGame = value;}
 	}
 
+	public override void Initialize() {}
+
 	public void Initialize(
 		Camera					inCamera,
 		BsPhaseManager			inPhaseManager,
