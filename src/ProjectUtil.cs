@@ -9,7 +9,7 @@ using System.Security.Cryptography;
 /// <summary>
 /// プロジェクト全般で使うユーティリティ
 /// </summary>
-public class ProjectUtil
+public static class ProjectUtil
 {
 	/// <summary>
 	/// Base instant nine hours after the Unix epoch. Script time 0 ms maps here.
@@ -19,7 +19,7 @@ public class ProjectUtil
 	/// <summary>
 	/// 親も含めた全てのオブジェクトのレイヤーを指定のレイヤーに変更
 	/// </summary>
-	public static void SetLayer(GameObject obj , int layer) {
+	public static void SetLayer(this GameObject obj , int layer) {
 		if (obj == null) {
 			return;
 		}
@@ -39,7 +39,7 @@ public class ProjectUtil
 	/// </summary>
 	/// <param name="obj"> ゲームオブジェクト </param>
 	/// <param name="depth"> 加算するdepth </param>
-	public static void OffsetDepth(Transform obj, int depth) {
+	public static void OffsetDepth(this Transform obj, int depth) {
 		if (obj == null) {
 			return;
 		}
@@ -113,7 +113,7 @@ public class ProjectUtil
 	/// <summary>
 	/// 名前で子以下のオブジェクトを探す
 	/// </summary>
-	public static Transform findObj(Transform inObj , string inName) {
+	public static Transform findObj(this Transform inObj , string inName) {
 		Transform finder = null;
 		
 		if(inObj != null) {
@@ -146,7 +146,7 @@ public class ProjectUtil
 	/// <summary>
 	/// 型で子以下のコンポーネントを探す
 	/// </summary>
-	public static T findComponent<T>(Transform inObj) where T : Component {
+	public static T findComponent<T>(this Transform inObj) where T : Component {
 		T comp = null;
 		
 		if(inObj != null) {
@@ -168,7 +168,7 @@ public class ProjectUtil
 	/// <summary>
 	/// 名前で子以下のオブジェクトを削除
 	/// </summary>
-	public static void destroyObj(Transform inObj , string inName) {
+	public static void destroyObj(this Transform inObj , string inName) {
 		Transform finder = findObj(inObj , inName);
 		if(finder == null) {
 			return;
@@ -179,7 +179,7 @@ public class ProjectUtil
 	/// <summary>
 	/// 指定のオブジェクトを削除
 	/// </summary>
-	public static void destroyObj(GameObject inObj) {
+	public static void destroyObj(this GameObject inObj) {
 		if(inObj == null) {
 			return;
 		}
@@ -195,7 +195,7 @@ public class ProjectUtil
 	/// <summary>
 	/// 型で子以下のコンポーネントを削除
 	/// </summary>
-	public static void destroyComponent<T>(Transform inObj) where T : Component {
+	public static void destroyComponent<T>(this Transform inObj) where T : Component {
 		if(inObj != null) {
 			T comp = inObj.GetComponent<T>();
 			if(comp != null) {
@@ -214,7 +214,7 @@ public class ProjectUtil
 	/// <summary>
 	/// 名前で子以下のオブジェクトのコンポーネントを取得
 	/// </summary>
-	public static T GetComponentFromObj<T>(Transform inObj , string inName) where T : Component {
+	public static T GetComponentFromObj<T>(this Transform inObj , string inName) where T : Component {
 		Transform finder = findObj(inObj , inName);
 		if(finder != null) {
 			return finder.gameObject.GetComponent<T>();
@@ -225,7 +225,7 @@ public class ProjectUtil
 	/// <summary>
 	/// 名前で子以下のオブジェクトのコンポーネントを取得
 	/// </summary>
-	public static T GetComponentFromObj<T>(GameObject inObj , string inName) where T : Component {
+	public static T GetComponentFromObj<T>(this GameObject inObj , string inName) where T : Component {
 		if(inObj != null) {
 			return GetComponentFromObj<T>(inObj.transform , inName);
 		}
@@ -293,7 +293,7 @@ public class ProjectUtil
 	/// <summary>
 	/// アニメーションを初期化
 	/// </summary>
-	public static void initAnimation(Animation anim) {
+	public static void initAnimation(this Animation anim) {
 		anim.playAutomatically = false;
 		foreach(AnimationState state in anim) {
 			// ClampForever holds the last frame and keeps the state enabled after it ends.
