@@ -1418,14 +1418,14 @@ public class SceneHome : AbstractScene {
 
 						// Each news item gets a short and a long copy, both named after newsId.
 						// ClickBanner parses that name back into the id.
-						GameObject go = Instantiate(mBarBannerS);
+						GameObject go = GameObject.Instantiate(mBarBannerS);
 						go.transform.localPosition = posDef;
 						go.transform.SetParent(mScrBannerS.transform, false);
 						go.AddComponent<Banner>().banner=ni.banner;
 						go.name = ni.newsId.ToString();
 						EventDelegate.Add ( go.GetComponent<UIButton>().onClick, ClickBanner );
 						go.GetComponent<HsDragScroll>().setLoop(true);
-						go = Instantiate(mBarBannerL);
+						go = GameObject.Instantiate(mBarBannerL);
 						go.transform.localPosition = posDef;
 						go.transform.SetParent(mScrBannerL.transform, false);
 						go.AddComponent<Banner>().banner=ni.banner;
@@ -1444,7 +1444,7 @@ public class SceneHome : AbstractScene {
 				// textures are filled in once their bundles load.
 				if(nowTutorial == false){
 					if(DataManager.IsRegistDorbetorId() == false){
-						GameObject go = Instantiate(mBarBannerS);
+						GameObject go = GameObject.Instantiate(mBarBannerS);
 						go.transform.localPosition = posDef;
 						go.transform.SetParent(mScrBannerS.transform, false);
 						mTexBannerDorbetorID = go.GetComponent<UITexture>();
@@ -1452,7 +1452,7 @@ public class SceneHome : AbstractScene {
 						go.name = "DorbetorID";
 						EventDelegate.Add ( go.GetComponent<UIButton>().onClick, ClickDorbetorID );
 						go.GetComponent<HsDragScroll>().setLoop(true);
-						go = Instantiate(mBarBannerL);
+						go = GameObject.Instantiate(mBarBannerL);
 						go.transform.localPosition = posDef;
 						go.transform.SetParent(mScrBannerL.transform, false);
 						go.GetComponent<UITexture>().mainTexture = null;
@@ -1465,7 +1465,7 @@ public class SceneHome : AbstractScene {
 
 					// Noah広告チェック処理
 					if(NoahManager.GetOfferFlag()){
-						GameObject go = Instantiate(mBarBannerS);
+						GameObject go = GameObject.Instantiate(mBarBannerS);
 						go.transform.localPosition = posDef;
 						go.transform.SetParent(mScrBannerS.transform, false);
 						mTexBannerNoah = go.GetComponent<UITexture>();
@@ -1473,7 +1473,7 @@ public class SceneHome : AbstractScene {
 						go.name = "Noah";
 						EventDelegate.Add ( go.GetComponent<UIButton>().onClick, ClickNoah );
 						go.GetComponent<HsDragScroll>().setLoop(true);
-						go = Instantiate(mBarBannerL);
+						go = GameObject.Instantiate(mBarBannerL);
 						go.transform.localPosition = posDef;
 						go.transform.SetParent(mScrBannerL.transform, false);
 						go.GetComponent<UITexture>().mainTexture = null;
@@ -2873,7 +2873,7 @@ case UserData.TutorialData.TD_CityEnd:
 			// pressed.
 			if ( !string.IsNullOrEmpty ( btn ) && cal != null ) {
 				GameObject obj = ProjectUtil.findObj(CmnMenu.GetInstance().getMenuObj().transform, "menu_btn_contents_"+btn).gameObject;
-				mTutorialMenu = (GameObject)Instantiate ( obj );
+				mTutorialMenu = (GameObject)GameObject.Instantiate ( obj );
 				mTutorialMenu.name = obj.name;
 				mTutorialMenu.transform.SetParent(mTutorialMask.transform, false);
 				mTutorialMenu.SetLayer(mTutorialMask.layer);
