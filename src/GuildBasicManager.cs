@@ -287,7 +287,7 @@ public class GuildBasicManager
 		// 最後のリクエスト情報を初期化
 		isSuccessByLastRequest = false;
 
-		uint updateId = NetworkManager.Request( new GuildBaseActionCmd(
+		int updateId = NetworkManager.Request( new GuildBaseActionCmd(
 			new GuildBaseActionCmd.Request
 			{
 				cmdType			= (int)GuildBaseActionCmd.CMD_TYPE.REFERENCE,
@@ -304,7 +304,7 @@ public class GuildBasicManager
 		// 最後のリクエスト情報を初期化
 		isSuccessByLastRequest = false;
 
-		uint updateId = NetworkManager.Request( new GuildBaseActionCmd(
+		int updateId = NetworkManager.Request( new GuildBaseActionCmd(
 			new GuildBaseActionCmd.Request
 			{
 				cmdType	= (int)GuildBaseActionCmd.CMD_TYPE.CHECK,
@@ -321,7 +321,7 @@ public class GuildBasicManager
 		// 最後のリクエスト情報を初期化
 		isSuccessByLastRequest = false;
 
-		uint updateId = NetworkManager.Request( new GuildBaseActionCmd(
+		int updateId = NetworkManager.Request( new GuildBaseActionCmd(
 			new GuildBaseActionCmd.Request
 			{
 				cmdType			= (int)GuildBaseActionCmd.CMD_TYPE.BASE_1_ESTABLISH_GUILD,
@@ -344,7 +344,7 @@ public class GuildBasicManager
 		request.cmdType = (int)GuildBaseActionCmd.CMD_TYPE.BASE_2_REQUEST_JOIN;
 		request.targetGuildPublicIdList.Add( guildPublicId );
 
-		uint updateId = NetworkManager.Request( new GuildBaseActionCmd( request, CallBackCmd ) );
+		int updateId = NetworkManager.Request( new GuildBaseActionCmd( request, CallBackCmd ) );
 		DataManager.AddUpdateId( updateId );
 	}
 
@@ -359,7 +359,7 @@ public class GuildBasicManager
 		request.targetGuildPublicIdList.Add( guildPublicId );
 		request.targetFriendIdList.Add( friendId );
 
-		uint updateId = NetworkManager.Request( new GuildBaseActionCmd( request, CallBackCmd ) );
+		int updateId = NetworkManager.Request( new GuildBaseActionCmd( request, CallBackCmd ) );
 		DataManager.AddUpdateId( updateId );
 	}
 
@@ -373,7 +373,7 @@ public class GuildBasicManager
 		request.cmdType = (int)GuildBaseActionCmd.CMD_TYPE.BASE_4_ACCEPT_JOIN;
 		request.targetGuildPublicIdList.Add( guildPublicId );
 
-		uint updateId = NetworkManager.Request( new GuildBaseActionCmd( request, CallBackCmd ) );
+		int updateId = NetworkManager.Request( new GuildBaseActionCmd( request, CallBackCmd ) );
 		DataManager.AddUpdateId( updateId );
 	}
 	// 加入許可　ギルドからユーザへの申請に対して
@@ -387,7 +387,7 @@ public class GuildBasicManager
 		request.targetGuildPublicIdList.Add( guildPublicId );
 		request.targetFriendIdList.Add( friendId );
 
-		uint updateId = NetworkManager.Request( new GuildBaseActionCmd( request, CallBackCmd ) );
+		int updateId = NetworkManager.Request( new GuildBaseActionCmd( request, CallBackCmd ) );
 		DataManager.AddUpdateId( updateId );
 	}
 
@@ -404,7 +404,7 @@ public class GuildBasicManager
 		// The caller's list object is placed into the request rather than copied.
 		request.targetFriendIdList = tagetFriendIdList;
 		
-		uint updateId = NetworkManager.Request( new GuildBaseActionCmd( request, CallBackCmd ) );
+		int updateId = NetworkManager.Request( new GuildBaseActionCmd( request, CallBackCmd ) );
 		DataManager.AddUpdateId( updateId );
 	}
 	
@@ -415,7 +415,7 @@ public class GuildBasicManager
 		// 最後のリクエスト情報を初期化
 		isSuccessByLastRequest = false;
 		
-		uint updateId = NetworkManager.Request( new GuildBaseActionCmd(
+		int updateId = NetworkManager.Request( new GuildBaseActionCmd(
 			new GuildBaseActionCmd.Request
 			{
 				cmdType				= (int)GuildBaseActionCmd.CMD_TYPE.BASE_17_DELETE_REQUEST,
@@ -434,7 +434,7 @@ public class GuildBasicManager
 		request.cmdType = (int)GuildBaseActionCmd.CMD_TYPE.BASE_6_LEAVE_GUILD;
 		request.targetGuildPublicIdList.Add( guildPublicId );
 
-		uint updateId = NetworkManager.Request( new GuildBaseActionCmd( request, CallBackCmd ) );
+		int updateId = NetworkManager.Request( new GuildBaseActionCmd( request, CallBackCmd ) );
 		DataManager.AddUpdateId( updateId );
 	}
 
@@ -449,7 +449,7 @@ public class GuildBasicManager
 		request.targetGuildPublicIdList.Add( guildPublicId );
 		request.targetFriendIdList.Add( friendId );
 
-		uint updateId = NetworkManager.Request( new GuildBaseActionCmd( request, CallBackCmd ) );
+		int updateId = NetworkManager.Request( new GuildBaseActionCmd( request, CallBackCmd ) );
 		DataManager.AddUpdateId( updateId );
 	}
 
@@ -463,7 +463,7 @@ public class GuildBasicManager
 		request.cmdType = (int)GuildBaseActionCmd.CMD_TYPE.BASE_8_DISMANTLE_GUILD;
 		request.targetGuildPublicIdList.Add( guildPublicId );
 
-		uint updateId = NetworkManager.Request( new GuildBaseActionCmd( request, CallBackCmd ) );
+		int updateId = NetworkManager.Request( new GuildBaseActionCmd( request, CallBackCmd ) );
 		DataManager.AddUpdateId( updateId );
 	}
 
@@ -481,7 +481,7 @@ public class GuildBasicManager
 		request.approvalRule	= (int)gar;
 		request.guildComment	= commect;
 		
-		uint updateId = NetworkManager.Request( new GuildBaseActionCmd( request, CallBackCmd ) );
+		int updateId = NetworkManager.Request( new GuildBaseActionCmd( request, CallBackCmd ) );
 		DataManager.AddUpdateId( updateId );
 	}
 
@@ -497,7 +497,7 @@ public class GuildBasicManager
 		request.targetGuildPublicIdList.Add( guildPublicId );
 		request.guildInformation = information;
 
-		uint updateId = NetworkManager.Request( new GuildBaseActionCmd( request, CallBackCmd ) );
+		int updateId = NetworkManager.Request( new GuildBaseActionCmd( request, CallBackCmd ) );
 		DataManager.AddUpdateId( updateId );
 	}
 
@@ -522,7 +522,7 @@ public class GuildBasicManager
 		request.targetGuildPublicIdList.Add( guildPublicId );
 		request.targetFriendIdList.Add( friendId );
 
-		uint updateId = NetworkManager.Request( new GuildBaseActionCmd( request, CallBackCmd ) );
+		int updateId = NetworkManager.Request( new GuildBaseActionCmd( request, CallBackCmd ) );
 		DataManager.AddUpdateId( updateId );
 	}
 
@@ -546,7 +546,7 @@ public class GuildBasicManager
 		request.memberNumLow		= memberNumLow;
 		request.memberNumHigh		= memberNumHigh;
 
-		uint updateId = NetworkManager.Request( new GuildSearchActionCmd( request, CallBackCmd ) );
+		int updateId = NetworkManager.Request( new GuildSearchActionCmd( request, CallBackCmd ) );
 		DataManager.AddUpdateId( updateId );
 	}
 
@@ -568,7 +568,7 @@ public class GuildBasicManager
 		request.userRankLow			= userRankLow;
 		request.userRankHigh		= userRankHigh;
 		
-		uint updateId = NetworkManager.Request( new GuildSearchActionCmd( request, CallBackCmd ) );
+		int updateId = NetworkManager.Request( new GuildSearchActionCmd( request, CallBackCmd ) );
 		DataManager.AddUpdateId( updateId );
 	}
 
@@ -585,7 +585,7 @@ public class GuildBasicManager
 		// 条件
 		request.targetFriendId = friendId;
 
-		uint updateId = NetworkManager.Request( new GuildSearchActionCmd( request, CallBackCmd ) );
+		int updateId = NetworkManager.Request( new GuildSearchActionCmd( request, CallBackCmd ) );
 		DataManager.AddUpdateId( updateId );
 	}
 
@@ -602,7 +602,7 @@ public class GuildBasicManager
 		// 条件
 		request.targetGuildPublicId = guildPublicId;
 		
-		uint updateId = NetworkManager.Request( new GuildSearchActionCmd( request, CallBackCmd ) );
+		int updateId = NetworkManager.Request( new GuildSearchActionCmd( request, CallBackCmd ) );
 		DataManager.AddUpdateId( updateId );
 	}
 
@@ -618,7 +618,7 @@ public class GuildBasicManager
 			request.listType.Add( (int)type );
 		}
 		
-		uint updateId = NetworkManager.Request( new GuildSearchActionCmd( request, CallBackCmd ) );
+		int updateId = NetworkManager.Request( new GuildSearchActionCmd( request, CallBackCmd ) );
 		DataManager.AddUpdateId( updateId );
 	}
 
@@ -632,7 +632,7 @@ public class GuildBasicManager
 		// 最後のリクエスト情報を初期化
 		isSuccessByLastRequest = false;
 
-		uint updateId = NetworkManager.Request( new GuildUserActionCmd(
+		int updateId = NetworkManager.Request( new GuildUserActionCmd(
 			new GuildUserActionCmd.Request
 			{
 				cmdType	= (int)GuildUserActionCmd.CMD_TYPE.USER_1_ATTEND_GUILD,
@@ -646,7 +646,7 @@ public class GuildBasicManager
 		// 最後のリクエスト情報を初期化
 		isSuccessByLastRequest = false;
 
-		uint updateId = NetworkManager.Request( new GuildUserActionCmd(
+		int updateId = NetworkManager.Request( new GuildUserActionCmd(
 			new GuildUserActionCmd.Request
 			{
 				cmdType						= (int)GuildUserActionCmd.CMD_TYPE.USER_2_UPDATE,
@@ -673,7 +673,7 @@ public class GuildBasicManager
 		request.facilityId      = (int)facilityId;
 		request.facilityGrowNum = growItemNum;
 		
-		uint updateId = NetworkManager.Request( new GuildBaseActionCmd( request, CallBackCmd ) );
+		int updateId = NetworkManager.Request( new GuildBaseActionCmd( request, CallBackCmd ) );
 		DataManager.AddUpdateId( updateId );
 	}
 
@@ -683,7 +683,7 @@ public class GuildBasicManager
 	// ギルドイベント情報リクエスト
 	public void RequestGuildRaid()
 	{
-		uint updateId = NetworkManager.Request( new EventGuildRaidCmd(
+		int updateId = NetworkManager.Request( new EventGuildRaidCmd(
 			new EventGuildRaidCmd.Request
 			{
 				cmdType		= (int)EventGuildRaidCmd.CMD_TYPE.EVENT_2_GET_TOWER_INFO
@@ -703,7 +703,7 @@ public class GuildBasicManager
 		GuildBaseActionCmd.Request request = new GuildBaseActionCmd.Request();
 		request.cmdType = (int)GuildBaseActionCmd.CMD_TYPE.BASE_21_REQUEST_JOIN_LIMITED;
 
-		uint updateId = NetworkManager.Request( new GuildBaseActionCmd( request, CallBackCmd ) );
+		int updateId = NetworkManager.Request( new GuildBaseActionCmd( request, CallBackCmd ) );
 		DataManager.AddUpdateId( updateId );
 	}
 
