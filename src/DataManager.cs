@@ -879,7 +879,7 @@ public class DataManager : ProjectBehaviour
 
 		// Tutorial numbers of 13 and lower count as still in the tutorial. With no user data
 		// loaded the answer is false.
-		if (userData.TutorialNo <= 13) {
+		if ((int)userData.TutorialNo <= 13) {
 			isNowTutorial = true;
 		}
 		
