@@ -1605,8 +1605,8 @@ public abstract class ActionBase
 						}
 						// A trapped unit takes the trap rate times its max HP as physical damage
 						// when it starts the skill, and the action effect request is cancelled.
-						myChar.ReceiveDamage( myChar.TrapDamageRate * myChar.Mhp, UnitBase.DAMAGE_TYPE.PHYSICS, pvpScaleCoeff );	// ダメージ効果を受ける
-						myChar.SetHitEffect( UnitBase.EFFECT_TYPE.TRAP );		// ダメージに対してのエフェクト	
+						myChar.ReceiveDamage( myChar.TrapDamageRate * myChar.Mhp, UnitBase.DAMAGE_TYPE.PHYSICS, pvpScaleCoeff, null, false );	// ダメージ効果を受ける
+						myChar.SetHitEffect( UnitBase.EFFECT_TYPE.TRAP, true, Vector3.forward );		// ダメージに対してのエフェクト	
 						myChar.ReqActionEffect = false;
 					}
 

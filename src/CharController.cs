@@ -1244,11 +1244,11 @@ public class CharController : UnitBase
 									// A positive Effect overrides the per-character-type default
 									// rate. For example, 0.05 with Mhp 2000 deals a tick of 100.
 									float rate = (param.abnormalParam.Effect > 0f ? param.abnormalParam.Effect : poisonDamageRate);
-									ReceiveDamage(rate * Mhp, UnitBase.DAMAGE_TYPE.MAGIC, powerCoefficient);
+									ReceiveDamage(rate * Mhp, UnitBase.DAMAGE_TYPE.MAGIC, powerCoefficient, null, false);
 								}
 								else if(param.abnormalParam.type == AbnormalStatus.TYPE.BURN) {
 									float rate = (param.abnormalParam.Effect > 0f ? param.abnormalParam.Effect : burnDamageRate);
-									ReceiveDamage(rate * Mhp, UnitBase.DAMAGE_TYPE.PHYSICS, powerCoefficient);
+									ReceiveDamage(rate * Mhp, UnitBase.DAMAGE_TYPE.PHYSICS, powerCoefficient, null, false);
 								}
 								else if(param.abnormalParam.type == AbnormalStatus.TYPE.AUTO_HEAL) {
 									float coefficient = param.abnormalParam.Effect * Mhp;
@@ -1259,7 +1259,7 @@ public class CharController : UnitBase
 								}
 								else if(param.abnormalParam.type == AbnormalStatus.TYPE.WEAKNESS) {
 									float rate = (param.abnormalParam.Effect > 0f ? param.abnormalParam.Effect : weaknessDamageRate);
-									ReceiveDamage(rate * Mhp, UnitBase.DAMAGE_TYPE.MAGIC, powerCoefficient);
+									ReceiveDamage(rate * Mhp, UnitBase.DAMAGE_TYPE.MAGIC, powerCoefficient, null, false);
 								}
 							}
 						}
