@@ -986,15 +986,15 @@ public class BattleResultGUIManager
                 ProjectUtil.GetComponentFromObj<UILabel>(tacticalForm, "txt_name").text = param.formName;
 
                 Transform gaugeRoot = tacticalForm.Find("gaugeRoot");
-                Transform usergage = gaugeRoot.Find("exp_gage_gage");
-                if( usergage != null ) {
+                Transform formgage = gaugeRoot.Find("exp_gage_gage");
+                if( formgage != null ) {
                   TacticalFormExpGauge gaugeClass = new TacticalFormExpGauge();
-                  gaugeClass.gauge = usergage.GetComponent<UISprite>();
-                  gaugeClass.anime = usergage.GetComponent<Animation>();
-                  gaugeClass.numExp = ProjectUtil.GetComponentFromObj<UILabel>( usergage, "num_exp" );
+                  gaugeClass.gauge = formgage.GetComponent<UISprite>();
+                  gaugeClass.anime = formgage.GetComponent<Animation>();
+                  gaugeClass.numExp = ProjectUtil.GetComponentFromObj<UILabel>( formgage, "num_exp" );
                   gaugeClass.numExp.text = "＋" + questData.tacticalFormExp.ToString();
                   gaugeClass.numExp.gameObject.SetActive(false);
-                  gaugeClass.lvUpAnime = ProjectUtil.GetComponentFromObj<AEAuth3.NGUIAEImage>(usergage, "fnt_levelup");
+                  gaugeClass.lvUpAnime = ProjectUtil.GetComponentFromObj<AEAuth3.NGUIAEImage>(formgage, "fnt_levelup");
                   gaugeClass.lvUpAnime.playSpeed = BattleResultGUIManager.gaugeSpeedFast;
                   gaugeClass.lvUpSe = "srb_se_result_hero_lvup_info";
                   gaugeClass.isEnd = true;

@@ -1455,7 +1455,7 @@ public class BsGUIQuestList : ProjectBehaviour {
 			}
 			else if(phaseManager.SelectedCategory == BsConstans.QUEST_CATEGORY.CHAR)
 			{
-				CharBaseData charBase = phaseManager.CharList[focusQuest.chapter.charId];
+				CharData charBase = phaseManager.CharList[focusQuest.chapter.charId];
 				charTexture.SetData(charBase);
 			}
 			else if(phaseManager.SelectedCategory == BsConstans.QUEST_CATEGORY.EVENT)
