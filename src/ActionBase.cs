@@ -2310,7 +2310,7 @@ public abstract class ActionBase
 			// The light push here must be matched by the pop in the finish or break callback;
 			// StopAction calls exactly one of them.
 			stageManager.PushStageLight( false );
-			guiManager.StartBossSkillCutin( myChar.Id, skillName );
+			guiManager.StartBossSkillCutin( myChar.Id, skillName, preparation );
 		}
 	}
 

@@ -106,7 +106,7 @@ public class BossAuthArtsSkill : SkillBase
 		AuthManager.Play();
 		if (currentAuthType == BossAuthArts.AUTH_TYPE.APPEAR)
 		{
-			charBattleGUIManager.StartBossAuthCutin(myChar);
+			charBattleGUIManager.StartBossAuthCutin(myChar, null);
 		}
 		return true;
 	}

@@ -452,7 +452,7 @@ public class BsGUIDeckSelect :
             {
                 ProjectUtil.findObj(obj.transform, "Cost").gameObject.SetActive(!phaseManager.SelectedIsTowerHelp);
                 // コスト
-                int towerTeamCost = towerConfig.getTowerCharaCost(charData.userData);
+                int towerTeamCost = towerConfig.getTowerCharaCost(charData.userData, isFriend);
                 GuildTowerInfo gti = DataManager.getGuildBasicManager().getGuildTowerInfo();
                 GuildUserTower tower = DataManager.getGuildBasicManager().getMyGuildUserData().mineInfo.tower;
                 if (gti != null && tower != null)

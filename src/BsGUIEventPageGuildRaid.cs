@@ -561,7 +561,7 @@ public class BsGUIEventPageGuildRaid : BsGUIEventPage
 		item = ProjectUtil.findObj(rightTrf, "Down_Info");
 		item.Find("num_down").GetComponent<UILabel>().text = guildRaidManager.getKillNum().ToString();
 		// ギルド施設情報をギルド丸っとから取得
-		GuildTowerUpParam guildTower = DataManager.getGuildBasicManager().caclJoinGuildTowerUpParam();
+		GuildTowerUpParam guildTower = DataManager.getGuildBasicManager().caclJoinGuildTowerUpParam(0);
 		// Bonus ratios are stored in tenths of a percent. For example, hp 125 is shown as
 		// "＋12.5%".
 		GuildTowerUpParam.Ratio addAll = guildTower.facilityModClearBonus + guildTower.roundTable;

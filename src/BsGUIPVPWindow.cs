@@ -343,7 +343,7 @@ public class BsGUIPVPWindow : ProjectBehaviour
 		// 対象に合わせて最新の情報に更新
 		if(phaseManager.Phase == BsConstans.BS_PHASE.PVP_TOP) {
 			// Fresh PvP info is requested only from the PvP top phase.
-			pvpManager.RquestUpdateInfo(false);
+			pvpManager.RquestUpdateInfo(false, true);
 		}
 
 		phaseManager.StartDeckSelect();

@@ -238,7 +238,7 @@ public class SceneBattleSelector : AbstractScene
 		case BsConstans.JUMP_STATE.FOR_PVP:
 			AssetUtil.LoadAssetBundle( BsGUIBgAnime.TEXTURE_PATH[14], GetType(), pri);
 			if( param.state != BsConstans.JUMP_STATE.FROM_DECK ){
-				DataManager.GetQuestPvpManager().RquestUpdateInfo( true );
+				DataManager.GetQuestPvpManager().RquestUpdateInfo( true, true );
 			}
 			
 			//-------------------------------------------##
@@ -457,7 +457,7 @@ public class SceneBattleSelector : AbstractScene
 			phaseManager.UpdateFriendList();
 		}
 		if( isGuildTowerReload ){
-			phaseManager.UpdateGuildMemberList( isTowerPreferd );
+			phaseManager.UpdateGuildMemberList( isTowerPreferd, false );
 		}
 		if( isGuildRaidReload ){
 			phaseManager.UpdateGuildMemberList( isBattleResult, true );
