@@ -337,7 +337,7 @@ public class BsGUIEventPageGuildRaid : BsGUIEventPage
 			bossData.attribute,
 			guildRaidManager.getCurrentEnemy().mstData.image,
 			guildRaidManager.getCurrentEnemy().mstData.rewardList);
-		eventWindow.SetActiveWindow(BsGUIEventWindowGuildRaid.WINDOW_GUILDRAID.BOSS_INFO);
+		eventWindow.SetActiveWindow(BsGUIEventWindowGuildRaid.WINDOW_GUILDRAID.BOSS_INFO, true);
 		SoundManager.Play("srb_se_click",false,null);
 	}
 	// 出撃ボタン
@@ -401,7 +401,7 @@ public class BsGUIEventPageGuildRaid : BsGUIEventPage
 			return;
 		}
 		eventWindow.UpdateReloadData(true);
-		eventWindow.SetActiveWindow(BsGUIEventWindowGuildRaid.WINDOW_GUILDRAID.BOSS_RELOAD);
+		eventWindow.SetActiveWindow(BsGUIEventWindowGuildRaid.WINDOW_GUILDRAID.BOSS_RELOAD, true);
 		SoundManager.Play("srb_se_click",false,null);
 	}
 	// ボス更新
@@ -412,7 +412,7 @@ public class BsGUIEventPageGuildRaid : BsGUIEventPage
 			return;
 		}
 		eventWindow.UpdateReloadData(false);
-		eventWindow.SetActiveWindow(BsGUIEventWindowGuildRaid.WINDOW_GUILDRAID.BOSS_RELOAD);
+		eventWindow.SetActiveWindow(BsGUIEventWindowGuildRaid.WINDOW_GUILDRAID.BOSS_RELOAD, true);
 		SoundManager.Play("srb_se_click",false,null);
 	}
 	// ギルド施設　サマリ
@@ -426,7 +426,7 @@ public class BsGUIEventPageGuildRaid : BsGUIEventPage
 		{
 			return;
 		}
-		eventWindow.SetActiveWindow(BsGUIEventWindowGuildRaid.WINDOW_GUILDRAID.BUFF_INFO);
+		eventWindow.SetActiveWindow(BsGUIEventWindowGuildRaid.WINDOW_GUILDRAID.BUFF_INFO, true);
 		SoundManager.Play("srb_se_click",false,null);
 	}
 	// ギルド討伐戦　討伐戦の記録
@@ -440,7 +440,7 @@ public class BsGUIEventPageGuildRaid : BsGUIEventPage
 		{
 			return;
 		}
-		eventWindow.SetActiveWindow(BsGUIEventWindowGuildRaid.WINDOW_GUILDRAID.BATTLE_LOG);
+		eventWindow.SetActiveWindow(BsGUIEventWindowGuildRaid.WINDOW_GUILDRAID.BATTLE_LOG, true);
 		SoundManager.Play("srb_se_click",false,null);
 	}
 

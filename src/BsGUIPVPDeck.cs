@@ -124,7 +124,7 @@ public class BsGUIPVPDeck : ProjectBehaviour {
 	public void ClickButtonSetting()
 	{
 		pvpWindow.SetSettingData( saChar, userDeck );
-		pvpWindow.SetActiveWindow( BsGUIPVPWindow.WINDOW_PVP.SETTING );
+		pvpWindow.SetActiveWindow( BsGUIPVPWindow.WINDOW_PVP.SETTING, true );
 		SoundManager.Play("srb_se_click");
 	}
 

@@ -122,7 +122,7 @@ public class BsGUIPVPFriendList : ProjectBehaviour {
 			}
 			
 			pvpWindow.SetDeckData( pvpManager.getPvpEnemyInfo(friendId), friendId, false);
-			pvpWindow.SetActiveWindow( BsGUIPVPWindow.WINDOW_PVP.DECK );
+			pvpWindow.SetActiveWindow( BsGUIPVPWindow.WINDOW_PVP.DECK, true );
 			isReq = false;
 			friendId = null;
 		}

@@ -264,7 +264,7 @@ public class CharUtil
 		return start.ToString("D4") + "-" + end.ToString("D4");
 	}
 	
-	public static void setTex(UITexture tex, object obj, object msk, object rfm)
+	public static void setTex(UITexture tex, object obj = null, object msk = null, object rfm = null)
 	{
 		if(tex != null)
 		{
