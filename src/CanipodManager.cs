@@ -111,7 +111,7 @@ public class CanipodManager  {
 	}
 
 	// 進化ガチャが含まれているかどうか.
-	public bool IsEvolutionPod( CanipodType _CanipodType, bool _IsUseConnect ) {
+	public bool IsEvolutionPod( CanipodType _CanipodType, bool _IsUseConnect = true ) {
 		List<UserWonderPot> UseUserWonderPotList = GetUserWonderpot( _CanipodType, _IsUseConnect );
 
 		bool IsExist = false;
@@ -200,7 +200,7 @@ public class CanipodManager  {
 	}
 
 	// 何かしらの理由で、カニPodを開ける時、
-	public bool CheckPurchasePod( CanipodType _CanipodType, bool _IsUseConnect ) {
+	public bool CheckPurchasePod( CanipodType _CanipodType, bool _IsUseConnect = true ) {
 		List<UserWonderPot> UseUserWonderPotList = GetUserWonderpot( _CanipodType, _IsUseConnect );
 
 		bool IsExist = false;
@@ -217,7 +217,7 @@ public class CanipodManager  {
 	}
 
 // 継続購入を見れるか.
-	public bool CheckContinuedPurchasePod( CanipodType _CanipodType, bool _IsUseConnect ) {
+	public bool CheckContinuedPurchasePod( CanipodType _CanipodType, bool _IsUseConnect = true ) {
 		List<UserWonderPot> UseUserWonderPotList = GetUserWonderpot( _CanipodType, _IsUseConnect );
 
 		bool IsExist = false;
@@ -254,7 +254,7 @@ public class CanipodManager  {
 	}
 
 	// 継続特典が買えるかどうか.
-	public long GetContinuedPurchasePodSaleFinishTime( CanipodType _CanipodType, bool _IsUseConnect ) {
+	public long GetContinuedPurchasePodSaleFinishTime( CanipodType _CanipodType, bool _IsUseConnect = true ) {
 		List<UserWonderPot> UseUserWonderPotList = GetUserWonderpot( _CanipodType, _IsUseConnect );
 
 		// Stays 0 when the master table is null, when no pot qualifies, or when the pot list is
@@ -286,7 +286,7 @@ public class CanipodManager  {
 	}
 	
 	// 自分が持っている値を取得.
-	public List<UserWonderPot> GetUserWonderpot( CanipodType _CanipodType, bool _IsUseConnet ) {
+	public List<UserWonderPot> GetUserWonderpot( CanipodType _CanipodType, bool _IsUseConnet = true ) {
 		List<UserWonderPot> GottenUserWonderPotList = new List<UserWonderPot>();
 
 		int PodTypeIndex = (int)_CanipodType;

@@ -2043,7 +2043,7 @@ public class DataManager : ProjectBehaviour
 		GetInstance().mFriendAllData.SetFriendOfferList(friendOfferList);
 	}
 
-	public static void InitFriendAllData(bool isForce)
+	public static void InitFriendAllData(bool isForce = false)
 	{
 		if (isForce || IsUpdateServerByTop(UpdateMaskFlag.MF_FRIEND))
 		{
@@ -2134,7 +2134,7 @@ public class DataManager : ProjectBehaviour
 					GetInstance().mUserCityData.UpdateUserCityFacility));
 	}
 
-	public static void InitPresentData(bool isForce)
+	public static void InitPresentData(bool isForce = false)
 	{
 		if (isForce || IsUpdateServerByTop(UpdateMaskFlag.MF_PRESENT))
 		{
@@ -2312,7 +2312,7 @@ public class DataManager : ProjectBehaviour
 	//======================================
 	//	挑戦状関連
 	//======================================
-	public static void	UpdateChallengeData(bool isForce)
+	public static void	UpdateChallengeData(bool isForce = false)
 	{
 		if( isForce || IsUpdateServerByTop(UpdateMaskFlag.MF_CHALLENGE) )
 		{
@@ -2395,7 +2395,7 @@ public class DataManager : ProjectBehaviour
 	//======================================
 	//  TOPのお知らせ
 	//======================================
-	public static void UpdateNewsInfoData(bool isForce)
+	public static void UpdateNewsInfoData(bool isForce = false)
 	{
 		if (isForce || IsUpdateServerByTop(UpdateMaskFlag.MF_BANNER))
 		{
@@ -2482,7 +2482,7 @@ public class DataManager : ProjectBehaviour
 	//======================================
 	//	二つ名関連
 	//======================================
-	public static void		ClearNicknameAllData(bool isUpdateBrowserTime, bool isForce)
+	public static void		ClearNicknameAllData(bool isUpdateBrowserTime = false, bool isForce = false)
 	{
 		if (isForce || IsUpdateServerByTop(UpdateMaskFlag.MF_NICKNAME))
 		{
