@@ -72,11 +72,11 @@ public class BsGUICmnTexture : ProjectBehaviour
         if (CmnWindow.GetInstance().mWebJumpState == BsWebView.STATE.REQUEST_GUILD_RANKING)
         {
             CmnWindow.GetInstance().SetWindowContents(
-                isPopup: false, 
-                titleResTag: "null_title", 
-                mainResTag: "null_text", 
-                btnType: CmnWindow.BUTTON_TYPE.BUTTON_TYPE_YES_NO, 
-                isEventOnLoaded: true);
+                flag: false, 
+                title: "null_title", 
+                txt: "null_text", 
+                type: CmnWindow.BUTTON_TYPE.BUTTON_TYPE_YES_NO, 
+                anim: true);
 
             CmnWindow.GetInstance().mWebJumpState = BsWebView.STATE.NONE;
 
@@ -187,9 +187,9 @@ public class BsGUICmnTexture : ProjectBehaviour
             SoundManager.Play("srb_se_click", false);
             CmnWindow.GetInstance().SetCmnWindowWebOpen(
                 true, 
-                urlPath_: url, 
-                systemText_: title, 
-                inFullScreen: false);
+                url: url, 
+                title: title, 
+                isDirectUrl: false);
         }
         
         SoundManager.Play("srb_se_click", false);

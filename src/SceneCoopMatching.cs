@@ -298,7 +298,7 @@ public class SceneCoopMatching : AbstractScene {
                             // 0x40000005.
                             passWord |= 0x40000000;
                         } else {
-                            CmnWindow.GetInstance().SetWindowContents(true, string.Empty, "ギルドに所属していないため\nギルドマッチングに失敗しました。", CmnWindow.BUTTON_TYPE.BUTTON_TYPE_OK, requestClose: true);
+                            CmnWindow.GetInstance().SetWindowContents(true, string.Empty, "ギルドに所属していないため\nギルドマッチングに失敗しました。", CmnWindow.BUTTON_TYPE.BUTTON_TYPE_OK, anim: true);
                             mStep = STEP.ERROR;
                             break;
                         }
@@ -331,7 +331,7 @@ public class SceneCoopMatching : AbstractScene {
                 loginWait = 0.1f;
                 mStep = STEP.LOGIN_WAIT;
             } else {
-                CmnWindow.GetInstance().SetWindowContents(true, string.Empty, "マッチングサーバーと接続していません。", CmnWindow.BUTTON_TYPE.BUTTON_TYPE_OK, requestClose: true);
+                CmnWindow.GetInstance().SetWindowContents(true, string.Empty, "マッチングサーバーと接続していません。", CmnWindow.BUTTON_TYPE.BUTTON_TYPE_OK, anim: true);
                 mStep = STEP.ERROR;
             }
             break;
@@ -355,7 +355,7 @@ public class SceneCoopMatching : AbstractScene {
                     // two characters or two mediums.
                     myDeck = CreateMyDeck();
                     if (myDeck == null) {
-                        CmnWindow.GetInstance().SetWindowContents(true, string.Empty, "このパーティ編成ではプレイできません。", CmnWindow.BUTTON_TYPE.BUTTON_TYPE_OK, requestClose: true);
+                        CmnWindow.GetInstance().SetWindowContents(true, string.Empty, "このパーティ編成ではプレイできません。", CmnWindow.BUTTON_TYPE.BUTTON_TYPE_OK, anim: true);
                         mStep = STEP.ERROR;
                         break;
                     }
@@ -364,11 +364,11 @@ public class SceneCoopMatching : AbstractScene {
             } else if (MatchingManager.IsSearching() || MatchingManager.IsLogin()) {
                 if (isNG) {
                     MatchingManager.Logout();
-                    CmnWindow.GetInstance().SetWindowContents(true, string.Empty, "退出しました。", CmnWindow.BUTTON_TYPE.BUTTON_TYPE_OK, requestClose: true);
+                    CmnWindow.GetInstance().SetWindowContents(true, string.Empty, "退出しました。", CmnWindow.BUTTON_TYPE.BUTTON_TYPE_OK, anim: true);
                     mStep = STEP.ERROR;
                 }
             } else {
-                CmnWindow.GetInstance().SetWindowContents(true, string.Empty, "マッチングに失敗しました。", CmnWindow.BUTTON_TYPE.BUTTON_TYPE_OK, requestClose: true);
+                CmnWindow.GetInstance().SetWindowContents(true, string.Empty, "マッチングに失敗しました。", CmnWindow.BUTTON_TYPE.BUTTON_TYPE_OK, anim: true);
                 mStep = STEP.ERROR;
             }
             break;
@@ -378,7 +378,7 @@ public class SceneCoopMatching : AbstractScene {
                 if (isAllSameMaster) {
                     // パーティを抜けられて残っているのがマルチ募集中だった場合
                     MatchingManager.Logout();
-                    CmnWindow.GetInstance().SetWindowContents(true, string.Empty, "パーティが解散しました。", CmnWindow.BUTTON_TYPE.BUTTON_TYPE_OK, requestClose: true);
+                    CmnWindow.GetInstance().SetWindowContents(true, string.Empty, "パーティが解散しました。", CmnWindow.BUTTON_TYPE.BUTTON_TYPE_OK, anim: true);
                     mStep = STEP.ERROR;
                     break;
                 }
@@ -411,7 +411,7 @@ public class SceneCoopMatching : AbstractScene {
                         // slot is taken.
                         if (lastIndex < 0 || lastIndex >= multiClassList.Length) {
                             MatchingManager.Logout();
-                            CmnWindow.GetInstance().SetWindowContents(true, string.Empty, "マッチングに失敗しました。", CmnWindow.BUTTON_TYPE.BUTTON_TYPE_OK, requestClose: true);
+                            CmnWindow.GetInstance().SetWindowContents(true, string.Empty, "マッチングに失敗しました。", CmnWindow.BUTTON_TYPE.BUTTON_TYPE_OK, anim: true);
                             mStep = STEP.ERROR;
                             break;
                         }
@@ -443,7 +443,7 @@ public class SceneCoopMatching : AbstractScene {
                             if (hasUsedSelfPosition) {
                                 // 自分のポジションが被った場合
                                 MatchingManager.Logout();
-                                CmnWindow.GetInstance().SetWindowContents(true, string.Empty, "マッチングに失敗しました。", CmnWindow.BUTTON_TYPE.BUTTON_TYPE_OK, requestClose: true);
+                                CmnWindow.GetInstance().SetWindowContents(true, string.Empty, "マッチングに失敗しました。", CmnWindow.BUTTON_TYPE.BUTTON_TYPE_OK, anim: true);
                                 mStep = STEP.ERROR;
                                 break;
                             }
@@ -469,7 +469,7 @@ public class SceneCoopMatching : AbstractScene {
                 
                 if (isNG) {
                     MatchingManager.Logout();
-                    CmnWindow.GetInstance().SetWindowContents(true, string.Empty, "退出しました。", CmnWindow.BUTTON_TYPE.BUTTON_TYPE_OK, requestClose: true);
+                    CmnWindow.GetInstance().SetWindowContents(true, string.Empty, "退出しました。", CmnWindow.BUTTON_TYPE.BUTTON_TYPE_OK, anim: true);
                     mStep = STEP.ERROR;
                     break;
                 }
@@ -542,7 +542,7 @@ public class SceneCoopMatching : AbstractScene {
                     DataManager.SetMultiQuestSubStamina(param.questData.questId, myOption.consumeStamina);
                 }
             } else {
-                CmnWindow.GetInstance().SetWindowContents(true, string.Empty, "マッチングサーバーとの接続が切れました。", CmnWindow.BUTTON_TYPE.BUTTON_TYPE_OK, requestClose: true);
+                CmnWindow.GetInstance().SetWindowContents(true, string.Empty, "マッチングサーバーとの接続が切れました。", CmnWindow.BUTTON_TYPE.BUTTON_TYPE_OK, anim: true);
                 mStep = STEP.ERROR;
             }
             break;
@@ -551,7 +551,7 @@ public class SceneCoopMatching : AbstractScene {
             // A member leaving after everyone was ready breaks up the party.
             if (isAllSameMaster || userNum < USER_NUM) {
                 MatchingManager.Logout();
-                CmnWindow.GetInstance().SetWindowContents(true, string.Empty, "パーティが解散しました。", CmnWindow.BUTTON_TYPE.BUTTON_TYPE_OK, requestClose: true);
+                CmnWindow.GetInstance().SetWindowContents(true, string.Empty, "パーティが解散しました。", CmnWindow.BUTTON_TYPE.BUTTON_TYPE_OK, anim: true);
                 mStep = STEP.ERROR;
             } else if (MatchingManager.IsFinish() && !AssetUtil.IsLoadingAssetBundle(AssetManager.OWNER.MultiCoopPreload)) {
                 multiDataManager.MyIndex = MatchingManager.GetMyIdx();
@@ -572,7 +572,7 @@ public class SceneCoopMatching : AbstractScene {
                     if (DataManager.QuestSubStaminaResult() == false) {
                         DataManager.SetQuestEND(QuestStatus.CANCEL, -1, 0, null, 0);
                         MatchingManager.Logout();
-                        CmnWindow.GetInstance().SetWindowContents(true, string.Empty, "バトルを開始できませんでした。", CmnWindow.BUTTON_TYPE.BUTTON_TYPE_OK, requestClose: true);
+                        CmnWindow.GetInstance().SetWindowContents(true, string.Empty, "バトルを開始できませんでした。", CmnWindow.BUTTON_TYPE.BUTTON_TYPE_OK, anim: true);
                         mStep = STEP.ERROR;
                         break;
                     }
@@ -580,7 +580,7 @@ public class SceneCoopMatching : AbstractScene {
                     sendAgree = true;
                 }
             } else {
-                CmnWindow.GetInstance().SetWindowContents(true, string.Empty, "マッチングサーバーとの接続が切れました。", CmnWindow.BUTTON_TYPE.BUTTON_TYPE_OK, requestClose: true);
+                CmnWindow.GetInstance().SetWindowContents(true, string.Empty, "マッチングサーバーとの接続が切れました。", CmnWindow.BUTTON_TYPE.BUTTON_TYPE_OK, anim: true);
                 mStep = STEP.ERROR;
             }
             break;
