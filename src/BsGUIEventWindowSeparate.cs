@@ -233,7 +233,7 @@ public class BsGUIEventWindowSeparate : ProjectBehaviour
 		int getPoint;
 		// The return value is the effect tier. Only items 0 and 1 are passed, so at least two soul
 		// items are expected.
-		int num = separateManager.graceInfo.CalcGrace(itemUseNum[0], itemUseNum[1], isHiGrace, action: false, out getPoint);
+		int num = separateManager.graceInfo.CalcGrace(itemUseNum[0], itemUseNum[1], isHiGrace, isRatio: false, out getPoint);
 		string text = getPoint + "pt!";
 		ProjectUtil.GetComponentFromObj<UILabel>(graceLoopAuth.transform, "num_point").text = text;
 		// The loop clips restart only when the tier changes. border starts at -1 in Initialize so

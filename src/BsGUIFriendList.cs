@@ -486,7 +486,7 @@ public class BsGUIFriendList : ProjectBehaviour {
         Destroy( iconObjBase );
 
         // リストに登録
-        scrollCtrl.Add( buttonObjs );
+        buttonObjs.ForEach( scrollCtrl.Add );
 
         // 3つ星ボーナスイベント↓
         DateTime now = TimeManager.Now;

@@ -1064,7 +1064,7 @@ public class DataManager : ProjectBehaviour
 	public static void SetQuestStart(int questId, int deckId, FriendUserData friendData, bool isUseOnceBoost = false)
 	{
 		GetInstance().mUpdateId.Add(GetInstance().mAllQuestData.StartQuest(questId, deckId, friendData,
-			GetInstance().mUserData, GetInstance().mItemTable, isUseOnceBoost));
+			GetInstance().mUserData, GetInstance().mItemTable, isUseOnceBoost, 0));
 	}
 	public static void SetMultiQuestStart(int questId, int deckJob, int deckId, List<string> friendIdList, bool multiMaster)
 	{

@@ -82,7 +82,7 @@ public class GuildChatGUIIcon : ProjectBehaviour
                 CharBaseData data = ItemUtil.GetItemModel(this.id) as CharBaseData;
                 if (data != null)
                 {
-                    CharData chara = new CharData(data, new UserCharaData());
+                    CharData chara = new CharData(data, new UserCharaData(), DataManager.mCityParam);
 
                     chara.rarelity = CharController.RARELITY.C;
 

@@ -135,7 +135,7 @@ public class ModelTestControl : MonoBehaviour {
 			if (AssetUtil.IsLoadingAssetBundle(AssetManager.OWNER.CmnWindow) == true) {
 				break;
 			}
-			if (AssetManager.GetInstance().IsLoadingCharBattleDatas() == true) {
+			if (AssetManager.GetInstance().IsLoadingCharBattleDatas(false) == true) {
 				break;
 			}
 			seq = DBG_MODEL_SEQ.INIT;
@@ -163,7 +163,7 @@ public class ModelTestControl : MonoBehaviour {
 		// Cached character base data and battle data are cleared before the reload.
 		CharUtil.ClearCharBaseData();
 		CharBattleUtil.ClearDatas();
-		AssetManager.GetInstance().LoadCharBattleDatas();
+		AssetManager.GetInstance().LoadCharBattleDatas(false);
 	}
 	/// <summary>
 	/// The scene must contain an object named "Base Light".

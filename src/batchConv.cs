@@ -99,7 +99,7 @@ public class AuthTestDbg : ProjectBehaviour{
 		AssetUtil.LoadAssetBundleAll("RenderSettingParameters", AssetManager.OWNER.CmnWindow);
 		CharUtil.ClearCharBaseData();
 		CharBattleUtil.ClearDatas();
-		AssetManager.GetInstance().LoadCharBattleDatas();
+		AssetManager.GetInstance().LoadCharBattleDatas(false);
 	}
 	
 	public void InitSeq(){
@@ -175,7 +175,7 @@ public class AuthTestDbg : ProjectBehaviour{
 			if (AssetUtil.IsLoadingAssetBundle(AssetManager.OWNER.CmnWindow) == true) {
 				break;
 			}
-			if (AssetManager.GetInstance().IsLoadingCharBattleDatas() == true) {
+			if (AssetManager.GetInstance().IsLoadingCharBattleDatas(false) == true) {
 				break;
 			}
 			seq = DBG_AUTH_SEQ.INIT;
