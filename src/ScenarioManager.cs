@@ -1083,7 +1083,7 @@ public class ScenarioManager
         //クロスフェード再生
         else if (data.intParam[1] == 1)
         {
-            SoundManager.PlayBGM(ScenarioConstans.BgmName[data.intParam[0]], 0, ScenarioConstans.BgmSpeed[data.intParam[2]]);
+            SoundManager.PlayBGM(ScenarioConstans.BgmName[data.intParam[0]], 0, ScenarioConstans.BgmSpeed[data.intParam[2]], 0);
         }
         //停止(フェードあり)
         else if (data.intParam[1] == 2)

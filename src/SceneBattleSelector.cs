@@ -1702,7 +1702,7 @@ public class SceneBattleSelector : AbstractScene
 				
 				//--------------------
 				// プリロードしていたソースを開放
-				AssetUtil.UnloadAssetBundle( null, AssetManager.OWNER.BattleSelectorPreload, unloadImmediate:true );
+				AssetUtil.UnloadAssetBundle( null, AssetManager.OWNER.BattleSelectorPreload, dep:true );
 				SceneManager.GetInstance().SetLoadingWindow(false);
 				phaseManager.IsEndSceneRequest = false;
 				step = STEP.LIVE;

@@ -749,7 +749,7 @@ public class SceneMikoInfo : AbstractScene
 				List<string> list2 = new List<string>();
 				if (tacticalFormParam.param != null && num3 < tacticalFormParam.param.Length)
 				{
-					TacticalFormData.TacticalFormParamOne param = tacticalFormParam.GetParam(num3, useMax: true);
+					TacticalFormData.TacticalFormParamOne param = tacticalFormParam.GetParam(num3, UserUtil.GetMaxTacticalFormLevel());
 					// The coefficient is rounded to a whole percent change. For example, 1.15
 					// becomes 115, so "+15%", and 0.9 becomes 90, so "-10%".
 					int num6 = (int)(param.hpCoeff * 100f + 0.5f) - 100;

@@ -452,7 +452,7 @@ public class SceneTitle : AbstractScene
 					if (CmnWindow.GetInstance().isActive() == false || CmnWindow.GetInstance().BtnOK)
 					{
 						DataManager.ClearUuid();
-						SceneManager.GetInstance().RequestConnectAction(new SceneManager.ConnectActionData(SceneManager.ConnectActionData.Type.TITLE));
+						SceneManager.GetInstance().RequestConnectAction(new SceneManager.ConnectActionData(SceneManager.ConnectActionData.Type.TITLE, null));
 					}
 				}
 				else
