@@ -161,9 +161,9 @@ public class SceneMission : AbstractScene
 				CmnMenu.GetInstance().setTitle("ミッション");
 				CmnMenu.GetInstance().setInfo("ミッションの確認ができます");
 				// mMission is the claim queue, with one id sent per pass. mReq false means nothing
-				// has been sent yet for this queue. Otherwise a further id is taken only while the
-				// last response status is not Ok.
-				if (this.mMission != null && (!this.mReq || DataManager.GetMissionAllData().missionResponseStatus != DataManager.DmServerResponseStatus.Ok) && !CmnWindow.GetInstance().isActive())
+				// has been sent yet for this queue. Otherwise a further id is taken once the last
+				// reply has set a status (MissionAllData resets it to 0 before each send).
+				if (this.mMission != null && (!this.mReq || DataManager.GetMissionAllData().missionResponseStatus != 0) && !CmnWindow.GetInstance().isActive())
 				{
 					if (this.mMission.Count > 0)
 					{
