@@ -258,15 +258,15 @@ public class CmnMenu : ProjectBehaviour
 	}
 
 	/// <summary>
-	/// The scene a menu leads to. NONE and UNKNOWN lead nowhere (null).
+	/// The scene a menu leads to. NONE and UNKNOWN lead nowhere (null). SELECT is where a friend
+	/// was selected: the town sends it when a visit made from the friend list ends.
 	/// </summary>
 	public Type getSceneType(MENU menu)
 	{
 		switch (menu) {
 		case MENU.HOME:			return typeof(SceneHome);
 		case MENU.QUEST:
-		case MENU.PVP:
-		case MENU.SELECT:		return typeof(SceneBattleSelector);
+		case MENU.PVP:			return typeof(SceneBattleSelector);
 		case MENU.BATTLE:		return typeof(SceneCharBattle);
 		case MENU.HERO_SPIRIT:	return typeof(SceneHeroSpirit);
 		case MENU.MIKOPRESENT:	return typeof(SceneMikoPresent);
@@ -277,7 +277,8 @@ public class CmnMenu : ProjectBehaviour
 		case MENU.ETCETRA:		return typeof(SceneMenu);
 		case MENU.ITEM:			return typeof(SceneMenuItem);
 		case MENU.PROFILE:		return typeof(SceneMenuProfile);
-		case MENU.FRIEND:		return typeof(SceneMenuFriend);
+		case MENU.FRIEND:
+		case MENU.SELECT:		return typeof(SceneMenuFriend);
 		case MENU.CHATCSTM:		return typeof(SceneMenuChat);
 		case MENU.OPTION:		return typeof(SceneMenuOption);
 		case MENU.MISSION:		return typeof(SceneMission);
