@@ -200,9 +200,9 @@ public abstract class ActionBase
 		coolDownTime = new ScrFloat( inParam.coolDownTime );
 		coolDownInitialRate = inParam.coolDownInitialRate;
 		coolDownInitialRandom = inParam.coolDownInitialRandom;
-		// Only the five listed growth flags survive. Any other bit in the data is dropped, so
+		// Only the five growth flags survive. Any other bit in the data is dropped, so
 		// CheckGrowth never reports it.
-		growthMask = inParam.growthMask & ( ActionParamBase.GROWTH.CONSTANT | ActionParamBase.GROWTH.DAMAGE_RATE | ActionParamBase.GROWTH.MOTION_DELAY | ActionParamBase.GROWTH.INTERVAL | ActionParamBase.GROWTH.COOLDOWN_TIME );
+		growthMask = inParam.growthMask & ActionParamBase.GROWTH_MASKALL;
 		growthRate = inParam.growthRate;
 		damageType = inParam.damageType;
 		damageRate = inParam.damageRate;
@@ -266,7 +266,7 @@ public abstract class ActionBase
 		}
 		// At most one synergy entry comes from data. A NONE type leaves the list empty, and
 		// CalcSynergyCoefficient then returns 1.
-		if( inParam.synergyType != SynergyParameter.SYNERGY_TYPE.NONE )
+		if( inParam.synergyType != SynergyParameter.TYPE.NONE )
 		{
 			synergyParams.Add( new SynergyParameter( inParam.synergyType, inParam.synergyMask, inParam.synergyCoefficient ) );
 		}
@@ -669,7 +669,7 @@ public abstract class ActionBase
 			if( gameType == GameManager.GAME_TYPE.PVP ) { return false; }		// PvP ではスキル発動中も無敵になれない
 			if( myChar != null )
 			{
-				if( myChar.BelongTeam.TeamType == TeamController.TEAM_TYPE.ALLY )
+				if( myChar.BelongTeam.TeamType == TeamController.TEAM_TYPE.FRIEND )
 				{
 					return ( IsActionSkill && IsActionNow && !IsChargeNow() );
 				}
@@ -1581,7 +1581,7 @@ public abstract class ActionBase
 				{
 					// Combo and chain bonuses apply to allies, or to both sides in PvP. An enemy
 					// outside PvP keeps a chain of 0.
-					if( ( myChar.BelongTeam.TeamType == TeamController.TEAM_TYPE.ALLY ) ||
+					if( ( myChar.BelongTeam.TeamType == TeamController.TEAM_TYPE.FRIEND ) ||
 						( gameType == GameManager.GAME_TYPE.PVP ) )
 					{
 						myChar.BelongTeam.ComboCntroller.IncrementCombo( myChar );	// コンボ数加算

@@ -18,6 +18,7 @@ public class CharController : UnitBase
 
 	public enum POSITION
 	{
+		NONE = 0,
 		FRONT = 1 << 0,
 		MIDDLE = 1 << 1,
 		BACK = 1 << 2,
@@ -261,7 +262,7 @@ public class CharController : UnitBase
 	{
 		get {
 			// On the player's team, a manual target takes priority unless the fighter is charmed.
-			if(belongTeam.TeamType == TeamController.TEAM_TYPE.MYTEAM && !IsCharmed && charManager.TargetUnit != null) {
+			if(belongTeam.TeamType == TeamController.TEAM_TYPE.FRIEND && !IsCharmed && charManager.TargetUnit != null) {
 				return charManager.TargetUnit;
 			}
 			return BattleTarget;
@@ -695,7 +696,7 @@ public class CharController : UnitBase
 				return false;
 			}
 			break;
-		case FormationController.FORMATION_STATE.MOVING:
+		case FormationController.FORMATION_STATE.MOVE:
 			// 目標位置の計算
 			targetPos = this.GoalPos;
 			// 通常移動速度の計算
@@ -2117,7 +2118,7 @@ public class CharController : UnitBase
 				}
 				if(appearWait <= 0) {
 					if(belongTeam.TeamType == TeamController.TEAM_TYPE.ENEMY && gameManager.GameType != GameManager.GAME_TYPE.PVP) {
-						if(belongFormation.FormState == FormationController.FORMATION_STATE.MOVING && belongFormation.IsBossFormation() && belongFormation.BossAuthName != string.Empty) {
+						if(belongFormation.FormState == FormationController.FORMATION_STATE.MOVE && belongFormation.IsBossFormation() && belongFormation.BossAuthName != string.Empty) {
 							charDispController.SetVisible(true, 0f);
 							charDispController.SetMotion(MotionManager.MOTION_TYPE.ENTRY);
 						}
@@ -2155,7 +2156,7 @@ public class CharController : UnitBase
 		}
 
 		// 陣形に合わせてアクションを停止する
-		if(belongFormation.FormState == FormationController.FORMATION_STATE.MOVING) {
+		if(belongFormation.FormState == FormationController.FORMATION_STATE.MOVE) {
 			DisableAllAction();
 		}
 		// 中断条件を満たしたアクションを停止する
@@ -2544,7 +2545,7 @@ public class CharController : UnitBase
 		bool bDamaged = base.ReceiveDamage(inBasePower, inAddPower, inPowerCoefficient, inType, inCriticalCoefficient, inSynergyCoefficient, inReduceRate, inHitRate, inAttackScale, inAttackedUnit, isSkill, ref bCritical);
 
 		if(bDamaged) {
-			if((int)gameManager.GameState >= (int)GameManager.GAME_STATE.BATTLE) {
+			if((int)gameManager.GameState >= (int)GameManager.GAME_STATUS.PLAYING) {
 
 				// アニメーションモーション割り込み
 				charDispController.ReqCharaDamage();
@@ -2853,7 +2854,7 @@ public class CharController : UnitBase
 		}
 		// Enemy passives use the WAVE category. It is exempt from timed expiry, the same as
 		// ABILITY.
-		var addBuffCategory = belongTeam.TeamType == TeamController.TEAM_TYPE.MYTEAM ? BuffParameter.BUFF_CATEGORY.ABILITY : BuffParameter.BUFF_CATEGORY.ABILITY_WAVE;
+		var addBuffCategory = belongTeam.TeamType == TeamController.TEAM_TYPE.FRIEND ? BuffParameter.BUFF_CATEGORY.ABILITY : BuffParameter.BUFF_CATEGORY.ABILITY_WAVE;
 		foreach(AbilitySkill ability in abilityList) {
 			switch(ability.type) {
 			case AbilityParameter.TYPE.BUFF:
@@ -2969,7 +2970,7 @@ public class CharController : UnitBase
 		foreach(AbilitySkill ability in abilityList) {
 			switch(ability.type) {
 			case AbilityParameter.TYPE.HEAL_AT_WAVE:
-				if(ability.target == AbilityParameter.TARGET.OWN) {
+				if(ability.target == AbilityParameter.TARGET.SELF) {
 					AddHealBullet(this, Mhp * ability.effect);
 				}
 				else {
@@ -3015,7 +3016,7 @@ public class CharController : UnitBase
 			case AbilityParameter.TYPE.BUFF_PERWAVE:
 				// WAVE数条件を満たした場合に発動
 				if(ability.time >= gameManager.NowWave) {
-					var cate = belongTeam.TeamType == TeamController.TEAM_TYPE.MYTEAM ? BuffParameter.BUFF_CATEGORY.ABILITY : BuffParameter.BUFF_CATEGORY.ABILITY_WAVE;
+					var cate = belongTeam.TeamType == TeamController.TEAM_TYPE.FRIEND ? BuffParameter.BUFF_CATEGORY.ABILITY : BuffParameter.BUFF_CATEGORY.ABILITY_WAVE;
 					SetAbilityBuff(ability, cate);
 				}
 				break;
@@ -3051,7 +3052,7 @@ public class CharController : UnitBase
 				// 死亡時に自身または仲間を蘇生
 				FormationController.ResurrectInfo info = new FormationController.ResurrectInfo();
 				info.hpRate = ability.skillRate;
-				if(ability.target == AbilityParameter.TARGET.OWN) {
+				if(ability.target == AbilityParameter.TARGET.SELF) {
 					info.num = 1;
 					info.fixedChar = this;
 				}
@@ -3172,7 +3173,7 @@ public class CharController : UnitBase
 		belongFormation.KillEnemyCount++;
 		List<AbilitySkill> killAbilityList = abilityList.FindAll(item => item.type == AbilityParameter.TYPE.BUFF_AT_KILL || item.type == AbilityParameter.TYPE.BARRIER_AT_KILL);
 		if(killAbilityList.Count > 0) {
-			var addBuffCategory = belongTeam.TeamType == TeamController.TEAM_TYPE.MYTEAM ? BuffParameter.BUFF_CATEGORY.ABILITY : BuffParameter.BUFF_CATEGORY.ABILITY_WAVE;
+			var addBuffCategory = belongTeam.TeamType == TeamController.TEAM_TYPE.FRIEND ? BuffParameter.BUFF_CATEGORY.ABILITY : BuffParameter.BUFF_CATEGORY.ABILITY_WAVE;
 			foreach(AbilitySkill ability in killAbilityList) {
 				if(CheckAbilityOnUnitKill(ability)) {
 					SetAbilityBuff(ability, ability.type == AbilityParameter.TYPE.BARRIER_AT_KILL ? BuffParameter.BUFF_CATEGORY.SKILL : addBuffCategory);
@@ -3199,7 +3200,7 @@ public class CharController : UnitBase
 			buffParam.conditionParam = inAbility.skillRate;
 		}
 
-		if(inAbility.target == AbilityParameter.TARGET.OWN) {
+		if(inAbility.target == AbilityParameter.TARGET.SELF) {
 			CheckAbnormalStatus(buffParam, inCategory, BuffParameter.PAEAMETER_TYPE.BUFF);
 		}
 		else {
@@ -3224,7 +3225,7 @@ public class CharController : UnitBase
 			buffParam.Effect = 1f + (physicsAttack.Val * inAbility.effect * 0.01f);
 		}
 
-		if(inAbility.target == AbilityParameter.TARGET.OWN) {
+		if(inAbility.target == AbilityParameter.TARGET.SELF) {
 			CheckAbnormalStatus(buffParam, inCategory, BuffParameter.PAEAMETER_TYPE.BUFF);
 		}
 		else {
@@ -3621,7 +3622,7 @@ public class CharController : UnitBase
 		}
 
 		// 味方キャラ（PVPは両陣営）には無敵を付与する
-		if(belongTeam.TeamType == TeamController.TEAM_TYPE.MYTEAM || gameManager.GameType == GameManager.GAME_TYPE.PVP) {
+		if(belongTeam.TeamType == TeamController.TEAM_TYPE.FRIEND || gameManager.GameType == GameManager.GAME_TYPE.PVP) {
 			// 戦闘中は一定時間無敵を付与
 			if(belongFormation.FormState == FormationController.FORMATION_STATE.BATTLE) {
 				BuffParameter param = new BuffParameter();
