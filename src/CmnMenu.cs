@@ -164,7 +164,7 @@ public class CmnMenu : ProjectBehaviour
 		// The back key goes to an open common window first, then to an info overlay, and
 		// otherwise acts as the return button.
 		if (!invalidBackButton && InputManager.GetBackButtonDown()) {
-			if (CmnWindow.GetInstance() != null && CmnWindow.GetInstance().isActive()) {
+			if (CmnWindow.GetInstance().isActive()) {
 				CmnWindow.GetInstance().closeWindow();
 			}
 			else if (SceneManager.GetInstance().IsActiveScene(typeof(SceneHeroInfo)) || SceneManager.GetInstance().IsActiveScene(typeof(SceneMikoInfo))) {

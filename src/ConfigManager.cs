@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Manager added at start with the others. No script reads a setting from it, so Initialize has
 /// nothing to set up.
