@@ -5,12 +5,10 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	public enum AnimationCullingType { AlwaysAnimate = 0, BasedOnRenderers = 1 }
-	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
 	public class AnimationClip : Object
 	{
 		public float length { get; set; }
-		public float frameRate { get; set; } = 60f;
 		public WrapMode wrapMode { get; set; }
 	}
 
@@ -18,9 +16,7 @@ namespace UnityEngine
 	{
 		public bool enabled { get; set; }
 		public float time { get; set; }
-		public float normalizedTime { get; set; }
 		public float speed { get; set; } = 1f;
-		public float weight { get; set; }
 		public float length { get { return clip != null ? clip.length : 0f; } }
 		public WrapMode wrapMode { get; set; }
 		public string name { get; set; }
@@ -33,10 +29,6 @@ namespace UnityEngine
 	public sealed class AnimationEvent
 	{
 		public string stringParameter { get; set; }
-		public float floatParameter { get; set; }
-		public int intParameter { get; set; }
-		public Object objectReferenceParameter { get; set; }
-		public string functionName { get; set; }
 		public float time { get; set; }
 	}
 
@@ -49,7 +41,6 @@ namespace UnityEngine
 		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
 		public AnimationCullingType cullingType { get; set; }
-		public bool animatePhysics { get; set; }
 
 		public AnimationState this[string name]
 		{
@@ -65,19 +56,14 @@ namespace UnityEngine
 		public bool IsPlaying(string name) { return false; }
 
 		public bool Play() { return clip != null && Play(clip.name); }
-		public bool Play(PlayMode mode) { return Play(); }
 		public bool Play(string animation) { return this[animation] != null; }
-		public bool Play(string animation, PlayMode mode) { return Play(animation); }
 		public void CrossFade(string animation) { Play(animation); }
 		public void CrossFade(string animation, float fadeLength) { Play(animation); }
-		public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation); }
 		public void Stop() { }
 		public void Stop(string name) { }
 		public void Rewind() { foreach (AnimationState s in m_States) s.time = 0f; }
 		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0f; }
-		public void Sample() { }
 		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s != null ? s.clip : null; }
-		public int GetClipCount() { return m_States.Count; }
 
 		public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }
 	}
@@ -90,7 +76,6 @@ namespace UnityEngine
 		public float length { get; internal set; }
 		public bool loop { get; internal set; }
 		public int fullPathHash { get; internal set; }
-		public int shortNameHash { get; internal set; }
 		public float speed { get; internal set; }
 		public bool IsName(string name) { return false; }
 	}
@@ -101,7 +86,6 @@ namespace UnityEngine
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public float speed { get; set; } = 1f;
 		public bool applyRootMotion { get; set; }
-		public AnimatorCullingMode cullingMode { get; set; }
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
 		public void Play(string stateName) { }
@@ -111,15 +95,9 @@ namespace UnityEngine
 		public void PlayInFixedTime(string stateName) { }
 		public void Stop() { }
 		public void Update(float deltaTime) { }
-		public void Rebind() { }
 		public void SetFloat(string name, float value) { }
-		public void SetBool(string name, bool value) { }
-		public void SetInteger(string name, int value) { }
-		public void SetTrigger(string name) { }
-		public static int StringToHash(string name) { return name.GetHashCode(); }
 	}
 
-	public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2 }
 }
 
 namespace UnityEngine.Experimental.Director

@@ -4,8 +4,6 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { WindowsEditor = 7, Android = 11, IPhonePlayer = 8 }
-
 	public static class Application
 	{
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
@@ -36,13 +34,9 @@ namespace UnityEngine
 		public static string streamingAssetsPath { get { return Dir("data/StreamingAssets"); } }
 		public static string temporaryCachePath { get { return Dir("cache"); } }
 
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isMobilePlatform { get { return true; } }
-		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
 		public static string version { get { return "1.0.0"; } }
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 
 		public static void Quit()
 		{
@@ -76,7 +70,6 @@ namespace UnityEngine
 	{
 		public int width { get; set; }
 		public int height { get; set; }
-		public int refreshRate { get; set; }
 	}
 
 	public static class SleepTimeout
@@ -91,21 +84,18 @@ namespace UnityEngine
 
 		public static int width { get { return s_Width; } }
 		public static int height { get { return s_Height; } }
-		public static float dpi { get { return 320f; } }
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-		public static bool fullScreen { get; set; } = true;
 
 		public static Resolution currentResolution
 		{
-			get { Resolution r = new Resolution(); r.width = 1280; r.height = 720; r.refreshRate = 60; return r; }
+			get { Resolution r = new Resolution(); r.width = 1280; r.height = 720; return r; }
 		}
 
 		public static void SetResolution(int width, int height, bool fullscreen)
 		{
 			s_Width = width;
 			s_Height = height;
-			fullScreen = fullscreen;
 		}
 
 		internal static void Reset()
@@ -120,10 +110,8 @@ namespace UnityEngine
 	public static class SystemInfo
 	{
 		public static string deviceModel { get { return "Stand-in Android device"; } }
-		public static string deviceUniqueIdentifier { get { return "00000000000000000000000000000000"; } }
 		public static string operatingSystem { get { return "Android OS 7.0 / API-24"; } }
 		public static int graphicsMemorySize { get { return 2048; } }
-		public static int systemMemorySize { get { return 4096; } }
 	}
 
 	public static class QualitySettings
@@ -132,7 +120,5 @@ namespace UnityEngine
 		public static int GetQualityLevel() { return s_Level; }
 		public static void SetQualityLevel(int index) { s_Level = index; }
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_Level = index; }
-		public static int vSyncCount { get; set; }
-		public static int antiAliasing { get; set; }
 	}
 }

@@ -23,9 +23,7 @@ namespace UnityEngine
 		public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
 		public static Color yellow { get { return new Color(1f, 0.921568632f, 0.0156862754f, 1f); } }
 		public static Color magenta { get { return new Color(1f, 0f, 1f, 1f); } }
-		public static Color cyan { get { return new Color(0f, 1f, 1f, 1f); } }
 		public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-		public static Color gray { get { return grey; } }
 
 		public float this[int index]
 		{
@@ -96,40 +94,13 @@ namespace UnityEngine
 
 	public static class ColorUtility
 	{
-		// "#RGB", "#RGBA", "#RRGGBB", "#RRGGBBAA" or a colour name.
+		// "#RGB", "#RGBA", "#RRGGBB" or "#RRGGBBAA".
 		public static bool TryParseHtmlString(string htmlString, out Color color)
 		{
 			color = new Color(1f, 1f, 1f, 1f);
 			if (string.IsNullOrEmpty(htmlString)) return false;
 			string s = htmlString.Trim();
-			if (s[0] != '#')
-			{
-				switch (s.ToLowerInvariant())
-				{
-					case "red": color = Color.red; return true;
-					case "cyan": color = Color.cyan; return true;
-					case "blue": color = Color.blue; return true;
-					case "darkblue": color = new Color32(0, 0, 160, 255); return true;
-					case "lightblue": color = new Color32(173, 216, 230, 255); return true;
-					case "purple": color = new Color32(128, 0, 128, 255); return true;
-					case "yellow": color = new Color32(255, 255, 0, 255); return true;
-					case "lime": color = new Color32(0, 255, 0, 255); return true;
-					case "fuchsia": case "magenta": color = Color.magenta; return true;
-					case "white": color = Color.white; return true;
-					case "silver": color = new Color32(192, 192, 192, 255); return true;
-					case "grey": case "gray": color = new Color32(128, 128, 128, 255); return true;
-					case "black": color = Color.black; return true;
-					case "orange": color = new Color32(255, 165, 0, 255); return true;
-					case "brown": color = new Color32(165, 42, 42, 255); return true;
-					case "maroon": color = new Color32(128, 0, 0, 255); return true;
-					case "green": color = new Color32(0, 128, 0, 255); return true;
-					case "olive": color = new Color32(128, 128, 0, 255); return true;
-					case "navy": color = new Color32(0, 0, 128, 255); return true;
-					case "teal": color = new Color32(0, 128, 128, 255); return true;
-					case "aqua": color = Color.cyan; return true;
-				}
-				return false;
-			}
+			if (s[0] != '#') return false;
 			string hex = s.Substring(1);
 			uint v;
 			if (!uint.TryParse(hex, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out v)) return false;
@@ -141,18 +112,6 @@ namespace UnityEngine
 				case 8: color = new Color32((byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v); return true;
 			}
 			return false;
-		}
-
-		public static string ToHtmlStringRGB(Color color)
-		{
-			Color32 c = color;
-			return string.Format("{0:X2}{1:X2}{2:X2}", c.r, c.g, c.b);
-		}
-
-		public static string ToHtmlStringRGBA(Color color)
-		{
-			Color32 c = color;
-			return string.Format("{0:X2}{1:X2}{2:X2}{3:X2}", c.r, c.g, c.b, c.a);
 		}
 	}
 }

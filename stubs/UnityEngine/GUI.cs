@@ -6,7 +6,6 @@ namespace UnityEngine
 	public class GUIStyleState
 	{
 		public Color textColor { get; set; } = Color.black;
-		public Texture2D background { get; set; }
 	}
 
 	public class GUIStyle
@@ -14,13 +13,11 @@ namespace UnityEngine
 		public GUIStyleState normal { get; set; } = new GUIStyleState();
 		public int fontSize { get; set; }
 		public TextAnchor alignment { get; set; }
-		public bool wordWrap { get; set; }
 	}
 
 	public sealed class GUISkin : Object
 	{
 		public GUIStyle button { get; set; } = new GUIStyle();
-		public GUIStyle label { get; set; } = new GUIStyle();
 	}
 
 	public sealed class GUILayoutOption { }
@@ -31,15 +28,12 @@ namespace UnityEngine
 
 		public static GUISkin skin { get { return s_Skin; } set { } }
 		public static Color backgroundColor { get; set; } = Color.white;
-		public static Color color { get; set; } = Color.white;
 
 		public static void Label(Rect position, string text) { }
-		public static void Label(Rect position, string text, GUIStyle style) { }
 		public static bool Button(Rect position, string text) { return false; }
 		public static bool Button(Rect position, string text, GUIStyle style) { return false; }
 		public static bool Toggle(Rect position, bool value, string text) { return value; }
 		public static string TextArea(Rect position, string text) { return text; }
-		public static string TextField(Rect position, string text) { return text; }
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return scrollPosition; }
 		public static void EndScrollView() { }
 	}
@@ -47,7 +41,6 @@ namespace UnityEngine
 	public class GUILayout
 	{
 		public static void Label(string text, params GUILayoutOption[] options) { }
-		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
 		public static string TextField(string text, params GUILayoutOption[] options) { return text; }
 		public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) { return value; }
 		public static void BeginArea(Rect screenRect) { }
@@ -55,9 +48,5 @@ namespace UnityEngine
 		public static void EndArea() { }
 		public static void BeginVertical(params GUILayoutOption[] options) { }
 		public static void EndVertical() { }
-		public static void BeginHorizontal(params GUILayoutOption[] options) { }
-		public static void EndHorizontal() { }
-		public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
-		public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
 	}
 }

@@ -38,7 +38,6 @@ namespace UnityEngine
 
 		public int layer { get; set; }
 		public string tag { get; set; } = "Untagged";
-		public bool CompareTag(string tag) { return this.tag == tag; }
 
 		public bool activeSelf { get { return m_ActiveSelf; } }
 		public bool activeInHierarchy
@@ -203,21 +202,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			foreach (GameObject go in Host.AllGameObjects())
-				if (go.tag == tag && go.activeInHierarchy) return go;
-			return null;
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> r = new List<GameObject>();
-			foreach (GameObject go in Host.AllGameObjects())
-				if (go.tag == tag && go.activeInHierarchy) r.Add(go);
-			return r.ToArray();
-		}
 	}
 
 	public struct LayerMask
@@ -241,7 +225,6 @@ namespace UnityEngine
 			return s_Names.Count - 1;
 		}
 
-		public static string LayerToName(int layer) { return layer >= 0 && layer < s_Names.Count ? s_Names[layer] ?? "" : ""; }
 
 		public static int GetMask(params string[] layerNames)
 		{

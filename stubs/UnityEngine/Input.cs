@@ -39,7 +39,6 @@ namespace UnityEngine
 		public static Touch GetTouch(int index) { throw new System.ArgumentException("Index out of bounds."); }
 		public static bool GetKey(KeyCode key) { return false; }
 		public static bool GetKeyDown(KeyCode key) { return false; }
-		public static bool GetKeyUp(KeyCode key) { return false; }
 		public static bool GetKey(string name) { return false; }
 		public static bool GetKeyDown(string name) { return false; }
 		public static bool GetKeyUp(string name) { return false; }

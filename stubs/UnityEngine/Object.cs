@@ -38,8 +38,6 @@ namespace UnityEngine
 
 		public HideFlags hideFlags { get; set; }
 
-		public int GetInstanceID() { return m_InstanceID; }
-
 		internal void NewInstanceID() { m_InstanceID = ++s_NextId; m_Destroyed = false; m_DestroyQueued = false; }
 
 		internal bool IsAlive { get { return !m_Destroyed; } }
@@ -97,39 +95,6 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original) where T : Object
 		{
 			return (T)Instantiate((Object)original);
-		}
-
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			return (T)FindObjectOfType(typeof(T));
-		}
-
-		public static Object FindObjectOfType(Type type)
-		{
-			Object[] all = FindObjectsOfType(type);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static T[] FindObjectsOfType<T>() where T : Object
-		{
-			Object[] all = FindObjectsOfType(typeof(T));
-			T[] r = new T[all.Length];
-			for (int i = 0; i < all.Length; i++) r[i] = (T)all[i];
-			return r;
-		}
-
-		// Active objects and their enabled-or-not components, in creation order.
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			List<Object> r = new List<Object>();
-			foreach (GameObject go in Host.AllGameObjects())
-			{
-				if (!go.activeInHierarchy) continue;
-				if (type.IsInstanceOfType(go)) r.Add(go);
-				foreach (Component c in go.m_Components)
-					if (type.IsInstanceOfType(c)) r.Add(c);
-			}
-			return r.ToArray();
 		}
 	}
 }

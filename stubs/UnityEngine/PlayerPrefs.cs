@@ -95,12 +95,6 @@ namespace UnityEngine
 			if (key != null && Prefs.Remove(key)) Save();
 		}
 
-		public static void DeleteAll()
-		{
-			Prefs.Clear();
-			Save();
-		}
-
 		public static void Save()
 		{
 			if (s_Prefs == null) return;

@@ -156,13 +156,6 @@ namespace UnityEngine
 			return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
 		}
 
-		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-		{
-			float a = Angle(from, to);
-			if (a == 0f) return to;
-			return Slerp(from, to, Math.Min(1f, maxDegreesDelta / a));
-		}
-
 		public bool Equals(Quaternion o) { return x.Equals(o.x) && y.Equals(o.y) && z.Equals(o.z) && w.Equals(o.w); }
 		public override bool Equals(object o) { return o is Quaternion && Equals((Quaternion)o); }
 		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
@@ -213,10 +206,6 @@ namespace UnityEngine
 		public static Matrix4x4 identity { get { Matrix4x4 m = zero; m.m00 = m.m11 = m.m22 = m.m33 = 1f; return m; } }
 		public static Matrix4x4 zero { get { return new Matrix4x4(); } }
 
-		public Vector4 GetColumn(int i) { return new Vector4(this[0, i], this[1, i], this[2, i], this[3, i]); }
-		public Vector4 GetRow(int i) { return new Vector4(this[i, 0], this[i, 1], this[i, 2], this[i, 3]); }
-		public void SetColumn(int i, Vector4 v) { this[0, i] = v.x; this[1, i] = v.y; this[2, i] = v.z; this[3, i] = v.w; }
-		public void SetRow(int i, Vector4 v) { this[i, 0] = v.x; this[i, 1] = v.y; this[i, 2] = v.z; this[i, 3] = v.w; }
 
 		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
 		{
@@ -270,29 +259,9 @@ namespace UnityEngine
 			return m;
 		}
 
+
+
 		public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
-
-		public static Matrix4x4 Translate(Vector3 v) { return TRS(v, Quaternion.identity, Vector3.one); }
-		public static Matrix4x4 Rotate(Quaternion q) { return TRS(Vector3.zero, q, Vector3.one); }
-		public static Matrix4x4 Scale(Vector3 v) { return TRS(Vector3.zero, Quaternion.identity, v); }
-
-		public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
-		{
-			Matrix4x4 m = identity;
-			m.m00 = 2f / (right - left); m.m11 = 2f / (top - bottom); m.m22 = -2f / (zFar - zNear);
-			m.m03 = -(right + left) / (right - left); m.m13 = -(top + bottom) / (top - bottom); m.m23 = -(zFar + zNear) / (zFar - zNear);
-			return m;
-		}
-
-		public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
-		{
-			float f = 1f / (float)Math.Tan(fov * Mathf.Deg2Rad * 0.5f);
-			Matrix4x4 m = zero;
-			m.m00 = f / aspect; m.m11 = f;
-			m.m22 = -(zFar + zNear) / (zFar - zNear); m.m23 = -2f * zFar * zNear / (zFar - zNear);
-			m.m32 = -1f;
-			return m;
-		}
 
 		public Matrix4x4 transpose
 		{
@@ -310,13 +279,11 @@ namespace UnityEngine
 
 		public static Matrix4x4 Inverse(Matrix4x4 m)
 		{
-			double[] a = new double[16];
-			for (int i = 0; i < 16; i++) a[i] = m[i % 4, i / 4];
-			// Gauss-Jordan on a row-major copy.
+			// Gauss-Jordan on [m | I].
 			double[,] g = new double[4, 8];
 			for (int r = 0; r < 4; r++)
 			{
-				for (int c = 0; c < 4; c++) g[r, c] = a[r * 4 + c];
+				for (int c = 0; c < 4; c++) g[r, c] = m[r, c];
 				g[r, 4 + r] = 1.0;
 			}
 			for (int c = 0; c < 4; c++)

@@ -9,8 +9,6 @@ namespace UnityEngine
 	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, Default = 7 }
 	public enum MeshTopology { Triangles = 0, Quads = 2, Lines = 3, LineStrip = 4, Points = 5 }
 	public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 
 	public class Camera : Behaviour
 	{
@@ -42,7 +40,6 @@ namespace UnityEngine
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 		public RenderTexture targetTexture { get; set; }
 		public bool useOcclusionCulling { get; set; } = true;
-		public bool allowHDR { get; set; }
 
 		public float pixelWidth { get { return targetTexture != null ? targetTexture.width * rect.width : Screen.width * rect.width; } }
 		public float pixelHeight { get { return targetTexture != null ? targetTexture.height * rect.height : Screen.height * rect.height; } }
@@ -74,12 +71,6 @@ namespace UnityEngine
 			Vector3 s = WorldToScreenPoint(position);
 			Rect pr = pixelRect;
 			return new Vector3((s.x - pr.x) / pr.width, (s.y - pr.y) / pr.height, s.z);
-		}
-
-		public Vector3 ViewportToWorldPoint(Vector3 position)
-		{
-			Rect pr = pixelRect;
-			return ScreenToWorldPoint(new Vector3(pr.x + position.x * pr.width, pr.y + position.y * pr.height, position.z));
 		}
 
 		public Ray ScreenPointToRay(Vector3 position)
@@ -118,8 +109,6 @@ namespace UnityEngine
 	public class Shader : Object
 	{
 		public static Shader Find(string name) { Shader s = new Shader(); s.name = name; return s; }
-		public static int PropertyToID(string name) { return name.GetHashCode(); }
-		public int maximumLOD { get; set; }
 	}
 
 	public class Material : Object
@@ -137,47 +126,28 @@ namespace UnityEngine
 
 		public Shader shader { get; set; }
 		public int renderQueue { get; set; } = 2000;
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get; set; }
-		public Vector2 mainTextureScale { get; set; } = Vector2.one;
+		public Color color { get { return Get("_Color", Color.white); } set { SetColor("_Color", value); } }
+		public Texture mainTexture { get { return Get<Texture>("_MainTex", null); } set { SetTexture("_MainTex", value); } }
 
 		T Get<T>(string name, T def) { object v; return m_Props.TryGetValue(name, out v) && v is T ? (T)v : def; }
 
-		public bool HasProperty(string name) { return m_Props.ContainsKey(name); }
 		public void SetFloat(string name, float value) { m_Props[name] = value; }
-		public float GetFloat(string name) { return Get(name, 0f); }
 		public void SetInt(string name, int value) { m_Props[name] = (float)value; }
-		public int GetInt(string name) { return (int)Get(name, 0f); }
 		public void SetColor(string name, Color value) { m_Props[name] = value; }
-		public Color GetColor(string name) { return Get(name, Color.white); }
 		public void SetVector(string name, Vector4 value) { m_Props[name] = value; }
-		public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
 		public void SetTexture(string name, Texture value) { m_Props[name] = value; }
-		public Texture GetTexture(string name) { return Get<Texture>(name, null); }
-		public void SetMatrix(string name, Matrix4x4 value) { m_Props[name] = value; }
-		public void EnableKeyword(string keyword) { }
-		public void DisableKeyword(string keyword) { }
 	}
 
+	// Nothing sets a block here: every value reads as zero.
 	public sealed class MaterialPropertyBlock
 	{
-		readonly Dictionary<string, object> m_Props = new Dictionary<string, object>();
-		public void SetColor(string name, Color value) { m_Props[name] = value; }
-		public Color GetColor(string name) { object v; return m_Props.TryGetValue(name, out v) ? (Color)v : Color.white; }
-		public void SetFloat(string name, float value) { m_Props[name] = value; }
-		public void SetVector(string name, Vector4 value) { m_Props[name] = value; }
-		public Vector4 GetVector(string name) { object v; return m_Props.TryGetValue(name, out v) ? (Vector4)v : Vector4.zero; }
-		public void Clear() { m_Props.Clear(); }
+		public Vector4 GetVector(string name) { return Vector4.zero; }
 	}
 
 	public class Texture : Object
 	{
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode { get; set; }
-		public int anisoLevel { get; set; } = 1;
 	}
 
 	public class Texture2D : Texture
@@ -209,17 +179,8 @@ namespace UnityEngine
 			}
 		}
 
-		public Color GetPixel(int x, int y) { return m_Pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
-		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) m_Pixels[y * width + x] = color; }
 		public Color[] GetPixels() { return (Color[])m_Pixels.Clone(); }
 		public void SetPixels(Color[] colors) { if (colors.Length == m_Pixels.Length) colors.CopyTo(m_Pixels, 0); }
-		public Color32[] GetPixels32()
-		{
-			Color32[] r = new Color32[m_Pixels.Length];
-			for (int i = 0; i < r.Length; i++) r[i] = m_Pixels[i];
-			return r;
-		}
-		public void SetPixels32(Color32[] colors) { for (int i = 0; i < colors.Length && i < m_Pixels.Length; i++) m_Pixels[i] = colors[i]; }
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
@@ -261,7 +222,6 @@ namespace UnityEngine
 			return r;
 		}
 
-		public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
 	}
 
 	public class RenderTexture : Texture
@@ -283,7 +243,6 @@ namespace UnityEngine
 		bool m_Created;
 		public bool Create() { m_Created = true; return true; }
 		public void Release() { m_Created = false; }
-		public bool IsCreated() { return m_Created; }
 	}
 
 	public class Cubemap : Texture { }
@@ -293,12 +252,9 @@ namespace UnityEngine
 		int[] m_Indices = new int[0];
 
 		public Vector3[] vertices { get; set; } = new Vector3[0];
-		public Vector3[] normals { get; set; } = new Vector3[0];
 		public Vector2[] uv { get; set; } = new Vector2[0];
-		public Color[] colors { get; set; } = new Color[0];
 		public Color32[] colors32 { get; set; } = new Color32[0];
 		public int[] triangles { get { return m_Indices; } set { m_Indices = value ?? new int[0]; } }
-		public int vertexCount { get { return vertices.Length; } }
 		public Bounds bounds { get; set; }
 
 		public void SetIndices(int[] indices, MeshTopology topology, int submesh) { m_Indices = indices ?? new int[0]; }
@@ -312,15 +268,11 @@ namespace UnityEngine
 			bounds = b;
 		}
 
-		public void RecalculateNormals() { }
-		public void MarkDynamic() { }
 
 		public void Clear()
 		{
 			vertices = new Vector3[0];
-			normals = new Vector3[0];
 			uv = new Vector2[0];
-			colors = new Color[0];
 			colors32 = new Color32[0];
 			m_Indices = new int[0];
 		}
@@ -342,9 +294,7 @@ namespace UnityEngine
 		Material[] m_Materials = new Material[0];
 
 		public bool enabled { get; set; } = true;
-		public bool isVisible { get { return false; } }
 		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
 		public bool receiveShadows { get; set; } = true;
 		public bool useLightProbes { get; set; } = true;
 		public Rendering.ShadowCastingMode shadowCastingMode { get; set; } = Rendering.ShadowCastingMode.On;
@@ -357,7 +307,6 @@ namespace UnityEngine
 			set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; }
 		}
 
-		public Material[] sharedMaterials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = value ?? new Material[0]; } }
 
 		// The first use gives the renderer its own copies, as Unity.
 		public Material material
@@ -386,7 +335,6 @@ namespace UnityEngine
 				if (m_Materials[i] != null) m_Materials[i] = new Material(m_Materials[i]);
 		}
 
-		public void SetPropertyBlock(MaterialPropertyBlock properties) { }
 		public void GetPropertyBlock(MaterialPropertyBlock dest) { }
 	}
 
@@ -403,16 +351,11 @@ namespace UnityEngine
 		public void Clear() { }
 	}
 
-	public enum LightType { Spot = 0, Directional = 1, Point = 2 }
-
 	public class Light : Behaviour
 	{
-		public LightType type { get; set; } = LightType.Point;
 		public Color color { get; set; } = Color.white;
 		public float intensity { get; set; } = 1f;
-		public float range { get; set; } = 10f;
 		public LightShadows shadows { get; set; }
-		public float shadowStrength { get; set; } = 1f;
 		public int cullingMask { get; set; } = -1;
 		public Texture cookie { get; set; }
 	}
@@ -422,7 +365,6 @@ namespace UnityEngine
 		bool m_Playing;
 
 		public bool isPlaying { get { return m_Playing; } }
-		public bool isPaused { get; private set; }
 		public float playbackSpeed { get; set; } = 1f;
 		public Color startColor { get; set; } = Color.white;
 		public float duration { get; set; } = 5f;
@@ -430,11 +372,11 @@ namespace UnityEngine
 		public float time { get; set; }
 
 		public void Play() { Play(true); }
-		public void Play(bool withChildren) { m_Playing = true; isPaused = false; }
+		public void Play(bool withChildren) { m_Playing = true; }
 		public void Stop() { Stop(true); }
-		public void Stop(bool withChildren) { m_Playing = false; isPaused = false; }
+		public void Stop(bool withChildren) { m_Playing = false; }
 		public void Pause() { Pause(true); }
-		public void Pause(bool withChildren) { isPaused = m_Playing; m_Playing = false; }
+		public void Pause(bool withChildren) { m_Playing = false; }
 		public void Clear() { }
 		public void Clear(bool withChildren) { }
 		public void Simulate(float t) { }
@@ -453,7 +395,6 @@ namespace UnityEngine
 		{
 			public bool enabled { get; set; }
 			public MinMaxCurve rate { get; set; }
-			public MinMaxCurve rateOverTime { get; set; }
 		}
 	}
 }

@@ -68,7 +68,6 @@ namespace UnityEngine
 			return op;
 		}
 
-		public static void UnloadAsset(Object assetToUnload) { }
 
 		internal static void Reset() { s_Loaded.Clear(); }
 	}
@@ -87,7 +86,6 @@ namespace UnityEngine
 	// Unity's bundle files can't be read here: every bundle is "not found".
 	public class AssetBundle : Object
 	{
-		public static AssetBundle LoadFromFile(string path) { return null; }
 
 		public static AssetBundleCreateRequest LoadFromFileAsync(string path)
 		{
@@ -97,7 +95,6 @@ namespace UnityEngine
 		}
 
 		public string[] GetAllAssetNames() { return new string[0]; }
-		public Object LoadAsset(string name) { return null; }
 		public T LoadAsset<T>(string name) where T : Object { return null; }
 
 		public AssetBundleRequest LoadAssetAsync(string name)
@@ -121,7 +118,6 @@ namespace UnityEngine
 
 	public class AssetBundleManifest : Object
 	{
-		public string[] GetAllAssetBundles() { return new string[0]; }
 		public string[] GetAllDependencies(string assetBundleName) { return new string[0]; }
 	}
 }

@@ -8,13 +8,9 @@ namespace UnityEngine
 		static int s_FrameCount;
 
 		public static float time { get { return s_Time; } }
-		public static float unscaledTime { get { return s_Unscaled; } }
 		public static float realtimeSinceStartup { get { return s_Unscaled; } }
-		public static float timeSinceLevelLoad { get { return s_Time; } }
 		public static float deltaTime { get { return s_DeltaTime; } }
 		public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
-		public static float smoothDeltaTime { get { return s_DeltaTime; } }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static int frameCount { get { return s_FrameCount; } }
 		public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = value; } }
 		// When set, a frame lasts 1/captureFramerate s instead of Host.FrameTime.

@@ -8,7 +8,6 @@ namespace UnityEngine
 	{
 		public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
 		public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
-		public Vector2 anchoredPosition { get; set; }
 		public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
 		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 
@@ -18,9 +17,6 @@ namespace UnityEngine
 
 	public sealed class CanvasRenderer : Component
 	{
-		public void Clear() { }
-		public void SetColor(Color color) { }
-		public void SetMaterial(Material material, Texture texture) { }
 	}
 }
 
@@ -59,10 +55,7 @@ namespace UnityEngine.UI
 		public virtual Material material { get { return m_Material != null ? m_Material : defaultMaterial; } set { m_Material = value; SetMaterialDirty(); } }
 		public virtual Texture mainTexture { get { return null; } }
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
-		public CanvasRenderer canvasRenderer { get { return GetComponent<CanvasRenderer>(); } }
-		public int depth { get { return -1; } }
 
-		public virtual void SetAllDirty() { SetVerticesDirty(); SetMaterialDirty(); }
 		public virtual void SetVerticesDirty() { }
 		public virtual void SetMaterialDirty() { }
 		public virtual void SetNativeSize() { }
@@ -74,7 +67,6 @@ namespace UnityEngine.UI
 
 	public abstract class MaskableGraphic : Graphic
 	{
-		public bool maskable { get; set; } = true;
 	}
 
 	public abstract class BaseMeshEffect : UIBehaviour
@@ -91,8 +83,6 @@ namespace UnityEngine.UI
 		readonly List<Vector2> m_Uv0 = new List<Vector2>();
 		readonly List<int> m_Indices = new List<int>();
 
-		public int currentVertCount { get { return m_Positions.Count; } }
-		public int currentIndexCount { get { return m_Indices.Count; } }
 
 		public void Clear()
 		{

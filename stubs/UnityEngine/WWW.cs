@@ -25,7 +25,6 @@ namespace UnityEngine
 
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
-			this.url = url;
 			string target = MapUrl(url);
 			lock (s_Pending) s_Pending.Add(this);
 			if (target.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || target.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
@@ -34,14 +33,12 @@ namespace UnityEngine
 				m_Task = Task.Run(() => ReadFile(target));
 		}
 
-		public string url { get; private set; }
 		public bool isDone { get { return m_Done; } }
 		public override bool keepWaiting { get { return !m_Done; } }
 		public float progress { get { return m_Done ? 1f : 0f; } }
 		public float uploadProgress { get { return m_Done ? 1f : 0f; } }
 		public string error { get { return m_Done ? m_Error : null; } }
 		public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
-		public int bytesDownloaded { get { return bytes.Length; } }
 		public Dictionary<string, string> responseHeaders { get { return m_Done ? m_Headers : new Dictionary<string, string>(); } }
 
 		public string text
@@ -57,12 +54,9 @@ namespace UnityEngine
 		// Unity's bundle files can't be read here.
 		public AssetBundle assetBundle { get { return null; } }
 
-		public Texture2D texture { get { return new Texture2D(4, 4); } }
 
 		public void Dispose() { }
 
-		public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
 
 		// With UNITY_STANDIN_HTTP set, http(s)://host:port is replaced by that base; path and query are kept.
 		internal static string MapUrl(string url)
