@@ -158,7 +158,7 @@ public class BsGUIFriendList : ProjectBehaviour {
     public void ClickDetailButton(GameObject obj)
     {
         //チュートリアル中ならずに抜ける
-        if ((int)DataManager.GetUserData().TutorialNo < (int)UserData.TUTORIAL_NO.FIRST_QUEST_END)   //※クエストチュートリアルが終わったらリストの詳細確認が押せるようにする
+        if ((int)DataManager.GetUserData().TutorialNo <= (int)UserData.TutorialData.TD_3rdBattle)   //※クエストチュートリアルが終わったらリストの詳細確認が押せるようにする
         {
             return;
         }
@@ -326,7 +326,7 @@ public class BsGUIFriendList : ProjectBehaviour {
             startCurrentIndex = -1;
 
             //ゲスト救助チュートリアル＋ゲスト救助クエストならゲストチュートリアルウィンドウを開く
-            if (DataManager.GetUserData().TutorialNo >= UserData.TUTORIAL_NO.FIRST_QUEST_END &&
+            if (DataManager.GetUserData().TutorialNo > UserData.TutorialData.TD_3rdBattle &&
                 phaseManager.QuestList[phaseManager.SelectedQuestId].IsGuest() == true &&
                 DataManager.GetUserData().IsFinishSingleTutorial(UserData.SingleTutorial.ST_GuestQuest) == false)
             {
@@ -365,11 +365,11 @@ public class BsGUIFriendList : ProjectBehaviour {
             // Under NORMAL only friends are re-sorted; the guild list is used in its given order.
             friendDataList = new List<BsFriendData>(friendBaseDataList);
             // ソートチャレンジイベント↓
-            if (DataManager.GetUserData().TutorialNo >= UserData.TUTORIAL_NO.FIRST_QUEST_END && DataManager.GetEventData().eventType == EventData.Type.CHALLENGE)
+            if (DataManager.GetUserData().TutorialNo > UserData.TutorialData.TD_3rdBattle && DataManager.GetEventData().eventType == EventData.Type.CHALLENGE)
             {
-                // The challenge point bonus ordering applies only to the NONE, SUB and CHAR
+                // The challenge point bonus ordering applies only to the STORY, SUB and CHAR
                 // categories. Other categories fall back to follow state and reward.
-                if (phaseManager.SelectedCategory == BsConstans.QUEST_CATEGORY.NONE || phaseManager.SelectedCategory == BsConstans.QUEST_CATEGORY.SUB || phaseManager.SelectedCategory == BsConstans.QUEST_CATEGORY.CHAR)
+                if (phaseManager.SelectedCategory == BsConstans.QUEST_CATEGORY.STORY || phaseManager.SelectedCategory == BsConstans.QUEST_CATEGORY.SUB || phaseManager.SelectedCategory == BsConstans.QUEST_CATEGORY.CHAR)
                 {
                     friendDataList.Sort(sortFriendEventChallengeNormal);
                 }
@@ -518,7 +518,7 @@ public class BsGUIFriendList : ProjectBehaviour {
                     int bonusRatio = 0;
                     // Before the first quest tutorial ends, the ratio stays 0, so no bonus mark is
                     // shown.
-                    if(DataManager.GetUserData().TutorialNo < UserData.TUTORIAL_NO.FIRST_QUEST_END)//クエストチュートリアル終了前はエラーしないベースを表示
+                    if(DataManager.GetUserData().TutorialNo <= UserData.TutorialData.TD_3rdBattle)//クエストチュートリアル終了前はエラーしないベースを表示
                     {
 
                     }
@@ -526,12 +526,12 @@ public class BsGUIFriendList : ProjectBehaviour {
                     {
                         // A boss challenge uses the buff ratio, which also depends on the
                         // character's promote count. Other challenge quests use the point ratio
-                        // only in the NONE, SUB and CHAR categories.
+                        // only in the STORY, SUB and CHAR categories.
                         if(phaseManager.SelectedIsBossChallenge)
                         {
                             bonusRatio = DataManager.GetAllEventData().GetEventChallengeManager().getMasterData().GetBonusBuffRatio(charData.id, charData.userData.promoteNum);
                         }
-                        else if (phaseManager.SelectedCategory == BsConstans.QUEST_CATEGORY.NONE || phaseManager.SelectedCategory == BsConstans.QUEST_CATEGORY.SUB || phaseManager.SelectedCategory == BsConstans.QUEST_CATEGORY.CHAR)
+                        else if (phaseManager.SelectedCategory == BsConstans.QUEST_CATEGORY.STORY || phaseManager.SelectedCategory == BsConstans.QUEST_CATEGORY.SUB || phaseManager.SelectedCategory == BsConstans.QUEST_CATEGORY.CHAR)
                         {
                             bonusRatio = DataManager.GetAllEventData().GetEventChallengeManager().getMasterData().GetBonusPointRatio(charData.id);
                         }
