@@ -9,7 +9,9 @@ namespace UnityEngine
 	public class AnimationClip : Object
 	{
 		public float length { get; set; }
+		public float frameRate { get; set; } = 60f;
 		public WrapMode wrapMode { get; set; }
+		public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
 	}
 
 	public class AnimationState
@@ -29,6 +31,7 @@ namespace UnityEngine
 	public sealed class AnimationEvent
 	{
 		public string stringParameter { get; set; }
+		public string functionName { get; set; }
 		public float time { get; set; }
 	}
 

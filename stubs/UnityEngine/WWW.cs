@@ -51,6 +51,9 @@ namespace UnityEngine
 			}
 		}
 
+		// Images aren't decoded here: a blank texture.
+		public Texture2D texture { get { return new Texture2D(4, 4); } }
+
 		// Unity's bundle files can't be read here.
 		public AssetBundle assetBundle { get { return null; } }
 
