@@ -432,8 +432,9 @@ namespace UnityEngine
 			return g;
 		}
 
-		// Fields declared below 'stop': engine references into the copied hierarchy are remapped; arrays, lists and
-		// [Serializable] objects are copied.
+		// Fields declared below 'stop': references to engine objects inside the copied hierarchy point at their copies;
+		// arrays, lists and dictionaries get their own container; [Serializable] objects in serialized fields
+		// (public or [SerializeField]) are copied, as Unity's serializer does.
 		static void CopyFields(object obj, Type type, Type stop, Dictionary<object, object> map)
 		{
 			for (Type t = type; t != null && t != stop && t != typeof(object); t = t.BaseType)
@@ -441,15 +442,17 @@ namespace UnityEngine
 				if (t == typeof(MonoBehaviour) || t == typeof(Behaviour)) continue;
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.FieldType.IsPrimitive || f.FieldType.IsEnum || f.FieldType == typeof(string)) continue;
+					Type ft = f.FieldType;
+					if (ft.IsPrimitive || ft.IsEnum || ft == typeof(string)) continue;
+					bool serialized = (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized;
 					object v = f.GetValue(obj);
-					object nv = CopyValue(v, map);
-					if (!ReferenceEquals(v, nv) || f.FieldType.IsValueType) f.SetValue(obj, nv);
+					object nv = CopyValue(v, serialized, map);
+					if (!ReferenceEquals(v, nv) || ft.IsValueType) f.SetValue(obj, nv);
 				}
 			}
 		}
 
-		static object CopyValue(object v, Dictionary<object, object> map)
+		static object CopyValue(object v, bool serialized, Dictionary<object, object> map)
 		{
 			if (v == null || v is string) return v;
 			Type t = v.GetType();
@@ -484,17 +487,24 @@ namespace UnityEngine
 				Array na = (Array)a.Clone();
 				map[v] = na;
 				if (!t.GetElementType().IsPrimitive)
-					for (int i = 0; i < na.Length; i++) na.SetValue(CopyValue(na.GetValue(i), map), i);
+					for (int i = 0; i < na.Length; i++) na.SetValue(CopyValue(na.GetValue(i), serialized, map), i);
 				return na;
 			}
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
 			{
 				IList nl = (IList)Activator.CreateInstance(t);
 				map[v] = nl;
-				foreach (object e in (IList)v) nl.Add(CopyValue(e, map));
+				foreach (object e in (IList)v) nl.Add(CopyValue(e, serialized, map));
 				return nl;
 			}
-			if (t.IsSerializable && !(v is IEnumerable))
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Dictionary<,>))
+			{
+				IDictionary nd = (IDictionary)Activator.CreateInstance(t, ((IDictionary)v).Count);
+				map[v] = nd;
+				foreach (DictionaryEntry e in (IDictionary)v) nd[CopyValue(e.Key, serialized, map)] = CopyValue(e.Value, serialized, map);
+				return nd;
+			}
+			if (serialized && t.IsSerializable && !(v is IEnumerable))
 			{
 				object nc = s_MemberwiseClone.Invoke(v, null);
 				map[v] = nc;
