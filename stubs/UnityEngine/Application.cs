@@ -9,7 +9,6 @@ namespace UnityEngine
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
 		static LogCallback s_LogCallback;
-		static bool s_InCallback;
 
 		// UNITY_STANDIN_DATA, else a folder under the system temp dir.
 		internal static string Root
@@ -50,10 +49,7 @@ namespace UnityEngine
 
 		internal static void Logged(string condition, string stackTrace, LogType type)
 		{
-			if (s_LogCallback == null || s_InCallback) return;
-			s_InCallback = true;
-			try { s_LogCallback(condition, stackTrace, type); }
-			finally { s_InCallback = false; }
+			if (s_LogCallback != null) s_LogCallback(condition, stackTrace, type);
 		}
 
 		internal static void Reset()
@@ -117,6 +113,7 @@ namespace UnityEngine
 	public static class QualitySettings
 	{
 		static int s_Level = 2;
+		internal static void Reset() { s_Level = 2; }
 		public static int GetQualityLevel() { return s_Level; }
 		public static void SetQualityLevel(int index) { s_Level = index; }
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_Level = index; }

@@ -44,7 +44,8 @@ namespace UnityEngine
 			if (!s_Logger.logEnabled) return;
 			string text = message == null ? "Null" : message.ToString();
 			if (type == LogType.Log) Console.Out.WriteLine(text);
-			else Console.Error.WriteLine(type + ": " + text + (stackTrace != null ? "\n" + stackTrace : ""));
+			else if (type == LogType.Exception) Console.Error.WriteLine(text + "\n" + stackTrace);
+			else Console.Error.WriteLine(type + ": " + text);
 			Application.Logged(text, stackTrace ?? "", type);
 		}
 	}

@@ -79,10 +79,12 @@ namespace UnityEngine
 			PlayerPrefs.Reset();
 			Application.Reset();
 			Screen.Reset();
+			QualitySettings.Reset();
 			Resources.Reset();
 		}
 
-		internal static IEnumerable<GameObject> AllGameObjects() { return s_GameObjects.ToArray(); }
+		// For look-ups that change nothing while they run.
+		internal static List<GameObject> AllGameObjects() { return s_GameObjects; }
 
 		internal static void Register(GameObject go) { s_GameObjects.Add(go); }
 
@@ -128,8 +130,6 @@ namespace UnityEngine
 			if (b.enabled) Enable(b);
 			else Disable(b);
 		}
-
-		internal static void ParentChanged(GameObject go) { }
 
 		static List<GameObject> Subtree(GameObject root)
 		{

@@ -120,7 +120,6 @@ namespace UnityEngine
 			if (m_Parent != null) m_Parent.m_Children.Remove(this);
 			m_Parent = p;
 			if (p != null) p.m_Children.Add(this);
-			Host.ParentChanged(go);
 			if (worldPositionStays)
 			{
 				position = pos;
