@@ -37,7 +37,7 @@ namespace UnityEngine
 			return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
 		}
 
-		public static Color HSVToRGB(float H, float S, float V)
+		internal static Color HSVToRGB(float H, float S, float V)
 		{
 			if (S == 0f) return new Color(V, V, V);
 			float h = (H % 1f + 1f) % 1f * 6f;

@@ -206,35 +206,20 @@ namespace UnityEngine
 
 	public struct LayerMask
 	{
-		static readonly List<string> s_Names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null };
+		static readonly List<string> s_Names = new List<string>();
 
-		int m_Mask;
-
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
-
-		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-		public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
-
-		// The project's own layers get the next free number the first time they are named.
+		// "Default" is 0; the project's own layers get 8, 9, ... in the order they are first named.
 		public static int NameToLayer(string layerName)
 		{
+			if (layerName == "Default") return 0;
 			int i = s_Names.IndexOf(layerName);
-			if (i >= 0) return i;
-			if (s_Names.Count >= 32) return -1;
-			s_Names.Add(layerName);
-			return s_Names.Count - 1;
-		}
-
-
-		public static int GetMask(params string[] layerNames)
-		{
-			int m = 0;
-			foreach (string n in layerNames)
+			if (i < 0)
 			{
-				int l = NameToLayer(n);
-				if (l >= 0) m |= 1 << l;
+				if (s_Names.Count >= 24) return -1;
+				s_Names.Add(layerName);
+				i = s_Names.Count - 1;
 			}
-			return m;
+			return 8 + i;
 		}
 	}
 }

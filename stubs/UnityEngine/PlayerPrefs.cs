@@ -64,7 +64,6 @@ namespace UnityEngine
 		}
 
 		public static void SetInt(string key, int value) { Set(key, 'i', value.ToString(CultureInfo.InvariantCulture)); }
-		public static void SetFloat(string key, float value) { Set(key, 'f', value.ToString("R", CultureInfo.InvariantCulture)); }
 		public static void SetString(string key, string value) { Set(key, 's', value ?? ""); }
 
 		public static int GetInt(string key) { return GetInt(key, 0); }
@@ -72,13 +71,6 @@ namespace UnityEngine
 		{
 			string v;
 			return TryGet(key, 'i', out v) ? int.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
-		}
-
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue)
-		{
-			string v;
-			return TryGet(key, 'f', out v) ? float.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
 		}
 
 		public static string GetString(string key) { return GetString(key, ""); }

@@ -29,8 +29,8 @@ namespace UnityEngine
 		public static Camera current { get { return null; } }
 
 		public float fieldOfView { get; set; } = 60f;
-		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
+		internal float nearClipPlane { get; set; } = 0.3f;
+		internal float farClipPlane { get; set; } = 1000f;
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
 		public float depth { get; set; }
@@ -41,9 +41,9 @@ namespace UnityEngine
 		public RenderTexture targetTexture { get; set; }
 		public bool useOcclusionCulling { get; set; } = true;
 
-		public float pixelWidth { get { return targetTexture != null ? targetTexture.width * rect.width : Screen.width * rect.width; } }
-		public float pixelHeight { get { return targetTexture != null ? targetTexture.height * rect.height : Screen.height * rect.height; } }
-		public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, pixelWidth, pixelHeight); } }
+		float pixelWidth { get { return targetTexture != null ? targetTexture.width * rect.width : Screen.width * rect.width; } }
+		float pixelHeight { get { return targetTexture != null ? targetTexture.height * rect.height : Screen.height * rect.height; } }
+		Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, pixelWidth, pixelHeight); } }
 		public float aspect { get { return pixelHeight > 0f ? pixelWidth / pixelHeight : 1f; } }
 
 		// Screen point = pixels from the bottom left, z = distance in front of the camera.
