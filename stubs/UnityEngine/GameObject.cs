@@ -38,7 +38,6 @@ namespace UnityEngine
 
 		public int layer { get; set; }
 		public string tag { get; set; } = "Untagged";
-		public bool CompareTag(string tag) { return this.tag == tag; }
 
 		public bool activeSelf { get { return m_ActiveSelf; } }
 		public bool activeInHierarchy
@@ -203,55 +202,24 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			foreach (GameObject go in Host.AllGameObjects())
-				if (go.tag == tag && go.activeInHierarchy) return go;
-			return null;
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> r = new List<GameObject>();
-			foreach (GameObject go in Host.AllGameObjects())
-				if (go.tag == tag && go.activeInHierarchy) r.Add(go);
-			return r.ToArray();
-		}
 	}
 
 	public struct LayerMask
 	{
-		static readonly List<string> s_Names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null };
+		static readonly List<string> s_Names = new List<string>();
 
-		int m_Mask;
-
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
-
-		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-		public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
-
-		// The project's own layers get the next free number the first time they are named.
+		// "Default" is 0; the project's own layers get 8, 9, ... in the order they are first named.
 		public static int NameToLayer(string layerName)
 		{
+			if (layerName == "Default") return 0;
 			int i = s_Names.IndexOf(layerName);
-			if (i >= 0) return i;
-			if (s_Names.Count >= 32) return -1;
-			s_Names.Add(layerName);
-			return s_Names.Count - 1;
-		}
-
-		public static string LayerToName(int layer) { return layer >= 0 && layer < s_Names.Count ? s_Names[layer] ?? "" : ""; }
-
-		public static int GetMask(params string[] layerNames)
-		{
-			int m = 0;
-			foreach (string n in layerNames)
+			if (i < 0)
 			{
-				int l = NameToLayer(n);
-				if (l >= 0) m |= 1 << l;
+				if (s_Names.Count >= 24) return -1;
+				s_Names.Add(layerName);
+				i = s_Names.Count - 1;
 			}
-			return m;
+			return 8 + i;
 		}
 	}
 }
