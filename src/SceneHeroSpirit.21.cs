@@ -99,6 +99,29 @@ public partial class SceneHeroSpirit : AbstractScene
 		PVPSALE,	// 神子売却
 		PVPSALESEL,	// 神子売却選択
 	};
+	/// <summary>
+	/// おすすめ編成の属性 (mRecommend % mDeckSingleMax; 1 to 3 put that attribute first).
+	/// </summary>
+	private enum ATR
+	{
+		ALL,	// 全属性
+		SOL,	// ソル
+		TERA,	// テラ
+		LUNA,	// ルナ
+	};
+	/// <summary>
+	/// おすすめ編成の優先ステータス (mRecommend / mDeckSingleMax; 2 to 6 sort by that stat, any
+	/// other value by total power). SOLAR is 1, so a recommendation is never 0.
+	/// </summary>
+	private enum STA
+	{
+		SOLAR = 1,	// 英霊力
+		HP,		// HP
+		ATK,	// 攻撃力
+		MATK,	// 魔法力
+		DEF,	// 防御力
+		MDEF,	// 魔防力
+	};
 	private enum SORT_DIR
 	{
 		down,	// 降順(３→２→１
@@ -209,14 +232,25 @@ class SceneHeroSpiritParam : SceneParam
 	public int guild;					// 編成ギルド
 	
 	/// <summary>
-	/// Defaults to NORM mode with the alice hero and the tendhouse guild, so a caller only sets the
-	/// fields that differ.
+	/// Defaults to NORM mode with no hero and no guild entry, so a caller only sets the fields that
+	/// differ.
 	/// </summary>
 	public SceneHeroSpiritParam()
 	{
 		mode = SceneHeroSpiritParam.MODE.NORM;
-		chara = ( int )SystemData.CHARA_TYPE.alice;
-		guild = ( int )SystemData.GUILD_TYPE.tendhouse;
+		chara = 0;
+		guild = ( int )SceneHeroSpiritParam.GUILD_KIND.INIT;
+	}
+	/// <summary>
+	/// The guild entry the GUILD modes come from (guild); 1 edits the round table and 3 the tower.
+	/// </summary>
+	public enum GUILD_KIND
+	{
+		INIT,		// ギルド初期
+		BUFF,		// 円卓
+		LOBBY,		// ロビー
+		TOWER,		// タワー
+		RAID,		// レイド
 	}
 	public enum MODE
 	{
