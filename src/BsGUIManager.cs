@@ -685,7 +685,7 @@ public class BsGUIManager
 			BsGUIPvPItemGet componentFromObj = ProjectUtil.GetComponentFromObj<BsGUIPvPItemGet>(rootObj, "PvPItemGet(Clone)");
 			if (componentFromObj != null && !componentFromObj.gameObject.activeInHierarchy)
 			{
-				componentFromObj.SetActive(flag: false);
+				componentFromObj.SetActive(_IsActive: false);
 			}
 		}
 		// Once a common window button is pressed, the window contents are reset to placeholder
