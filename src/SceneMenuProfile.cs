@@ -141,7 +141,7 @@ public class SceneMenuProfile : AbstractScene
 
         mUserName = ProjectUtil.findObj(mGuiProfile.transform, "UserName").gameObject;
         mUserComment = ProjectUtil.findObj(mGuiProfile.transform, "UserComment").gameObject;
-        mUserTitle = ProjectUtil.findObj(mGuiProfile.transform, "UserTitle").gameObject;
+        this.mUserTitle = ProjectUtil.findObj(mGuiProfile.transform, "UserTitle").gameObject;
         mUserId = ProjectUtil.findObj(mGuiProfile.transform, "UserID").gameObject;
         mTxtWindow = ProjectUtil.findObj(mGuiProfile.transform, "Window_txtfield").gameObject;
 
@@ -167,7 +167,7 @@ public class SceneMenuProfile : AbstractScene
         //  プロフィール
         EventDelegate.Add(ProjectUtil.findObj(mUserName.transform, "Btn_changename").gameObject.GetComponent<UIButton>().onClick, ClickChangeName);
         EventDelegate.Add(ProjectUtil.findObj(mUserComment.transform, "Btn_changecomment").gameObject.GetComponent<UIButton>().onClick, ClickChangeComment);
-        EventDelegate.Add(ProjectUtil.findObj(mUserTitle.transform, "Btn_changetitle").gameObject.GetComponent<UIButton>().onClick, ClickChangeTitle);
+        EventDelegate.Add(ProjectUtil.findObj(this.mUserTitle.transform, "Btn_changetitle").gameObject.GetComponent<UIButton>().onClick, ClickChangeTitle);
         EventDelegate.Add(ProjectUtil.findObj(mUserId.transform, "Btn_copyID").gameObject.GetComponent<UIButton>().onClick, ClickCopyID);
 
         //  称号
@@ -324,7 +324,7 @@ public class SceneMenuProfile : AbstractScene
 
                 // The first-title tutorial info window opens once, after the limited tutorial
                 // stage, and is then marked as done.
-                if (DataManager.GetUserData().TutorialNo >= UserData.TUTORIAL_NO.TT_LIMITED_START &&
+                if (DataManager.GetUserData().TutorialNo >= UserData.TutorialData.TD_1stChapter &&
                     !DataManager.GetUserData().IsFinishSingleTutorial(UserData.SingleTutorial.ST_FirstUserTitle))
                 {
                     CmnWindow.GetInstance().SetCmnWindowInfoOpen(true, CmnWindowInfoOpen.NOW_SCENE.PROFILE);
@@ -572,11 +572,11 @@ public class SceneMenuProfile : AbstractScene
                             // COMBI_FRONT.
                             if (mNowSelectSetTitleId != 0)
                             {
-                                if (IsTitleKind(mSetTitleList, mNowSelectSetTitleId) == (int)NicknameMstData.NicknameKind.SET)
+                                if (IsTitleKind(mSetTitleList, mNowSelectSetTitleId) == (int)NicknameKind.SET)
                                 {
                                     showTitleKind = SHOW_TITLE_KIND.SET;
                                 }
-                                else if (IsTitleKind(mEventTitleList, mNowSelectSetTitleId) == (int)NicknameMstData.NicknameKind.EVENT)
+                                else if (IsTitleKind(mEventTitleList, mNowSelectSetTitleId) == (int)NicknameKind.EVENT)
                                 {
                                     showTitleKind = SHOW_TITLE_KIND.EVENT;
                                     mNowSelectSetTitleId = 0;
@@ -912,7 +912,7 @@ public class SceneMenuProfile : AbstractScene
 
                 tag_list = mSetTitleList;
 
-                if (IsTitleKind(tag_list, mNowSelectSetTitleId) == (int)NicknameMstData.NicknameKind.SET)
+                if (IsTitleKind(tag_list, mNowSelectSetTitleId) == (int)NicknameKind.SET)
                 {
                     CalcPageNomber(tag_list, mNowSelectSetTitleId);
                 }
@@ -936,7 +936,7 @@ public class SceneMenuProfile : AbstractScene
 
                 tag_list = mEventTitleList;
 
-                if (IsTitleKind(tag_list, mNowSelectEventTitleId) == (int)NicknameMstData.NicknameKind.EVENT)
+                if (IsTitleKind(tag_list, mNowSelectEventTitleId) == (int)NicknameKind.EVENT)
                 {
                     CalcPageNomber(tag_list, mNowSelectEventTitleId);
                 }
