@@ -12,6 +12,13 @@ public class CanipodManager  {
 		CaniPodType_End
 	}
 
+	// ポッドの状態(UserWonderPot.status).
+	public enum CanipodStatus {
+		WaitGet = 0,						// 前提条件を満たし期間内.
+		AlreadyGet = 2,						// 有効(取得済み、当日分は受取済み).
+		Difficulty = 3,						// 決済済み.
+	}
+
 	// 進化演出のタグ.
 	private enum TutorialFlgType {
 		TutorialFlgType_First = 0,			// チュートリアルフラグ.
