@@ -96,6 +96,111 @@ public partial class AllQuestData : BaseData
 		SetQuestData(questInfoMap, chapterMap, dungeonMap, pack);
 	}
 	
+	/// <summary>
+	/// The online build: the tables are made from the base tables and the server's progress (quest
+	/// states, chapter keys, dungeon data, campaigns, multi chapters). A chapter is listed only when
+	/// the server sends at least one of its quests.
+	/// </summary>
+	void SetQuestData(Dictionary<int, QuestInfoData> questInfoMap, Dictionary<int, ProtocolUserChapterData> chapterMap, Dictionary<int, ProtocolUserDungeonPack> dungeonMap, SetQuestDataPack pack)
+	{
+		this.allQuestList = new List<ChapterData>[System.Enum.GetNames(typeof(BsConstans.QUEST_CATEGORY)).Length];
+		this.chapterList = new Dictionary<int, ChapterData>();
+		this.questList = new Dictionary<int, QuestData>();
+		this.questCharList = new Dictionary<int, CharQuestData>();
+
+		List<QuestCampaign> campaignList = CloneMstManager.GetInstance().GetCurrentQuestCampaign(TimeManager.Now);
+		ProtocolRookieCampaignInfo rookieCampaign = pack.rookieCampaignInfo;
+
+		foreach(BsConstans.QUEST_CATEGORY category in System.Enum.GetValues(typeof(BsConstans.QUEST_CATEGORY))){
+			List<ChapterData> chapterItemList = new List<ChapterData>();
+			this.allQuestList[(int)category] = chapterItemList;
+			if(this.baseQuestList.Length <= (int)category){
+				continue;
+			}
+
+			foreach(ChapterBaseData baseItem in this.baseQuestList[(int)category]){
+				// The rookie campaign's stamina rate applies to its chapters only.
+				int staminaRate = 0;
+				if(rookieCampaign != null && rookieCampaign.chapterIdList != null && rookieCampaign.chapterIdList.Contains(baseItem.chapterId)){
+					staminaRate = rookieCampaign.staminaRate;
+				}
+				ProtocolUserDungeonPack dungeonData;
+				dungeonMap.TryGetValue(baseItem.chapterId, out dungeonData);
+				ChapterData chapterItem = new ChapterData(baseItem, campaignList, dungeonData, staminaRate);
+
+				bool isSent = false;
+				foreach(QuestData questItem in chapterItem.questList){
+					questItem.chapter = chapterItem;
+					QuestInfoData info;
+					if(!questInfoMap.TryGetValue(questItem.questId, out info)){
+						continue;
+					}
+					isSent = true;
+					// Open when inside its valid time and released by its parent.
+					questItem.isOpen = info.openByTime && info.openByParent;
+					questItem.isOpenByTime = info.openByTime;
+					questItem.isOpenFirst = info.isOpenFirst;
+					questItem.questState = (BsConstans.QUEST_STATE)info.questState;
+					questItem.clearTime = info.clearTime;
+					questItem.starNum = info.bestStarNum;
+				}
+				if(!isSent){
+					continue;
+				}
+
+				ProtocolUserChapterData chapterInfo;
+				if(chapterMap.TryGetValue(chapterItem.chapterId, out chapterInfo)){
+					chapterItem.isKeyOpen = chapterInfo.keyOpen;
+					chapterItem.keyOpenEndTime = ProjectUtil.ConvertTimeToTicks(chapterInfo.lastKeyEndTime);
+				}
+
+				foreach(QuestData questItem in chapterItem.questList){
+					this.questList.Add(questItem.questId, questItem);
+				}
+				this.chapterList.Add(chapterItem.chapterId, chapterItem);
+				chapterItemList.Add(chapterItem);
+			}
+		}
+
+		foreach(ProtocolChapterInfo multiChapter in pack.multiChapterList){
+			ChapterData chapterItem;
+			if(this.chapterList.TryGetValue(multiChapter.chapterId, out chapterItem)){
+				chapterItem.multiOpenEndTime = ProjectUtil.ConvertTimeToTicks(multiChapter.endTime);
+			}
+		}
+
+		// Sub quest schedule by day, Monday first: a week chapter on its day (openWeek is a
+		// DayOfWeek), a guerrilla chapter every day once per time window.
+		this.subQuestScheduleList = new List<List<ChapterScheduleData>>();
+		for(int i = 0; i < System.Enum.GetNames(typeof(DayOfWeek)).Length; i++){
+			this.subQuestScheduleList.Add(new List<ChapterScheduleData>());
+		}
+		foreach(ChapterData chapterItem in this.allQuestList[(int)BsConstans.QUEST_CATEGORY.SUB]){
+			if(!chapterItem.dispSchedule){
+				continue;
+			}
+			if(chapterItem.chapterType == BsConstans.CHAPTER_TYPE.WEEK){
+				this.subQuestScheduleList[ProjectUtil.ChangeDoW2Index((DayOfWeek)chapterItem.openWeek)].Add(new ChapterScheduleData(chapterItem, 0));
+			}else if(chapterItem.chapterType == BsConstans.CHAPTER_TYPE.GUERRILLA){
+				for(int j = 0; j < chapterItem.openStartHHmm.Count; j++){
+					foreach(List<ChapterScheduleData> dayList in this.subQuestScheduleList){
+						dayList.Add(new ChapterScheduleData(chapterItem, j));
+					}
+				}
+			}
+		}
+
+		// A key response carries no prove or schedule data: the last ones are kept.
+		if(pack.proveInfo != null){
+			this.questProve = new QuestProve(pack.proveInfo);
+		}
+		if(pack.multiModeSchedule != null){
+			this.multiModeSchedule.setServerData(pack.multiModeSchedule);
+		}
+
+		SetQuestCharAndScenarioData();
+	}
+
 	void SetQuestDataOffLine()
 	{
 		// The offline view rebuilds every map from the base tables, so any progress already held
@@ -139,6 +244,15 @@ public partial class AllQuestData : BaseData
 			}
 		}
 
+		SetQuestCharAndScenarioData();
+	}
+
+	/// <summary>
+	/// Builds the per-character and recollection (scenario) lists from allQuestList; shared by the
+	/// offline and the online build.
+	/// </summary>
+	void SetQuestCharAndScenarioData()
+	{
 		if(this.allQuestList[(int)BsConstans.QUEST_CATEGORY.CHAR] != null && this.allQuestList[(int)BsConstans.QUEST_CATEGORY.CHAR].Count > 0){
 			for (int j = 0; j < this.allQuestList[(int)BsConstans.QUEST_CATEGORY.CHAR].Count; j++){
 				int charId = this.allQuestList[(int)BsConstans.QUEST_CATEGORY.CHAR][j].charId;
