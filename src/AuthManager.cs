@@ -44,8 +44,9 @@ public class AuthManager {
 	}
 
 	/// <summary>
-	/// Makes the auth camera (off until Play) from the loaded "AuthCamera" prefab, or a bare camera
-	/// when that isn't there. Cut-scenes are made under parent (null: the scene's parent).
+	/// Makes the auth camera (off until Play) from the loaded "AuthCamera" prefab or, when that
+	/// isn't there, a blank one with the image effects the game looks up on it. Cut-scenes are
+	/// made under parent (null: the scene's parent).
 	/// </summary>
 	public void Initialize(Transform parent) {
 		mParent = parent;
@@ -64,6 +65,7 @@ public class AuthManager {
 				mAuthCamera = obj.AddComponent<AuthCamera>();
 				mAuthCamera.cam = obj.AddComponent<Camera>();
 				obj.AddComponent<MultipleGaussianBloom>();
+				obj.AddComponent<UnityStandardAssets.ImageEffects.Blur>();
 			}
 		}
 		mAuthCamera.SetActive(false);
