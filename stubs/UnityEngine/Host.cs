@@ -322,12 +322,12 @@ namespace UnityEngine
 						MonoBehaviour b = c as MonoBehaviour;
 						if (b != null) Disable(b);
 					}
-				foreach (GameObject g in tree)
-					foreach (Component c in g.m_Components.ToArray())
-						DestroyComponent(c);
 				Transform p = go.m_Transform.m_Parent;
 				if (p != null) p.m_Children.Remove(go.m_Transform);
 				go.m_Transform.m_Parent = null;
+				foreach (GameObject g in tree)
+					foreach (Component c in g.m_Components.ToArray())
+						DestroyComponent(c);
 				foreach (GameObject g in tree)
 				{
 					g.m_Destroyed = true;
