@@ -879,7 +879,7 @@ public class DataManager : ProjectBehaviour
 
 		// Tutorial numbers of 13 and lower count as still in the tutorial. With no user data
 		// loaded the answer is false.
-		if (userData.TutorialNo <= 13) {
+		if ((int)userData.TutorialNo <= 13) {
 			isNowTutorial = true;
 		}
 		
@@ -1064,7 +1064,7 @@ public class DataManager : ProjectBehaviour
 	public static void SetQuestStart(int questId, int deckId, FriendUserData friendData, bool isUseOnceBoost = false)
 	{
 		GetInstance().mUpdateId.Add(GetInstance().mAllQuestData.StartQuest(questId, deckId, friendData,
-			GetInstance().mUserData, GetInstance().mItemTable, isUseOnceBoost));
+			GetInstance().mUserData, GetInstance().mItemTable, isUseOnceBoost, 0));
 	}
 	public static void SetMultiQuestStart(int questId, int deckJob, int deckId, List<string> friendIdList, bool multiMaster)
 	{
@@ -2043,7 +2043,7 @@ public class DataManager : ProjectBehaviour
 		GetInstance().mFriendAllData.SetFriendOfferList(friendOfferList);
 	}
 
-	public static void InitFriendAllData(bool isForce)
+	public static void InitFriendAllData(bool isForce = false)
 	{
 		if (isForce || IsUpdateServerByTop(UpdateMaskFlag.MF_FRIEND))
 		{
@@ -2134,7 +2134,7 @@ public class DataManager : ProjectBehaviour
 					GetInstance().mUserCityData.UpdateUserCityFacility));
 	}
 
-	public static void InitPresentData(bool isForce)
+	public static void InitPresentData(bool isForce = false)
 	{
 		if (isForce || IsUpdateServerByTop(UpdateMaskFlag.MF_PRESENT))
 		{
@@ -2312,7 +2312,7 @@ public class DataManager : ProjectBehaviour
 	//======================================
 	//	挑戦状関連
 	//======================================
-	public static void	UpdateChallengeData(bool isForce)
+	public static void	UpdateChallengeData(bool isForce = false)
 	{
 		if( isForce || IsUpdateServerByTop(UpdateMaskFlag.MF_CHALLENGE) )
 		{
@@ -2395,7 +2395,7 @@ public class DataManager : ProjectBehaviour
 	//======================================
 	//  TOPのお知らせ
 	//======================================
-	public static void UpdateNewsInfoData(bool isForce)
+	public static void UpdateNewsInfoData(bool isForce = false)
 	{
 		if (isForce || IsUpdateServerByTop(UpdateMaskFlag.MF_BANNER))
 		{
@@ -2482,7 +2482,7 @@ public class DataManager : ProjectBehaviour
 	//======================================
 	//	二つ名関連
 	//======================================
-	public static void		ClearNicknameAllData(bool isUpdateBrowserTime, bool isForce)
+	public static void		ClearNicknameAllData(bool isUpdateBrowserTime = false, bool isForce = false)
 	{
 		if (isForce || IsUpdateServerByTop(UpdateMaskFlag.MF_NICKNAME))
 		{

@@ -4,14 +4,11 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { WindowsEditor = 7, Android = 11, IPhonePlayer = 8 }
-
 	public static class Application
 	{
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
 		static LogCallback s_LogCallback;
-		static bool s_InCallback;
 
 		// UNITY_STANDIN_DATA, else a folder under the system temp dir.
 		internal static string Root
@@ -36,13 +33,9 @@ namespace UnityEngine
 		public static string streamingAssetsPath { get { return Dir("data/StreamingAssets"); } }
 		public static string temporaryCachePath { get { return Dir("cache"); } }
 
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isMobilePlatform { get { return true; } }
-		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
 		public static string version { get { return "1.0.0"; } }
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 
 		public static void Quit()
 		{
@@ -56,10 +49,7 @@ namespace UnityEngine
 
 		internal static void Logged(string condition, string stackTrace, LogType type)
 		{
-			if (s_LogCallback == null || s_InCallback) return;
-			s_InCallback = true;
-			try { s_LogCallback(condition, stackTrace, type); }
-			finally { s_InCallback = false; }
+			if (s_LogCallback != null) s_LogCallback(condition, stackTrace, type);
 		}
 
 		internal static void Reset()
@@ -76,7 +66,6 @@ namespace UnityEngine
 	{
 		public int width { get; set; }
 		public int height { get; set; }
-		public int refreshRate { get; set; }
 	}
 
 	public static class SleepTimeout
@@ -91,21 +80,18 @@ namespace UnityEngine
 
 		public static int width { get { return s_Width; } }
 		public static int height { get { return s_Height; } }
-		public static float dpi { get { return 320f; } }
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-		public static bool fullScreen { get; set; } = true;
 
 		public static Resolution currentResolution
 		{
-			get { Resolution r = new Resolution(); r.width = 1280; r.height = 720; r.refreshRate = 60; return r; }
+			get { Resolution r = new Resolution(); r.width = 1280; r.height = 720; return r; }
 		}
 
 		public static void SetResolution(int width, int height, bool fullscreen)
 		{
 			s_Width = width;
 			s_Height = height;
-			fullScreen = fullscreen;
 		}
 
 		internal static void Reset()
@@ -120,19 +106,16 @@ namespace UnityEngine
 	public static class SystemInfo
 	{
 		public static string deviceModel { get { return "Stand-in Android device"; } }
-		public static string deviceUniqueIdentifier { get { return "00000000000000000000000000000000"; } }
 		public static string operatingSystem { get { return "Android OS 7.0 / API-24"; } }
 		public static int graphicsMemorySize { get { return 2048; } }
-		public static int systemMemorySize { get { return 4096; } }
 	}
 
 	public static class QualitySettings
 	{
 		static int s_Level = 2;
+		internal static void Reset() { s_Level = 2; }
 		public static int GetQualityLevel() { return s_Level; }
 		public static void SetQualityLevel(int index) { s_Level = index; }
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_Level = index; }
-		public static int vSyncCount { get; set; }
-		public static int antiAliasing { get; set; }
 	}
 }
