@@ -9,6 +9,12 @@ using System.Linq;
  */
 public class DataManager : ProjectBehaviour
 {
+	/// <summary>Draws left in the gacha tutorial; each reveal counts one down.</summary>
+	public static class DmUserDataManager
+	{
+		public static int TutoGachaCnt;
+	}
+
 	private DataManager() {}   // prevent from creating from outside
 
 	private static DataManager	mInstance;

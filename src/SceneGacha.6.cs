@@ -180,6 +180,12 @@ public partial class SceneGacha : AbstractScene
                 mNewSSRStage.SetActive(false);
                 mNewSSRSky.SetActive(false);
                 gachaCount = 0;
+                // The tutorial draw counter is decreased once per reveal, at load time, so it does
+                // not drop again for each card in a multi-card draw.
+                if (DataManager.GetUserData().TutorialNo == UserData.TutorialData.TD_SpiritGacha)
+                {
+                    DataManager.DmUserDataManager.TutoGachaCnt--;
+                }
                 ++mAuthPhase;
                 break;
 
