@@ -1,0 +1,101 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class QuestTests
+{
+	static ChapterEditData Chapter(int id, params int[] quests)
+	{
+		ChapterEditData c = new ChapterEditData { chapterId = id };
+		foreach (int q in quests) c.questList.Add(new QuestEditData { questId = q });
+		return c;
+	}
+
+	// AssetManager's map of loaded assets: the art isn't here, so the test puts the quest table
+	// prefab in it as if loaded.
+	static IDictionary LoadedAssets()
+	{
+		return (IDictionary)typeof(AssetManager).GetField("mAssetBundleData", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+	}
+
+	static object Loaded(GameObject obj)
+	{
+		Type t = typeof(AssetManager).GetNestedType("AssetBundleData", BindingFlags.NonPublic);
+		object data = Activator.CreateInstance(t, true);
+		t.GetField("obj").SetValue(data, obj);
+		t.GetField("cnt").SetValue(data, 1);
+		t.GetField("loaded").SetValue(data, true);
+		return data;
+	}
+
+	// The online build from the server's quest info: a STORY table of chapter 1 (quests 101-103)
+	// and chapter 2 (201); the server sends 101 and 102 only.
+	[Fact]
+	public void QuestInfoOpensAndClearsTheSentQuests()
+	{
+		Engine.Fresh();
+		GameObject main = new GameObject("Main");
+		main.AddComponent<AssetManager>();
+		main.AddComponent<DataManager>();
+		main.AddComponent<TimeManager>();
+		main.AddComponent<CloneMstManager>();
+		AssetManager.GetInstance().Initialize();
+		DataManager.GetInstance().Initialize();
+		// Logged in, past the tutorial (the login reply copied, the login counted as done).
+		UserData user = DataManager.GetItemTable().userData;
+		user.CopyUserData(new ProtocolUserData { info = new ProtocolUserInfo { nowTutNo = (int)UserData.TutorialData.Max } });
+		user.mInit = true;
+		// The masters the build reads, as the server's clone_mst answers give them (none
+		// running), and their revisions as the setup keeps them.
+		CloneMstData mst = CloneMstManager.GetInstance().cloneMstData;
+		mst.mQuestCampaign.mCmd.ProcessData("{\"mstDataList\":[]}");
+		mst.mChapterGroup.mCmd.ProcessData("{\"mstDataList\":[]}");
+		mst.mQuestInfo.mCmd.ProcessData("{\"mstDataList\":[]}");
+		CloneMstManager.GetInstance().mRevesionBySetup = new Dictionary<CloneMstData.ID, int> { { CloneMstData.ID.QUEST_INFO, 1 } };
+
+		GameObject table = new GameObject("QuestDataTableFix");
+		QuestDataTable qdt = table.AddComponent<QuestDataTable>();
+		qdt.questDataTable = new List<ChapterTable> {
+			new ChapterTable { chapterDataTable = new List<ChapterEditData> { Chapter(1, 101, 102, 103), Chapter(2, 201) } } };
+		AllQuestData quests = new AllQuestData();
+		LoadedAssets()["questdatatablefix"] = Loaded(table);
+		try
+		{
+			quests.SetQuestBaseData();
+		}
+		finally
+		{
+			LoadedAssets().Remove("questdatatablefix");
+		}
+		QuestInfoCmd cmd = new QuestInfoCmd();
+		cmd.refresh = (QuestDataRefresh)Delegate.CreateDelegate(typeof(QuestDataRefresh), quests, "SetQuestData");
+		cmd.ProcessData("{\"cmd\":\"quest_info\",\"questDataList\":["
+			+ "{\"qid\":101,\"om\":3,\"ct\":1200,\"qs\":2,\"bsn\":3,\"iof\":1},"
+			+ "{\"qid\":102,\"om\":1,\"ct\":0,\"qs\":0,\"bsn\":0,\"iof\":0}],"
+			+ "\"chapterDataList\":[{\"chapterId\":1,\"keyOpen\":false,\"lastKeyEndTime\":0}],"
+			+ "\"userDungeonDataList\":[],\"multiChapterList\":[]}");
+
+		Assert.Equal(new[] { 1 }, quests.allQuestList[(int)BsConstans.QUEST_CATEGORY.STORY].ConvertAll(c => c.chapterId));
+		Assert.False(quests.chapterList.ContainsKey(2));
+		Assert.False(quests.questList.ContainsKey(201));
+		Assert.False(quests.chapterList[1].isKeyOpen);
+
+		QuestData q101 = quests.questList[101];
+		Assert.True(q101.isOpen);
+		Assert.Equal(BsConstans.QUEST_STATE.CLEAR, q101.questState);
+		Assert.Equal(3, q101.starNum);
+		Assert.Equal(1200, q101.clearTime);
+		Assert.True(q101.isOpenFirst);
+		// Inside its time but its parent not cleared: not open.
+		QuestData q102 = quests.questList[102];
+		Assert.False(q102.isOpen);
+		Assert.True(q102.isOpenByTime);
+		Assert.Equal(BsConstans.QUEST_STATE.NEW, q102.questState);
+		// Not sent: listed with its chapter, closed.
+		Assert.False(quests.questList[103].isOpen);
+		Assert.Same(quests.chapterList[1], q101.chapter);
+	}
+}
