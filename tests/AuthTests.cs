@@ -64,30 +64,46 @@ public class AuthTests
 		Assert.Equal(-40f, at.y, 3);
 	}
 
-	// The calls SceneAuth makes, with no cut-scene art here: the cut-scene has no animation, so its
-	// length is 0; it plays and reports finished on its first frame instead of stalling.
-	[Fact]
-	public void AuthWithoutArtFinishesOnItsFirstFrame()
+	// The calls SceneAuth makes, one ProjectLateUpdate a frame. With the cut-scene's prefab loaded
+	// (the stand-in's blank prefab given an Animation whose clip lasts 0.5 s) it plays 15 frames of
+	// 1/30 s and finishes at its length; with no art it has length 0 and finishes on its first frame
+	// instead of stalling.
+	[Theory]
+	[InlineData(true, 0.5f, 15)]
+	[InlineData(false, 0f, 1)]
+	public void AuthPlaysToItsLengthAndFinishes(bool art, float length, int frames)
 	{
 		Engine.Fresh();
 		GameObject main = new GameObject("Main");
 		main.AddComponent<AssetManager>();
 		AssetManager.GetInstance().Initialize();
 		GameObject scene = new GameObject("SceneAuth");
-
-		AuthManager.GetInstance().Initialize(scene.transform);
-		Assert.NotNull(AuthManager.GetAuthCamera());
 		AuthData data = new AuthData("AT@AT_TEST_0001_", new AuthCharaData[0]);
-		AuthManager.AuthLoadReq(data.Name, 0, new SceneAuth());
-		AuthManager.AuthInitialize(data, Vector3.zero, scene.transform);
+		if (art)
+		{
+			GameObject prefab = Resources.Load<GameObject>("Prefabs/CharBattle/Auth/" + data.Name);
+			prefab.AddComponent<Animation>().clip = new AnimationClip { name = "auth", length = length };
+			LoadedAsset.Put(prefab);
+		}
+		try
+		{
+			AuthManager.GetInstance().Initialize(scene.transform);
+			AuthManager.AuthLoadReq(data.Name, 0, new SceneAuth());
+			AuthManager.AuthInitialize(data, Vector3.zero, scene.transform);
+		}
+		finally
+		{
+			LoadedAsset.Remove(data.Name);
+		}
 		AuthManager.Play();
 		Assert.True(AuthManager.IsPlaying());
-		Assert.False(AuthManager.IsFinished());
 		Assert.True(AuthManager.GetAuthCamera().gameObject.activeSelf);
+		Assert.Equal(length, AuthManager.GetAuthLength());
 
-		Assert.True(Engine.StepUntil(() => { AuthManager.ProjectLateUpdate(); return AuthManager.IsFinished(); }, 2));
-		Assert.Equal(0f, AuthManager.GetAuthLength());
-		Assert.Equal(AuthManager.GetAuthLength(), AuthManager.GetAuthTime());
+		int played = 0;
+		Assert.True(Engine.StepUntil(() => { if (AuthManager.IsFinished()) return true; AuthManager.ProjectLateUpdate(); played++; return false; }, 40));
+		Assert.Equal(frames, played);
+		Assert.Equal(length, AuthManager.GetAuthTime());
 		Assert.Same(data, AuthManager.GetAuthData());
 
 		AuthManager.AuthDestroy(true);

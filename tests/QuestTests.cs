@@ -14,23 +14,6 @@ public class QuestTests
 		return c;
 	}
 
-	// AssetManager's map of loaded assets: the art isn't here, so the test puts the quest table
-	// prefab in it as if loaded.
-	static IDictionary LoadedAssets()
-	{
-		return (IDictionary)typeof(AssetManager).GetField("mAssetBundleData", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-	}
-
-	static object Loaded(GameObject obj)
-	{
-		Type t = typeof(AssetManager).GetNestedType("AssetBundleData", BindingFlags.NonPublic);
-		object data = Activator.CreateInstance(t, true);
-		t.GetField("obj").SetValue(data, obj);
-		t.GetField("cnt").SetValue(data, 1);
-		t.GetField("loaded").SetValue(data, true);
-		return data;
-	}
-
 	// The online build from the server's quest info: a STORY table of chapter 1 (quests 101-103)
 	// and chapter 2 (201); the server sends 101 and 102 only.
 	[Fact]
@@ -61,14 +44,14 @@ public class QuestTests
 		qdt.questDataTable = new List<ChapterTable> {
 			new ChapterTable { chapterDataTable = new List<ChapterEditData> { Chapter(1, 101, 102, 103), Chapter(2, 201) } } };
 		AllQuestData quests = new AllQuestData();
-		LoadedAssets()["questdatatablefix"] = Loaded(table);
+		LoadedAsset.Put(table);
 		try
 		{
 			quests.SetQuestBaseData();
 		}
 		finally
 		{
-			LoadedAssets().Remove("questdatatablefix");
+			LoadedAsset.Remove(table.name);
 		}
 		QuestInfoCmd cmd = new QuestInfoCmd();
 		cmd.refresh = (QuestDataRefresh)Delegate.CreateDelegate(typeof(QuestDataRefresh), quests, "SetQuestData");
@@ -97,5 +80,32 @@ public class QuestTests
 		// Not sent: listed with its chapter, closed.
 		Assert.False(quests.questList[103].isOpen);
 		Assert.Same(quests.chapterList[1], q101.chapter);
+	}
+}
+
+/// <summary>
+/// AssetManager's map of loaded assets: the art isn't here, so a test puts its own prefab in it as
+/// if its bundle were loaded (under the object's name, as AssetManager keys it).
+/// </summary>
+public static class LoadedAsset
+{
+	static IDictionary Map()
+	{
+		return (IDictionary)typeof(AssetManager).GetField("mAssetBundleData", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+	}
+
+	public static void Put(GameObject obj)
+	{
+		Type t = typeof(AssetManager).GetNestedType("AssetBundleData", BindingFlags.NonPublic);
+		object data = Activator.CreateInstance(t, true);
+		t.GetField("obj").SetValue(data, obj);
+		t.GetField("cnt").SetValue(data, 1);
+		t.GetField("loaded").SetValue(data, true);
+		Map()[obj.name.ToLower()] = data;
+	}
+
+	public static void Remove(string name)
+	{
+		Map().Remove(name.ToLower());
 	}
 }
