@@ -11,6 +11,11 @@ namespace UnityEngine
 		internal readonly List<Component> m_Components = new List<Component>();
 		internal Transform m_Transform;
 		bool m_ActiveSelf = true;
+		// Out of the scene (a Resources asset): its scripts don't run.
+		internal readonly bool m_Asset;
+		// From missing art (a Resources placeholder, its copies, children made from it): what the art would
+		// have had is made blank on demand, a missing child by Transform.Find, a missing component by GetComponent.
+		internal bool m_Placeholder;
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, new Transform()) { }
@@ -27,11 +32,23 @@ namespace UnityEngine
 			m_Transform = t;
 			t.m_GameObject = this;
 			m_Components.Add(t);
+			m_Asset = !inScene;
 			if (inScene) Host.Register(this);
 		}
 
 		// A prefab-like object kept out of the scene (Resources.Load placeholder).
-		internal static GameObject CreateAsset(string name) { return new GameObject(name, new Transform(), false); }
+		internal static GameObject CreateAsset(string name) { return new GameObject(name, new Transform(), false) { m_Placeholder = true }; }
+
+		// What the art would have had under a placeholder: a descendant of that name, else a new blank child.
+		internal Transform PlaceholderChild(string name)
+		{
+			foreach (Transform d in m_Transform.GetComponentsInChildren<Transform>(true))
+				if (d != m_Transform && d.name == name) return d;
+			GameObject g = new GameObject(name, new Transform(), !m_Asset) { m_Placeholder = true };
+			g.m_Transform.m_Parent = m_Transform;
+			m_Transform.m_Children.Add(g.m_Transform);
+			return g.m_Transform;
+		}
 
 		public GameObject gameObject { get { return this; } }
 		public Transform transform { get { return m_Transform; } }
@@ -99,6 +116,7 @@ namespace UnityEngine
 		{
 			foreach (Component c in m_Components)
 				if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
+			if (m_Placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) return AddComponent(type);
 			return null;
 		}
 
@@ -129,6 +147,7 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive)
 		{
 			T[] all = GetComponentsInChildren<T>(includeInactive);
+			if (all.Length == 0 && m_Placeholder && (includeInactive || activeInHierarchy)) return GetComponent<T>();
 			return all.Length > 0 ? all[0] : default(T);
 		}
 

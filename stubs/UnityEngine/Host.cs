@@ -97,7 +97,7 @@ namespace UnityEngine
 			MonoBehaviour b = c as MonoBehaviour;
 			if (b == null) return;
 			s_Behaviours.Add(b);
-			if (!c.m_GameObject.activeInHierarchy) return;
+			if (!c.m_GameObject.activeInHierarchy || c.m_GameObject.m_Asset) return;
 			Awake(b);
 			Enable(b);
 		}
@@ -155,7 +155,7 @@ namespace UnityEngine
 					if (b == null || b.m_Destroyed) continue;
 					if (active)
 					{
-						if (!go.activeInHierarchy) continue;
+						if (!go.activeInHierarchy || go.m_Asset) continue;
 						Awake(b);
 						Enable(b);
 					}
@@ -406,6 +406,7 @@ namespace UnityEngine
 			t.NewInstanceID();
 			t.ResetCopy();
 			GameObject g = new GameObject(src.name, t);
+			g.m_Placeholder = src.m_Placeholder;
 			g.layer = src.layer;
 			g.tag = src.tag;
 			g.hideFlags = src.hideFlags;

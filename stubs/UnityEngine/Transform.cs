@@ -145,7 +145,7 @@ namespace UnityEngine
 
 		public Transform GetChild(int index) { return m_Children[index]; }
 
-		// A child by name, or a path "a/b/c" of children.
+		// A child by name, or a path "a/b/c" of children (made blank under a placeholder).
 		public Transform Find(string name)
 		{
 			if (name == null) return null;
@@ -156,6 +156,7 @@ namespace UnityEngine
 				Transform found = null;
 				foreach (Transform c in t.m_Children)
 					if (c.name == part) { found = c; break; }
+				if (found == null && t.m_GameObject.m_Placeholder) found = t.m_GameObject.PlaceholderChild(part);
 				if (found == null) return null;
 				t = found;
 			}
