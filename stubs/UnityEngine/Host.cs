@@ -73,6 +73,7 @@ namespace UnityEngine
 			s_Coroutines.Clear();
 			s_Invokes.Clear();
 			s_DestroyQueue.Clear();
+			s_Logged.Clear();
 			QuitRequested = false;
 			Time.Reset();
 			Random.Reset();
@@ -88,7 +89,15 @@ namespace UnityEngine
 
 		internal static void Register(GameObject go) { s_GameObjects.Add(go); }
 
-		internal static void Log(Exception e) { Debug.LogException(e); }
+		// A script's exception; one that repeats (same message thrown at the same place, e.g. every frame) is logged once,
+		// as the Unity console collapses them.
+		internal static void Log(Exception e)
+		{
+			string at = e.StackTrace ?? "";
+			if (s_Logged.Add(e.GetType().Name + e.Message + at.Split('\n')[0])) Debug.LogException(e);
+		}
+
+		static readonly HashSet<string> s_Logged = new HashSet<string>();
 
 		// Lifecycle.
 
