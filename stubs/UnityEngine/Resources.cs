@@ -6,8 +6,9 @@ namespace UnityEngine
 {
 	public class TextAsset : Object
 	{
-		public string text { get { return ""; } }
-		public byte[] bytes { get { return new byte[0]; } }
+		internal byte[] m_Bytes = new byte[0];
+		public string text { get { return System.Text.Encoding.UTF8.GetString(m_Bytes); } }
+		public byte[] bytes { get { return m_Bytes; } }
 	}
 
 	public class ScriptableObject : Object
@@ -21,8 +22,9 @@ namespace UnityEngine
 		public Object asset { get; internal set; }
 	}
 
-	// A prefab (untyped or GameObject) is a blank placeholder: an empty GameObject named as the path's last part,
-	// kept out of the scene; a texture is a blank Texture2D; anything else is not found (null).
+	// A text file in the Resources folder beside the program (<path>.txt) is a TextAsset. Otherwise the art is
+	// missing: a prefab (untyped or GameObject) is a blank placeholder, an empty GameObject named as the path's
+	// last part, kept out of the scene; a texture is a blank Texture2D; anything else is not found (null).
 	public static class Resources
 	{
 		static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
@@ -39,7 +41,10 @@ namespace UnityEngine
 			if (s_Loaded.TryGetValue(key, out o) && o) return o;
 			string last = path.TrimEnd('/');
 			last = last.Substring(last.LastIndexOf('/') + 1);
-			if (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(GameObject))
+			string file = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", path + ".txt");
+			if ((systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(TextAsset)) && System.IO.File.Exists(file))
+				o = new TextAsset { name = last, m_Bytes = System.IO.File.ReadAllBytes(file) };
+			else if (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(GameObject))
 				o = GameObject.CreateAsset(last);
 			else if (systemTypeInstance == typeof(Texture) || systemTypeInstance == typeof(Texture2D))
 				o = new Texture2D(4, 4) { name = last };
