@@ -125,6 +125,11 @@ public static class ProjectUtil
 					break;
 				}
 			}
+			// Transform.Find as well: the same children here, but it lets the engine answer for a child
+			// that missing art does not have.
+			if(finder == null) {
+				finder = inObj.Find(inName);
+			}
 			
 			//子以下をサーチ
 			if(finder == null) {
