@@ -11,11 +11,13 @@ public class JobTests4
 	public JobTests4(ITestOutputHelper o) { this.o = o; }
 	const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
 	static object F(object x, string name) { return x.GetType().GetField(name, Any).GetValue(x); }
+	static void Set(object x, string name, object v) { x.GetType().GetField(name, Any).SetValue(x, v); }
+	static object Call(object x, string name, params object[] a) { return x.GetType().GetMethod(name, Any).Invoke(x, a); }
 
 	static OnlineSession Session()
 	{
 		OnlineSession s = new OnlineSession();
-		new GameObject("CmnWindow").AddComponent<CmnWindow>();
+		s.LoadServerWindow();
 		s.Server.Queue("login_request", "{\"cmd\":\"login_request\",\"userData\":{\"info\":{\"name\":\"Hero\",\"nowTutNo\":999},\"commonItemList\":[]},\"pvpCardList\":[]}");
 		Assert.True(Engine.StepUntil(() => DataManager.GetUserData() != null, 120));
 		return s;
@@ -51,6 +53,52 @@ public class JobTests4
 			Assert.Equal(new[] { "hi", "yo", "hello" }, Array.ConvertAll(log.ToArray(), l => l.text));
 			Assert.Equal(ProjectUtil.ConvertTimeToTicks(1500000002000L), log.ToArray()[2].postTime);
 			foreach (string x in s.Server.Received) o.WriteLine(x);
+		}
+	}
+
+	// Guild search: SceneGuild's search-window handler (the SEARCH button, its name, policy, rule
+	// and member-count choices as the window's toggles set them) sends GuildSearchAction with list
+	// type GUILD_Search; the found guilds are kept as the search list. The scene's art-heavy
+	// Initialize doesn't run; the handler's window parts are blank placeholders.
+	[Fact]
+	public void GuildSearchSendsTheChosenConditionsAndKeepsTheFoundGuilds()
+	{
+		using (OnlineSession s = Session())
+		{
+			SceneGuild scene = new SceneGuild();
+			GuildBasicManager guild = DataManager.getGuildBasicManager();
+			Set(scene, "mData", guild);
+			UIInput name = new GameObject("Input").AddComponent<UIInput>();
+			name.value = "Knights";
+			Set(scene, "mInpGuildSearchName", name);
+			NGUIToggle[] members = new NGUIToggle[3];
+			string[] ranges = { "1～9", "10～20", "21～30" };
+			for (int i = 0; i < 3; i++)
+			{
+				members[i] = new GameObject("Btn_0" + (i + 1)).AddComponent<NGUIToggle>();
+				GameObject txt = new GameObject("txt");
+				txt.transform.SetParent(members[i].transform, false);
+				txt.AddComponent<UILabel>().text = ranges[i];
+			}
+			Set(scene, "mTglGuildSearchMember", members);
+			Set(scene, "mGldSearchPolicy", GuildActivityPolicy.TYPE_2);
+			Set(scene, "mGldSearchRule", GuildApprovalRule.AUTO);
+			Set(scene, "mGldSearchMember", 2);
+			Set(scene, "mGldSearch", true);
+			s.Server.Queue("guild_search_action_request", "{\"cmd\":\"guild_search_action_request\",\"guildTypeList\":[1],"
+				+ "\"guildDataList\":[[{\"pid\":42,\"nam\":\"Knights of Dawn\",\"memNum\":12,\"actP\":2,\"appR\":0}]],\"userTypeList\":[],\"userDataList\":[]}");
+			Call(scene, "decideGuildSearch", false, Enum.Parse(typeof(SceneGuild).GetNestedType("BUTTON", Any), "SEARCH"), null);
+			Assert.True(Engine.StepUntil(() => !DataManager.IsUpdating(), 60));
+
+			string sent = s.Sent("guild_search_action_request")[0];
+			Assert.Contains("\"listType\":[1],\"guildName\":\"Knights\",\"activityPolicy\":2,\"approvalRule\":1,\"memberNumLow\":10,\"memberNumHigh\":20,", sent);
+			Assert.True(guild.isSuccessRequest());
+			GuildBaseData found = guild.getCustomGuildList(GuildBasicManager.CustomListType.GUILD_Search)[0];
+			Assert.Equal(42, found.publicId);
+			Assert.Equal("Knights of Dawn", found.guildName);
+			Assert.Equal(12, found.memberNum);
+			Assert.Equal("SEARCH", F(scene, "mMode").ToString());
+			Assert.False((bool)F(scene, "mGldSearch"));
 		}
 	}
 }
