@@ -52,7 +52,6 @@ public class JobTests4
 			Queue<GuildChatData.LogChat> log = (Queue<GuildChatData.LogChat>)F(chat, "chatLog");
 			Assert.Equal(new[] { "hi", "yo", "hello" }, Array.ConvertAll(log.ToArray(), l => l.text));
 			Assert.Equal(ProjectUtil.ConvertTimeToTicks(1500000002000L), log.ToArray()[2].postTime);
-			foreach (string x in s.Server.Received) o.WriteLine(x);
 		}
 	}
 
@@ -99,6 +98,50 @@ public class JobTests4
 			Assert.Equal(12, found.memberNum);
 			Assert.Equal("SEARCH", F(scene, "mMode").ToString());
 			Assert.False((bool)F(scene, "mGldSearch"));
+		}
+	}
+
+	// Board-game event: SceneSugoroku's LOADCHAPTER step fetches the board (SugorokuAction type 3:
+	// the chapters, maps and squares, and the player's place); the board screen's draw-card state
+	// sends SugorokuAction type 2 on the chosen path, and the answer's landing square (1-based, on
+	// that path's squares) gives the square's item and is where the piece moves. The screen's art
+	// isn't here: its states are entered directly on a bare SuGuiMain.
+	[Fact]
+	public void SugorokuDrawCardMovesToTheLandingSquareAndGivesItsItem()
+	{
+		using (OnlineSession s = Session())
+		{
+			string squares = "[[{\"mapId\":7,\"itemId\":20001,\"itemNum\":100},{\"mapId\":7,\"itemId\":20001,\"itemNum\":200},{\"mapId\":7,\"itemId\":20001,\"itemNum\":300}]]";
+			string blue = "[[{\"mapId\":7,\"itemId\":20281,\"itemNum\":1},{\"mapId\":7,\"itemId\":20281,\"itemNum\":2},{\"mapId\":7,\"itemId\":20281,\"itemNum\":3}]]";
+			s.Server.Queue("sugoroku_action_request", "{\"cmd\":\"sugoroku_action_request\",\"cmdType\":3,\"sugorokuDataPack\":{"
+				+ "\"sugorokuChapterList\":[{\"chapterId\":3,\"needDungeonStamina\":5}],\"sugorokuMapList\":[[{\"mapId\":7,\"chapterId\":3,\"cardNum\":4}]],"
+				+ "\"sugorokuMapSquareList0\":" + squares + ",\"sugorokuMapSquareList1\":" + blue + "},"
+				+ "\"userSugorokuData\":{\"isPlaying\":1,\"chapter_id\":[3],\"map_id\":[7],\"current_index\":[0],\"current_junction\":[1]}}");
+			SceneSugoroku scene = new SceneSugoroku();
+			Set(scene, "step", Enum.Parse(typeof(SceneSugoroku).GetNestedType("STEP", Any), "LOADCHAPTER"));
+			scene.Update();
+			Assert.True(Engine.StepUntil(() => !DataManager.IsUpdating(), 60));
+			SugorokuDataManager board = DataManager.GetSugorokuDataManager();
+			Assert.True(board.isPlaying);
+
+			SuGuiMain main = new GameObject("SuGuiMain").AddComponent<SuGuiMain>();
+			Set(main, "nowMapType", SuGuiMain.MapType.MapTypeBlue);
+			s.Server.Queue("sugoroku_action_request", "{\"cmd\":\"sugoroku_action_request\",\"cmdType\":2,\"chapterId\":3,\"mapId\":7,\"junction\":1,"
+				+ "\"cardNum\":2,\"afterIndex\":2,\"isGoal\":0,\"changeUserItemDataList\":[],"
+				+ "\"userSugorokuData\":{\"isPlaying\":1,\"chapter_id\":[3],\"map_id\":[7],\"current_index\":[2],\"current_junction\":[1]}}");
+			Call(main, "InitStateDrawCardConnectWait");
+			Assert.True(Engine.StepUntil(() => !DataManager.IsUpdating(), 60));
+
+			string[] sent = s.Sent("sugoroku_action_request");
+			Assert.Contains("\"cmdType\":3,", sent[0]);
+			Assert.Contains("\"cmdType\":2,\"chapterId\":3,\"mapId\":7,\"junction\":1,\"isUseItem\":false", sent[1]);
+			SugorokuDataManager.ReceiveReward reward = board.getReceiveRewardList();
+			Assert.Equal(2, reward.cardNum);
+			Assert.False(reward.isGoal);
+			Assert.Equal(20281, reward.rewardList[0].itemId);
+			Assert.Equal(2, reward.rewardList[0].num);
+			Call(main, "InitStateMelMelMove");
+			Assert.Equal(2, F(main, "nextMasu"));
 		}
 	}
 }
