@@ -36,6 +36,11 @@ public class AllEventData : BaseData
 		// The boost manager keeps its own reference, so every replacement of userEventData must be
 		// passed on to it.
 		this.boostManager.SetReference(userEventData);
+		// No record yet (EventInfoCmd passes no response): no per-kind data to set.
+		if (res == null)
+		{
+			return;
+		}
 		if (res.userEventData.invasion != null)
 		{
 			this.eventInvasionData.SetServerData(userEventData.eventId, res.userEventData.invasion);

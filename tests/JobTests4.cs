@@ -14,9 +14,12 @@ public class JobTests4
 	static void Set(object x, string name, object v) { x.GetType().GetField(name, Any).SetValue(x, v); }
 	static object Call(object x, string name, params object[] a) { return x.GetType().GetMethod(name, Any).Invoke(x, a); }
 
-	static OnlineSession Session()
+	// The online session (with the sound manager and server window of SceneManager's INIT step),
+	// the given masters loaded through CloneMstManager's setup, logged in past the tutorial.
+	static OnlineSession Session(params KeyValuePair<CloneMstData.ID, string>[] masters)
 	{
 		OnlineSession s = new OnlineSession();
+		if (masters.Length > 0) s.LoadMasters(masters);
 		s.LoadServerWindow();
 		s.Server.Queue("login_request", "{\"cmd\":\"login_request\",\"userData\":{\"info\":{\"name\":\"Hero\",\"nowTutNo\":999},\"commonItemList\":[]},\"pvpCardList\":[]}");
 		Assert.True(Engine.StepUntil(() => DataManager.GetUserData() != null, 120));
@@ -142,6 +145,63 @@ public class JobTests4
 			Assert.Equal(2, reward.rewardList[0].num);
 			Call(main, "InitStateMelMelMove");
 			Assert.Equal(2, F(main, "nextMasu"));
+		}
+	}
+
+	// Event pages (one representative, the challenge event): the event getter sends EventInfo and
+	// keeps the event and the user's challenge state; the challenge page's door (its confirm
+	// window's YES) sends EventChallenge type 1 for the chosen boss with the key flag, and the
+	// answer makes that boss the current enemy (HP and drops from the event master) and gives the
+	// door's reward.
+	[Fact]
+	public void ChallengeEventPageOpensADoorOnTheEventFromEventInfo()
+	{
+		using (OnlineSession s = Session(new KeyValuePair<CloneMstData.ID, string>(CloneMstData.ID.EVENT_DATA,
+			"[{\"eventId\":30,\"challengeQuestList\":[{\"questId\":801,\"maxhp\":5000,\"difficulty\":1,\"dropItemId\":[0,20001],\"dropItemNum\":[0,500]},"
+			+ "{\"questId\":802,\"maxhp\":9000,\"difficulty\":2,\"dropItemId\":[20281],\"dropItemNum\":[3]}]}]")))
+		{
+			string user = "{\"eventId\":30,\"finishTutorial\":1,\"challenge\":{\"questIdList\":[801,802],\"statusList\":[STATUS],\"currentQuestId\":CURRENT,\"currentBossHp\":HP,\"dispTutorial\":true}}";
+			s.Server.Queue("event_info_request", "{\"cmd\":\"event_info_request\",\"eventInfo\":{\"eventId\":30,\"eventType\":6,\"eventName\":\"Trial\"},\"bonusCharaList\":[],"
+				+ "\"userEventData\":" + user.Replace("STATUS", "1,0").Replace("CURRENT", "0").Replace("HP", "0") + "}");
+			Assert.True(Engine.StepUntil(() => DataManager.GetEventData() != null, 60));
+			Assert.Equal(30, DataManager.GetEventData().eventId);
+			Assert.Equal(EventData.Type.CHALLENGE, DataManager.GetEventData().eventType);
+			EventChallengeManager challenge = DataManager.GetAllEventData().GetEventChallengeManager();
+			int current;
+			Assert.False(challenge.isCurrentEnemy(out current));
+
+			s.Server.Queue("event_challenge_request", "{\"cmd\":\"event_challenge_request\",\"cmdType\":1,\"questId\":801,\"questStatus\":2,\"changeUserItemDataList\":[],"
+				+ "\"userEventData\":" + user.Replace("STATUS", "2,0").Replace("CURRENT", "801").Replace("HP", "5000") + "}");
+			challenge.RequestOpenDoor(challenge.getQuestIdList()[0], true);
+			Assert.True(Engine.StepUntil(() => !DataManager.IsUpdating(), 60));
+
+			Assert.Contains("\"cmdType\":1,\"questId\":801,\"useRelicsKey\":true", s.Sent("event_challenge_request")[0]);
+			Assert.True(challenge.isCurrentEnemy(out current));
+			Assert.Equal(0, current);
+			EventChallengeManager.EnemyInfo enemy = challenge.getEnemyInfo();
+			Assert.Equal(801, enemy.questId);
+			Assert.Equal(5000, enemy.maxHp);
+			Assert.Equal(5000, enemy.nowHp);
+			EventChallengeManager.ReceiveReward reward = challenge.getAndClearReceiveReward();
+			Assert.Equal(20001, reward.rewardList[0].itemId);
+			Assert.Equal(500, reward.rewardList[0].num);
+			Assert.Null(challenge.getAndClearReceiveReward());
+		}
+	}
+
+	// A running event the user has no record of yet: EventInfo answers without userEventData and
+	// the command makes a zero record (tutorial not finished) for the event.
+	[Fact]
+	public void AnEventWithoutAUserRecordGetsAFreshOne()
+	{
+		using (OnlineSession s = Session(new KeyValuePair<CloneMstData.ID, string>(CloneMstData.ID.EVENT_DATA, "[{\"eventId\":30}]")))
+		{
+			s.Server.Queue("event_info_request", "{\"cmd\":\"event_info_request\",\"eventInfo\":{\"eventId\":30,\"eventType\":6},\"bonusCharaList\":[]}");
+			Assert.True(Engine.StepUntil(() => DataManager.GetEventData() != null, 60));
+			UserEventData user = DataManager.GetUserEventData();
+			Assert.Equal(30, user.eventId);
+			Assert.Equal(0, user.eventPoint);
+			Assert.True(DataManager.GetAllEventData().IsDispTutorial());
 		}
 	}
 }
