@@ -204,4 +204,91 @@ public class JobTests4
 			Assert.True(DataManager.GetAllEventData().IsDispTutorial());
 		}
 	}
+
+	static KeyValuePair<CloneMstData.ID, string> M(CloneMstData.ID id, string json) { return new KeyValuePair<CloneMstData.ID, string>(id, json); }
+
+	// The quest masters the quest build reads (none running).
+	static readonly KeyValuePair<CloneMstData.ID, string>[] QuestMasters = {
+		M(CloneMstData.ID.QUEST_CAMPAIGN, "[]"), M(CloneMstData.ID.CHAPTER_GROUP, "[]"), M(CloneMstData.ID.QUEST_INFO, "[]"), M(CloneMstData.ID.MEDIUM_LEVEL, "[]"), M(CloneMstData.ID.DEMMY_DECK, "[]") };
+
+	// The quest data as the title builds it (the user level table, SetAllQuestData over the
+	// QuestDataTableFix table: a story chapter 1 with battle quest 101) and the quest getter
+	// fetches it (QuestInfo).
+	static AllQuestData Quests(OnlineSession s)
+	{
+		GameObject table = new GameObject("QuestDataTableFix");
+		ChapterEditData chapter = new ChapterEditData { chapterId = 1 };
+		chapter.questList.Add(new QuestEditData { questId = 101, questName = "Forest", questType = BsConstans.QUEST_TYPE.BATTLE, staminaConsume = 8 });
+		table.AddComponent<QuestDataTable>().questDataTable = new List<ChapterTable> { new ChapterTable { chapterDataTable = new List<ChapterEditData> { chapter } } };
+		GameObject levels = new GameObject("UserLevelData");
+		levels.AddComponent<UserLevelData>().levelTable = new List<UserLevelData.UserLevel> { new UserLevelData.UserLevel { level = 9, staminaMax = 60 } };
+		LoadedAsset.Put(table);
+		LoadedAsset.Put(levels);
+		UserUtil.ClearUserLevel();
+		UserUtil.LoadUserLevel();
+		DataManager.SetAllQuestData();
+		LoadedAsset.Remove(table.name);
+		LoadedAsset.Remove(levels.name);
+		s.Server.Queue("quest_info_request", "{\"cmd\":\"quest_info_request\",\"questDataList\":[{\"qid\":101,\"om\":1}],\"chapterDataList\":[{\"chapterId\":1}],\"userDungeonDataList\":[],\"multiChapterList\":[]}");
+		Assert.True(Engine.StepUntil(() => DataManager.GetAllQuestData() != null, 60));
+		return DataManager.GetAllQuestData();
+	}
+
+	// Quest select: with quest 101, the helper and the second deck chosen (the quest list, friend
+	// list and deck screens set these on BsPhaseManager; FinishAllPhase's phase jump to END needs
+	// the screens' art, so END is set directly), SceneBattleSelector.NextScene hands the battle
+	// scene its quest, deck and helper, and the battle scene (built as SceneManager.AddScene builds
+	// it) sends QuestStart with them; the answer is kept as the quest start data. The stamina is
+	// taken as the battle's PREPARATION step takes it (QuestSubStamina for the started quest: the
+	// battle's loading steps before it need art) and the server's new stamina is kept.
+	[Fact]
+	public void StartingAQuestSendsQuestStartWithTheDeckAndHelperAndTakesTheStamina()
+	{
+		using (OnlineSession s = Session(QuestMasters))
+		{
+			AllQuestData quests = Quests(s);
+			s.Server.Queue("user_chara_request", "{\"cmd\":\"user_chara_request\",\"userCharaList\":[{\"charaId\":1001}],"
+				+ "\"userDeckList\":[{\"deckId\":1,\"name\":\"A\",\"charaId\":[1001,0,0,0,0]},{\"deckId\":2,\"name\":\"B\",\"charaId\":[1001,0,0,0,0]}],\"mainDeckIndex\":0,"
+				+ "\"userDeckMultiList\":[],\"userDeckTowerList\":[],\"userDeckProveList\":[],\"userDeckPvpList\":[]}");
+			s.Server.Queue("app_config_request", "{\"cmd\":\"app_config_request\",\"appConfig\":{\"continueHeroStonePrice\":5}}");
+			Assert.True(Engine.StepUntil(() => DataManager.GetUserDeck() != null && DataManager.GetAppConfig() != null, 60));
+			CmnMenu menu = new GameObject("CmnMenu").AddComponent<CmnMenu>();
+			Set(menu, "mTitleObj", new GameObject("Title"));
+			Set(menu, "mTitleLabel", new GameObject("Label").AddComponent<UILabel>());
+
+			BsPhaseManager phase = new BsPhaseManager();
+			phase.Initialize(null, quests, new Dictionary<int, CharData>(), new Dictionary<int, SceneBattleSelector.MikoInfo>(),
+				DataManager.GetUserDeck(), DataManager.GetUserDeckProve(), DataManager.GetUserDeckMulti(), DataManager.GetUserDeckPvp());
+			FriendUserData helper = new FriendUserData(new ProtocolFriendUserData { friendId = "F-77", userName = "Ally", charaData = new ProtocolUserCharaData { charaId = 3001 } });
+			Set(phase, "friendList", new List<BsFriendData> { new BsFriendData { friendId = "F-77", baseData = helper } });
+			phase.SelectedChapterId = 1;
+			phase.SelectedQuestId = 101;
+			phase.SelectedFriendIndex = 0;
+			Set(phase, "selectedDeckIndex", 1);
+			phase.Phase = BsConstans.BS_PHASE.END;
+			SceneBattleSelector selector = new SceneBattleSelector();
+			Set(selector, "phaseManager", phase);
+			Set(selector, "allQuestData", quests);
+			Assert.Equal(typeof(SceneCharBattle), selector.NextScene());
+
+			s.Server.Queue("quest_start_request", "{\"cmd\":\"quest_start_request\",\"questName\":\"Forest\",\"rewardGold\":300}");
+			typeof(SceneManager).GetMethod("AddScene", Any).Invoke(SceneManager.GetInstance(), new object[] { typeof(SceneCharBattle), selector.GetNextSceneParam() });
+			Assert.True(Engine.StepUntil(() => !DataManager.IsUpdating(), 60));
+			Assert.Contains("\"questId\":101,\"deckId\":2,\"friendId\":\"F-77\",\"friendCharaId\":3001,\"multiSingle\":false,", s.Sent("quest_start_request")[0]);
+			QuestStartData start = DataManager.GetQuestStartData();
+			Assert.Equal(101, start.questId);
+			Assert.Equal("Forest", start.questName);
+			Assert.Equal(300, start.rewardGold);
+			Assert.Same(quests.questList[101].baseData, start.questData);
+
+			long now = (TimeManager.Now.Ticks - ProjectUtil.ConvertTimeToTicks(0)) / TimeSpan.TicksPerMillisecond;
+			s.Server.Queue("quest_substamina_request", "{\"cmd\":\"quest_substamina_request\",\"result\":1,\"userData\":{\"status\":{\"stamina\":22,\"staminaBaseTime\":" + now + ",\"userLevel\":9}}}");
+			DataManager.SetQuestSubStamina(start.questId);
+			Assert.True(Engine.StepUntil(() => !DataManager.IsUpdating(), 60));
+			Assert.Contains("\"questId\":101,\"isMulti\":false,\"isMaster\":false", s.Sent("quest_substamina_request")[0]);
+			Assert.True(DataManager.QuestSubStaminaResult());
+			Assert.Equal(22, DataManager.GetUserData().getStaminaInfo().stamina);
+			Assert.Equal(60, DataManager.GetUserData().getStaminaInfo().max);
+		}
+	}
 }
