@@ -219,7 +219,14 @@ public class JobTests4
 		GameObject table = new GameObject("QuestDataTableFix");
 		ChapterEditData chapter = new ChapterEditData { chapterId = 1 };
 		chapter.questList.Add(new QuestEditData { questId = 101, questName = "Forest", questType = BsConstans.QUEST_TYPE.BATTLE, staminaConsume = 8 });
-		table.AddComponent<QuestDataTable>().questDataTable = new List<ChapterTable> { new ChapterTable { chapterDataTable = new List<ChapterEditData> { chapter } } };
+		ChapterEditData multi = new ChapterEditData { chapterId = 5 };
+		multi.questList.Add(new QuestEditData { questId = 501, questType = BsConstans.QUEST_TYPE.BATTLE,
+			multiClassList = new List<MediumData.MATCHING_CLASS> { MediumData.MATCHING_CLASS.ATTACKER, MediumData.MATCHING_CLASS.TANKER, MediumData.MATCHING_CLASS.HEALER } });
+		List<ChapterTable> categories = new List<ChapterTable>();
+		for (int i = 0; i <= (int)BsConstans.QUEST_CATEGORY.MULTI; i++) categories.Add(new ChapterTable { chapterDataTable = new List<ChapterEditData>() });
+		categories[(int)BsConstans.QUEST_CATEGORY.STORY].chapterDataTable.Add(chapter);
+		categories[(int)BsConstans.QUEST_CATEGORY.MULTI].chapterDataTable.Add(multi);
+		table.AddComponent<QuestDataTable>().questDataTable = categories;
 		GameObject levels = new GameObject("UserLevelData");
 		levels.AddComponent<UserLevelData>().levelTable = new List<UserLevelData.UserLevel> { new UserLevelData.UserLevel { level = 9, staminaMax = 60 } };
 		LoadedAsset.Put(table);
@@ -229,18 +236,17 @@ public class JobTests4
 		DataManager.SetAllQuestData();
 		LoadedAsset.Remove(table.name);
 		LoadedAsset.Remove(levels.name);
-		s.Server.Queue("quest_info_request", "{\"cmd\":\"quest_info_request\",\"questDataList\":[{\"qid\":101,\"om\":1}],\"chapterDataList\":[{\"chapterId\":1}],\"userDungeonDataList\":[],\"multiChapterList\":[]}");
+		s.Server.Queue("quest_info_request", "{\"cmd\":\"quest_info_request\",\"questDataList\":[{\"qid\":101,\"om\":1},{\"qid\":501,\"om\":1}],\"chapterDataList\":[{\"chapterId\":1},{\"chapterId\":5}],\"userDungeonDataList\":[],\"multiChapterList\":[]}");
 		Assert.True(Engine.StepUntil(() => DataManager.GetAllQuestData() != null, 60));
 		return DataManager.GetAllQuestData();
 	}
 
-	// Quest select: with quest 101, the helper and the second deck chosen (the quest list, friend
-	// list and deck screens set these on BsPhaseManager; FinishAllPhase's phase jump to END needs
-	// the screens' art, so END is set directly), SceneBattleSelector.NextScene hands the battle
-	// scene its quest, deck and helper, and the battle scene (built as SceneManager.AddScene builds
-	// it) sends QuestStart with them; the answer is kept as the quest start data. The stamina is
-	// taken as the battle's PREPARATION step takes it (QuestSubStamina for the started quest: the
-	// battle's loading steps before it need art) and the server's new stamina is kept.
+	// Quest select: with quest 101, the helper and the second deck chosen,
+	// SceneBattleSelector.NextScene hands the battle scene its quest, deck and helper, and the
+	// battle scene (built as SceneManager.AddScene builds it) sends QuestStart with them; the
+	// answer is kept as the quest start data. The stamina is taken as the battle's PREPARATION
+	// step takes it (QuestSubStamina for the started quest: the battle's loading steps before it
+	// need art) and the server's new stamina is kept.
 	[Fact]
 	public void StartingAQuestSendsQuestStartWithTheDeckAndHelperAndTakesTheStamina()
 	{
@@ -252,23 +258,12 @@ public class JobTests4
 				+ "\"userDeckMultiList\":[],\"userDeckTowerList\":[],\"userDeckProveList\":[],\"userDeckPvpList\":[]}");
 			s.Server.Queue("app_config_request", "{\"cmd\":\"app_config_request\",\"appConfig\":{\"continueHeroStonePrice\":5}}");
 			Assert.True(Engine.StepUntil(() => DataManager.GetUserDeck() != null && DataManager.GetAppConfig() != null, 60));
-			CmnMenu menu = new GameObject("CmnMenu").AddComponent<CmnMenu>();
-			Set(menu, "mTitleObj", new GameObject("Title"));
-			Set(menu, "mTitleLabel", new GameObject("Label").AddComponent<UILabel>());
-
-			BsPhaseManager phase = new BsPhaseManager();
-			phase.Initialize(null, quests, new Dictionary<int, CharData>(), new Dictionary<int, SceneBattleSelector.MikoInfo>(),
-				DataManager.GetUserDeck(), DataManager.GetUserDeckProve(), DataManager.GetUserDeckMulti(), DataManager.GetUserDeckPvp());
+			SceneBattleSelector selector = Selector(quests, 1, 101);
+			BsPhaseManager phase = (BsPhaseManager)F(selector, "phaseManager");
 			FriendUserData helper = new FriendUserData(new ProtocolFriendUserData { friendId = "F-77", userName = "Ally", charaData = new ProtocolUserCharaData { charaId = 3001 } });
 			Set(phase, "friendList", new List<BsFriendData> { new BsFriendData { friendId = "F-77", baseData = helper } });
-			phase.SelectedChapterId = 1;
-			phase.SelectedQuestId = 101;
 			phase.SelectedFriendIndex = 0;
 			Set(phase, "selectedDeckIndex", 1);
-			phase.Phase = BsConstans.BS_PHASE.END;
-			SceneBattleSelector selector = new SceneBattleSelector();
-			Set(selector, "phaseManager", phase);
-			Set(selector, "allQuestData", quests);
 			Assert.Equal(typeof(SceneCharBattle), selector.NextScene());
 
 			s.Server.Queue("quest_start_request", "{\"cmd\":\"quest_start_request\",\"questName\":\"Forest\",\"rewardGold\":300}");
@@ -290,5 +285,61 @@ public class JobTests4
 			Assert.Equal(22, DataManager.GetUserData().getStaminaInfo().stamina);
 			Assert.Equal(60, DataManager.GetUserData().getStaminaInfo().max);
 		}
+	}
+
+	// Co-op matching, the part that runs without the native matching library (nvs_dll is not on
+	// this machine: the matching scene's every Update asks MatchingManager.IsMatching, its LOGIN
+	// step SetMatchParam, and MultiQuestStart's request reads the native random seed, all native
+	// calls). With the recruiter's multi quest, class and deck chosen, SceneBattleSelector.NextScene
+	// hands the matching scene its quest, class slot and deck slots; MatchingManager's login asks
+	// the auth file again for the matching servers, and with none listed makes no native login.
+	[Fact]
+	public void CoopMatchingGetsThePartyChoicesAndTheMatchingServersFromTheAuthFile()
+	{
+		using (OnlineSession s = Session(QuestMasters))
+		{
+			AllQuestData quests = Quests(s);
+			s.Server.Queue("user_chara_request", "{\"cmd\":\"user_chara_request\",\"userCharaList\":[],\"userDeckList\":[],\"mainDeckIndex\":0,"
+				+ "\"userDeckMultiList\":[],\"userDeckTowerList\":[],\"userDeckProveList\":[],\"userDeckPvpList\":[]}");
+			Assert.True(Engine.StepUntil(() => DataManager.GetUserDeck() != null, 60));
+			SceneBattleSelector selector = Selector(quests, 5, 501);
+			BsPhaseManager phase = (BsPhaseManager)F(selector, "phaseManager");
+			phase.SelectedCategory = BsConstans.QUEST_CATEGORY.MULTI;
+			phase.SelectedIsMaster = true;
+			Set(phase, "selectedDeckIndex", 2);
+			Set(phase, "selectedClassType", MediumData.MATCHING_CLASS.TANKER);
+			Assert.Equal(typeof(SceneCoopMatching), selector.NextScene());
+			object party = selector.GetNextSceneParam();
+			Assert.Same(quests.questList[501], F(party, "questData"));
+			Assert.Equal(1, F(party, "playerClassIndex"));
+			Assert.Equal(new[] { 0, 2, 0 }, F(party, "deckIndexArray"));
+			Assert.Equal(true, F(party, "isMaster"));
+
+			MatchingManager.Login(123);
+			Assert.True(MatchingManager.IsLogin());
+			Assert.True(Engine.StepUntil(() => !MatchingManager.IsLogin(), 60));
+			Assert.True(AuthenticManager.GetInstance().IsFinishMatchingConfig());
+			Assert.Empty(AuthenticManager.GetInstance().VsServerBase);
+		}
+	}
+
+	// SceneBattleSelector with its phase manager ended on the chosen quest (the quest list, friend
+	// list and deck screens set the choices; FinishAllPhase's jump to END needs their art, so END is
+	// set directly), and the common menu's title parts its NextScene clears.
+	static SceneBattleSelector Selector(AllQuestData quests, int chapterId, int questId)
+	{
+		CmnMenu menu = new GameObject("CmnMenu").AddComponent<CmnMenu>();
+		Set(menu, "mTitleObj", new GameObject("Title"));
+		Set(menu, "mTitleLabel", new GameObject("Label").AddComponent<UILabel>());
+		BsPhaseManager phase = new BsPhaseManager();
+		phase.Initialize(null, quests, new Dictionary<int, CharData>(), new Dictionary<int, SceneBattleSelector.MikoInfo>(),
+			DataManager.GetUserDeck(), DataManager.GetUserDeckProve(), DataManager.GetUserDeckMulti(), DataManager.GetUserDeckPvp());
+		phase.SelectedChapterId = chapterId;
+		phase.SelectedQuestId = questId;
+		phase.Phase = BsConstans.BS_PHASE.END;
+		SceneBattleSelector selector = new SceneBattleSelector();
+		Set(selector, "phaseManager", phase);
+		Set(selector, "allQuestData", quests);
+		return selector;
 	}
 }
