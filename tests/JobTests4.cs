@@ -268,6 +268,7 @@ public class JobTests4
 
 			s.Server.Queue("quest_start_request", "{\"cmd\":\"quest_start_request\",\"questName\":\"Forest\",\"rewardGold\":300}");
 			typeof(SceneManager).GetMethod("AddScene", Any).Invoke(SceneManager.GetInstance(), new object[] { typeof(SceneCharBattle), selector.GetNextSceneParam() });
+			((System.Collections.IDictionary)typeof(SceneManager).GetField("mSceneData", Any).GetValue(null)).Remove(typeof(SceneCharBattle));
 			Assert.True(Engine.StepUntil(() => !DataManager.IsUpdating(), 60));
 			Assert.Contains("\"questId\":101,\"deckId\":2,\"friendId\":\"F-77\",\"friendCharaId\":3001,\"multiSingle\":false,", s.Sent("quest_start_request")[0]);
 			QuestStartData start = DataManager.GetQuestStartData();
@@ -341,5 +342,187 @@ public class JobTests4
 		Set(selector, "phaseManager", phase);
 		Set(selector, "allQuestData", quests);
 		return selector;
+	}
+
+	// Battle: quest 101 with the hero 1001 (red, attack 300) against one monster 5001 (green, HP
+	// 500, defences 100), the battle scene made the current scene as SceneManager's FINISH makes it
+	// and run through its own steps and battle loop. Its data bundles' components are registered as
+	// the title's battle-data setup registers them, the art as blank placeholders (BattleData). The
+	// battle's GUI is art: INIT_MANAGER builds every battle manager and then stops at the GUI's
+	// prefab, so its last lines (the wave count, the win-scene choice) are run here and the scene
+	// goes on from LOAD. The frames run while no command is pending, as SceneManager waits in
+	// CONNECT. The hero's shot hits for 300 x 1.5 (red beats green) x 600 / (600 + 100)
+	// (defence against the base defence 600) = 385; the second kills, the enemy formation is
+	// destroyed on the last wave: a win, and QuestEnd reports it with the clear rank and the counts.
+	[Fact]
+	public void ABattleWonByKillingTheEnemySendsQuestEnd()
+	{
+		using (OnlineSession s = Session(BattleMasters()))
+		{
+			Quests(s);
+			s.Server.Queue("app_config_request", "{\"cmd\":\"app_config_request\",\"appConfig\":{}}");
+			s.Server.Queue("user_chara_request", "{\"cmd\":\"user_chara_request\",\"userCharaList\":[{\"charaId\":1001}],\"userDeckList\":[],\"mainDeckIndex\":0,"
+				+ "\"userDeckMultiList\":[],\"userDeckTowerList\":[],\"userDeckProveList\":[],\"userDeckPvpList\":[]}");
+			Assert.True(Engine.StepUntil(() => DataManager.GetAppConfig() != null && DataManager.GetUserCharadata() != null, 60));
+			ItemTable items = DataManager.GetItemTable();
+			items.itemUserParamTable = new Dictionary<int, ItemCommonData>();
+			ItemDef.SetItemUserParam(ref items.itemUserParamTable);
+			List<string> art = BattleData();
+			try
+			{
+				s.Server.Queue("quest_start_request", "{\"cmd\":\"quest_start_request\",\"leader\":0,\"charDataList\":[{\"charaId\":1001,\"level\":1}]}");
+				s.Server.Queue("quest_substamina_request", "{\"cmd\":\"quest_substamina_request\",\"result\":1}");
+				s.Server.Queue("quest_end_request", "{\"cmd\":\"quest_end_request\",\"starNum\":3,\"userItemList\":[{\"itemId\":20001,\"num\":1300}],"
+					+ "\"userLevelUpResult\":{\"rankUp\":true},\"userData\":{\"status\":{\"userLevel\":9}}}");
+				SceneCharBattle scene = new SceneCharBattle();
+				scene.SetSceneParam(new SceneCharaBattleParam { questId = 101, deckId = 1, questData = DataManager.GetAllQuestData().questList[101] });
+				typeof(SceneManager).GetProperty("mScene", Any).SetValue(null, scene);
+				typeof(SceneManager).GetField("mSceneParentObj", Any).SetValue(null, new GameObject("SceneCharBattle"));
+				GameObject loading = new GameObject("Cmn_loading");
+				Set(SceneManager.GetInstance(), "mLoading", loading);
+				Set(SceneManager.GetInstance(), "mLoadTipsWindow", new GameObject("TipsWindow"));
+				Set(SceneManager.GetInstance(), "mLoadGage", new GameObject("Loadinggage"));
+				scene.Initialize();
+				// A frame of the scene: its bundles can't load in this session (no asset list), so
+				// they are dropped as not found; it runs while no command is pending.
+				Action frame = () => {
+					AssetUtil.UnloadAssetBundle(null, typeof(SceneCharBattle), true);
+					AssetUtil.UnloadAssetBundle(null, AssetManager.OWNER.CharBattlePreload, true);
+					if (!DataManager.IsUpdating()) scene.Update();
+				};
+				Func<string> step = () => F(scene, "mStep").ToString();
+				Assert.True(Engine.StepUntil(() => { if (step() != "INIT_MANAGER") frame(); return step() == "INIT_MANAGER"; }, 30));
+				Assert.Throws<NullReferenceException>(() => scene.Update());
+				GameManager game = (GameManager)F(scene, "gameManager");
+				game.MaxWave = 1;
+				game.LoadAsset();
+				Set(scene, "mStep", Enum.Parse(F(scene, "mStep").GetType(), "LOAD"));
+				TeamManager teams = (TeamManager)F(scene, "teamManager");
+				CharController monster = teams.GetTeamByType(TeamController.TEAM_TYPE.ENEMY).CurrentFormation.CharList[0];
+				int afterFirstHit = 0;
+				// Until QuestEnd is answered (the result screens after it are art).
+				Assert.True(Engine.StepUntil(() => {
+					if (s.Sent("quest_end_request").Length > 0 && !DataManager.IsUpdating()) return true;
+					frame();
+					if (afterFirstHit == 0 && monster.Hp < 500) afterFirstHit = monster.Hp;
+					return false; }, 600));
+
+				Assert.Equal(500 - 385, afterFirstHit);
+				Assert.True(monster.IsDead());
+				Assert.Equal(GameManager.WIN_STATE.FRIEND_WIN, game.WinState);
+				Assert.Contains("\"questId\":101,\"isMulti\":false", s.Sent("quest_substamina_request")[0]);
+				Assert.Contains("\"questStatus\":2,\"clearTime\":0,\"starNum\":3,\"questResult\":{\"breakNum\":0,\"maxChainNum\":0,\"singleMaximumDamage\":385,\"bosslBreakNum\":0,\"heroActionList\":[{\"charaId\":1001,",
+					Assert.Single(s.Sent("quest_end_request")));
+				QuestEndData end = DataManager.GetQuestEndData();
+				Assert.True(end.levelUpResult.isLevelUp);
+				Assert.Equal(1300, end.afterGold);
+			}
+			finally
+			{
+				foreach (string name in art) LoadedAsset.Remove(name);
+			}
+		}
+	}
+
+	// The masters a battle reads: the quest masters, the promote sets of both characters (five
+	// empty sets each), a town without facilities and the empty hero, colour, promote and
+	// accessory tables.
+	static KeyValuePair<CloneMstData.ID, string>[] BattleMasters()
+	{
+		List<string> promote = new List<string>();
+		foreach (int id in new[] { 1001, 5001 })
+			for (int n = 0; n < CharPromoteData.PROMOTE_SET_MAX; n++) promote.Add("{\"charaId\":" + id + ",\"promoteNum\":" + n + ",\"promoteId\":[0,0,0,0,0,0]}");
+		List<KeyValuePair<CloneMstData.ID, string>> masters = new List<KeyValuePair<CloneMstData.ID, string>>(QuestMasters);
+		masters.Add(M(CloneMstData.ID.CHARA_PROMOTE_EQUEP, "[" + string.Join(",", promote) + "]"));
+		masters.Add(M(CloneMstData.ID.CITY, "[{\"cityAreaPackList\":[],\"cityFacilityPackList\":[]}]"));
+		foreach (CloneMstData.ID id in new[] { CloneMstData.ID.HERO_EXPANSION, CloneMstData.ID.CHARA_COLOR, CloneMstData.ID.CHARA_COLOR_CATEGORY,
+			CloneMstData.ID.CHARA_PROMOTE_PARAM, CloneMstData.ID.CHARA_PROMOTE_PARAM_EXTRA, CloneMstData.ID.ITEM_PROMOTE_EXTRA, CloneMstData.ID.ACCESSORY, CloneMstData.ID.ACCESSORY_CONFIG })
+			masters.Add(M(id, "[]"));
+		return masters.ToArray();
+	}
+
+	// The battle data as the title's setup registers it from the data bundles (characters, wave,
+	// enemy deck, stage, skills), cleared first as the title clears it; and the art the battle
+	// instantiates (camera, effects, character models) as blank placeholders in the loaded-asset
+	// map, with the parts their prefabs carry. Returns the placeholders' names.
+	static List<string> BattleData()
+	{
+		CharUtil.ClearCharBaseData();
+		CharBattleUtil.ClearDatas();
+		CharBattleUtil.ClearSkill();
+		List<GameObject> art = new List<GameObject>();
+		art.Add(Chara(1001, CharController.CHAR_TYPE.HERO, CharController.ATTRIBUTE.RED, 1000, 300, 100, "HeroShot"));
+		art.Add(Chara(5001, CharController.CHAR_TYPE.MONSTER, CharController.ATTRIBUTE.GREEN, 500, 100, 100, ""));
+		CbDatasWave wave = Serialized<CbDatasWave>(new GameObject("DatasWave00101"));
+		wave.defenceLayout.Add(new CbDatasDeckLayout { deckName = "DatasChar_E" });
+		wave.loadStageDataName = "StageData001";
+		CharBattleUtil.SetDatasWave(wave);
+		CharBattleUtil.SetDatasStage(Serialized<CbDatasStage>(new GameObject("StageData001")));
+		CbDatasChar enemy = Serialized<CbDatasChar>(new GameObject("DatasChar_E"));
+		enemy.editChar = new CharBattleEditDatas { charDataList = new List<UserCharaData> { new UserCharaData { charaId = 5001, level = 1 } },
+			formationPosX = new List<float>(), appearCondition = new List<FormationController.AppearCondition>(), leader = -1 };
+		CharBattleUtil.SetDatasChar(enemy);
+		GameObject shot = new GameObject("HeroShot");
+		ActionCodeAttack attack = Serialized<ActionCodeAttack>(shot);
+		attack.damageType = UnitBase.DAMAGE_TYPE.PHYSICS;
+		attack.speed = 30f;
+		attack.coolDownTime = attack.interval = 0.5f;
+		CharBattleUtil.SetSkill(shot);
+		GameObject dummy = new GameObject("DummyAction"); Serialized<DummyAction>(dummy); CharBattleUtil.SetSkill(dummy);
+		GameObject charmed = new GameObject("CharmedAction"); Serialized<ActionCodeAttack>(charmed); CharBattleUtil.SetSkill(charmed);
+		GameObject arts = new GameObject("DummySkl"); Serialized<DummyArts>(arts); CharBattleUtil.SetSkill(arts);
+
+		GameObject cam = new GameObject("CharBattleCamera");
+		cam.AddComponent<Camera>();
+		Serialized<CameraPlayingParam>(cam); Serialized<CameraSoulArtsParam>(cam); Serialized<CameraIntervalParam>(cam);
+		Serialized<CameraStartParam>(cam).MOVE_TIME = 0.5f;
+		cam.AddComponent<CC_AnalogTV>(); cam.AddComponent<CC_FastVignette>(); cam.AddComponent<CC_BrightnessContrastGamma>(); cam.AddComponent<CC_RadialBlur>(); cam.AddComponent<MultipleGaussianBloom>();
+		art.Add(cam);
+		foreach (string effect in (string[])typeof(UnitBase).GetField("effectNameList", Any).GetValue(null)) art.Add(new GameObject(effect));
+		foreach (object effect in (Array)typeof(CharEffectController).GetField("effectInfoList", Any).GetValue(null)) art.Add(new GameObject((string)F(effect, "name")));
+		art.ForEach(LoadedAsset.Put);
+		return art.ConvertAll(a => a.name);
+	}
+
+	// A character's data component (flat stats at every level, one auto attack) registered as its
+	// data bundle's is; returns its model, a blank placeholder with the animation parts a model has.
+	static GameObject Chara(int id, CharController.CHAR_TYPE type, CharController.ATTRIBUTE attr, int hp, float atk, float def, string autoAttack)
+	{
+		CharBaseData c = Serialized<CharBaseData>(new GameObject("chara" + id));
+		c.id = id; c.charType = type; c.attribute = attr; c.position = CharController.POSITION.FRONT;
+		c.collisionRadius = 0.5f; c.height = 1.5f;
+		c.hpParam = Flat<CharBaseData.GrouthIntParam, int>(hp);
+		c.physicsAttackParam = c.magicAttackParam = Flat<CharBaseData.GrouthFloatParam, float>(atk);
+		c.physicsDefenceParam = c.magicDefenceParam = Flat<CharBaseData.GrouthFloatParam, float>(def);
+		c.autoAttackList.Add(new CharBaseData.ActionData { actionObjectName = autoAttack });
+		c.rotationList.Add(0);
+		CharUtil.SetCharaBaseData(c);
+		GameObject model = new GameObject("ch_" + id.ToString("D4") + "_a");
+		model.AddComponent<Animation>();
+		Serialized<MotionListData>(model);
+		return model;
+	}
+
+	// A growth parameter as the serializer makes it (no constructor runs), the same at every level.
+	static P Flat<P, V>(V value) where P : CharBaseData.GrouthParam<V>
+	{
+		P p = (P)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(P));
+		p.lv1 = p.lvmaxNolimit = p.lvmaxLimit = value;
+		return p;
+	}
+
+	// A component as a prefab holds it: the serializer leaves no list, array, string or plain
+	// serialized object (e.g. an AnimationCurve) null.
+	static T Serialized<T>(GameObject obj) where T : Component
+	{
+		T c = obj.AddComponent<T>();
+		foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance))
+		{
+			if (f.GetValue(c) != null) continue;
+			if (f.FieldType == typeof(string)) f.SetValue(c, "");
+			else if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+			else if (!typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) && f.FieldType.GetConstructor(Type.EmptyTypes) != null) f.SetValue(c, Activator.CreateInstance(f.FieldType));
+		}
+		return c;
 	}
 }
