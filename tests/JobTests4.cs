@@ -3,12 +3,14 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
+/// <summary>
+/// Jobs of the quest select, battle, co-op, board-game, guild, guild chat and event-page screens,
+/// through the scenes' own steps and handlers and the managers they call, against the game server
+/// stand-in.
+/// </summary>
 public class JobTests4
 {
-	readonly ITestOutputHelper o;
-	public JobTests4(ITestOutputHelper o) { this.o = o; }
 	const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
 	static object F(object x, string name) { return x.GetType().GetField(name, Any).GetValue(x); }
 	static void Set(object x, string name, object v) { x.GetType().GetField(name, Any).SetValue(x, v); }
@@ -212,8 +214,8 @@ public class JobTests4
 		M(CloneMstData.ID.QUEST_CAMPAIGN, "[]"), M(CloneMstData.ID.CHAPTER_GROUP, "[]"), M(CloneMstData.ID.QUEST_INFO, "[]"), M(CloneMstData.ID.MEDIUM_LEVEL, "[]"), M(CloneMstData.ID.DEMMY_DECK, "[]") };
 
 	// The quest data as the title builds it (the user level table, SetAllQuestData over the
-	// QuestDataTableFix table: a story chapter 1 with battle quest 101) and the quest getter
-	// fetches it (QuestInfo).
+	// QuestDataTableFix table: a story chapter 1 with battle quest 101, a multi chapter 5 with
+	// quest 501 for the three classes) and the quest getter fetches it (QuestInfo).
 	static AllQuestData Quests(OnlineSession s)
 	{
 		GameObject table = new GameObject("QuestDataTableFix");
