@@ -9,7 +9,9 @@ public class OptionData
 	/// </summary>
 	private static readonly string PREFIX_OPTION    = "Opntion";	//!< プレフィックス
 
-	public static readonly byte   VOLUME_MAX        = 10;
+	// Not readonly: LitJson writes the public static fields too and sets them back on Load, which
+	// .NET refuses for a readonly one.
+	public static byte            VOLUME_MAX        = 10;
 	private static readonly byte  VOLUME_DEF        = VOLUME_MAX;
 
 	//===============================================

@@ -102,4 +102,53 @@ public class PluginTests
 		Assert.Equal(636000000000000000L, got.charDataList[0].insertTimeTick);
 		Assert.Equal(3001, got.mediumList[0].charaId);
 	}
+
+	// The game's save files read anew, as at the app's next start (PlayerPrefsCustom is made on
+	// first use and reads its files then).
+	static void RestartPrefs()
+	{
+		typeof(PlayerPrefsCustom).GetField("mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+	}
+
+	[Fact]
+	public void OptionsSavedAreLoadedAtTheNextStart()
+	{
+		Engine.Fresh();
+		RestartPrefs();
+		OptionData saved = new OptionData();
+		saved.volumeBgm = 3;
+		saved.notifyEvent = false;
+		saved.senarioText = 2;
+		saved.loginBonusAllSkip = true;
+		saved.Save();
+
+		RestartPrefs();
+		OptionData loaded = new OptionData();
+		loaded.Load();
+		Assert.Equal(3, loaded.volumeBgm);
+		Assert.False(loaded.notifyEvent);
+		Assert.Equal(2, loaded.senarioText);
+		Assert.True(loaded.loginBonusAllSkip);
+		Assert.Equal(OptionData.VOLUME_MAX, loaded.volumeSe);
+	}
+
+	// Nothing saved yet (a first start): the options fall back to their defaults and a master
+	// table counts as loaded, empty, so the boot does not wait on it.
+	[Fact]
+	public void AbsentSaveKeysGiveDefaults()
+	{
+		Engine.Fresh();
+		RestartPrefs();
+		OptionData options = new OptionData();
+		options.volumeVoice = 1;
+		options.notifyStamina = false;
+		options.Load();
+		Assert.Equal(OptionData.VOLUME_MAX, options.volumeVoice);
+		Assert.True(options.notifyStamina);
+
+		CloneMstController<MstNewsInfo> news = new CloneMstController<MstNewsInfo>(CloneMstData.ID.NEWS_INFO);
+		news.LoadByStorage();
+		Assert.True(news.IsLoadFinish());
+		Assert.Empty(news.getList());
+	}
 }
