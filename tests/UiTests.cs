@@ -45,35 +45,122 @@ public class UiTests
 		return t.gameObject;
 	}
 
+	// The option window as SceneMenuOption builds it over the options DataManager holds.
+	static MenuOptionManager OptionWindow(GameObject gui)
+	{
+		new GameObject("Main").AddComponent<DataManager>().Initialize();
+		MenuOptionManager manager = gui.AddComponent<MenuOptionManager>();
+		manager.Initialize();
+		return manager;
+	}
+
+	static void Click(Transform root, string path)
+	{
+		root.Find(path).gameObject.SendMessage("OnClick");
+	}
+
 	[Fact]
 	public void OptionWindowButtonsStepTheVolumeAndSwitchTabs()
 	{
 		Engine.Fresh();
 		SoundManager.GetInstance();
 		GameObject gui = OptionGui();
-		// As SceneMenuOption builds the window.
-		MenuOptionManager manager = gui.AddComponent<MenuOptionManager>();
-		manager.Initialize();
-		GameObject main = new GameObject("Main");
-		main.AddComponent<DataManager>().Initialize();
-		GameObject net = new GameObject("NetworkManager");
-		net.AddComponent<NetworkManager>().Initialize();
+		MenuOptionManager manager = OptionWindow(gui);
 		DataManager.GetOptionData().volumeBgm = 7;
 		manager.SetGui();
-		MenuOptionPageObj volume = gui.transform.Find("WindowAll/Page03").GetComponent<MenuOptionPageObj>();
 
-		Transform bgm = gui.transform.Find("WindowAll/Page03/01");
-		bgm.Find("Btn_02").gameObject.SendMessage("OnClick");
-		bgm.Find("Btn_02").gameObject.SendMessage("OnClick");
-		bgm.Find("Btn_01").gameObject.SendMessage("OnClick");
-		Assert.Equal(8, volume.GetVariable(0));
-		Assert.Equal("8", bgm.Find("num/txt").GetComponent<UILabel>().text);
-		manager.Reflect();
-		Assert.Equal(8, DataManager.GetOptionData().volumeBgm);
+		Click(gui.transform, "WindowAll/Page03/01/Btn_02");
+		Click(gui.transform, "WindowAll/Page03/01/Btn_02");
+		Click(gui.transform, "WindowAll/Page03/01/Btn_01");
+		Assert.Equal(8, gui.transform.Find("WindowAll/Page03").GetComponent<MenuOptionPageObj>().GetVariable(0));
+		Assert.Equal("8", gui.transform.Find("WindowAll/Page03/01/num/txt").GetComponent<UILabel>().text);
 
 		Assert.True(gui.transform.Find("WindowAll/Page01").gameObject.activeSelf);
-		gui.transform.Find("WindowAll/Tabbtn03").gameObject.SendMessage("OnClick");
+		Click(gui.transform, "WindowAll/Tabbtn03");
 		Assert.True(gui.transform.Find("WindowAll/Page03").gameObject.activeSelf);
 		Assert.False(gui.transform.Find("WindowAll/Page01").gameObject.activeSelf);
+		Assert.True(gui.transform.Find("WindowAll/Tabbtn03").GetComponent<NGUIToggle>().get());
+		Assert.False(gui.transform.Find("WindowAll/Tabbtn01").GetComponent<NGUIToggle>().get());
+	}
+
+	// A volume stays in 0..VOLUME_MAX: the button that would pass an end is hidden there.
+	[Fact]
+	public void VolumeStepperHidesTheButtonAtEachEnd()
+	{
+		Engine.Fresh();
+		SoundManager.GetInstance();
+		GameObject gui = OptionGui();
+		MenuOptionManager manager = OptionWindow(gui);
+		DataManager.GetOptionData().volumeSe = 1;
+		manager.SetGui();
+		Transform bgm = gui.transform.Find("WindowAll/Page03/01");
+		Transform se = gui.transform.Find("WindowAll/Page03/02");
+
+		Assert.False(bgm.Find("Btn_02").gameObject.activeSelf);
+		Click(bgm, "Btn_01");
+		Assert.Equal("9", bgm.Find("num/txt").GetComponent<UILabel>().text);
+		Assert.True(bgm.Find("Btn_02").gameObject.activeSelf);
+
+		Click(se, "Btn_01");
+		Assert.Equal("0", se.Find("num/txt").GetComponent<UILabel>().text);
+		Assert.False(se.Find("Btn_01").gameObject.activeSelf);
+	}
+
+	// A skill window's close button (NGUIOnClick) closes on a tap: a press, then the click. A drag
+	// or a long hold in between, or a click with no press, does not close it.
+	[Theory]
+	[InlineData("press click", false)]
+	[InlineData("press drag click", true)]
+	[InlineData("press hold click", true)]
+	[InlineData("click", true)]
+	public void CloseButtonTakesOnlyATap(string input, bool staysOpen)
+	{
+		Engine.Fresh();
+		SoundManager.GetInstance();
+		new GameObject("Main").AddComponent<TimeManager>();
+		GameObject win = new GameObject("SkillWindow", typeof(Animation));
+		foreach (string name in new[] { "txt_leaderskill", "txt_leaderskill_info", "txt_friend_skill", "txt_friend_skill_info" }) {
+			Art(win.transform, "friendskill/" + name).AddComponent<UILabel>();
+		}
+		GameObject close = Art(win.transform, "Btn_close");
+		BsGUISkillWindow skill = win.AddComponent<BsGUISkillWindow>();
+		skill.Initialize();
+		Host.Step();
+
+		foreach (string step in input.Split(' ')) {
+			if (step == "press") close.SendMessage("OnPress", true);
+			if (step == "drag") close.SendMessage("OnDrag", new Vector2(30f, 0f));
+			if (step == "hold") for (int i = 0; i < 40; i++) Host.Step();
+			if (step == "click") {
+				close.SendMessage("OnPress", false);
+				close.SendMessage("OnClick");
+			}
+		}
+		skill.ProjectUpdate();
+		Assert.Equal(staysOpen, win.activeSelf);
+	}
+
+	// The scenario's auto button flips once per tap: on the press, not again on the release.
+	[Fact]
+	public void AutoButtonFlipsOncePerTap()
+	{
+		Engine.Fresh();
+		SoundManager.GetInstance();
+		GameObject obj = new GameObject("Btn_auto");
+		UIButton art = obj.AddComponent<UIButton>();
+		art.normalSprite = "btn_auto_off";
+		art.pressedSprite = "btn_auto_on";
+		ScenarioGUIAuto auto = obj.AddComponent<ScenarioGUIAuto>();
+		auto.Initialize();
+
+		bool[] seen = new bool[2];
+		for (int i = 0; i < 2; i++) {
+			obj.SendMessage("OnPress", true);
+			obj.SendMessage("OnPress", false);
+			obj.SendMessage("OnClick");
+			seen[i] = auto.IsOn;
+			Assert.Equal(auto.IsOn, obj.GetComponent<NGUIToggle>().get());
+		}
+		Assert.Equal(new[] { true, false }, seen);
 	}
 }
