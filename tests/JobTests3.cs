@@ -20,7 +20,8 @@ public class JobTests3
 	// The online session with the masters (the medium levels the user_chara answer reads, and
 	// the given tables), logged in (the login answer) with the user's heroes and decks (the
 	// user_chara answer), as the scenes' WAIT steps fetch them. The common window is there, its
-	// art not (not updated); the character cache cleared as SceneTitle's start clears it.
+	// art not (not updated); the character cache cleared as SceneTitle's start clears it, the sound
+	// manager as SceneManager's INIT step starts it.
 	static OnlineSession Session(string chara, params KeyValuePair<CloneMstData.ID, string>[] masters)
 	{
 		OnlineSession s = new OnlineSession();
@@ -29,6 +30,7 @@ public class JobTests3
 		tables.Add(new KeyValuePair<CloneMstData.ID, string>(CloneMstData.ID.MEDIUM_LEVEL, "[]"));
 		s.LoadMasters(tables.ToArray());
 		CharUtil.ClearCharBaseData();
+		SoundManager.GetInstance().Initialize();
 		s.Server.Queue("login_request", "{\"cmd\":\"login_request\",\"userData\":{\"info\":{\"name\":\"Hero\",\"nowTutNo\":999},\"commonItemList\":[]},\"pvpCardList\":[]}");
 		if (chara != null)
 		{
@@ -79,6 +81,43 @@ public class JobTests3
 			Assert.Single(s.Sent("user_deck_pvp_end_request"));
 			Assert.Equal(new[] { 1001, 1002, 1003, 0, 0 }, DataManager.GetUserDeck()[0].charaId);
 			Assert.Equal(2, DataManager.GetUserDeck()[0].leaderIndex);
+		}
+	}
+
+	// ---- Hero detail -------------------------------------------------------------------------
+
+	// SceneHeroInfo's level-up: the confirm button (ClickGrowthOk) reads the chosen items from
+	// the confirm list it built (rows of slots, each icon named by the item id with its count in
+	// num_stack; built here as ClickGrowthUse builds it, whose item art isn't here) and sends
+	// HeroGrow; the answer's hero, items and grow result are kept where the result step reads them.
+	[Fact]
+	public void HeroInfoLevelUpSendsHeroGrowAndKeepsTheGrownHero()
+	{
+		using (OnlineSession s = Session("\"userCharaList\":[{\"charaId\":1001,\"level\":1,\"exp\":0}],\"userDeckList\":[]"))
+		{
+			new GameObject(typeof(SceneHeroInfo).ToString());
+			SceneHeroInfo scene = new SceneHeroInfo();
+			scene.Initialize();
+			GameObject list = new GameObject("ScrollView");
+			GameObject icon = new GameObject("110001");
+			icon.transform.SetParent(new GameObject("Item01").transform, false);
+			icon.transform.parent.SetParent(new GameObject("bar").transform, false);
+			icon.transform.parent.parent.SetParent(list.transform, false);
+			new GameObject("num_stack").AddComponent<UILabel>().text = "3";
+			GameObject.Find("num_stack").transform.SetParent(icon.transform, false);
+			Set(scene, "mScrGrowthInfo", list.AddComponent<ResetScrollGrid>());
+			Set(scene, "mInfoType", Enum.Parse(F(scene, "mInfoType").GetType(), "LVUP"));
+			Set(scene, "mGrowth", 1001);
+			Set(scene, "mGrowthConfirm", true);
+			s.Server.Queue("hero_grow_request", "{\"charaData\":{\"charaId\":1001,\"level\":5,\"exp\":120},\"growResult\":2,\"changeItemList\":[{\"itemId\":110001,\"num\":7}]}");
+			Call(scene, "ClickGrowthOk");
+
+			Assert.Equal(1, F(scene, "mGrowthAuth"));
+			Assert.True(Engine.StepUntil(() => !DataManager.IsUpdating(), 120));
+			Assert.Contains("\"charaId\":1001,\"useItemDataList\":[{\"itemId\":110001,\"num\":3}]", Assert.Single(s.Sent("hero_grow_request")));
+			Assert.Equal(5, DataManager.GetUserCharadata(1001).level);
+			Assert.Equal(2, DataManager.GetHeroGrowItemResponseStatus());
+			Assert.Equal(7, DataManager.GetItemTable().userItemCommonData[110001].num);
 		}
 	}
 }
