@@ -17,6 +17,23 @@ public class JobTests3
 	static void Set(object o, string name, object v) { o.GetType().GetField(name, Any).SetValue(o, v); }
 	static object Call(object o, string name, params object[] a) { return o.GetType().GetMethod(name, Any).Invoke(o, a); }
 
+	// A scene as SceneManager.AddScene makes it (its parent object, Initialize), with the art its
+	// WAIT step finds in its GUI prefabs (not here) as blank objects in its fields.
+	static T Scene<T>() where T : AbstractScene, new()
+	{
+		new GameObject(typeof(T).ToString());
+		T scene = new T();
+		scene.Initialize();
+		foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.NonPublic | BindingFlags.Instance))
+		{
+			if (f.GetValue(scene) != null) continue;
+			if (f.FieldType == typeof(GameObject)) f.SetValue(scene, new GameObject(f.Name));
+			else if (f.FieldType == typeof(Transform)) f.SetValue(scene, new GameObject(f.Name).transform);
+			else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract) f.SetValue(scene, new GameObject(f.Name).AddComponent(f.FieldType));
+		}
+		return scene;
+	}
+
 	// The online session with the masters (the medium levels the user_chara answer reads, and
 	// the given tables), logged in (the login answer) with the user's heroes and decks (the
 	// user_chara answer), as the scenes' WAIT steps fetch them. The common window is there, its
@@ -118,6 +135,41 @@ public class JobTests3
 			Assert.Equal(5, DataManager.GetUserCharadata(1001).level);
 			Assert.Equal(2, DataManager.GetHeroGrowItemResponseStatus());
 			Assert.Equal(7, DataManager.GetItemTable().userItemCommonData[110001].num);
+		}
+	}
+
+	// ---- Priestess detail ----------------------------------------------------------------------
+
+	// SceneMikoInfo over a PvP priestess card (the login's card list, taken in as the title's
+	// CONNECT step takes it): the lock button flips the lock, the return button starts the close,
+	// and the close step sends UserPvpMedium LOCK; the answer's card is kept by the card manager.
+	[Fact]
+	public void MikoInfoLockIsSentOnClose()
+	{
+		using (OnlineSession s = Session(null))
+		{
+			s.Server.Queue("app_config_request", "{\"appConfig\":{\"maxPvpCardNum\":100}}");
+			Assert.True(Engine.StepUntil(() => DataManager.GetUserData() != null && DataManager.GetAppConfig() != null, 120));
+			DataManager.PvPCardList = new List<ProtocolUserPvpCardData> { new ProtocolUserPvpCardData { daId = 77, mdId = 5001, abLst = new List<ProtocolUserPvpCardData.ProtocolAbilityData>() } };
+			DataManager.GetPvpMediumManager().UpdateByServerData(DataManager.PvPCardList);
+			new GameObject("Cmn_Menu(Clone)").AddComponent<CmnMenu>().Initialize();
+
+			SceneMikoInfo scene = Scene<SceneMikoInfo>();
+			SceneParam param = (SceneParam)Activator.CreateInstance(typeof(SceneMikoInfo).Assembly.GetType("SceneMikoInfoParam"), true);
+			Set(param, "pvpData", DataManager.GetPvpMediumManager().GetDataByDbid(77));
+			scene.SetSceneParam(param);
+			Set(scene, "mPvpData", F(param, "pvpData"));
+			Set(scene, "mStep", Enum.Parse(F(scene, "mStep").GetType(), "LIVE"));
+			Set(scene, "mInfoType", 0);
+			new GameObject("Btn_sns").transform.SetParent(((GameObject)F(scene, "mMikoInfoPvp")).transform, false);
+			s.Server.Queue("user_pvp_medium_cmd", "{\"cmdType\":2,\"changePvpCardData\":[{\"daId\":77,\"mdId\":5001,\"lf\":1,\"abLst\":[]}]}");
+			Call(scene, "ClickInfoMenuLock");
+			scene.ClickReturn();
+			scene.Update();
+
+			Assert.True(Engine.StepUntil(() => !DataManager.IsUpdating(), 120));
+			Assert.Contains("\"cmdType\":2,\"targetAbIndexByBase\":0,\"targetAbIndexByFeed\":0,\"targetPvpCardDataIdList\":[77]", Assert.Single(s.Sent("user_pvp_medium_cmd")));
+			Assert.True(DataManager.GetPvpMediumManager().GetDataByDbid(77).lockFlag);
 		}
 	}
 }
