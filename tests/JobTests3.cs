@@ -42,7 +42,11 @@ public class JobTests3
 	static OnlineSession Session(string chara, params KeyValuePair<CloneMstData.ID, string>[] masters)
 	{
 		OnlineSession s = new OnlineSession();
-		new GameObject("CmnWindow").AddComponent<CmnWindow>().enabled = false;
+		CmnWindow window = new GameObject("CmnWindow").AddComponent<CmnWindow>();
+		window.enabled = false;
+		Set(window, "mWindow", new GameObject("Cmn_window_New"));
+		((GameObject)F(window, "mWindow")).SetActive(false);
+		new GameObject("Cmn_Menu(Clone)").AddComponent<CmnMenu>().Initialize();
 		List<KeyValuePair<CloneMstData.ID, string>> tables = new List<KeyValuePair<CloneMstData.ID, string>>(masters);
 		tables.Add(new KeyValuePair<CloneMstData.ID, string>(CloneMstData.ID.MEDIUM_LEVEL, "[]"));
 		s.LoadMasters(tables.ToArray());
@@ -152,8 +156,6 @@ public class JobTests3
 			Assert.True(Engine.StepUntil(() => DataManager.GetUserData() != null && DataManager.GetAppConfig() != null, 120));
 			DataManager.PvPCardList = new List<ProtocolUserPvpCardData> { new ProtocolUserPvpCardData { daId = 77, mdId = 5001, abLst = new List<ProtocolUserPvpCardData.ProtocolAbilityData>() } };
 			DataManager.GetPvpMediumManager().UpdateByServerData(DataManager.PvPCardList);
-			new GameObject("Cmn_Menu(Clone)").AddComponent<CmnMenu>().Initialize();
-
 			SceneMikoInfo scene = Scene<SceneMikoInfo>();
 			SceneParam param = (SceneParam)Activator.CreateInstance(typeof(SceneMikoInfo).Assembly.GetType("SceneMikoInfoParam"), true);
 			Set(param, "pvpData", DataManager.GetPvpMediumManager().GetDataByDbid(77));
@@ -170,6 +172,48 @@ public class JobTests3
 			Assert.True(Engine.StepUntil(() => !DataManager.IsUpdating(), 120));
 			Assert.Contains("\"cmdType\":2,\"targetAbIndexByBase\":0,\"targetAbIndexByFeed\":0,\"targetPvpCardDataIdList\":[77]", Assert.Single(s.Sent("user_pvp_medium_cmd")));
 			Assert.True(DataManager.GetPvpMediumManager().GetDataByDbid(77).lockFlag);
+		}
+	}
+
+	// ---- Priestess present -------------------------------------------------------------------
+
+	// SceneMikoPresent's present: the chosen item dropped on the priestess (the drag released
+	// inside the drop area) sends MikoPresent with the chosen count; once answered, the next
+	// frame takes the priestess's new affection level from the answer and announces it.
+	[Fact]
+	public void MikoPresentDropSendsThePresentAndRaisesTheAffection()
+	{
+		using (OnlineSession s = Session("\"userCharaList\":[],\"userMediumList\":[{\"charaId\":5001,\"level\":1,\"exp\":0}],\"userDeckList\":[]"))
+		{
+			SceneMikoPresent scene = Scene<SceneMikoPresent>();
+			Camera camera = ((UICamera)F(scene, "mCamWin")).gameObject.AddComponent<Camera>();
+			FitsScrollView list = (FitsScrollView)F(scene, "mScrPresent");
+			list.gameObject.AddComponent<UIPanel>();
+			list.gameObject.AddComponent<UIGrid>();
+			list.Initialize(camera, null);
+			list.Add(new GameObject("20601"));
+			new GameObject("txt_lv").AddComponent<UILabel>().transform.SetParent((Transform)F(scene, "mSelMiko"), false);
+			Set(scene, "mMikoSerif", new MikoSerifData.MikoSerif());
+			Set(scene, "mPreRewardList", new List<Transform>());
+			Set(scene, "mMikoId", 5001);
+			Set(scene, "mMikoLv", 1);
+			Set(scene, "mMikoOld", 1);
+			Set(scene, "mItemId", 20601);
+			Set(scene, "mSelOwn", 5);
+			Set(scene, "mSelNum", 2);
+			Set(scene, "mSelItem", new GameObject("20601"));
+			Set(scene, "mDrpClick", new GameObject("drag").AddComponent<NGUIOnClick>());
+			s.Server.Queue("miko_present_request", "{\"responseStatus\":1,\"itemData\":{\"itemId\":20601,\"num\":3},\"userMedium\":{\"charaId\":5001,\"level\":2,\"exp\":150}}");
+			Call(scene, "updateCenterItem");
+
+			Assert.Equal("DROP", F(scene, "mAuth").ToString());
+			Assert.True(Engine.StepUntil(() => !DataManager.IsUpdating(), 120));
+			Assert.Contains("\"charaId\":5001,\"itemId\":20601,\"itemNum\":2}", Assert.Single(s.Sent("miko_present_request")));
+			Call(scene, "updateCenterItem");
+			Assert.Equal(2, F(scene, "mMikoLv"));
+			Assert.Equal(150, F(scene, "mMikoExp"));
+			Assert.Equal("START", F(scene, "mAuth").ToString());
+			Assert.EndsWith("の親愛度がLV.2になりました！", ((UILabel)F(scene, "mLblPreLvUp")).text);
 		}
 	}
 }
