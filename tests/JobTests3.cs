@@ -216,4 +216,46 @@ public class JobTests3
 			Assert.EndsWith("の親愛度がLV.2になりました！", ((UILabel)F(scene, "mLblPreLvUp")).text);
 		}
 	}
+
+	// ---- Gacha -------------------------------------------------------------------------------
+
+	// SceneGacha's draw: the lineup is the server's gacha info over the gacha master (the play
+	// parameters taken as the scene's button list takes them; its banners are art), the "yes" of
+	// the draw confirm (ClickInfoYes) for the 10-draw sends UserGachaAction with the gacha and the
+	// play type; the answer's heroes, items and result list are kept where the result step reads
+	// them.
+	[Fact]
+	public void GachaDrawSendsTheChosenLineupAndKeepsTheResult()
+	{
+		using (OnlineSession s = Session("\"userCharaList\":[],\"userDeckList\":[]", new KeyValuePair<CloneMstData.ID, string>(CloneMstData.ID.GACHA_INFO,
+			"[{\"baseData\":{\"gachaId\":301,\"kind\":1,\"priceItemId\":20002,\"playNum\":[1,10],\"price\":[50,500],\"campaignType\":[0,0],\"campaignPrice\":[0,0],"
+			+ "\"bonusItemId\":[0,0],\"bonusNum\":[0,0],\"subPriceItemId\":[0,0],\"sortIndex\":1}}]")))
+		{
+			s.Server.Queue("gacha_info_request", "{\"info\":{\"infoList\":[{\"id\":301,\"playParam\":[{\"isEnable\":true},{\"isEnable\":true}]}]}}");
+			Assert.True(Engine.StepUntil(() => DataManager.GetGachaLineupData() != null, 120));
+			SceneGacha scene = Scene<SceneGacha>();
+			GachaData gacha = Assert.Single(DataManager.GetGachaLineupData().GetGachaDataList());
+			((List<GachaData.PlayParam>)F(scene, "gachaParamMultiple")).Add(gacha.GetPlayParam(GachaData.PlayType.MULTI));
+			GameObject list = new GameObject("ScrollView");
+			list.AddComponent<UIScrollView>();
+			list.AddComponent<UIPanel>();
+			((UIScrollViewController)F(scene, "scrollCtrl")).Initialize(list);
+			GameObject buttons = new GameObject("RightButtons");
+			buttons.transform.SetParent(((GameObject)F(scene, "mGachaAll")).transform, false);
+			new GameObject("ScrollView").AddComponent<BoxCollider>().transform.SetParent(buttons.transform, false);
+			Set(scene, "mMode", Enum.Parse(F(scene, "mMode").GetType(), "MODE_MAX"));
+			Set(scene, "mSelectGachaAmount", Enum.Parse(F(scene, "mSelectGachaAmount").GetType(), "MANY"));
+			Set(scene, "mSelectGachaId", gacha.id);
+			s.Server.Queue("gacha_action_request", "{\"gachaResultList\":[{\"itemData\":{\"itemId\":1001,\"num\":1}},{\"itemData\":{\"itemId\":20401,\"num\":2}}],"
+				+ "\"getBonusItemList\":[],\"userCharaList\":[{\"charaId\":1001,\"level\":1}],\"changeItemData\":[{\"itemId\":20401,\"num\":2}]}");
+			Call(scene, "ClickInfoYes");
+
+			Assert.True((bool)F(scene, "isGachaResult"));
+			Assert.True(Engine.StepUntil(() => !DataManager.IsUpdating(), 120));
+			Assert.Contains("\"tutorialFlag\":false,\"gachaId\":301,\"playTypeIndex\":1}", Assert.Single(s.Sent("gacha_action_request")));
+			Assert.Equal(new[] { 1001, 20401 }, DataManager.GetGachaLineupData().GetLastGachaResult().gachaResultList.ConvertAll(r => r.itemData.itemId));
+			Assert.NotNull(DataManager.GetUserCharadata(1001));
+			Assert.Equal(2, DataManager.GetItemTable().userItemCommonData[20401].num);
+		}
+	}
 }
