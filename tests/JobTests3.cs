@@ -258,4 +258,64 @@ public class JobTests3
 			Assert.Equal(2, DataManager.GetItemTable().userItemCommonData[20401].num);
 		}
 	}
+
+	// ---- Shop --------------------------------------------------------------------------------
+
+	// The medal shop: SceneShop's WAIT step fetches the shop (ItemShopList over the shop
+	// masters); the medal window, opened on a listed item with the count range its bar setup
+	// leaves (the bar's art isn't here), runs in the frame loop: its exchange button sends
+	// ItemShopEnd with the item and the count on the slider, and the answer's OK shows the finish
+	// panel and refreshes the items and the shop list.
+	[Fact]
+	public void MedalShopExchangeSendsItemShopEndAndShowsTheResult()
+	{
+		using (OnlineSession s = Session(null,
+			new KeyValuePair<CloneMstData.ID, string>(CloneMstData.ID.ITEM_SHOP, "[{\"id\":7,\"category\":1,\"itemId\":20001,\"num\":1000,\"priceItemId\":20004,\"price\":10,\"maxExchangeNum\":5,\"endTime\":4102444800000}]"),
+			new KeyValuePair<CloneMstData.ID, string>(CloneMstData.ID.ITEM_SHOP_CATEGORY, "[{\"category\":1,\"priceItemId\":20004}]")))
+		{
+			// The currencies' item table, as ItemTable.Initialize builds it (its icon art isn't here).
+			DataManager.GetItemTable().itemUserParamTable = new Dictionary<int, ItemCommonData>();
+			ItemDef.SetItemUserParam(ref DataManager.GetItemTable().itemUserParamTable);
+			s.Server.Queue("item_shop_list_request", "{\"shopCategoryList\":[1],\"shopItemList\":[{\"id\":7,\"nowExchangeNum\":1}]}");
+			Assert.True(Engine.StepUntil(() => DataManager.GetUserData() != null && DataManager.GetItemShopData() != null, 120));
+			ItemShopOneData item = Assert.Single(DataManager.GetItemShopData().getMedalShopList());
+			Assert.Equal(4, item.getExchangeableNum());
+
+			GameObject art = new GameObject("Window_item");
+			foreach (string path in new[] { "txt_ok/Btn_yes", "txt_ok/have_item/img_item", "txt_ok/have_item/num_item", "txt_ok/txt_itemname", "txt_ok/num_item",
+				"txt_ok/txt_exchange", "item/btn_plus", "item/btn_minus", "item/btn_max", "item/btn_min", "item/Btn_yes", "item/Btn_no",
+				"item/item_change/num_change", "item/need_item/num_change", "item/txt_disable", "specialset_bar" })
+			{
+				Transform t = art.transform;
+				foreach (string name in path.Split('/'))
+				{
+					Transform next = t.Find(name);
+					if (next == null) (next = new GameObject(name).transform).SetParent(t, false);
+					t = next;
+				}
+				if (t.name.ToLower().StartsWith("btn")) t.gameObject.AddComponent<UIButton>();
+				else if (t.name.StartsWith("img")) t.gameObject.AddComponent<UISprite>();
+				else t.gameObject.AddComponent<UILabel>();
+			}
+			SceneShopMedalWindow window = art.AddComponent<SceneShopMedalWindow>();
+			Set(window, "mThisWindow", art);
+			Set(window, "mSlideBar", new GameObject("slider").AddComponent<UISlider>());
+			window.ItemData = item;
+			Set(window, "maxNum", 4);
+			Set(window, "mSlideMinUnit", 0.25f);
+			((UISlider)F(window, "mSlideBar")).value = 0.5f;
+			s.Server.Queue("item_shop_end_request", "{\"itemShopResponseStatus\":1,\"shopCategoryList\":[1],\"shopItemList\":[{\"id\":7,\"nowExchangeNum\":3}],"
+				+ "\"changeUserItemDataList\":[{\"itemId\":20004,\"num\":30},{\"itemId\":20001,\"num\":2000}]}");
+			Host.Run(2);
+			art.transform.Find("item/Btn_yes").gameObject.SendMessage("OnClick");
+
+			Assert.True(Engine.StepUntil(() => !(bool)F(window, "flag"), 120));
+			Assert.Contains("\"id\":7,\"buyNum\":2}", Assert.Single(s.Sent("item_shop_end_request")));
+			Assert.Equal(ItemShopData.ResponseStatus.OK, DataManager.GetItemShopDataBuyStatus());
+			Assert.True(art.transform.Find("txt_ok").gameObject.activeSelf);
+			Assert.Equal("×2", art.transform.Find("txt_ok/num_item").GetComponent<UILabel>().text);
+			Assert.Equal(2000, DataManager.GetUserItem(20001).num);
+			Assert.Equal(2, Assert.Single(DataManager.GetItemShopData().getMedalShopList()).getExchangeableNum());
+		}
+	}
 }
