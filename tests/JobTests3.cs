@@ -318,4 +318,44 @@ public class JobTests3
 			Assert.Equal(2, Assert.Single(DataManager.GetItemShopData().getMedalShopList()).getExchangeableNum());
 		}
 	}
+
+	// ---- Town --------------------------------------------------------------------------------
+
+	// SceneCity's level-up: with a facility selected on the field (CityFieldManager) and the
+	// costs met (as setGuiBtmInfo leaves them), the last level-up button sends UserCityAction
+	// UPGRADE_REQUEST for it; the answer's facility is merged into the user's town, and the city
+	// bonus (CalcCityParam, as calcFacility takes it) still counts the training ground while it
+	// upgrades, at its level's values.
+	[Fact]
+	public void CityUpgradeSendsUserCityActionAndTheBonusFollows()
+	{
+		using (OnlineSession s = Session(null, new KeyValuePair<CloneMstData.ID, string>(CloneMstData.ID.CITY,
+			"[{\"cityAreaPackList\":[],\"cityFacilityPackList\":[{\"csvCityFacilityData\":{\"facilityId\":40011,\"facilityType\":2,\"faciltyEffect\":[35001,35003,0,0,0]},"
+			+ "\"csvCityFacilityBuildList\":[],\"csvCityFacilityLevelList\":["
+			+ "{\"level\":1,\"effectValue\":[50,20,0,0,0],\"needMaterial\":[0,0,0,0,0],\"needMaterialValue\":[0,0,0,0,0]},"
+			+ "{\"level\":2,\"effectValue\":[100,40,0,0,0],\"needMaterial\":[0,0,0,0,0],\"needMaterialValue\":[0,0,0,0,0]}]}]}]")))
+		{
+			s.Server.Queue("user_city_info_request", "{\"userCityData\":{\"userCityFacilityList\":[{\"dataId\":5,\"facilityId\":40011,\"level\":1,\"status\":4,\"areaId\":2}]}}");
+			Assert.True(Engine.StepUntil(() => DataManager.GetUserData() != null && DataManager.GetUserCityData() != null, 120));
+			UserCityFacility ground = Assert.Single(DataManager.GetUserCityData().userCityFacilityList);
+
+			SceneCity scene = Scene<SceneCity>();
+			CityFieldManager field = (CityFieldManager)F(scene, "mField");
+			Set(field, "mSelObj", new GameObject("0005"));
+			Set(field, "mSelFacility", new UserCityFacility(ground));
+			foreach (string met in new[] { "mBtmUpgrade", "mUpgradeRank", "mUpgradeGold", "mUpgradeMat" }) Set(scene, met, true);
+			s.Server.Queue("user_city_action_request", "{\"result\":{\"errorState\":0,\"actionType\":4,\"userCityData\":{\"userCityFacilityList\":["
+				+ "{\"dataId\":5,\"facilityId\":40011,\"level\":1,\"status\":2,\"areaId\":2}]},\"updateItemList\":[{\"itemId\":20001,\"num\":400}]}}");
+			Call(scene, "ClickUpgrade");
+
+			Assert.Single((List<int>)F(scene, "mCmd"));
+			Assert.True(Engine.StepUntil(() => DataManager.GetUserCityData().isRequestActionDone(((List<int>)F(scene, "mCmd"))[0]), 120));
+			Assert.Contains("\"actionType\":4,\"dataId\":5,\"facilityId\":0", Assert.Single(s.Sent("user_city_action_request")));
+			Assert.Equal((int)SceneCity.FACILITY_STATUS.UPGRADE, ground.status);
+			Assert.Equal(400, DataManager.GetUserItem(20001).num);
+			CityRateParam bonus = SceneCity.CalcCityParam(DataManager.GetUserCityData().userCityFacilityList);
+			Assert.Equal(0.05f, bonus.hp, 4);
+			Assert.Equal(0.02f, bonus.magicAttack, 4);
+		}
+	}
 }
