@@ -35,10 +35,10 @@ public class JobTests3
 	}
 
 	// The online session with the masters (the medium levels the user_chara answer reads, and
-	// the given tables), logged in (the login answer) with the user's heroes and decks (the
-	// user_chara answer), as the scenes' WAIT steps fetch them. The common window is there, its
-	// art not (not updated); the character cache cleared as SceneTitle's start clears it, the sound
-	// manager as SceneManager's INIT step starts it.
+	// the given tables), logged in past the tutorial (the login answer) with the user's heroes and
+	// decks (the user_chara answer), as the scenes' WAIT steps fetch them. The common window (its
+	// art a blank, not updated) and menu are there; the character cache is cleared as SceneTitle's
+	// start clears it, the sound manager started as SceneManager's INIT step starts it.
 	static OnlineSession Session(string chara, params KeyValuePair<CloneMstData.ID, string>[] masters)
 	{
 		OnlineSession s = new OnlineSession();
@@ -52,7 +52,7 @@ public class JobTests3
 		s.LoadMasters(tables.ToArray());
 		CharUtil.ClearCharBaseData();
 		SoundManager.GetInstance().Initialize();
-		s.Server.Queue("login_request", "{\"cmd\":\"login_request\",\"userData\":{\"info\":{\"name\":\"Hero\",\"nowTutNo\":999},\"commonItemList\":[]},\"pvpCardList\":[]}");
+		s.Server.Queue("login_request", "{\"cmd\":\"login_request\",\"userData\":{\"info\":{\"name\":\"Hero\",\"nowTutNo\":" + (int)UserData.TutorialData.Max + "},\"commonItemList\":[]},\"pvpCardList\":[]}");
 		if (chara != null)
 		{
 			s.Server.Queue("user_chara_request", "{\"cmd\":\"user_chara_request\"," + chara + "}");
@@ -74,9 +74,7 @@ public class JobTests3
 			+ "\"userDeckList\":[{\"deckId\":1,\"name\":\"A\",\"leaderIndex\":0,\"charaId\":[1001,1002,0,0,0]}],\"mainDeckIndex\":0,"
 			+ "\"userDeckMultiList\":[],\"userDeckTowerList\":[],\"userDeckProveList\":[],\"userDeckPvpList\":[]"))
 		{
-			new GameObject(typeof(SceneHeroSpirit).ToString());
-			SceneHeroSpirit scene = new SceneHeroSpirit();
-			scene.Initialize();
+			SceneHeroSpirit scene = Scene<SceneHeroSpirit>();
 			Call(scene, "initDeck");
 			UserDeck party = ((List<UserDeck>)F(scene, "mDeckSingle"))[0];
 			party.charaId[2] = 1003;
@@ -116,16 +114,15 @@ public class JobTests3
 	{
 		using (OnlineSession s = Session("\"userCharaList\":[{\"charaId\":1001,\"level\":1,\"exp\":0}],\"userDeckList\":[]"))
 		{
-			new GameObject(typeof(SceneHeroInfo).ToString());
-			SceneHeroInfo scene = new SceneHeroInfo();
-			scene.Initialize();
+			SceneHeroInfo scene = Scene<SceneHeroInfo>();
 			GameObject list = new GameObject("ScrollView");
-			GameObject icon = new GameObject("110001");
-			icon.transform.SetParent(new GameObject("Item01").transform, false);
-			icon.transform.parent.SetParent(new GameObject("bar").transform, false);
-			icon.transform.parent.parent.SetParent(list.transform, false);
-			new GameObject("num_stack").AddComponent<UILabel>().text = "3";
-			GameObject.Find("num_stack").transform.SetParent(icon.transform, false);
+			Transform slot = new GameObject("Item01").transform;
+			slot.SetParent(new GameObject("bar").transform, false);
+			slot.parent.SetParent(list.transform, false);
+			UILabel stack = new GameObject("num_stack").AddComponent<UILabel>();
+			stack.text = "3";
+			stack.transform.SetParent(new GameObject("110001").transform, false);
+			stack.transform.parent.SetParent(slot, false);
 			Set(scene, "mScrGrowthInfo", list.AddComponent<ResetScrollGrid>());
 			Set(scene, "mInfoType", Enum.Parse(F(scene, "mInfoType").GetType(), "LVUP"));
 			Set(scene, "mGrowth", 1001);
