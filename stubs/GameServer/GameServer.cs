@@ -19,7 +19,8 @@ namespace GameServer
 	/// a POST is a command: its body is checked against the CRC header and the user agent, decoded
 	/// (AES-128-ECB/PKCS7 with the client's key, then zlib) and answered with the JSON queued for
 	/// its "cmd", encoded the same way. A command with nothing queued gets the protocol's server
-	/// exception (the X-EXH-STATUS header). The server keeps no game rules.
+	/// exception (the X-EXH-STATUS header). A test may hold the answers for a while. The server
+	/// keeps no game rules.
 	/// </summary>
 	public sealed class Server : IDisposable
 	{
@@ -30,6 +31,7 @@ namespace GameServer
 		private readonly ConcurrentDictionary<string, ConcurrentQueue<string>> answers = new ConcurrentDictionary<string, ConcurrentQueue<string>>();
 		private readonly ConcurrentQueue<string> received = new ConcurrentQueue<string>();
 		private readonly Thread thread;
+		private readonly ManualResetEventSlim open = new ManualResetEventSlim(true);
 
 		/// <summary>http://127.0.0.1:port/</summary>
 		public string BaseUrl { get; private set; }
@@ -54,6 +56,17 @@ namespace GameServer
 		public void Queue(string cmd, string responseJson)
 		{
 			answers.GetOrAdd(cmd, _ => new ConcurrentQueue<string>()).Enqueue(responseJson);
+		}
+
+		/// <summary>Holds the answers to commands (each stays in flight) until Release.</summary>
+		public void Hold()
+		{
+			open.Reset();
+		}
+
+		public void Release()
+		{
+			open.Set();
 		}
 
 		/// <summary>The decoded request JSON of every command received, in order.</summary>
@@ -107,6 +120,7 @@ namespace GameServer
 			}
 			string json = Encoding.UTF8.GetString(Decode(body));
 			received.Enqueue(json);
+			open.Wait();
 			string cmd = JsonDocument.Parse(json).RootElement.GetProperty("cmd").GetString();
 			ConcurrentQueue<string> queue;
 			string answer;
@@ -187,6 +201,7 @@ namespace GameServer
 
 		public void Dispose()
 		{
+			open.Set();
 			listener.Close();
 		}
 	}
