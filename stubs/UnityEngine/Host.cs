@@ -73,6 +73,7 @@ namespace UnityEngine
 			s_Coroutines.Clear();
 			s_Invokes.Clear();
 			s_DestroyQueue.Clear();
+			s_Logged.Clear();
 			QuitRequested = false;
 			Time.Reset();
 			Random.Reset();
@@ -88,7 +89,15 @@ namespace UnityEngine
 
 		internal static void Register(GameObject go) { s_GameObjects.Add(go); }
 
-		internal static void Log(Exception e) { Debug.LogException(e); }
+		// A script's exception; one that repeats (same message thrown at the same place, e.g. every frame) is logged once,
+		// as the Unity console collapses them.
+		internal static void Log(Exception e)
+		{
+			string at = e.StackTrace ?? "";
+			if (s_Logged.Add(e.GetType().Name + e.Message + at.Split('\n')[0])) Debug.LogException(e);
+		}
+
+		static readonly HashSet<string> s_Logged = new HashSet<string>();
 
 		// Lifecycle.
 
@@ -97,7 +106,7 @@ namespace UnityEngine
 			MonoBehaviour b = c as MonoBehaviour;
 			if (b == null) return;
 			s_Behaviours.Add(b);
-			if (!c.m_GameObject.activeInHierarchy) return;
+			if (!c.m_GameObject.activeInHierarchy || c.m_GameObject.m_Asset) return;
 			Awake(b);
 			Enable(b);
 		}
@@ -155,7 +164,7 @@ namespace UnityEngine
 					if (b == null || b.m_Destroyed) continue;
 					if (active)
 					{
-						if (!go.activeInHierarchy) continue;
+						if (!go.activeInHierarchy || go.m_Asset) continue;
 						Awake(b);
 						Enable(b);
 					}
@@ -406,6 +415,7 @@ namespace UnityEngine
 			t.NewInstanceID();
 			t.ResetCopy();
 			GameObject g = new GameObject(src.name, t);
+			g.m_Placeholder = src.m_Placeholder;
 			g.layer = src.layer;
 			g.tag = src.tag;
 			g.hideFlags = src.hideFlags;
