@@ -16,14 +16,16 @@ public class OnlineTests
 		using (OnlineSession s = new OnlineSession())
 		{
 			s.Server.Queue("login_request", Login("Hero"));
+			// The getter sends login_request, the session's request 1.
 			Assert.Null(DataManager.GetUserData());
-			Assert.True(Engine.StepUntil(() => DataManager.GetUserData() != null, 60));
+			Assert.True(s.RunUntilDone(1));
 			Assert.Equal("Hero", DataManager.GetUserData().name);
 			Assert.Single(s.Sent("login_request"));
 			Assert.Contains("\"requestId\":1,", s.Sent("login_request")[0]);
 		}
 	}
 
+	// rst: a dialog the server asks for (typ 8: RETRY) instead of the data.
 	[Fact]
 	public void AnErrorStatusOpensTheServerWindowAndItsRetryTakesTheNextAnswer()
 	{
@@ -50,6 +52,7 @@ public class OnlineTests
 		}
 	}
 
+	// cdf 1: the day changed on the server; the game shows it once and holds its updates.
 	[Fact]
 	public void TheDayChangeFlagIsReportedOnce()
 	{
