@@ -15,13 +15,15 @@ public sealed class OnlineSession : IDisposable
 	public OnlineSession()
 	{
 		Engine.Fresh();
-		// Statics the game sets once a process: put back as a fresh start has them.
+		// Statics a process keeps, put back as a fresh start has them: no asset-list version yet
+		// (AUTH_WAIT waits for that), the masters' save file not read yet.
 		SetStatic(typeof(AssetManager), "mCrcVersion", -1L);
 		SetStatic(typeof(PlayerPrefsCustom), "mInstance", null);
 		Server = new GameServer.Server(Engine.ClientKey);
 		Environment.SetEnvironmentVariable("UNITY_STANDIN_HTTP", Server.BaseUrl);
 
-		// Initializer.InitStateInitialize, the branch taken when not past the date.
+		// Initializer.InitStateInitialize, the branch taken when not past the date (less the screen
+		// resolution and the ad conversion, which no command needs).
 		GameObject net = new GameObject();
 		net.name = "NetworkManager";
 		net.AddComponent<NetworkManager>().Initialize();
