@@ -59,62 +59,6 @@ namespace AEAuth3
 			set { m_Player = value; }
 		}
 
-		// レイヤー名
-
-		public string layerName
-		{
-			get { return m_LayerName; }
-			set { m_LayerName = value; }
-		}
-
-		// レイヤーを非表示にする
-
-		public bool layerHide
-		{
-			get { return m_LayerHide; }
-			set { m_LayerHide = value; }
-		}
-
-		// 位置を固定する
-
-		public bool lockPosition
-		{
-			get { return m_LockPosition; }
-			set { m_LockPosition = value; }
-		}
-
-		// 回転を固定する
-
-		public bool lockRotation
-		{
-			get { return m_LockRotation; }
-			set { m_LockRotation = value; }
-		}
-
-		// スケールを固定する
-
-		public bool lockScale
-		{
-			get { return m_LockScale; }
-			set { m_LockScale = value; }
-		}
-
-		// 可視を固定する
-
-		public bool lockVisibility
-		{
-			get { return m_LockVisibility; }
-			set { m_LockVisibility = value; }
-		}
-
-		// カラーを固定する
-
-		public bool lockColor
-		{
-			get { return m_LockColor; }
-			set { m_LockColor = value; }
-		}
-
 		//--------------------
 
 		// レイヤーの表示状態を設定する
@@ -177,11 +121,11 @@ namespace AEAuth3
 
 			// Rebinds when the composition is reloaded or the layer name changes; a missing layer
 			// leaves the object untouched.
-			if (m_cachedComp != comp || m_prevName != layerName)
+			if (m_cachedComp != comp || m_prevName != m_LayerName)
 			{
-				m_prevName = layerName;
+				m_prevName = m_LayerName;
 				m_cachedComp = comp;
-				m_cachedLayer = m_cachedPlayer.GetLayer(layerName);
+				m_cachedLayer = m_cachedPlayer.GetLayer(m_LayerName);
 				m_cachedWidget = null;
 
 				if (m_cachedLayer != null)
@@ -199,7 +143,7 @@ namespace AEAuth3
 
 			// 必要最小限の更新
 
-			SetLayerHide(layerHide);
+			SetLayerHide(m_LayerHide);
 
 			LayerTransform layerTransform = m_cachedPlayer.GetLayerTransform(m_cachedLayer);
 
@@ -242,7 +186,7 @@ namespace AEAuth3
 				}
 			}
 
-			if (lockScale == true)
+			if (m_LockScale == true)
 			{
 				if (m_cachedTransform.localScale != m_localScale)
 				{
@@ -250,7 +194,7 @@ namespace AEAuth3
 				}
 			}
 
-			if (lockRotation == true)
+			if (m_LockRotation == true)
 			{
 				if (m_cachedTransform.localRotation != m_localRotation)
 				{
@@ -258,7 +202,7 @@ namespace AEAuth3
 				}
 			}
 
-			if (lockPosition == true)
+			if (m_LockPosition == true)
 			{
 				if (m_cachedTransform.localPosition != m_localPosition)
 				{
@@ -266,7 +210,7 @@ namespace AEAuth3
 				}
 			}
 
-			if (lockColor == true)
+			if (m_LockColor == true)
 			{
 				if (m_cachedWidget && m_cachedWidget.color != m_color)
 				{
@@ -274,7 +218,7 @@ namespace AEAuth3
 				}
 			}
 
-			if (lockVisibility == true)
+			if (m_LockVisibility == true)
 			{
 				bool visible = (m_visible == 1);
 
