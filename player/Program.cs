@@ -25,6 +25,9 @@ public static class Program
 	public static void Boot()
 	{
 		new GameObject("CriWareLibraryInitializer").AddComponent<CriWareInitializer>();
+		// The sound objects SoundManager finds by name: "SoundManager" and its "CriAtom" child.
+		GameObject sound = new GameObject("SoundManager");
+		new GameObject("CriAtom").AddComponent<CriAtom>().transform.parent = sound.transform;
 		new GameObject("Main").AddComponent<Initializer>();
 	}
 }
