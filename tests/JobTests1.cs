@@ -108,4 +108,57 @@ public class JobTests1 : IDisposable
 		Assert.True(title.IsChangeTitle());
 		Assert.Equal(typeof(SceneRecollect), title.NextScene());
 	}
+
+	// Master data: the tables an online session downloaded (CloneMstManager's setup saves them
+	// in the custom prefs) are read back from there by the boot's CLONE_MASTER step in close
+	// mode, with their revisions forced to 0.
+	[Fact]
+	public void MastersSavedOnlineAreReadBackOnAClosedStart()
+	{
+		string dir;
+		using (OnlineSession s = new OnlineSession())
+		{
+			dir = Environment.GetEnvironmentVariable("UNITY_STANDIN_DATA");
+			s.LoadMasters(new KeyValuePair<CloneMstData.ID, string>(CloneMstData.ID.CHARA_PROMOTE_PARAM,
+				"[{\"promoteId\":10010,\"name\":\"Ring\",\"gold\":500,\"matItemId\":[10001],\"matItemNum\":[2]}]"));
+			Assert.Equal(1, CloneMstManager.GetInstance().mRevesionBySetup[CloneMstData.ID.CHARA_PROMOTE_PARAM]);
+		}
+		Start(dir);
+		BootToTitle();
+		ProtocolMstCharaPromoteParam row = CloneMstManager.GetInstance().cloneMstData.mCharaPromoteParamData.getList().Find(r => r.promoteId == 10010);
+		Assert.Equal("Ring", row.name);
+		Assert.Equal(500, row.gold);
+		Assert.Equal(new[] { 2 }, row.matItemNum);
+		Assert.Equal(0, CloneMstManager.GetInstance().mRevesionBySetup[CloneMstData.ID.CHARA_PROMOTE_PARAM]);
+	}
+
+	static object Static(Type type, string name)
+	{
+		return type.GetField(name, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+	}
+
+	// Movies: MovieController (on Initializer's object) sets the CRI player of its movie set up
+	// with the movie's path and the BGM option's volume, starts it once Ready, and lets go of it
+	// and its object when it has played to its end.
+	[Fact]
+	public void MoviePlaysToItsEndAtTheBgmVolume()
+	{
+		Start();
+		BootToTitle();
+		Assert.False(MovieController.IsPlay);
+		DataManager.GetOptionData().volumeBgm = 4;
+		MovieController.Play(AssetManager.MOVIE_ENDING);
+		Assert.True(MovieController.IsPlay);
+		Host.Step();
+		CriManaPlayer player = (CriManaPlayer)Static(typeof(MovieController), "manaPlayer");
+		Assert.Equal(CriManaPlayer.Status.Ready, player.GetStatus());
+		Assert.EndsWith("Sofdec2/ending.usm", player.moviePath);
+		Assert.Equal(0.4f, player.volume, 3);
+		Assert.False(player.loop);
+		Host.Step();
+		Assert.Equal(CriManaPlayer.Status.PlayEnd, player.GetStatus());
+		Assert.True(Engine.StepUntil(() => !MovieController.IsPlay, 3));
+		Assert.True(Engine.StepUntil(() => Static(typeof(MovieController), "movieObj") == null, 3));
+		Assert.True(player == null);
+	}
 }
