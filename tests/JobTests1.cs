@@ -161,4 +161,44 @@ public class JobTests1 : IDisposable
 		Assert.True(Engine.StepUntil(() => Static(typeof(MovieController), "movieObj") == null, 3));
 		Assert.True(player == null);
 	}
+
+	// Sound: the title starts its BGM through the CRI stand-in's player once its warning is
+	// over; SoundManager keeps at most two BGM cue sheets (the oldest goes when a third plays),
+	// asking again for the BGM that plays changes nothing, and StopBGM stops the player.
+	[Fact]
+	public void TitleBgmPlaysAndTwoBgmSheetsStay()
+	{
+		Start();
+		BootToTitle();
+		CriAtomExPlayer bgm = SoundManager.getBgmPlayer();
+		Assert.True(Engine.StepUntil(() => bgm.GetStatus() == CriAtomExPlayer.Status.PlayEnd, 200));
+		List<string> sheets = Field<List<string>>(SoundManager.GetInstance(), "loadBgmSeetList");
+		Assert.Equal(new[] { "srb_bgm001" }, sheets);
+		SoundManager.PlayBGM("srb_bgm010");
+		SoundManager.PlayBGM("srb_bgm067");
+		SoundManager.PlayBGM("srb_bgm067");
+		Assert.Equal(new[] { "srb_bgm010", "srb_bgm067" }, sheets);
+		SoundManager.StopBGM();
+		Assert.Equal(CriAtomExPlayer.Status.Stop, bgm.GetStatus());
+	}
+
+	// Asset management in close mode: a prefab on the bundled Resources list loads from there; one
+	// on no list is refused at once (nothing to wait for, no object), and a sound that isn't on
+	// disk finishes with no object, so a caller waiting for its owner's loads goes on.
+	[Fact]
+	public void ClosedAssetsComeFromTheResourcesListOnly()
+	{
+		Start();
+		BootToTitle();
+		AssetUtil.LoadAssetBundle("Common/GUI/Cmn_Loading", AssetManager.OWNER.Data);
+		AssetUtil.LoadAssetBundle("Common/GUI/Cmn_Menu", AssetManager.OWNER.Data);
+		AssetUtil.LoadSound("srb_bgm010", typeof(SceneRecollect));
+		Assert.True(AssetUtil.IsLoadingAssetBundle(AssetManager.OWNER.Data));
+		Assert.False(AssetUtil.IsLoadingAssetBundle("Common/GUI/Cmn_Menu"));
+		Assert.True(Engine.StepUntil(() => !AssetUtil.IsLoadingAssetBundle(AssetManager.OWNER.Data) && !AssetUtil.IsLoadingAssetBundle(typeof(SceneRecollect)), 30));
+		Assert.NotNull(AssetUtil.InstantiateAssetBundle("Cmn_Loading"));
+		Assert.Null(AssetUtil.InstantiateAssetBundle("Cmn_Menu"));
+		Assert.True(AssetUtil.CheckAssetBundleLoaded("Sounds/srb_bgm010.acb"));
+		Assert.Null(AssetUtil.GetAssetBundle("srb_bgm010.acb"));
+	}
 }
