@@ -201,4 +201,31 @@ public class JobTests1 : IDisposable
 		Assert.True(AssetUtil.CheckAssetBundleLoaded("Sounds/srb_bgm010.acb"));
 		Assert.Null(AssetUtil.GetAssetBundle("srb_bgm010.acb"));
 	}
+
+	// Web views: CmnWindow.OpenURL hands the browser a path under the auth file's portal base (a
+	// full URL as it is); SetCmnWindowWebOpen gives the in-app web view a path under the info
+	// base, with the default title. The common window as SceneManager's CLONE_MASTER step makes
+	// it, its art and the web view's put as loaded bundles.
+	[Fact]
+	public void WebPagesAreBuiltOnTheAuthFileBases()
+	{
+		using (OnlineSession s = new OnlineSession())
+		{
+			List<string> log = Logged();
+			CmnWindow.OpenURL("kiyaku/");
+			CmnWindow.OpenURL("https://privacy.example/jp/");
+			Assert.Equal(new[] { "OpenURL: " + s.Server.BaseUrl + "portal/kiyaku/", "OpenURL: https://privacy.example/jp/" }, log.FindAll(l => l.StartsWith("OpenURL")));
+
+			LoadedAsset.Put(Resources.Load<GameObject>("Prefabs/Common/GUI/Cmn_Window"));
+			LoadedAsset.Put(Resources.Load<GameObject>("Prefabs/Common/GUI/Cmn_Window_Web"));
+			AssetUtil.InstantiateAssetBundle("Cmn_Window", null).AddComponent<CmnWindow>();
+			CmnWindow.GetInstance().Initialize();
+			CmnWindow.GetInstance().SetCmnWindowWebOpen(true, "info/index.do");
+			Assert.True(Engine.StepUntil(() => CmnWindow.GetInstance().mWebViewStep == CmnWindow.INFO_OPEN_STEP.LIVE, 10));
+			Transform web = CmnWindow.GetInstance().transform.Find("CmnWindowWeb");
+			Assert.Equal(s.Server.BaseUrl + "info/info/index.do", web.GetComponent<BsWebView>().m_URL);
+			Assert.Equal("お知らせ", web.Find("label_info").GetComponent<UILabel>().text);
+			Assert.True(CmnWindow.GetInstance().isActive());
+		}
+	}
 }
