@@ -228,4 +228,27 @@ public class JobTests1 : IDisposable
 			Assert.True(CmnWindow.GetInstance().isActive());
 		}
 	}
+
+	// Social share: the present scene's hero share (ShareSocial on its scene object) logs the hero
+	// page under the auth file's twitter base, sends TwitterEntry with its entry point, takes the
+	// screenshot and, once the server has answered, posts and is done.
+	[Fact]
+	public void HeroShareSendsTwitterEntryAndPosts()
+	{
+		using (OnlineSession s = new OnlineSession())
+		{
+			s.Server.Queue("login_request", "{\"cmd\":\"login_request\",\"userData\":{\"info\":{\"name\":\"Hero\"},\"commonItemList\":[]},\"pvpCardList\":[]}");
+			Assert.True(Engine.StepUntil(() => DataManager.GetUserData() != null, 60));
+			s.Server.Queue("twitter_entry_request", "{\"cmd\":\"twitter_entry_request\"}");
+			List<string> log = Logged();
+			ShareSocial share = new GameObject("ScenePresent").AddComponent<ShareSocial>();
+			share.ShareTwitterHero(ShareSocial.SELECT_SCENE.PRESENT_HERO, "プレゼント", "Arthur", 1001);
+			Assert.Contains(log, l => l.StartsWith("HeroプレゼントArthur1001 URL: " + s.Server.BaseUrl + "twitter/sev/hero.jsp?p="));
+			Assert.True(share.IsConnect);
+			Assert.True(Engine.StepUntil(() => !share.IsConnect, 60));
+			string[] sent = s.Sent("twitter_entry_request");
+			Assert.Single(sent);
+			Assert.Contains("\"twitterEntryPointId\":" + (int)DataManager.TwitterEntryPoint.PRESENT_HERO, sent[0]);
+		}
+	}
 }
