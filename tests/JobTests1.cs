@@ -251,4 +251,18 @@ public class JobTests1 : IDisposable
 			Assert.Contains("\"twitterEntryPointId\":" + (int)DataManager.TwitterEntryPoint.PRESENT_HERO, sent[0]);
 		}
 	}
+
+	// Ads: the boot's DEVICE_CHECK step connects Noah also in close mode; the stand-in answers
+	// ERROR_NET_UNAVAILABLE, NoahManager retries three times and stays unconnected, so the
+	// title's banner doesn't open and there is no Noah id to register with push.
+	[Fact]
+	public void NoahRetriesAnUnavailableNetworkThreeTimesAndStaysOff()
+	{
+		Start();
+		NoahManager.logText = string.Empty;
+		BootToTitle();
+		Assert.Equal(4, NoahManager.logText.Split(new[] { "OnConnect\nERROR_NET_UNAVAILABLE" }, StringSplitOptions.None).Length - 1);
+		Assert.False(NoahManager.OpenBanner());
+		Assert.Null(NoahManager.GetNoahId());
+	}
 }
