@@ -265,4 +265,29 @@ public class JobTests1 : IDisposable
 		Assert.False(NoahManager.OpenBanner());
 		Assert.Null(NoahManager.GetNoahId());
 	}
+
+	// Launch-link rewards: once the title's login has enabled AtomManagerSRZ (on Initializer's
+	// object), with no launch link stored in the prefs it claims nothing and finishes.
+	[Fact]
+	public void NoStoredLaunchLinkClaimsNothing()
+	{
+		using (OnlineSession s = new OnlineSession())
+		{
+			AtomManagerSRZ atom = GameObject.Find("Main").GetComponent<AtomManagerSRZ>();
+			Host.Run(5);
+			Assert.Equal("REWARD", Field<object>(atom, "step").ToString());
+			AtomManagerSRZ.valid = true;
+			try
+			{
+				Assert.True(Engine.StepUntil(() => Field<object>(atom, "step").ToString() == "FINISH", 5));
+				Host.Run(30);
+				Assert.Empty(s.Sent("atom_reward_request"));
+				Assert.Null(DataManager.GetLastAtomRewardRespons());
+			}
+			finally
+			{
+				AtomManagerSRZ.valid = false;
+			}
+		}
+	}
 }
