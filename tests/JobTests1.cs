@@ -17,11 +17,11 @@ public class JobTests1 : IDisposable
 	}
 
 	/// <summary>
-	/// A start of the game on this device: the data folder given (or a new one), a fresh engine,
-	/// and the statics a new process starts with (SceneManager's scene map, the custom prefs read
-	/// once, the asset list version).
+	/// A start of the game on this device past the service end: the data folder given (or a new
+	/// one), a fresh engine and the statics a new process starts with, then the player's boot run
+	/// to the title's LIVE step.
 	/// </summary>
-	static void Start(string dir = null)
+	static SceneTitle ClosedStart(string dir = null)
 	{
 		Engine.Fresh();
 		if (dir != null)
@@ -29,6 +29,9 @@ public class JobTests1 : IDisposable
 			Environment.SetEnvironmentVariable("UNITY_STANDIN_DATA", dir);
 		}
 		NewProcess();
+		Program.Boot();
+		Assert.True(Engine.StepUntil(() => SceneManager.GetInstance() != null && SceneManager.GetInstance().Scene is SceneTitle && SceneManager.GetInstance().Scene.IsLive(), 400));
+		return (SceneTitle)SceneManager.GetInstance().Scene;
 	}
 
 	static void NewProcess()
@@ -36,14 +39,6 @@ public class JobTests1 : IDisposable
 		((System.Collections.IDictionary)typeof(SceneManager).GetField("mSceneData", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		typeof(PlayerPrefsCustom).GetField("mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		typeof(AssetManager).GetField("mCrcVersion", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, -1L);
-	}
-
-	/// <summary>The player's boot in close mode (in the current data folder) run to the title's LIVE step.</summary>
-	static SceneTitle BootToTitle()
-	{
-		Program.Boot();
-		Assert.True(Engine.StepUntil(() => SceneManager.GetInstance() != null && SceneManager.GetInstance().Scene is SceneTitle && SceneManager.GetInstance().Scene.IsLive(), 400));
-		return (SceneTitle)SceneManager.GetInstance().Scene;
 	}
 
 	static T Field<T>(object obj, string name)
@@ -61,8 +56,7 @@ public class JobTests1 : IDisposable
 	[Fact]
 	public void TitleInCloseModeOffersOnlyTheInformationPage()
 	{
-		Start();
-		SceneTitle title = BootToTitle();
+		SceneTitle title = ClosedStart();
 		UIButton start = Field<UIButton>(title, "mBtnStart");
 		UIButton info = Field<UIButton>(title, "mBtnInformation");
 		Assert.False(start.gameObject.activeSelf);
@@ -77,29 +71,35 @@ public class JobTests1 : IDisposable
 		Assert.Equal(typeof(SceneTitle), title.NextScene());
 	}
 
-	// Memories mode: an online run while the servers reported repayment (the auth file's flag)
-	// stores the close-mode mark; the next start, past the service end, offers the recollection.
-	[Fact]
-	public void RepaymentRunOpensTheRecollectionOnTheClosedTitle()
+	/// <summary>
+	/// An online run while the servers report repayment (the auth file's flag, fetched again as
+	/// SceneManager's AUTH step does on each (re)start), ending with what the title does when the
+	/// REPAY download's done dialog opens (the title itself can't be built online here: the
+	/// asset list isn't served). Returns the device's data folder.
+	/// </summary>
+	static string RepaymentRun()
 	{
-		string dir;
 		using (OnlineSession s = new OnlineSession())
 		{
-			dir = Environment.GetEnvironmentVariable("UNITY_STANDIN_DATA");
 			Assert.Equal(DataManager.CloseModeState.STATE.IN_SERVICE, DataManager.GetCloseModeState().GetState());
-			// The auth file fetched again as SceneManager's AUTH step does on each (re)start.
 			s.Server.Repayment = true;
 			AuthenticManager.GetInstance().RequestAuthentic();
 			Assert.True(Engine.StepUntil(() => AuthenticManager.GetInstance().IsFisnishAuthentic(), 60));
 			Assert.Equal(DataManager.CloseModeState.STATE.REPAY, DataManager.GetCloseModeState().GetState());
 			Assert.False(DataManager.GetCloseModeState().IsOpenMemories());
-			// What the title does when the REPAY download's done dialog opens (the title itself
-			// can't be built online here: the asset list isn't served).
 			DataManager.GetCloseModeState().SaveByStorage();
 			Assert.True(DataManager.GetCloseModeState().IsOpenMemories());
+			return Environment.GetEnvironmentVariable("UNITY_STANDIN_DATA");
 		}
-		Start(dir);
-		SceneTitle title = BootToTitle();
+	}
+
+	// Memories mode: the repayment run's mark (not written by hand) opens the recollection on the
+	// next start past the service end: START reads "scenario recollection" and leads to
+	// SceneRecollect, the ED title art is chosen, Information stays.
+	[Fact]
+	public void RepaymentRunOpensTheRecollectionOnTheClosedTitle()
+	{
+		SceneTitle title = ClosedStart(RepaymentRun());
 		Assert.True(DataManager.GetCloseModeState().IsOpenMemories());
 		UIButton start = Field<UIButton>(title, "mBtnStart");
 		Assert.True(start.gameObject.activeSelf);
@@ -123,8 +123,7 @@ public class JobTests1 : IDisposable
 				"[{\"promoteId\":10010,\"name\":\"Ring\",\"gold\":500,\"matItemId\":[10001],\"matItemNum\":[2]}]"));
 			Assert.Equal(1, CloneMstManager.GetInstance().mRevesionBySetup[CloneMstData.ID.CHARA_PROMOTE_PARAM]);
 		}
-		Start(dir);
-		BootToTitle();
+		ClosedStart(dir);
 		ProtocolMstCharaPromoteParam row = CloneMstManager.GetInstance().cloneMstData.mCharaPromoteParamData.getList().Find(r => r.promoteId == 10010);
 		Assert.Equal("Ring", row.name);
 		Assert.Equal(500, row.gold);
@@ -143,8 +142,7 @@ public class JobTests1 : IDisposable
 	[Fact]
 	public void MoviePlaysToItsEndAtTheBgmVolume()
 	{
-		Start();
-		BootToTitle();
+		ClosedStart();
 		Assert.False(MovieController.IsPlay);
 		DataManager.GetOptionData().volumeBgm = 4;
 		MovieController.Play(AssetManager.MOVIE_ENDING);
@@ -168,8 +166,7 @@ public class JobTests1 : IDisposable
 	[Fact]
 	public void TitleBgmPlaysAndTwoBgmSheetsStay()
 	{
-		Start();
-		BootToTitle();
+		ClosedStart();
 		CriAtomExPlayer bgm = SoundManager.getBgmPlayer();
 		Assert.True(Engine.StepUntil(() => bgm.GetStatus() == CriAtomExPlayer.Status.PlayEnd, 200));
 		List<string> sheets = Field<List<string>>(SoundManager.GetInstance(), "loadBgmSeetList");
@@ -188,8 +185,7 @@ public class JobTests1 : IDisposable
 	[Fact]
 	public void ClosedAssetsComeFromTheResourcesListOnly()
 	{
-		Start();
-		BootToTitle();
+		ClosedStart();
 		AssetUtil.LoadAssetBundle("Common/GUI/Cmn_Loading", AssetManager.OWNER.Data);
 		AssetUtil.LoadAssetBundle("Common/GUI/Cmn_Menu", AssetManager.OWNER.Data);
 		AssetUtil.LoadSound("srb_bgm010", typeof(SceneRecollect));
@@ -258,9 +254,8 @@ public class JobTests1 : IDisposable
 	[Fact]
 	public void NoahRetriesAnUnavailableNetworkThreeTimesAndStaysOff()
 	{
-		Start();
 		NoahManager.logText = string.Empty;
-		BootToTitle();
+		ClosedStart();
 		Assert.Equal(4, NoahManager.logText.Split(new[] { "OnConnect\nERROR_NET_UNAVAILABLE" }, StringSplitOptions.None).Length - 1);
 		Assert.False(NoahManager.OpenBanner());
 		Assert.Null(NoahManager.GetNoahId());
@@ -289,5 +284,51 @@ public class JobTests1 : IDisposable
 				AtomManagerSRZ.valid = false;
 			}
 		}
+	}
+
+	static ScenarioRowData Row(ScenarioConstans.ORDER_TYEP type, int intParam0, float floatParam0 = 0)
+	{
+		ScenarioRowData row = new ScenarioRowData { orderType = type };
+		row.intParam[0] = intParam0;
+		row.floatParam[0] = floatParam0;
+		return row;
+	}
+
+	// Story player, recollect mode (memories): SceneScenario, added as SceneManager adds a scene
+	// and updated each frame, sends no QuestScenario, loads the episode (the test's ScenarioData
+	// prefab and the GUI's blank art put as loaded bundles) and plays its rows to the end: a BGM,
+	// then half a second's wait. Then it goes back to the recollection's list.
+	[Fact]
+	public void RecollectedEpisodePlaysItsRowsToTheEnd()
+	{
+		ClosedStart(RepaymentRun());
+		GameObject episode = new GameObject("Scenario_M_chapter001_01");
+		ScenarioData data = episode.AddComponent<ScenarioData>();
+		ScenarioSheetData seat = new ScenarioSheetData { outLineText = "Outline" };
+		seat.RowDatas.Add(Row(ScenarioConstans.ORDER_TYEP.BGM, 1));
+		seat.RowDatas.Add(Row(ScenarioConstans.ORDER_TYEP.WAIT, 0, 0.5f));
+		data.seatDatas = new List<ScenarioSheetData> { seat };
+		data.charDatas = new List<ScenarioCharData>();
+		data.allAnimeList = new List<ScenarioConstans.ALL_ANIME_TYPE>();
+		data.windowList = new List<ScenarioConstans.WINDOW_TYPE>();
+		data.allEffectList = new List<ScenarioConstans.ALL_OVER_EFFECT_TYPE>();
+		data.bgEffectList = new List<ScenarioConstans.BG_ADD_EFFECT_TYPE>();
+		data.authStageList = new List<ScenarioConstans.AUTH_STAGE_TYPE>();
+		data.authSkyList = new List<ScenarioConstans.AUTH_SKY_TYPE>();
+		LoadedAsset.Put(episode);
+		foreach (string gui in new[] { "GUI_Scenario_eff", "GUI_Scenario_UI", "Scenario_List_naration", "Scenario_List_select", "Scenario_List_serif", "Scenario_List_text" })
+			LoadedAsset.Put(Resources.Load<GameObject>("Prefabs/Scenario/GUI/" + gui));
+		LoadedAsset.Put(Resources.Load<GameObject>("Prefabs/Common/GUI/Cmn_Btn_Skip"));
+
+		SceneManager.GetInstance().ActiveScene(typeof(SceneScenario), new SceneScenarioParam { Id = episode.name, questId = 101, isRecollect = true });
+		AbstractScene scene = ((SceneManager.SceneData)((System.Collections.IDictionary)Static(typeof(SceneManager), "mSceneData"))[typeof(SceneScenario)]).scene;
+		// SceneManager updates the scenes it keeps, beside the current one (the title).
+		Assert.True(Engine.StepUntil(() => scene.IsLive(), 30));
+		int frames = 0;
+		Assert.True(Engine.StepUntil(() => { if (scene.IsEnd()) return true; frames++; return false; }, 60));
+		Assert.InRange(frames, 15, 20);
+		Assert.Contains("srb_bgm006", Field<List<string>>(SoundManager.GetInstance(), "loadBgmSeetList"));
+		Assert.Equal(typeof(SceneRecollect), scene.NextScene());
+		Assert.Equal(ReConstans.JUMP_STATE.FROM_RESULT, ((SceneRecollectParam)scene.GetNextSceneParam()).state);
 	}
 }
