@@ -3,26 +3,26 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 public class JobTests1 : IDisposable
 {
-	readonly ITestOutputHelper o;
-	public JobTests1(ITestOutputHelper o) { this.o = o; }
-
-	public void Dispose()
-	{
-		Engine.Fresh();
-		NewProcess();
-	}
-
 	/// <summary>
-	/// A start of the game on this device past the service end: the data folder given (or a new
-	/// one), a fresh engine and the statics a new process starts with, then the player's boot run
-	/// to the title's LIVE step.
+	/// A start of the game on this device past the service end, the player's boot run to the
+	/// title's LIVE step: a fresh engine and the statics a new process starts with (SceneManager's
+	/// scene map, the custom prefs read once, the asset list version). With an online part, that
+	/// runs first (an online session behind the service-end check) on the same device's data.
 	/// </summary>
-	static SceneTitle ClosedStart(string dir = null)
+	static SceneTitle ClosedStart(Action<OnlineSession> online = null)
 	{
+		string dir = null;
+		if (online != null)
+		{
+			using (OnlineSession s = new OnlineSession())
+			{
+				online(s);
+				dir = Environment.GetEnvironmentVariable("UNITY_STANDIN_DATA");
+			}
+		}
 		Engine.Fresh();
 		if (dir != null)
 		{
@@ -36,9 +36,33 @@ public class JobTests1 : IDisposable
 
 	static void NewProcess()
 	{
-		((System.Collections.IDictionary)typeof(SceneManager).GetField("mSceneData", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+		((System.Collections.IDictionary)Static(typeof(SceneManager), "mSceneData")).Clear();
 		typeof(PlayerPrefsCustom).GetField("mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		typeof(AssetManager).GetField("mCrcVersion", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, -1L);
+	}
+
+	public void Dispose()
+	{
+		Engine.Fresh();
+		NewProcess();
+	}
+
+	/// <summary>
+	/// The online part of memories mode: the servers report repayment (the auth file's flag,
+	/// fetched again as SceneManager's AUTH step does on each (re)start), then what the title does
+	/// when the REPAY download's done dialog opens (the title itself can't be built online here:
+	/// the asset list isn't served).
+	/// </summary>
+	static void RepaymentRun(OnlineSession s)
+	{
+		Assert.Equal(DataManager.CloseModeState.STATE.IN_SERVICE, DataManager.GetCloseModeState().GetState());
+		s.Server.Repayment = true;
+		AuthenticManager.GetInstance().RequestAuthentic();
+		Assert.True(Engine.StepUntil(() => AuthenticManager.GetInstance().IsFisnishAuthentic(), 60));
+		Assert.Equal(DataManager.CloseModeState.STATE.REPAY, DataManager.GetCloseModeState().GetState());
+		Assert.False(DataManager.GetCloseModeState().IsOpenMemories());
+		DataManager.GetCloseModeState().SaveByStorage();
+		Assert.True(DataManager.GetCloseModeState().IsOpenMemories());
 	}
 
 	static T Field<T>(object obj, string name)
@@ -46,6 +70,12 @@ public class JobTests1 : IDisposable
 		return (T)obj.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(obj);
 	}
 
+	static object Static(Type type, string name)
+	{
+		return type.GetField(name, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+	}
+
+	// The engine stand-in's log lines from now on (Application.OpenURL logs the URL it opens).
 	static List<string> Logged()
 	{
 		List<string> lines = new List<string>();
@@ -53,6 +83,8 @@ public class JobTests1 : IDisposable
 		return lines;
 	}
 
+	// Title in close mode (OFFLINE, no recollection mark): no START and no online buttons; the
+	// Information button's handler opens the information page in the browser; the title stays.
 	[Fact]
 	public void TitleInCloseModeOffersOnlyTheInformationPage()
 	{
@@ -71,35 +103,13 @@ public class JobTests1 : IDisposable
 		Assert.Equal(typeof(SceneTitle), title.NextScene());
 	}
 
-	/// <summary>
-	/// An online run while the servers report repayment (the auth file's flag, fetched again as
-	/// SceneManager's AUTH step does on each (re)start), ending with what the title does when the
-	/// REPAY download's done dialog opens (the title itself can't be built online here: the
-	/// asset list isn't served). Returns the device's data folder.
-	/// </summary>
-	static string RepaymentRun()
-	{
-		using (OnlineSession s = new OnlineSession())
-		{
-			Assert.Equal(DataManager.CloseModeState.STATE.IN_SERVICE, DataManager.GetCloseModeState().GetState());
-			s.Server.Repayment = true;
-			AuthenticManager.GetInstance().RequestAuthentic();
-			Assert.True(Engine.StepUntil(() => AuthenticManager.GetInstance().IsFisnishAuthentic(), 60));
-			Assert.Equal(DataManager.CloseModeState.STATE.REPAY, DataManager.GetCloseModeState().GetState());
-			Assert.False(DataManager.GetCloseModeState().IsOpenMemories());
-			DataManager.GetCloseModeState().SaveByStorage();
-			Assert.True(DataManager.GetCloseModeState().IsOpenMemories());
-			return Environment.GetEnvironmentVariable("UNITY_STANDIN_DATA");
-		}
-	}
-
 	// Memories mode: the repayment run's mark (not written by hand) opens the recollection on the
 	// next start past the service end: START reads "scenario recollection" and leads to
 	// SceneRecollect, the ED title art is chosen, Information stays.
 	[Fact]
 	public void RepaymentRunOpensTheRecollectionOnTheClosedTitle()
 	{
-		SceneTitle title = ClosedStart(RepaymentRun());
+		SceneTitle title = ClosedStart(RepaymentRun);
 		Assert.True(DataManager.GetCloseModeState().IsOpenMemories());
 		UIButton start = Field<UIButton>(title, "mBtnStart");
 		Assert.True(start.gameObject.activeSelf);
@@ -115,25 +125,17 @@ public class JobTests1 : IDisposable
 	[Fact]
 	public void MastersSavedOnlineAreReadBackOnAClosedStart()
 	{
-		string dir;
-		using (OnlineSession s = new OnlineSession())
+		ClosedStart(s =>
 		{
-			dir = Environment.GetEnvironmentVariable("UNITY_STANDIN_DATA");
 			s.LoadMasters(new KeyValuePair<CloneMstData.ID, string>(CloneMstData.ID.CHARA_PROMOTE_PARAM,
 				"[{\"promoteId\":10010,\"name\":\"Ring\",\"gold\":500,\"matItemId\":[10001],\"matItemNum\":[2]}]"));
 			Assert.Equal(1, CloneMstManager.GetInstance().mRevesionBySetup[CloneMstData.ID.CHARA_PROMOTE_PARAM]);
-		}
-		ClosedStart(dir);
+		});
 		ProtocolMstCharaPromoteParam row = CloneMstManager.GetInstance().cloneMstData.mCharaPromoteParamData.getList().Find(r => r.promoteId == 10010);
 		Assert.Equal("Ring", row.name);
 		Assert.Equal(500, row.gold);
 		Assert.Equal(new[] { 2 }, row.matItemNum);
 		Assert.Equal(0, CloneMstManager.GetInstance().mRevesionBySetup[CloneMstData.ID.CHARA_PROMOTE_PARAM]);
-	}
-
-	static object Static(Type type, string name)
-	{
-		return type.GetField(name, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 	}
 
 	// Movies: MovieController (on Initializer's object) sets the CRI player of its movie set up
@@ -301,7 +303,7 @@ public class JobTests1 : IDisposable
 	[Fact]
 	public void RecollectedEpisodePlaysItsRowsToTheEnd()
 	{
-		ClosedStart(RepaymentRun());
+		ClosedStart(RepaymentRun);
 		GameObject episode = new GameObject("Scenario_M_chapter001_01");
 		ScenarioData data = episode.AddComponent<ScenarioData>();
 		ScenarioSheetData seat = new ScenarioSheetData { outLineText = "Outline" };
