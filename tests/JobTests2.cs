@@ -11,13 +11,13 @@ public class JobTests2
 {
 	// The online session as SceneTitle leaves it: the masters loaded (empty but the given ones),
 	// logged in past the tutorial (the login answer as the server gives it), the quest tables set
-	// (no table art: empty) and their server state loaded, every update flag raised, the common
-	// menu made.
+	// (no table art: empty) and their server state loaded, every update flag raised; the common
+	// window and menu made as SceneManager and SceneTitle make them (their art blank placeholders).
 	static OnlineSession LoggedIn(string info = "", string items = "", params KeyValuePair<CloneMstData.ID, string>[] masters)
 	{
 		OnlineSession s = new OnlineSession();
 		List<KeyValuePair<CloneMstData.ID, string>> all = new List<KeyValuePair<CloneMstData.ID, string>>(masters);
-		foreach (CloneMstData.ID id in new[] { CloneMstData.ID.QUEST_CAMPAIGN, CloneMstData.ID.CHAPTER_GROUP, CloneMstData.ID.QUEST_INFO, CloneMstData.ID.MEDIUM_LEVEL })
+		foreach (CloneMstData.ID id in new[] { CloneMstData.ID.QUEST_CAMPAIGN, CloneMstData.ID.CHAPTER_GROUP, CloneMstData.ID.QUEST_INFO, CloneMstData.ID.MEDIUM_LEVEL, CloneMstData.ID.MISSION })
 		{
 			if (!all.Exists(m => m.Key == id)) all.Add(Mst(id, "[]"));
 		}
@@ -29,6 +29,9 @@ public class JobTests2
 		DataManager.SetAllQuestData();
 		Assert.True(Engine.StepUntil(() => DataManager.GetAllQuestData() != null, 60));
 		NetworkManager.GetInstance().LastUpdateMask = 32767;
+		LoadedAsset.Put(Resources.Load<GameObject>("Prefabs/Common/GUI/Cmn_Window"));
+		AssetUtil.InstantiateAssetBundle("Cmn_Window", null).AddComponent<CmnWindow>();
+		CmnWindow.GetInstance().Initialize();
 		new GameObject("Cmn_Menu(Clone)").AddComponent<CmnMenu>();
 		CmnMenu.GetInstance().Initialize();
 		return s;
@@ -69,6 +72,43 @@ public class JobTests2
 			Assert.Equal(typeof(SceneLoginBonus), home.NextScene());
 			Assert.Single(s.Sent("login_bonus_request"));
 			Assert.Equal(1, DataManager.GetLoginBonus().normal.totalLoginNum);
+		}
+	}
+
+	// Home's entry: the WAIT step (and SLEEP on a later visit) asks for the friends, missions,
+	// challenges, presents and news, each only while the server's update mask flags it (the title
+	// raises them all). The scene itself can't reach that step here: its sounds never load while
+	// the asset list isn't served, so the step's own calls are made.
+	[Fact]
+	public void HomeEntryAsksForWhatTheServerFlagged()
+	{
+		using (OnlineSession s = LoggedIn())
+		{
+			s.Server.Queue("friend_start_request", "{\"cmd\":\"friend_start_request\",\"friendList\":[],\"noFriendPlayerList\":[],\"recvOfferPlayerList\":[]}");
+			s.Server.Queue("mission_list_request", "{\"cmd\":\"mission_list_request\",\"missionList\":[]}");
+			s.Server.Queue("present_list_request", "{\"cmd\":\"present_list_request\",\"presentList\":[],\"recvPresentHistList\":[]}");
+			s.Server.Queue("user_challenge_request", "{\"cmd\":\"user_challenge_request\",\"challengeDataList\":[{\"challengeId\":1,\"challengeIndex\":2,\"clearStatus\":1}]}");
+			s.Server.Queue("news_info_request", "{\"cmd\":\"news_info_request\",\"newsInfoList\":[],\"hereGrowCampaignType\":3,\"um\":" + (int)DataManager.UpdateMaskFlag.MF_CHALLENGE + "}");
+			Action entry = () => {
+				DataManager.InitFriendAllData();
+				DataManager.InitMissionAllData();
+				DataManager.UpdateChallengeData();
+				DataManager.InitPresentData();
+				DataManager.UpdateNewsInfoData();
+			};
+			entry();
+			Assert.True(Engine.StepUntil(() => DataManager.GetChallengeData() != null && DataManager.GetNewsInfoData() != null, 60));
+			Assert.Equal(2, DataManager.GetChallengeData(1).challengeIndex);
+			Assert.Empty(DataManager.GetNewsInfoData()[MstNewsInfo.Category.TOP]);
+
+			// The next visit: only the challenges, which the news answer flagged.
+			entry();
+			Host.Run(10);
+			foreach (string cmd in new[] { "friend_start_request", "mission_list_request", "present_list_request", "news_info_request" })
+			{
+				Assert.Single(s.Sent(cmd));
+			}
+			Assert.Equal(2, s.Sent("user_challenge_request").Length);
 		}
 	}
 }
