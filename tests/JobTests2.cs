@@ -111,4 +111,29 @@ public class JobTests2
 			Assert.Equal(2, s.Sent("user_challenge_request").Length);
 		}
 	}
+
+	// The login bonus screen asks afresh for the presents the bonus went to (its INIT step; its art
+	// and sounds can't load here), and the wonder-pot exchange that follows a pot purchase
+	// (CmnWindowCanipod's call) sends the pot and takes the server's pot list.
+	[Fact]
+	public void LoginBonusReloadsPresentsAndThePotExchangeTakesTheServersPots()
+	{
+		using (OnlineSession s = LoggedIn())
+		{
+			s.Server.Queue("login_bonus_request", "{\"cmd\":\"login_bonus_request\",\"eventLoginBonusList\":[],\"userWonderPotList\":[{\"potId\":5,\"status\":0}]}");
+			s.Server.Queue("present_list_request", "{\"cmd\":\"present_list_request\",\"presentList\":[{\"itemId\":20001,\"num\":100}],\"recvPresentHistList\":[]}");
+			s.Server.Queue("user_wonderpot_request", "{\"cmd\":\"user_wonderpot_request\",\"questPlayableStatus\":1,\"userWonderPotList\":[{\"potId\":5,\"status\":2,\"receivedCount\":1,\"saleFinishTime\":1500000000000}]}");
+			Assert.True(Engine.StepUntil(() => DataManager.GetLoginBonus() != null, 60));
+			Scene<SceneLoginBonus>(b => DataManager.GetUserPresentData() != null);
+			Assert.Equal(20001, DataManager.GetUserPresentData().getUserPresentList()[0].itemId);
+
+			DataManager.RequestUserWonderPot(5);
+			Assert.True(Engine.StepUntil(() => !DataManager.IsUpdating(), 60));
+			Assert.Contains("\"potId\":5", s.Sent("user_wonderpot_request")[0]);
+			Assert.Equal(1, DataManager.GetquestPlayableStatus());
+			UserWonderPot pot = DataManager.GetuserWonderPotList()[0];
+			Assert.Equal(2, pot.status);
+			Assert.Equal(ProjectUtil.ConvertTimeToTicks(1500000000000), pot.saleFinishTime);
+		}
+	}
 }
