@@ -11,8 +11,9 @@ public class JobTests2
 {
 	// The online session as SceneTitle leaves it: the masters loaded (empty but the given ones),
 	// logged in past the tutorial (the login answer as the server gives it), the quest tables set
-	// (no table art: empty) and their server state loaded, every update flag raised; the common
-	// window and menu made as SceneManager and SceneTitle make them (their art blank placeholders).
+	// (no table art: empty) and their server state loaded, every update flag raised; the sound
+	// manager, the common window and menu made as SceneManager and SceneTitle make them (their art
+	// blank placeholders).
 	static OnlineSession LoggedIn(string info = "", string items = "", params KeyValuePair<CloneMstData.ID, string>[] masters)
 	{
 		OnlineSession s = new OnlineSession();
@@ -29,12 +30,19 @@ public class JobTests2
 		DataManager.SetAllQuestData();
 		Assert.True(Engine.StepUntil(() => DataManager.GetAllQuestData() != null, 60));
 		NetworkManager.GetInstance().LastUpdateMask = 32767;
+		SoundManager.GetInstance().Initialize();
 		LoadedAsset.Put(Resources.Load<GameObject>("Prefabs/Common/GUI/Cmn_Window"));
 		AssetUtil.InstantiateAssetBundle("Cmn_Window", null).AddComponent<CmnWindow>();
 		CmnWindow.GetInstance().Initialize();
 		new GameObject("Cmn_Menu(Clone)").AddComponent<CmnMenu>();
 		CmnMenu.GetInstance().Initialize();
 		return s;
+	}
+
+	// A field the art's inspector would have set.
+	static void Field(object obj, string name, object value)
+	{
+		obj.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(obj, value);
 	}
 
 	static KeyValuePair<CloneMstData.ID, string> Mst(CloneMstData.ID id, string rows)
@@ -134,6 +142,62 @@ public class JobTests2
 			UserWonderPot pot = DataManager.GetuserWonderPotList()[0];
 			Assert.Equal(2, pot.status);
 			Assert.Equal(ProjectUtil.ConvertTimeToTicks(1500000000000), pot.saleFinishTime);
+		}
+	}
+
+	// The age check: in the open stone shop a product's bar opens the age window instead of buying
+	// while no birthday is stored; the window's dial gives the birthday, which is sent
+	// (UserMiscUpdate birthdayTime); the shop opens again and the bar then buys (the store stand-in
+	// doesn't pay, so the bar reports the purchase cancelled). The art: blank placeholders, with the
+	// bar and the age window given the parts their inspectors set.
+	[Fact]
+	public void PurchaseWaitsForTheAgeChecksBirthday()
+	{
+		using (OnlineSession s = LoggedIn("", "", Mst(CloneMstData.ID.PURCHASE_PRODUCT, "[{\"productIdCommon\":7,\"productIdStore\":\"stone_10\",\"purchaseLimitNum\":5,\"addHeroStoneCharge\":10}]")))
+		{
+			for (int i = 0; i < 2; i++)
+				s.Server.Queue("purchase_info_request", "{\"cmd\":\"purchase_info_request\",\"purchaseInfoList\":[{\"productIdCommon\":7,\"purchaseCount\":0}],\"residuePurchaseNum\":5000}");
+			s.Server.Queue("user_misc_update_request", "{\"cmd\":\"user_misc_update_request\"}");
+			Transform shop = CmnWindow.GetInstance().transform.Find("Cmn_ShopWindow_New/WindowAll");
+			CmnWindowBuyItemBar bar = shop.Find("Cmn_Btn_BuyItem").gameObject.AddComponent<CmnWindowBuyItemBar>();
+			foreach (string label in new[] { "mPrice", "mName", "mDetail" })
+				Field(bar, label, bar.transform.Find(label).GetComponent<UILabel>());
+			Field(bar, "mOmakeDeco", bar.transform.Find("omake").gameObject);
+			Field(bar, "mButton", bar.GetComponent<UIButton>());
+			Field(bar, "mBuyWindow", shop.Find("Buy_window").gameObject);
+			Field(bar, "mTxtInfo", shop.Find("txt_info").gameObject);
+			Field(bar, "mBtnOk", shop.Find("Btn_ok").gameObject);
+			GameObject age = Resources.Load<GameObject>("Prefabs/Common/GUI/Cmn_Window_Age");
+			CmnWindowAge window = age.AddComponent<CmnWindowAge>();
+			Field(window, "mWindowSelf", age);
+			foreach (string btn in new[] { "mCloseBtn", "mOkBtn", "mChangeBtn" })
+				Field(window, btn, age.transform.Find(btn).GetComponent<UIButton>());
+			age.transform.Find("contents_age_dram").gameObject.AddComponent<CmnWindowCheckAgeDram>();
+			LoadedAsset.Put(age);
+			Func<bool> buy = () => {
+				Assert.True(Engine.StepUntil(() => CmnWindow.GetInstance().mEireiWindowStep == CmnWindow.INFO_OPEN_STEP.LIVE, 60));
+				Host.Step();
+				CmnWindow.GetInstance().GetComponentsInChildren<CmnWindowBuyItemBar>()[0].SendMessage("OnClick");
+				return Engine.StepUntil(() => CmnWindow.GetInstance().GetComponentsInChildren<CmnWindowAge>().Length > 0, 10);
+			};
+
+			CmnWindow.GetInstance().SetEireiWindow(true);
+			Assert.True(buy());
+			Transform win = CmnWindow.GetInstance().GetComponentsInChildren<CmnWindowAge>()[0].transform;
+			Host.Run(2);
+			win.Find("mOkBtn").SendMessage("OnClick");
+			Host.Run(3);
+			Transform dial = win.Find("contents_age_dram/BirthDayBase");
+			dial.Find("YearPanel").GetComponent<UIPanel>().clipOffset = new Vector2(0f, -101 * 50f);
+			dial.Find("MonthPanel").GetComponent<UIPanel>().clipOffset = new Vector2(0f, -4 * 50f);
+			win.Find("mChangeBtn").SendMessage("OnClick");
+			Host.Run(2);
+			win.Find("mOkBtn").SendMessage("OnClick");
+
+			Assert.False(buy());
+			Assert.True(DataManager.GetUserData().IsEnableBirthday);
+			Assert.Contains("\"birthdayTime\":" + ProjectUtil.ConvertTicksToTime(new DateTime(2001, 5, 1, 0, 0, 0, DateTimeKind.Utc).Ticks) + ",", s.Sent("user_misc_update_request")[0]);
+			Assert.Equal("英霊石の購入を\nキャンセルしました", shop.Find("txt_info").GetComponent<UILabel>().text);
 		}
 	}
 }
