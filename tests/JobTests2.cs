@@ -200,4 +200,25 @@ public class JobTests2
 			Assert.Equal("英霊石の購入を\nキャンセルしました", shop.Find("txt_info").GetComponent<UILabel>().text);
 		}
 	}
+
+	// The "Other" menu's account-ID button: with the ID linked (the app-first answer says so, as
+	// SceneManager's SERVER_CHECK step takes it) it asks for the linked ID, which its window shows.
+	// The menu's art and sounds can't load here, so its handler's calls are made.
+	[Fact]
+	public void MiscMenuShowsTheLinkedAccountId()
+	{
+		using (OnlineSession s = LoggedIn())
+		{
+			s.Server.Queue("app_first_request", "{\"cmd\":\"app_first_request\",\"dorbetorIdRegisted\":true}");
+			s.Server.Queue("dorbetor_id_get_request", "{\"cmd\":\"dorbetor_id_get_request\",\"dorbetorId\":\"hero-01\"}");
+			NetworkManager.GetInstance().RequestAppFirstCmd();
+			Assert.True(Engine.StepUntil(NetworkManager.GetInstance().isFisnishAppFirstCmd, 60));
+
+			Assert.True(DataManager.IsRegistDorbetorId());
+			DataManager.RequestRegisetdDorbetorId();
+			Assert.True(Engine.StepUntil(() => !DataManager.IsUpdating(), 60));
+			Assert.Equal("hero-01", DataManager.GetRegisetdDorbetorId());
+			Assert.Single(s.Sent("dorbetor_id_get_request"));
+		}
+	}
 }
