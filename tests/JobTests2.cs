@@ -9,8 +9,9 @@ using Xunit;
 /// </summary>
 public class JobTests2
 {
-	// The online session as SceneTitle leaves it: the masters loaded (empty but the given ones),
-	// logged in past the tutorial (the login answer as the server gives it), the quest tables set
+	// The online session as SceneTitle leaves it: the masters loaded (empty but the given ones)
+	// and the item tables made from them, logged in past the tutorial with the given items (the login and item answers as the server
+	// gives them), the quest tables set
 	// (no table art: empty) and their server state loaded, every update flag raised; the sound
 	// manager, the common window and menu made as SceneManager and SceneTitle make them (their art
 	// blank placeholders).
@@ -18,15 +19,21 @@ public class JobTests2
 	{
 		OnlineSession s = new OnlineSession();
 		List<KeyValuePair<CloneMstData.ID, string>> all = new List<KeyValuePair<CloneMstData.ID, string>>(masters);
-		foreach (CloneMstData.ID id in new[] { CloneMstData.ID.QUEST_CAMPAIGN, CloneMstData.ID.CHAPTER_GROUP, CloneMstData.ID.QUEST_INFO, CloneMstData.ID.MEDIUM_LEVEL, CloneMstData.ID.MISSION })
+		foreach (CloneMstData.ID id in new[] { CloneMstData.ID.QUEST_CAMPAIGN, CloneMstData.ID.CHAPTER_GROUP, CloneMstData.ID.QUEST_INFO,
+			CloneMstData.ID.MEDIUM_LEVEL, CloneMstData.ID.MISSION, CloneMstData.ID.CHARA_PROMOTE_PARAM, CloneMstData.ID.ITEM_PRESET, CloneMstData.ID.ACS_RECIPE,
+			CloneMstData.ID.ACCESSORY, CloneMstData.ID.ITEM_COMMON, CloneMstData.ID.ITEM_PROMOTE_EXTRA, CloneMstData.ID.PVP_LOTTERY_CARD })
 		{
 			if (!all.Exists(m => m.Key == id)) all.Add(Mst(id, "[]"));
 		}
 		s.LoadMasters(all.ToArray());
+		LoadedAsset.Put(Resources.Load<GameObject>("Prefabs/Common/ItemIcon_Set"));
+		DataManager.GetItemTable().Initialize();
 		s.Server.Queue("login_request", "{\"cmd\":\"login_request\",\"userData\":{\"info\":{\"name\":\"Hero\",\"nowTutNo\":"
-			+ (int)UserData.TutorialData.Max + info + "},\"commonItemList\":[" + items + "]},\"pvpCardList\":[]}");
+			+ (int)UserData.TutorialData.Max + info + "},\"commonItemList\":[]},\"pvpCardList\":[]}");
+		s.Server.Queue("item_data_get_request", "{\"cmd\":\"item_data_get_request\",\"itemGachaTicketList\":[],\"itemStaminaList\":[],\"itemQuestKeyList\":[],"
+			+ "\"itemHeroExpList\":[],\"itemHeroLimitOverList\":[],\"itemMikoPresentList\":[],\"userItemList\":[" + items + "]}");
 		s.Server.Queue("quest_info_request", "{\"cmd\":\"quest_info_request\",\"questDataList\":[],\"chapterDataList\":[],\"userDungeonDataList\":[],\"multiChapterList\":[]}");
-		Assert.True(Engine.StepUntil(() => DataManager.GetUserData() != null, 60));
+		Assert.True(Engine.StepUntil(() => DataManager.GetUserData() != null && DataManager.GetItemUserParam() != null, 60));
 		DataManager.SetAllQuestData();
 		Assert.True(Engine.StepUntil(() => DataManager.GetAllQuestData() != null, 60));
 		NetworkManager.GetInstance().LastUpdateMask = 32767;
@@ -219,6 +226,24 @@ public class JobTests2
 			Assert.True(Engine.StepUntil(() => !DataManager.IsUpdating(), 60));
 			Assert.Equal("hero-01", DataManager.GetRegisetdDorbetorId());
 			Assert.Single(s.Sent("dorbetor_id_get_request"));
+		}
+	}
+
+	// Selling from the item list (its sale phase, SceneMenuItem's art can't load here): the item
+	// and count go to the server, and the counts it answers replace the owned ones.
+	[Fact]
+	public void ItemSaleSendsTheItemAndTakesTheNewCounts()
+	{
+		using (OnlineSession s = LoggedIn("", "{\"itemId\":10001,\"num\":5},{\"itemId\":20001,\"num\":100}"))
+		{
+			s.Server.Queue("item_sale_request", "{\"cmd\":\"item_sale_request\",\"itemData\":[{\"itemId\":10001,\"num\":3},{\"itemId\":20001,\"num\":160}]}");
+			Assert.Equal(5, DataManager.GetUserItem(10001).GetNum());
+
+			DataManager.SaleItem(10001, 2);
+			Assert.True(Engine.StepUntil(() => !DataManager.IsUpdating(), 60));
+			Assert.Contains("\"itemId\":10001,\"itemNum\":2", s.Sent("item_sale_request")[0]);
+			Assert.Equal(3, DataManager.GetUserItem(10001).GetNum());
+			Assert.Equal(160, DataManager.GetUserItem(20001).GetNum());
 		}
 	}
 }
