@@ -246,4 +246,29 @@ public class JobTests2
 			Assert.Equal(160, DataManager.GetUserItem(20001).GetNum());
 		}
 	}
+
+	// The profile's name and comment changes (its change phases; SceneMenuProfile's art can't load
+	// here): each text goes to the server; an accepted one (1) is taken as the server spells it, a
+	// rejected one (2: text that can't be shown) leaves the old one and the status the screen
+	// reads for its error.
+	[Fact]
+	public void ProfileTakesAnAcceptedNameAndKeepsTheCommentOnARejection()
+	{
+		using (OnlineSession s = LoggedIn(",\"comment\":\"hello\""))
+		{
+			s.Server.Queue("user_name_request", "{\"cmd\":\"user_name_request\",\"userName\":\"Hero II\",\"nameChangeResponseStatus\":1}");
+			s.Server.Queue("user_comment_request", "{\"cmd\":\"user_comment_request\",\"comment\":\"\",\"commentChangeResponseStatus\":2}");
+			DataManager.SetUserNameRequest("Hero II ");
+			DataManager.SetUserCommentRequest("bad words");
+			Assert.True(Engine.StepUntil(() => !DataManager.IsUpdating(), 60));
+
+			Assert.Contains("\"userName\":\"Hero II \"", s.Sent("user_name_request")[0]);
+			Assert.Contains("\"comment\":\"bad words\"", s.Sent("user_comment_request")[0]);
+			UserData user = DataManager.GetUserData();
+			Assert.Equal("Hero II", user.name);
+			Assert.Equal(1, user.nameChangeResponseStatus);
+			Assert.Equal("hello", user.comment);
+			Assert.Equal((int)ConductRequestUser.USER_COMMENT_CHANGE_RESULT.LONG_TEXT_NO_CHANGE_RESULT, user.commentChangeResponseStatus);
+		}
+	}
 }
