@@ -271,4 +271,42 @@ public class JobTests2
 			Assert.Equal((int)ConductRequestUser.USER_COMMENT_CHANGE_RESULT.LONG_TEXT_NO_CHANGE_RESULT, user.commentChangeResponseStatus);
 		}
 	}
+
+	// The friend screen's search, offer, accept and remove (its handlers' calls; SceneMenuFriend's
+	// sounds never load here): each sends the friend's ID, and the lists the server answers
+	// replace the screen's friends and offers.
+	[Fact]
+	public void FriendsSearchOfferAcceptAndRemove()
+	{
+		using (OnlineSession s = LoggedIn())
+		{
+			Func<string, string> user = id => "{\"friendId\":\"" + id + "\",\"userName\":\"" + id + id + "\",\"beFriendTime\":1,\"charaData\":{\"charaId\":1}}";
+			s.Server.Queue("friend_start_request", "{\"cmd\":\"friend_start_request\",\"friendList\":[" + user("A") + "],\"noFriendPlayerList\":[],\"recvOfferPlayerList\":[" + user("B") + "]}");
+			s.Server.Queue("friend_search_request", "{\"cmd\":\"friend_search_request\",\"searchFriendData\":" + user("C") + "}");
+			s.Server.Queue("friend_offer_request", "{\"cmd\":\"friend_offer_request\",\"friendOfferStatus\":1}");
+			s.Server.Queue("friend_offer_reply_request", "{\"cmd\":\"friend_offer_reply_request\",\"friendOfferReplyStatus\":1,\"friendList\":[" + user("A") + "," + user("B") + "],\"recvOfferPlayerList\":[]}");
+			s.Server.Queue("friend_cancel_request", "{\"cmd\":\"friend_cancel_request\",\"friendCancelStatus\":1,\"friendList\":[" + user("B") + "]}");
+			DataManager.InitFriendAllData(true);
+			Assert.True(Engine.StepUntil(() => DataManager.GetFriendAllData() != null, 60));
+			FriendAllData friends = DataManager.GetFriendAllData();
+			Assert.Equal("B", friends.offerRecvUserDataList[0].friendId);
+
+			DataManager.SetFriendSearchRequest("C");
+			Assert.True(Engine.StepUntil(() => !DataManager.IsUpdating(), 60));
+			Assert.Equal(1, friends.responseStatus);
+			Assert.Equal("CC", friends.searchFriendUserData.userName);
+			DataManager.SetFriendOfferRequest(friends.searchFriendUserData.friendId);
+			DataManager.SetFriendOfferReplyRequest("B", true);
+			DataManager.SetFriendCancelRequest("A");
+			Assert.True(Engine.StepUntil(() => !DataManager.IsUpdating(), 60));
+
+			Assert.Contains("\"friendId\":\"C\"", s.Sent("friend_search_request")[0]);
+			Assert.Contains("\"friendId\":\"C\"", s.Sent("friend_offer_request")[0]);
+			Assert.Contains("\"approval\":true", s.Sent("friend_offer_reply_request")[0]);
+			Assert.Contains("\"friendId\":\"B\"", s.Sent("friend_offer_reply_request")[0]);
+			Assert.Contains("\"friendId\":\"A\"", s.Sent("friend_cancel_request")[0]);
+			Assert.Empty(friends.offerRecvUserDataList);
+			Assert.Equal(new[] { "B" }, friends.friendDataList.ConvertAll(f => f.friendId));
+		}
+	}
 }
