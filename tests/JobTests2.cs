@@ -26,7 +26,7 @@ public class JobTests2
 			if (!all.Exists(m => m.Key == id)) all.Add(Mst(id, "[]"));
 		}
 		s.LoadMasters(all.ToArray());
-		LoadedAsset.Put(Resources.Load<GameObject>("Prefabs/Common/ItemIcon_Set"));
+		Art("Common/ItemIcon_Set");
 		DataManager.GetItemTable().Initialize();
 		s.Server.Queue("login_request", "{\"cmd\":\"login_request\",\"userData\":{\"info\":{\"name\":\"Hero\",\"nowTutNo\":"
 			+ (int)UserData.TutorialData.Max + info + "},\"commonItemList\":[]},\"pvpCardList\":[]}");
@@ -38,7 +38,7 @@ public class JobTests2
 		Assert.True(Engine.StepUntil(() => DataManager.GetAllQuestData() != null, 60));
 		NetworkManager.GetInstance().LastUpdateMask = 32767;
 		SoundManager.GetInstance().Initialize();
-		LoadedAsset.Put(Resources.Load<GameObject>("Prefabs/Common/GUI/Cmn_Window"));
+		Art("Common/GUI/Cmn_Window");
 		AssetUtil.InstantiateAssetBundle("Cmn_Window", null).AddComponent<CmnWindow>();
 		CmnWindow.GetInstance().Initialize();
 		new GameObject("Cmn_Menu(Clone)").AddComponent<CmnMenu>();
@@ -57,19 +57,32 @@ public class JobTests2
 		return new KeyValuePair<CloneMstData.ID, string>(id, rows);
 	}
 
-	// A scene as SceneManager runs it: made as AddScene makes it (its own object, named as its
-	// type), then updated once a frame while no request is pending (the UPDATE/CONNECT steps),
-	// until the condition holds.
-	static T Scene<T>(Func<T, bool> until, int frames = 120) where T : AbstractScene, new()
+	// A scene as SceneManager makes it (AddScene: its own object, named as its type).
+	static T Scene<T>() where T : AbstractScene, new()
 	{
 		new GameObject(typeof(T).ToString());
 		T scene = new T();
 		scene.Initialize();
+		return scene;
+	}
+
+	// A scene as SceneManager runs it: updated once a frame while no request is pending (the
+	// UPDATE/CONNECT steps), until the condition holds.
+	static void Run(AbstractScene scene, Func<bool> until, int frames = 120)
+	{
 		Assert.True(Engine.StepUntil(() => {
 			if (!DataManager.IsUpdating() && NetworkManager.Stat == NETWORK_STATUS.NONE) scene.Update();
-			return until(scene);
+			return until();
 		}, frames));
-		return scene;
+	}
+
+	// Missing art as the stand-in gives it (blank placeholders), put where the loaded bundles are.
+	static void Art(params string[] paths)
+	{
+		foreach (string path in paths)
+		{
+			LoadedAsset.Put(Resources.Load<GameObject>("Prefabs/" + path));
+		}
 	}
 
 	// Home on a login: the daily bonus is asked for, and with one to show the scene leaves for the
@@ -82,7 +95,8 @@ public class JobTests2
 			s.Server.Queue("login_bonus_request", "{\"cmd\":\"login_bonus_request\",\"loginBonus\":{\"loginBonusItemList\":[{\"itemId\":20001,\"num\":100}],\"recvLoginBonusDayIndex\":0,\"totalLoginBonusDayNum\":7,\"totalLoginNum\":1},\"eventLoginBonusList\":[],\"userWonderPotList\":[]}");
 			s.Server.Queue("user_chara_request", "{\"cmd\":\"user_chara_request\",\"userCharaList\":[]}");
 			s.Server.Queue("user_city_info_request", "{\"cmd\":\"user_city_info_request\",\"userCityData\":{\"userCityFacilityList\":[],\"userCitySkinList\":[]}}");
-			SceneHome home = Scene<SceneHome>(h => h.IsEnd());
+			SceneHome home = Scene<SceneHome>();
+			Run(home, home.IsEnd);
 
 			Assert.Equal(typeof(SceneLoginBonus), home.NextScene());
 			Assert.Single(s.Sent("login_bonus_request"));
@@ -139,7 +153,7 @@ public class JobTests2
 			s.Server.Queue("present_list_request", "{\"cmd\":\"present_list_request\",\"presentList\":[{\"itemId\":20001,\"num\":100}],\"recvPresentHistList\":[]}");
 			s.Server.Queue("user_wonderpot_request", "{\"cmd\":\"user_wonderpot_request\",\"questPlayableStatus\":1,\"userWonderPotList\":[{\"potId\":5,\"status\":2,\"receivedCount\":1,\"saleFinishTime\":1500000000000}]}");
 			Assert.True(Engine.StepUntil(() => DataManager.GetLoginBonus() != null, 60));
-			Scene<SceneLoginBonus>(b => DataManager.GetUserPresentData() != null);
+			Run(Scene<SceneLoginBonus>(), () => DataManager.GetUserPresentData() != null);
 			Assert.Equal(20001, DataManager.GetUserPresentData().getUserPresentList()[0].itemId);
 
 			DataManager.RequestUserWonderPot(5);
@@ -307,6 +321,34 @@ public class JobTests2
 			Assert.Contains("\"friendId\":\"A\"", s.Sent("friend_cancel_request")[0]);
 			Assert.Empty(friends.offerRecvUserDataList);
 			Assert.Equal(new[] { "B" }, friends.friendDataList.ConvertAll(f => f.friendId));
+		}
+	}
+
+	// The present box's receive-all button: the box asks for its list on entry, the button sends
+	// the receive-all, the items the server adds are owned, and the screen reports what came
+	// (stones and gold summed). The art: blank placeholders.
+	[Fact]
+	public void PresentBoxReceivesAll()
+	{
+		using (OnlineSession s = LoggedIn("", "{\"itemId\":20001,\"num\":100}"))
+		{
+			Art("Present/GUI/GUI_Present", "Present/GUI/Present_Btn_ListBar", "CardAll/Card_Icon", "CharBattle/Stage/st_005_a/st_005_sa_a", "CharBattle/Stage/sky/sky_noon_a");
+			string presents = "[{\"itemId\":20001,\"num\":50,\"insertTime\":1500000000000},{\"itemId\":20005,\"num\":3,\"insertTime\":1500000000001}]";
+			s.Server.Queue("present_list_request", "{\"cmd\":\"present_list_request\",\"presentList\":" + presents + ",\"recvPresentHistList\":[]}");
+			s.Server.Queue("present_end_request", "{\"cmd\":\"present_end_request\",\"presentList\":[],\"recvPresentList\":" + presents + ",\"recvPresentHistList\":" + presents
+				+ ",\"changeUserItemDataList\":[{\"itemId\":20001,\"num\":150},{\"itemId\":20005,\"num\":3}]}");
+			ScenePresent box = Scene<ScenePresent>();
+			Run(box, box.IsLive);
+			Assert.Equal(2, DataManager.GetUserPresentData().getUserPresentList().Count);
+
+			ProjectUtil.findObj(GameObject.Find("ScenePresent").transform, "Btn_getall").SendMessage("OnClick");
+			UILabel message = CmnWindow.GetInstance().transform.Find("Cmn_window_New/WindowAll/txt_info").GetComponent<UILabel>();
+			Run(box, () => CmnWindow.GetInstance().isActive());
+			Assert.Contains("\"allRecv\":true", s.Sent("present_end_request")[0]);
+			Assert.Equal(150, DataManager.GetUserItem(20001).GetNum());
+			Assert.Equal(3, DataManager.GetUserItem(20005).GetNum());
+			Assert.Equal("英霊石×3\nゴールド×50\nを受け取りました\n\n", message.text);
+			Assert.Empty(DataManager.GetUserPresentData().getUserPresentList());
 		}
 	}
 }
