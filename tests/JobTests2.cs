@@ -351,4 +351,33 @@ public class JobTests2
 			Assert.Empty(DataManager.GetUserPresentData().getUserPresentList());
 		}
 	}
+
+	// The missions' receive-all button: the cleared missions are claimed one after another, each
+	// once the server has answered the one before, then the screen says the rewards went to the
+	// present box. The art: blank placeholders.
+	[Fact]
+	public void MissionsClaimTheClearedOnesInTurn()
+	{
+		string mst = "[{\"missionId\":1,\"category\":1,\"missionTitle\":\"A\",\"sort\":2,\"rewardItemId\":20001,\"rewardItemNum\":10},"
+			+ "{\"missionId\":2,\"category\":2,\"missionTitle\":\"B\",\"sort\":1,\"rewardItemId\":20001,\"rewardItemNum\":10},"
+			+ "{\"missionId\":3,\"category\":1,\"missionTitle\":\"C\",\"sort\":3,\"rewardItemId\":20001,\"rewardItemNum\":10}]";
+		using (OnlineSession s = LoggedIn("", "", Mst(CloneMstData.ID.MISSION, mst)))
+		{
+			Art("Mission/GUI/GUI_Mission", "Mission/GUI/Mission_Btn_ListBar", "CardAll/Card_Icon");
+			s.Server.Queue("mission_list_request", "{\"cmd\":\"mission_list_request\",\"missionList\":[{\"missionId\":1,\"clearNum\":1,\"needNum\":1},"
+				+ "{\"missionId\":2,\"clearNum\":3,\"needNum\":3},{\"missionId\":3,\"clearNum\":0,\"needNum\":1}]}");
+			for (int i = 0; i < 2; i++)
+				s.Server.Queue("mission_clear_request", "{\"cmd\":\"mission_clear_request\",\"missionResponse\":1}");
+			SceneMission missions = Scene<SceneMission>();
+			Run(missions, () => missions.IsLive() && DataManager.GetMissionAllData() != null);
+
+			ProjectUtil.findObj(GameObject.Find("SceneMission").transform, "Btn_getall").SendMessage("OnClick");
+			Run(missions, () => CmnWindow.GetInstance().isActive());
+			string[] sent = s.Sent("mission_clear_request");
+			Assert.Equal(2, sent.Length);
+			Assert.Contains("\"missionId\":2", sent[0]);
+			Assert.Contains("\"missionId\":1", sent[1]);
+			Assert.Equal("報酬はプレゼントに贈られました", CmnWindow.GetInstance().transform.Find("Cmn_window_New/WindowAll/txt_info").GetComponent<UILabel>().text);
+		}
+	}
 }
