@@ -380,4 +380,44 @@ public class JobTests2
 			Assert.Equal("報酬はプレゼントに贈られました", CmnWindow.GetInstance().transform.Find("Cmn_window_New/WindowAll/txt_info").GetComponent<UILabel>().text);
 		}
 	}
+
+	// The option window (SceneMenuOption builds it on its art: blank placeholders here, the stamina
+	// notice's switch with its on/off sprites; the scene's
+	// voice sheet never loads, so its build and its leaving call are made): the BGM stepped down
+	// twice and the stamina notice switched off are taken into the options when the screen is
+	// left, the notices go to the server, and its answer saves them where the next start loads
+	// them.
+	[Fact]
+	public void OptionsAreSentAndSaved()
+	{
+		using (OnlineSession s = LoggedIn())
+		{
+			s.Server.Queue("option_set_request", "{\"cmd\":\"option_set_request\"}");
+			GameObject art = Resources.Load<GameObject>("Prefabs/Menu/GUI/GUI_Option");
+			foreach (string btn in new[] { "Btn_01", "Btn_02" })
+			{
+				UIButton b = art.transform.Find("WindowAll/Page02/01/" + btn).GetComponent<UIButton>();
+				b.normalSprite = "btn_off";
+				b.pressedSprite = "btn_on";
+			}
+			LoadedAsset.Put(art);
+			GameObject gui = AssetUtil.InstantiateAssetBundle("GUI_Option", null);
+			MenuOptionManager manager = gui.AddComponent<MenuOptionManager>();
+			manager.Initialize();
+			manager.SetGui();
+			Transform page = gui.transform.Find("WindowAll");
+			page.Find("Page03/01/Btn_01").SendMessage("OnClick");
+			page.Find("Page03/01/Btn_01").SendMessage("OnClick");
+			page.Find("Page02/01/Btn_02").SendMessage("OnClick");
+
+			manager.Reflect();
+			Assert.True(Engine.StepUntil(() => !DataManager.IsUpdating(), 60));
+			Assert.Contains("\"notifyStamina\":0,\"notifyFacility\":1", s.Sent("option_set_request")[0]);
+			OptionData saved = new OptionData();
+			saved.Load();
+			Assert.Equal(8, saved.volumeBgm);
+			Assert.Equal(OptionData.VOLUME_MAX, saved.volumeSe);
+			Assert.False(saved.notifyStamina);
+		}
+	}
 }
