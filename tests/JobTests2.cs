@@ -29,7 +29,8 @@ public class JobTests2
 		Art("Common/ItemIcon_Set");
 		DataManager.GetItemTable().Initialize();
 		s.Server.Queue("login_request", "{\"cmd\":\"login_request\",\"userData\":{\"info\":{\"name\":\"Hero\",\"nowTutNo\":"
-			+ (int)UserData.TutorialData.Max + info + "},\"commonItemList\":[]},\"pvpCardList\":[]}");
+			+ (int)UserData.TutorialData.Max + info + "},\"commonItemList\":[],"
+			+ "\"chatData\":{\"equipChatList\":[1,2,3,4,5,6,7,8,9,10,11,12],\"stockChatList\":[1,2,3,4,5,6,7,8,9,10,11,12,13,14]}},\"pvpCardList\":[]}");
 		s.Server.Queue("item_data_get_request", "{\"cmd\":\"item_data_get_request\",\"itemGachaTicketList\":[],\"itemStaminaList\":[],\"itemQuestKeyList\":[],"
 			+ "\"itemHeroExpList\":[],\"itemHeroLimitOverList\":[],\"itemMikoPresentList\":[],\"userItemList\":[" + items + "]}");
 		s.Server.Queue("quest_info_request", "{\"cmd\":\"quest_info_request\",\"questDataList\":[],\"chapterDataList\":[],\"userDungeonDataList\":[],\"multiChapterList\":[]}");
@@ -418,6 +419,32 @@ public class JobTests2
 			Assert.Equal(8, saved.volumeBgm);
 			Assert.Equal(OptionData.VOLUME_MAX, saved.volumeSe);
 			Assert.False(saved.notifyStamina);
+		}
+	}
+
+	// The chat stamp editor: a stock stamp pressed, then an equipped slot, puts it in that slot;
+	// leaving through the common menu (to the "Other" menu) sends the new set, and the server's
+	// answer becomes the equipped set. The art: blank placeholders.
+	[Fact]
+	public void ChatStampEditorEquipsAStockStamp()
+	{
+		using (OnlineSession s = LoggedIn())
+		{
+			Art("Menu/GUI/GUI_chatcustomize");
+			s.Server.Queue("user_chat_equip_request", "{\"cmd\":\"user_chat_equip_request\",\"equipChatList\":[14,2,3,4,5,6,7,8,9,10,11,12]}");
+			SceneMenuChat chat = Scene<SceneMenuChat>();
+			Run(chat, chat.IsLive);
+			Transform gui = GameObject.Find("SceneMenuChat").transform.GetChild(0);
+			gui.Find("selectchatstamp/btn_pointer02").SendMessage("OnClick");
+			gui.Find("selectchatstamp/stamp/Stamp04").SendMessage("OnPress", true);
+			gui.Find("battlechatstamp/stamp/Stamp01").SendMessage("OnPress", true);
+
+			CmnMenu.GetInstance().transform.Find("Btn_menu").SendMessage("OnClick");
+			CmnMenu.GetInstance().transform.Find("Menu/menu_btn_contents_etc").SendMessage("OnClick");
+			Run(chat, chat.IsEnd);
+			Assert.Equal(typeof(SceneMenu), chat.NextScene());
+			Assert.True(Engine.StepUntil(() => DataManager.GetUserData().equipChatID[0] == 14, 60));
+			Assert.Contains("\"equipChatList\":[14,2,3,4,5,6,7,8,9,10,11,12]", s.Sent("user_chat_equip_request")[0]);
 		}
 	}
 }
