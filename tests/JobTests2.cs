@@ -447,4 +447,39 @@ public class JobTests2
 			Assert.Contains("\"equipChatList\":[14,2,3,4,5,6,7,8,9,10,11,12]", s.Sent("user_chat_equip_request")[0]);
 		}
 	}
+
+	// The review prompt (Home opens it after an SSR draw): "review now" sends the answer (ACCEPT),
+	// takes the campaign state the server answers, then closes the window and opens the
+	// store page. The art: blank placeholders, the window given the parts its inspector sets.
+	[Fact]
+	public void ReviewPromptSendsTheAnswerThenOpensTheStore()
+	{
+		using (OnlineSession s = LoggedIn())
+		{
+			s.Server.Queue("review_campaign_request", "{\"cmd\":\"review_campaign_request\",\"reviewCampaignStatus\":2}");
+			GameObject art = Resources.Load<GameObject>("Prefabs/Common/GUI/Cmn_Window_Infoopen");
+			CmnWindowInfoOpen info = art.AddComponent<CmnWindowInfoOpen>();
+			Transform all = art.transform.Find("WindowAll");
+			Field(info, "mWindowSelf", all.gameObject);
+			foreach (string btn in new[] { "Btn_close", "Btn_back", "Btn_next", "Btn_yes", "Btn_no" })
+				Field(info, "mBtn" + btn.Substring(4, 1).ToUpper() + btn.Substring(5), all.Find(btn).GetComponent<UIButton>());
+			Field(info, "mReviewBtns", all.Find("ReviewBtns"));
+			Field(info, "mTexInfo", all.Find("Texture").GetComponent<UITexture>());
+			LoadedAsset.Put(art);
+			List<string> opened = new List<string>();
+			Application.RegisterLogCallback((text, trace, type) => { if (text.StartsWith("OpenURL: ")) opened.Add(text.Substring(9)); });
+
+			CmnWindow.GetInstance().SetCmnWindowInfoOpen(true, CmnWindowInfoOpen.NOW_SCENE.REVIEW_SSR);
+			Assert.True(Engine.StepUntil(() => CmnWindow.GetInstance().mInfoStep == CmnWindow.INFO_OPEN_STEP.LIVE, 10));
+			Host.Run(3);
+			CmnWindow.GetInstance().GetComponentsInChildren<CmnWindowInfoOpen>()[0].transform.Find("WindowAll/ReviewBtns/Btn_review").SendMessage("OnClick");
+			Assert.True(Engine.StepUntil(() => opened.Count > 0, 30));
+			Application.RegisterLogCallback(null);
+
+			Assert.Contains("\"answer\":" + (int)DataManager.ReviewCampaignAnswer.ACCEPT + "}", s.Sent("review_campaign_request")[0]);
+			Assert.False(DataManager.GetUserData().isEnableByReviewCampaign());
+			Assert.Equal(new[] { "https://play.google.com/store/apps/details?id=com.example.app" }, opened);
+			Assert.True(Engine.StepUntil(() => !CmnWindow.GetInstance().isActive(), 30));
+		}
+	}
 }
