@@ -9,8 +9,8 @@ using Xunit;
 /// </summary>
 public class JobTests2
 {
-	// The online session as SceneTitle leaves it: the masters loaded (empty but the given ones)
-	// and the item tables made from them, logged in past the tutorial with the given items (the login and item answers as the server
+	// The online session as SceneTitle leaves it: the masters loaded (empty but the given ones),
+	// the user level and item tables made (no level art: empty), the app config, logged in past the tutorial with the given items (the login and item answers as the server
 	// gives them), the quest tables set
 	// (no table art: empty) and their server state loaded, every update flag raised; the sound
 	// manager, the common window and menu made as SceneManager and SceneTitle make them (their art
@@ -26,6 +26,8 @@ public class JobTests2
 			if (!all.Exists(m => m.Key == id)) all.Add(Mst(id, "[]"));
 		}
 		s.LoadMasters(all.ToArray());
+		UserUtil.ClearUserLevel();
+		UserUtil.LoadUserLevel();
 		Art("Common/ItemIcon_Set");
 		DataManager.GetItemTable().Initialize();
 		s.Server.Queue("login_request", "{\"cmd\":\"login_request\",\"userData\":{\"info\":{\"name\":\"Hero\",\"nowTutNo\":"
@@ -34,7 +36,8 @@ public class JobTests2
 		s.Server.Queue("item_data_get_request", "{\"cmd\":\"item_data_get_request\",\"itemGachaTicketList\":[],\"itemStaminaList\":[],\"itemQuestKeyList\":[],"
 			+ "\"itemHeroExpList\":[],\"itemHeroLimitOverList\":[],\"itemMikoPresentList\":[],\"userItemList\":[" + items + "]}");
 		s.Server.Queue("quest_info_request", "{\"cmd\":\"quest_info_request\",\"questDataList\":[],\"chapterDataList\":[],\"userDungeonDataList\":[],\"multiChapterList\":[]}");
-		Assert.True(Engine.StepUntil(() => DataManager.GetUserData() != null && DataManager.GetItemUserParam() != null, 60));
+		s.Server.Queue("app_config_request", "{\"cmd\":\"app_config_request\",\"startTime\":0,\"appConfig\":{\"maxFriendNum\":30,\"staminaHeroStonePrice\":1,\"heroLimitOverMedalNum\":[1,2]}}");
+		Assert.True(Engine.StepUntil(() => DataManager.GetAppConfig() != null && DataManager.GetUserData() != null && DataManager.GetItemUserParam() != null, 60));
 		DataManager.SetAllQuestData();
 		Assert.True(Engine.StepUntil(() => DataManager.GetAllQuestData() != null, 60));
 		NetworkManager.GetInstance().LastUpdateMask = 32767;
@@ -480,6 +483,33 @@ public class JobTests2
 			Assert.False(DataManager.GetUserData().isEnableByReviewCampaign());
 			Assert.Equal(new[] { "https://play.google.com/store/apps/details?id=com.example.app" }, opened);
 			Assert.True(Engine.StepUntil(() => !CmnWindow.GetInstance().isActive(), 30));
+		}
+	}
+
+	// The stamina dialog the quest select opens when stamina is short (an hour left for the quest),
+	// answered "yes" to pay with
+	// stones: the recovery is sent (no item: stones), the stamina the server answers becomes the
+	// user's, and the dialog reports the recovery. The art: blank placeholders.
+	[Fact]
+	public void StaminaRecoveryWithStonesTakesTheServersStamina()
+	{
+		using (OnlineSession s = LoggedIn())
+		{
+			s.Server.Queue("recovery_stamina_request", "{\"cmd\":\"recovery_stamina_request\",\"userData\":{\"status\":{\"stamina\":57,\"userLevel\":12}}}");
+			BsGUIStaminaWindowCheck check = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/BattleSelector/GUI/Window_StaminaCheck"))).AddComponent<BsGUIStaminaWindowCheck>();
+			check.Initialize(null);
+			check.SetRestTime(60);
+			check.SetData(true, 0, BsGUIStaminaWindowCheck.STAMINA_TYPE.STAMINA);
+			check.SetActive(true);
+			Assert.Equal("英霊石を1個使用して\nスタミナを回復しますか？", check.transform.Find("WindowAll/txt_info").GetComponent<UILabel>().text);
+
+			check.transform.Find("WindowAll/Btn_yes").SendMessage("OnClick");
+			Assert.True(Engine.StepUntil(() => !DataManager.IsUpdating(), 60));
+			check.ProjectUpdate();
+			Assert.Contains("\"useItem\":false,\"itemId\":0,\"itemCount\":1", s.Sent("recovery_stamina_request")[0]);
+			Assert.Equal(57, DataManager.GetUserData().getStaminaInfo().stamina);
+			Assert.Equal(12, DataManager.GetUserData().userLevel);
+			Assert.Equal("スタミナを回復しました", CmnWindow.GetInstance().transform.Find("Cmn_window_New/WindowAll/txt_info").GetComponent<UILabel>().text);
 		}
 	}
 }
