@@ -10,9 +10,9 @@ using Xunit;
 public class JobTests2
 {
 	// The online session as SceneTitle leaves it: the masters loaded (empty but the given ones),
-	// the user level and item tables made (no level art: empty), the app config, logged in past the tutorial with the given items (the login and item answers as the server
-	// gives them), the quest tables set
-	// (no table art: empty) and their server state loaded, every update flag raised; the sound
+	// the user level and item tables made (no level art: empty), logged in past the tutorial with
+	// the given items and the app config (the answers as the server gives them), the quest tables
+	// set (no table art: empty) and their server state loaded, every update flag raised; the sound
 	// manager, the common window and menu made as SceneManager and SceneTitle make them (their art
 	// blank placeholders).
 	static OnlineSession LoggedIn(string info = "", string items = "", params KeyValuePair<CloneMstData.ID, string>[] masters)
@@ -386,11 +386,10 @@ public class JobTests2
 	}
 
 	// The option window (SceneMenuOption builds it on its art: blank placeholders here, the stamina
-	// notice's switch with its on/off sprites; the scene's
-	// voice sheet never loads, so its build and its leaving call are made): the BGM stepped down
-	// twice and the stamina notice switched off are taken into the options when the screen is
-	// left, the notices go to the server, and its answer saves them where the next start loads
-	// them.
+	// notice's switch with its on/off sprites; the scene's voice sheet never loads, so its build and
+	// its leaving call are made): the BGM stepped down twice and the stamina notice switched off are
+	// taken into the options when the screen is left, the notices go to the server, and its answer
+	// saves them where the next start loads them.
 	[Fact]
 	public void OptionsAreSentAndSaved()
 	{
@@ -487,16 +486,16 @@ public class JobTests2
 	}
 
 	// The stamina dialog the quest select opens when stamina is short (an hour left for the quest),
-	// answered "yes" to pay with
-	// stones: the recovery is sent (no item: stones), the stamina the server answers becomes the
-	// user's, and the dialog reports the recovery. The art: blank placeholders.
+	// answered "yes" to pay with stones: the recovery is sent (no item: stones), the stamina the
+	// server answers becomes the user's, and the dialog reports the recovery. The art: a blank
+	// placeholder.
 	[Fact]
 	public void StaminaRecoveryWithStonesTakesTheServersStamina()
 	{
 		using (OnlineSession s = LoggedIn())
 		{
 			s.Server.Queue("recovery_stamina_request", "{\"cmd\":\"recovery_stamina_request\",\"userData\":{\"status\":{\"stamina\":57,\"userLevel\":12}}}");
-			BsGUIStaminaWindowCheck check = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/BattleSelector/GUI/Window_StaminaCheck"))).AddComponent<BsGUIStaminaWindowCheck>();
+			BsGUIStaminaWindowCheck check = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/BattleSelector/GUI/Window_Info_Stamina"))).AddComponent<BsGUIStaminaWindowCheck>();
 			check.Initialize(null);
 			check.SetRestTime(60);
 			check.SetData(true, 0, BsGUIStaminaWindowCheck.STAMINA_TYPE.STAMINA);
