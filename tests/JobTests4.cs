@@ -380,8 +380,8 @@ public class JobTests4
 				scene.SetSceneParam(new SceneCharaBattleParam { questId = 101, deckId = 1, questData = DataManager.GetAllQuestData().questList[101] });
 				typeof(SceneManager).GetProperty("mScene", Any).SetValue(null, scene);
 				typeof(SceneManager).GetField("mSceneParentObj", Any).SetValue(null, new GameObject("SceneCharBattle"));
-				GameObject loading = new GameObject("Cmn_loading");
-				Set(SceneManager.GetInstance(), "mLoading", loading);
+				// The loading window of SceneManager's INIT step (its art), blank.
+				Set(SceneManager.GetInstance(), "mLoading", new GameObject("Cmn_loading"));
 				Set(SceneManager.GetInstance(), "mLoadTipsWindow", new GameObject("TipsWindow"));
 				Set(SceneManager.GetInstance(), "mLoadGage", new GameObject("Loadinggage"));
 				scene.Initialize();
