@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static Private;
 
 /// <summary>
 /// Jobs of the hero, priestess, gacha, shop and town screens, through the scenes' own steps and
@@ -10,13 +11,6 @@ using Xunit;
 /// </summary>
 public class JobTests3
 {
-	const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
-
-	// A scene's private member (field, or method called with the arguments).
-	static object F(object o, string name) { return o.GetType().GetField(name, Any).GetValue(o); }
-	static void Set(object o, string name, object v) { o.GetType().GetField(name, Any).SetValue(o, v); }
-	static object Call(object o, string name, params object[] a) { return o.GetType().GetMethod(name, Any).Invoke(o, a); }
-
 	// A scene as SceneManager.AddScene makes it (its parent object, Initialize), with the art its
 	// WAIT step finds in its GUI prefabs (not here) as blank objects in its fields.
 	static T Scene<T>() where T : AbstractScene, new()

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static Private;
 
 /// <summary>
 /// Jobs of the quest select, battle, co-op, board-game, guild, guild chat and event-page screens,
@@ -11,11 +12,6 @@ using Xunit;
 /// </summary>
 public class JobTests4
 {
-	const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
-	static object F(object x, string name) { return x.GetType().GetField(name, Any).GetValue(x); }
-	static void Set(object x, string name, object v) { x.GetType().GetField(name, Any).SetValue(x, v); }
-	static object Call(object x, string name, params object[] a) { return x.GetType().GetMethod(name, Any).Invoke(x, a); }
-
 	// The online session (with the sound manager and server window of SceneManager's INIT step),
 	// the given masters loaded through CloneMstManager's setup, logged in past the tutorial.
 	static OnlineSession Session(params KeyValuePair<CloneMstData.ID, string>[] masters)
