@@ -15,7 +15,7 @@ public class JobTests2
 	// set (no table art: empty) and their server state loaded, every update flag raised; the sound
 	// manager, the common window and menu made as SceneManager and SceneTitle make them (their art
 	// blank placeholders).
-	static OnlineSession LoggedIn(string info = "", string items = "", params KeyValuePair<CloneMstData.ID, string>[] masters)
+	internal static OnlineSession LoggedIn(string info = "", string items = "", params KeyValuePair<CloneMstData.ID, string>[] masters)
 	{
 		OnlineSession s = new OnlineSession();
 		List<KeyValuePair<CloneMstData.ID, string>> all = new List<KeyValuePair<CloneMstData.ID, string>>(masters);
@@ -56,13 +56,13 @@ public class JobTests2
 		obj.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(obj, value);
 	}
 
-	static KeyValuePair<CloneMstData.ID, string> Mst(CloneMstData.ID id, string rows)
+	internal static KeyValuePair<CloneMstData.ID, string> Mst(CloneMstData.ID id, string rows)
 	{
 		return new KeyValuePair<CloneMstData.ID, string>(id, rows);
 	}
 
 	// A scene as SceneManager makes it (AddScene: its own object, named as its type).
-	static T Scene<T>() where T : AbstractScene, new()
+	internal static T Scene<T>() where T : AbstractScene, new()
 	{
 		new GameObject(typeof(T).ToString());
 		T scene = new T();
@@ -72,7 +72,7 @@ public class JobTests2
 
 	// A scene as SceneManager runs it: updated once a frame while no request is pending (the
 	// UPDATE/CONNECT steps), until the condition holds.
-	static void Run(AbstractScene scene, Func<bool> until, int frames = 120)
+	internal static void Run(AbstractScene scene, Func<bool> until, int frames = 120)
 	{
 		Assert.True(Engine.StepUntil(() => {
 			if (!DataManager.IsUpdating() && NetworkManager.Stat == NETWORK_STATUS.NONE) scene.Update();
@@ -81,7 +81,7 @@ public class JobTests2
 	}
 
 	// Missing art as the stand-in gives it (blank placeholders), put where the loaded bundles are.
-	static void Art(params string[] paths)
+	internal static void Art(params string[] paths)
 	{
 		foreach (string path in paths)
 		{

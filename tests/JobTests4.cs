@@ -14,7 +14,7 @@ public class JobTests4
 {
 	// The online session (with the sound manager and server window of SceneManager's INIT step),
 	// the given masters loaded through CloneMstManager's setup, logged in past the tutorial.
-	static OnlineSession Session(params KeyValuePair<CloneMstData.ID, string>[] masters)
+	internal static OnlineSession Session(params KeyValuePair<CloneMstData.ID, string>[] masters)
 	{
 		OnlineSession s = new OnlineSession();
 		if (masters.Length > 0) s.LoadMasters(masters);
@@ -206,13 +206,13 @@ public class JobTests4
 	static KeyValuePair<CloneMstData.ID, string> M(CloneMstData.ID id, string json) { return new KeyValuePair<CloneMstData.ID, string>(id, json); }
 
 	// The quest masters the quest build reads (none running).
-	static readonly KeyValuePair<CloneMstData.ID, string>[] QuestMasters = {
+	internal static readonly KeyValuePair<CloneMstData.ID, string>[] QuestMasters = {
 		M(CloneMstData.ID.QUEST_CAMPAIGN, "[]"), M(CloneMstData.ID.CHAPTER_GROUP, "[]"), M(CloneMstData.ID.QUEST_INFO, "[]"), M(CloneMstData.ID.MEDIUM_LEVEL, "[]"), M(CloneMstData.ID.DEMMY_DECK, "[]") };
 
 	// The quest data as the title builds it (the user level table, SetAllQuestData over the
 	// QuestDataTableFix table: a story chapter 1 with battle quest 101, a multi chapter 5 with
 	// quest 501 for the three classes) and the quest getter fetches it (QuestInfo).
-	static AllQuestData Quests(OnlineSession s)
+	internal static AllQuestData Quests(OnlineSession s)
 	{
 		GameObject table = new GameObject("QuestDataTableFix");
 		ChapterEditData chapter = new ChapterEditData { chapterId = 1 };
