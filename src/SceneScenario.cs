@@ -236,6 +236,9 @@ public class SceneScenario: AbstractScene {
 					SoundManager.LoadCueSheet("se_scenario");
 					// AfterLoad reads scenarioManager.ScenarioData, so initAsset must run first.
 					this.initAsset();
+					if( this.IsEnd() ){
+						break;
+					}
 					this.AfterLoad();
 					this.step = STEP.AFTER_LOAD;
 					SceneManager.GetInstance().LoadPhase++;

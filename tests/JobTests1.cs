@@ -333,4 +333,25 @@ public class JobTests1 : IDisposable
 		Assert.Equal(typeof(SceneRecollect), scene.NextScene());
 		Assert.Equal(ReConstans.JUMP_STATE.FROM_RESULT, ((SceneRecollectParam)scene.GetNextSceneParam()).state);
 	}
+
+	// Story player, the episode's data not on the device: SceneScenario made the current scene
+	// with the recollection's parameter (handed on here by the title's debug jump, past the
+	// common menu the title's START makes) finds no scenario object, ends without going on into
+	// AfterLoad, and SceneManager moves on to its next scene, the recollection.
+	[Fact]
+	public void EpisodeWithoutItsDataEndsAndGoesBackToTheRecollection()
+	{
+		SceneTitle title = ClosedStart(RepaymentRun);
+		new GameObject("Cmn_Menu").AddComponent<CmnMenu>();
+		CmnMenu.GetInstance().Initialize();
+		List<string> log = new List<string>();
+		Application.RegisterLogCallback((text, stack, type) => log.Add(text + "\n" + stack));
+		Field<TitleDebug>(title, "titleDebug").dbgNext = typeof(SceneScenario);
+		Private.Set(title, "mNextSceneParam", new SceneScenarioParam { Id = "Scenario_M_chapter001_01", questId = 101, isRecollect = true });
+		title.IsEnd(true);
+		Assert.True(Engine.StepUntil(() => SceneManager.GetInstance().Scene is SceneScenario, 30));
+		Assert.True(Engine.StepUntil(() => SceneManager.GetInstance().Scene is SceneRecollect, 120));
+		Assert.Contains(log, l => l.Contains("シナリオ用オブジェクトが見つかりません"));
+		Assert.DoesNotContain(log, l => l.Contains("AfterLoad"));
+	}
 }
