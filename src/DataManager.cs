@@ -2555,6 +2555,7 @@ public class DataManager : ProjectBehaviour
 			
 			HomeBadgeCmd.Request	request = new HomeBadgeCmd.Request();
 			NetworkManager.Request(new HomeBadgeCmd(request, GetInstance().UpdateHomeBadgeCallback));
+			ClrUpdateServerByTop(UpdateMaskFlag.MF_HOME_BATCH);
 		}
     }
 	public static Dictionary<HomeBadgeType, int>	GetHomeBadge()

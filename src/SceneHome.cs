@@ -800,6 +800,7 @@ public class SceneHome : AbstractScene {
 			DataManager.UpdateChallengeData();
 			DataManager.InitPresentData();
 			DataManager.UpdateNewsInfoData();
+			DataManager.RequestUpdateHomeBadge(false);
 			// The GUI bundles have been instantiated by now, so their bundle data is released.
 			AssetUtil.UnloadAssetBundle(null,this.GetType(),false);
 			setTutorial();
@@ -1854,6 +1855,7 @@ public class SceneHome : AbstractScene {
 				DataManager.UpdateChallengeData();
 				DataManager.InitPresentData();
 				DataManager.UpdateNewsInfoData();
+				DataManager.RequestUpdateHomeBadge(false);
 				setTutorial();
 				calcCityParam();
 				mStep = STEP.LOGIN;

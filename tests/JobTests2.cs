@@ -108,36 +108,74 @@ public class JobTests2
 		}
 	}
 
-	// Home's entry: the WAIT step (and SLEEP on a later visit) asks for the friends, missions,
-	// challenges, presents and news, each only while the server's update mask flags it (the title
-	// raises them all). The scene itself can't reach that step here: its sounds never load while
-	// the asset list isn't served, so the step's own calls are made.
+	// The loads asked for (the scene's sound files) as the asset manager keeps them once downloaded
+	// (plain files: only their presence counts), while the scene runs; the stand-in doesn't serve
+	// the asset list they come by. Its tables outlive the session, so the loads go after.
+	static void WithLoadsDone(Action run)
+	{
+		System.Collections.IDictionary loads = (System.Collections.IDictionary)typeof(AssetManager).GetField("mAssetBundleLoad", Private.Any).GetValue(null);
+		Type data = typeof(AssetManager).GetNestedType("AssetBundleData", Private.Any);
+		foreach (object load in loads.Values)
+		{
+			object d = Activator.CreateInstance(data, true);
+			Private.Set(d, "loaded", true);
+			Private.Set(load, "bdl", d);
+		}
+		try { run(); }
+		finally { loads.Clear(); }
+	}
+
+	// Home's entry as SceneManager runs it, after the title's clearStaticWork: the WAIT step asks for
+	// the nicknames, friends, missions, challenges, presents, news and home badges, each only while
+	// the server's update mask flags it (the title raises them all, MF_HOME_BATCH too); the badges
+	// answered are what Home's discount-gacha notice checks (CmnMenu.chkHomeBadge). A later visit
+	// asks only for what the answers flagged since (SLEEP's calls are made: LIVE, the way there,
+	// needs art and a deck not given here). The art: blank placeholders, with the parts WAIT's
+	// build takes from its inspector.
 	[Fact]
 	public void HomeEntryAsksForWhatTheServerFlagged()
 	{
 		using (OnlineSession s = LoggedIn())
 		{
+			s.Server.Queue("login_bonus_request", "{\"cmd\":\"login_bonus_request\",\"eventLoginBonusList\":[],\"userWonderPotList\":[]}");
+			s.Server.Queue("user_chara_request", "{\"cmd\":\"user_chara_request\",\"userCharaList\":[]}");
+			s.Server.Queue("user_city_info_request", "{\"cmd\":\"user_city_info_request\",\"userCityData\":{\"userCityFacilityList\":[],\"userCitySkinList\":[]}}");
+			s.Server.Queue("quest_restart_cmd", "{\"cmd\":\"quest_restart_cmd\",\"actionType\":1,\"occurred\":false}");
+			for (int i = 0; i < 2; i++)	// the user title's read, then WAIT's
+				s.Server.Queue("user_nickname_list_request", "{\"cmd\":\"user_nickname_list_request\",\"nicknameDataList\":[]}");
 			s.Server.Queue("friend_start_request", "{\"cmd\":\"friend_start_request\",\"friendList\":[],\"noFriendPlayerList\":[],\"recvOfferPlayerList\":[]}");
 			s.Server.Queue("mission_list_request", "{\"cmd\":\"mission_list_request\",\"missionList\":[]}");
 			s.Server.Queue("present_list_request", "{\"cmd\":\"present_list_request\",\"presentList\":[],\"recvPresentHistList\":[]}");
-			s.Server.Queue("user_challenge_request", "{\"cmd\":\"user_challenge_request\",\"challengeDataList\":[{\"challengeId\":1,\"challengeIndex\":2,\"clearStatus\":1}]}");
+			for (int i = 0; i < 2; i++)	// this visit's and the next's
+				s.Server.Queue("user_challenge_request", "{\"cmd\":\"user_challenge_request\",\"challengeDataList\":[{\"challengeId\":1,\"challengeIndex\":2,\"clearStatus\":1}]}");
 			s.Server.Queue("news_info_request", "{\"cmd\":\"news_info_request\",\"newsInfoList\":[],\"hereGrowCampaignType\":3,\"um\":" + (int)DataManager.UpdateMaskFlag.MF_CHALLENGE + "}");
-			Action entry = () => {
-				DataManager.InitFriendAllData();
-				DataManager.InitMissionAllData();
-				DataManager.UpdateChallengeData();
-				DataManager.InitPresentData();
-				DataManager.UpdateNewsInfoData();
-			};
-			entry();
-			Assert.True(Engine.StepUntil(() => DataManager.GetChallengeData() != null && DataManager.GetNewsInfoData() != null, 60));
+			s.Server.Queue("home_badge_request", "{\"cmd\":\"home_badge_request\",\"badgeList\":[{\"id\":" + (int)HomeBadgeType.ENABLE_DISCOUNT_TOLL_GACHA + ",\"num\":1}]}");
+			GameObject gui = Resources.Load<GameObject>("Prefabs/Home/GUI/GUI_Home");
+			gui.transform.Find("Challange/ChallangeInfo_First/Btn_start").gameObject.AddComponent<TweenScale>();
+			GameObject title = Resources.Load<GameObject>("Prefabs/Common/GUI/UserTitle");
+			Field(title.AddComponent<ControlUserTitle>(), "mThisObj", title);
+			LoadedAsset.Put(gui);
+			LoadedAsset.Put(title);
+			Art("Common/GUI/Cmn_Auth_complete", "Menu/GUI/GUI_MenuWin", "Home/GUI/Window_CaniPod_Rankup");
+			SceneHome.clearStaticWork();
+			SceneHome home = Scene<SceneHome>();
+			home.Update();
+			WithLoadsDone(() => Run(home, home.IsLive));
+			Assert.True(Engine.StepUntil(() => DataManager.GetHomeBadge() != null && DataManager.GetNewsInfoData() != null, 60));
+			Assert.Equal(1, DataManager.GetHomeBadge()[HomeBadgeType.ENABLE_DISCOUNT_TOLL_GACHA]);
+			Assert.True(CmnMenu.GetInstance().chkHomeBadge(HomeBadgeType.ENABLE_DISCOUNT_TOLL_GACHA));
 			Assert.Equal(2, DataManager.GetChallengeData(1).challengeIndex);
 			Assert.Empty(DataManager.GetNewsInfoData()[MstNewsInfo.Category.TOP]);
 
 			// The next visit: only the challenges, which the news answer flagged.
-			entry();
+			DataManager.InitFriendAllData();
+			DataManager.InitMissionAllData();
+			DataManager.UpdateChallengeData();
+			DataManager.InitPresentData();
+			DataManager.UpdateNewsInfoData();
+			DataManager.RequestUpdateHomeBadge(false);
 			Host.Run(10);
-			foreach (string cmd in new[] { "friend_start_request", "mission_list_request", "present_list_request", "news_info_request" })
+			foreach (string cmd in new[] { "friend_start_request", "mission_list_request", "present_list_request", "news_info_request", "home_badge_request" })
 			{
 				Assert.Single(s.Sent(cmd));
 			}
