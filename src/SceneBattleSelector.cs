@@ -603,7 +603,7 @@ public class SceneBattleSelector : AbstractScene
 				// ☆のチュートリアルを終了
 				DataManager.GetUserData().EndThisTutrial();		// 更新リクエストは別のところで走る
 			}
-			else if( (phaseManager.QuestList[ 50606 ]!=null && phaseManager.QuestList[ 50606 ].questState!=BsConstans.QUEST_STATE.NEW && phaseManager.QuestList[ 50606 ].questState!=BsConstans.QUEST_STATE.NONE_CLEAR )
+			else if( (phaseManager.QuestList.ContainsKey( 50606 ) && phaseManager.QuestList[ 50606 ].questState!=BsConstans.QUEST_STATE.NEW && phaseManager.QuestList[ 50606 ].questState!=BsConstans.QUEST_STATE.NONE_CLEAR )
 			   &&(!DataManager.GetUserData().IsFinishSingleTutorial( UserData.SingleTutorial.ST_ProveOpen )) ){
 				modeOpenStep = OPEN_STEP.REQUEST;
 				modeOpenType = CmnWindowModeOpen.TYPE.PROVE;

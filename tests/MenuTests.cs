@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static Private;
 
 public class MenuTests
 {
@@ -63,6 +65,58 @@ public class MenuTests
 		Click(menu, "Btn_menu");
 		Assert.False(menu.isMenu());
 		Assert.Equal(CmnMenu.MENU.NONE, menu.getMenu());
+	}
+
+	// The QUEST entry as SceneManager follows it: the selector made as AddScene makes it and run
+	// through its loading steps onto the mode page. The server opens quests 101 (story) and 501
+	// (multi) and the multi schedule all day; no helper is kept (the stand-in helper's character is
+	// a data bundle, not here); the art is blank placeholders and the sound, which can't load
+	// without the asset list, is dropped as not found. The story button opens the story chapters;
+	// back on the mode page (ReturnPhase, as the back button), the multi button the co-op top.
+	[Fact]
+	public void TheQuestSelectorsModePageOpensItsModes()
+	{
+		using (OnlineSession s = JobTests2.LoggedIn("", "", JobTests4.QuestMasters))
+		{
+			JobTests4.Quests(s);
+			s.Server.Queue("quest_info_request", "{\"cmd\":\"quest_info_request\",\"questDataList\":[{\"qid\":101,\"om\":3},{\"qid\":501,\"om\":3}],\"chapterDataList\":[],"
+				+ "\"userDungeonDataList\":[],\"multiChapterList\":[],\"multiModeSchedule\":{\"ostm\":[0],\"cstm\":[1440]}}");
+			s.Server.Queue("event_info_request", "{\"cmd\":\"event_info_request\",\"eventInfo\":{\"eventId\":0},\"bonusCharaList\":[]}");
+			s.Server.Queue("user_chara_request", "{\"cmd\":\"user_chara_request\",\"userCharaList\":[],\"userDeckList\":[],\"mainDeckIndex\":0,"
+				+ "\"userDeckMultiList\":[],\"userDeckTowerList\":[],\"userDeckProveList\":[],\"userDeckPvpList\":[]}");
+			s.Server.Queue("friend_start_request", "{\"cmd\":\"friend_start_request\",\"friendList\":[],\"noFriendPlayerList\":[],\"recvOfferPlayerList\":[]}");
+			s.Server.Queue("gacha_info_request", "{\"cmd\":\"gacha_info_request\",\"info\":{\"infoList\":[]}}");
+			Assert.True(Engine.StepUntil(() => DataManager.GetFriendAllData() != null, 60));
+			DataManager.GetFriendAllData().helperDataList = new List<FriendUserData>();
+			JobTests2.Art("BattleSelector/GUI/GUI_BattleSelector_Cmn", "BattleSelector/GUI/GUI_BattleSelectorWindow_Cmn", "BattleSelector/GUI/BattleSelector_Main",
+				"BattleSelector/GUI/BattleSelectorWindow_Main", "Common/GUI/Cmn_Auth_complete", "BattleSelector/GUI/Auth_Congratulation", "BattleSelector/GUI/Auth_StoryClear",
+				"HeroSpirit/GUI/HeroInfo_List_Itemown", "CardAll/Card_Icon", "BattleSelector/GUI/BattleSelector_Btn_Chapter", "BattleSelector/GUI/ProveItem_List",
+				"BattleSelector/GUI/ProveRanking_List_ScoreItem", "BattleSelector/GUI/ProveRanking_List_ScoreItem_Item", "BattleSelector/GUI/ProveRanking_List_HighScoreItem",
+				"BattleSelector/GUI/ProveRanking_UserBar", "Common/GUI/UserTitle");
+			CmnMenu menu = CmnMenu.GetInstance();
+			Click(menu, "Btn_menu");
+			Click(menu, "Menu/menu_btn_contents_quest");
+			Assert.Equal(typeof(SceneBattleSelector), menu.getSceneType(menu.getMenu()));
+			SceneBattleSelector selector = JobTests2.Scene<SceneBattleSelector>();
+			JobTests2.Run(selector, () => {
+				AssetUtil.UnloadAssetBundle(null, typeof(SceneBattleSelector), true);
+				return F(selector, "step").ToString() == "LIVE"; });
+			BsPhaseManager phase = (BsPhaseManager)F(selector, "phaseManager");
+			BsGUIManager gui = (BsGUIManager)F(selector, "guiManager");
+			Assert.Equal(BsConstans.BS_PHASE.MODE_SELECT, phase.Phase);
+			Transform page = gui.GetModeSelectIncetance().transform;
+
+			page.Find("Btn_story").gameObject.SendMessage("OnClick");
+			Assert.Equal(BsConstans.BS_PHASE.CHAPTER_LIST, phase.Phase);
+			Assert.Equal(BsConstans.QUEST_CATEGORY.STORY, phase.SelectedCategory);
+			Assert.True(gui.GetChapterListIncetance().gameObject.activeSelf);
+
+			phase.ReturnPhase();
+			Assert.Equal(BsConstans.BS_PHASE.MODE_SELECT, phase.Phase);
+			page.Find("Btn_multi").gameObject.SendMessage("OnClick");
+			Assert.Equal(BsConstans.BS_PHASE.MASTER_SELECT, phase.Phase);
+			Assert.Equal(BsConstans.QUEST_CATEGORY.MULTI, phase.SelectedCategory);
+		}
 	}
 
 	// The return button counts once per press, and only while the scene shows it.
