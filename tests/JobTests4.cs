@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -19,7 +20,7 @@ public class JobTests4
 		OnlineSession s = new OnlineSession();
 		if (masters.Length > 0) s.LoadMasters(masters);
 		s.LoadServerWindow();
-		s.Server.Queue("login_request", "{\"cmd\":\"login_request\",\"userData\":{\"info\":{\"name\":\"Hero\",\"nowTutNo\":999},\"commonItemList\":[]},\"pvpCardList\":[]}");
+		s.Server.Queue("login_request", "{\"cmd\":\"login_request\",\"userData\":{\"info\":{\"name\":\"Hero\",\"friendId\":\"123456789\",\"nowTutNo\":999},\"commonItemList\":[]},\"pvpCardList\":[]}");
 		Assert.True(Engine.StepUntil(() => DataManager.GetUserData() != null, 120));
 		return s;
 	}
@@ -286,20 +287,27 @@ public class JobTests4
 		}
 	}
 
-	// Co-op matching, the part that runs without the native matching library (nvs_dll is not on
-	// this machine: the matching scene's every Update asks MatchingManager.IsMatching, its LOGIN
-	// step SetMatchParam, and MultiQuestStart's request reads the native random seed, all native
-	// calls). With the recruiter's multi quest, class and deck chosen, SceneBattleSelector.NextScene
-	// hands the matching scene its quest, class slot and deck slots; MatchingManager's login asks
-	// the auth file again for the matching servers, and with none listed makes no native login.
+	// Co-op matching on the native matching library's stand-in (a room on this machine with only
+	// this player). With the recruiter's multi quest, class and deck chosen,
+	// SceneBattleSelector.NextScene hands the matching scene its quest, class slot and deck slots;
+	// the scene, made as SceneManager.AddScene makes it (its art blank placeholders), runs its own
+	// steps: LOGIN sends the match parameters and has MatchingManager ask the auth file again for
+	// the matching servers and log in to the one listed; LOGIN_WAIT waits for the room; ROOM takes
+	// the chosen class's slot and sends the deck through MultiDataManager, which keeps what it sent
+	// as that slot's data. The leave button logs out and says so; OK ends the scene, back to the
+	// quest select.
 	[Fact]
-	public void CoopMatchingGetsThePartyChoicesAndTheMatchingServersFromTheAuthFile()
+	public void CoopMatchingLogsInWithThePartyChoicesSendsTheDeckAndLeaves()
 	{
-		using (OnlineSession s = Session(QuestMasters))
+		using (OnlineSession s = Session(BattleMasters().Append(M(CloneMstData.ID.NICKNAME, "[]")).ToArray()))
 		{
 			AllQuestData quests = Quests(s);
-			s.Server.Queue("user_chara_request", "{\"cmd\":\"user_chara_request\",\"userCharaList\":[],\"userDeckList\":[],\"mainDeckIndex\":0,"
-				+ "\"userDeckMultiList\":[],\"userDeckTowerList\":[],\"userDeckProveList\":[],\"userDeckPvpList\":[]}");
+			// The multi decks, six a class, the third tanker deck with two heroes and two mediums.
+			string decks = string.Join(",", Enumerable.Range(0, 18).Select(i => "{\"deckJob\":" + i / 6 + ",\"deckId\":" + (i % 6 + 1)
+				+ (i == 8 ? ",\"charaId\":[1001,1002],\"mediumId\":[2001,2002]" : "") + "}"));
+			s.Server.Queue("user_chara_request", "{\"cmd\":\"user_chara_request\",\"userCharaList\":[{\"charaId\":1001},{\"charaId\":1002}],\"userDeckList\":[],\"mainDeckIndex\":0,"
+				+ "\"userMediumList\":[{\"charaId\":2001},{\"charaId\":2002}],\"userDeckMultiList\":[" + decks + "],"
+				+ "\"userDeckTowerList\":[],\"userDeckProveList\":[],\"userDeckPvpList\":[]}");
 			Assert.True(Engine.StepUntil(() => DataManager.GetUserDeck() != null, 60));
 			SceneBattleSelector selector = Selector(quests, 5, 501);
 			BsPhaseManager phase = (BsPhaseManager)F(selector, "phaseManager");
@@ -314,11 +322,54 @@ public class JobTests4
 			Assert.Equal(new[] { 0, 2, 0 }, F(party, "deckIndexArray"));
 			Assert.Equal(true, F(party, "isMaster"));
 
-			MatchingManager.Login(123);
-			Assert.True(MatchingManager.IsLogin());
-			Assert.True(Engine.StepUntil(() => !MatchingManager.IsLogin(), 60));
-			Assert.True(AuthenticManager.GetInstance().IsFinishMatchingConfig());
-			Assert.Empty(AuthenticManager.GetInstance().VsServerBase);
+			// The deck's heroes' and mediums' data as the title's setup registers it from the data
+			// bundles (a class skill a class for the mediums).
+			CharUtil.ClearCharBaseData();
+			Chara(1001, CharController.CHAR_TYPE.HERO, CharController.ATTRIBUTE.RED, 1000, 300, 100, "");
+			Chara(1002, CharController.CHAR_TYPE.HERO, CharController.ATTRIBUTE.BLUE, 1000, 300, 100, "");
+			foreach (int id in new[] { 2001, 2002 })
+			{
+				MediumData medium = Serialized<MediumData>(new GameObject("medium" + id));
+				medium.id = id;
+				medium.classSkillList = Array.ConvertAll(medium.classSkillList, _ => new MediumData.ClassSkillData());
+				CharUtil.SetCharaBaseData(medium);
+			}
+			JobTests2.Art("Common/GUI/Cmn_Window", "MultiMatching/GUI/GUI_MultiMatching", "MultiMatching/GUI/GUI_ChatWindow", "MultiMatching/RenderChara");
+			GameObject title = Resources.Load<GameObject>("Prefabs/Common/GUI/UserTitle");
+			Set(title.AddComponent<ControlUserTitle>(), "mThisObj", title);
+			LoadedAsset.Put(title);
+			// The middle card's card part plain: a placeholder's, answering every name, would never
+			// end the card's count of accessory slots.
+			GameObject card = Resources.Load<GameObject>("Prefabs/CardAll/Card_Middle");
+			new GameObject("Card").transform.SetParent(card.transform, false);
+			LoadedAsset.Put(card);
+			AssetUtil.InstantiateAssetBundle("Cmn_Window", null).AddComponent<CmnWindow>();
+			CmnWindow.GetInstance().Initialize();
+			typeof(SceneManager).GetMethod("AddScene", Any).Invoke(SceneManager.GetInstance(), new object[] { typeof(SceneCoopMatching), party });
+			System.Collections.IDictionary scenes = (System.Collections.IDictionary)typeof(SceneManager).GetField("mSceneData", Any).GetValue(null);
+			SceneCoopMatching scene = (SceneCoopMatching)F(scenes[typeof(SceneCoopMatching)], "scene");
+			// Shown as SceneManager's FINISH shows the next scene, and run here rather than in the background.
+			((GameObject)F(scenes[typeof(SceneCoopMatching)], "parent")).SetActive(true);
+			scenes.Remove(typeof(SceneCoopMatching));
+			// Its bundles can't load in this session (no asset list): dropped as not found.
+			JobTests2.Run(scene, () => { AssetUtil.UnloadAssetBundle(null, typeof(SceneCoopMatching), true); return F(scene, "mStep").ToString() == "ROOM"; });
+			AuthenticManager.VsServerData vs = Assert.Single(AuthenticManager.GetInstance().VsServerBase);
+			Assert.Equal("127.0.0.1:" + new Uri(s.Server.BaseUrl).Port, vs.url + ":" + vs.port);
+			// The titles the players' title parts ask for.
+			s.Server.Queue("user_nickname_list_request", "{\"cmd\":\"user_nickname_list_request\",\"nicknameDataList\":[]}");
+			MultiDataManager data = MultiDataManager.GetInstance();
+			JobTests2.Run(scene, () => data.ReceivedUserDataCount > 0);
+			Assert.Equal(new[] { 2, 0, 0 }, F(scene, "deckList"));
+			Assert.Equal(new short[] { 0, -1, -1 }, F(scene, "liveList"));
+			Assert.Equal("123456789", data.GetMultiUserData(1).friendId);
+			Assert.Equal(new[] { 1001, 1002 }, data.GetMultiDeckData(1).charDataList.ConvertAll(c => c.charaId));
+
+			((UIButton)F(F(scene, "matchingGUIManager"), "buttonNG")).SendMessage("OnClick");
+			JobTests2.Run(scene, () => F(scene, "mStep").ToString() == "ERROR");
+			Assert.True(MatchingManager.IsReady());
+			Assert.Equal("退出しました。", CmnWindow.GetInstance().transform.Find("Cmn_window_New/WindowAll/txt_info").GetComponent<UILabel>().text);
+			JobTests2.Run(scene, () => { CmnWindow.GetInstance().transform.Find("Cmn_window_New/WindowAll/Btn_ok").SendMessage("OnClick"); return scene.IsEnd(); });
+			Assert.Equal(typeof(SceneBattleSelector), scene.NextScene());
 		}
 	}
 
@@ -422,13 +473,13 @@ public class JobTests4
 		}
 	}
 
-	// The masters a battle reads: the quest masters, the promote sets of both characters (five
+	// The masters a battle reads: the quest masters, the promote sets of the characters (five
 	// empty sets each), a town without facilities and the empty hero, colour, promote and
 	// accessory tables.
 	static KeyValuePair<CloneMstData.ID, string>[] BattleMasters()
 	{
 		List<string> promote = new List<string>();
-		foreach (int id in new[] { 1001, 5001 })
+		foreach (int id in new[] { 1001, 1002, 5001 })
 			for (int n = 0; n < CharPromoteData.PROMOTE_SET_MAX; n++) promote.Add("{\"charaId\":" + id + ",\"promoteNum\":" + n + ",\"promoteId\":[0,0,0,0,0,0]}");
 		List<KeyValuePair<CloneMstData.ID, string>> masters = new List<KeyValuePair<CloneMstData.ID, string>>(QuestMasters);
 		masters.Add(M(CloneMstData.ID.CHARA_PROMOTE_EQUEP, "[" + string.Join(",", promote) + "]"));

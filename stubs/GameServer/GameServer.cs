@@ -14,8 +14,8 @@ using System.Threading;
 namespace GameServer
 {
 	/// <summary>
-	/// Listens on a free port of 127.0.0.1. A GET of /authentic/... is the auth file (the base URLs of this server),
-	/// any other GET is not found;
+	/// Listens on a free port of 127.0.0.1. A GET of /authentic/... is the auth file (the base URLs of this server,
+	/// and its host and port as the one matching server), any other GET is not found;
 	/// a POST is a command: its body is checked against the CRC header and the user agent, decoded
 	/// (AES-128-ECB/PKCS7 with the client's key, then zlib) and answered with the JSON queued for
 	/// its "cmd", encoded the same way. A command with nothing queued gets the protocol's server
@@ -97,7 +97,7 @@ namespace GameServer
 				var auth = new Dictionary<string, object> {
 					{ "api", BaseUrl + "api" }, { "assetbundle", BaseUrl + "assetbundle/" }, { "info", BaseUrl + "info/" },
 					{ "portal", BaseUrl + "portal/" }, { "banner", BaseUrl + "banner/" }, { "chat", BaseUrl + "chat" },
-					{ "twitter", BaseUrl + "twitter/" }, { "vs", new object[0] }, { "repayment", Repayment },
+					{ "twitter", BaseUrl + "twitter/" }, { "vs", new[] { new Dictionary<string, object> { { "url", "127.0.0.1" }, { "port", new Uri(BaseUrl).Port } } } }, { "repayment", Repayment },
 				};
 				Write(ctx, JsonSerializer.Serialize(auth));
 				return;
