@@ -108,30 +108,14 @@ public class JobTests2
 		}
 	}
 
-	// The loads asked for (the scene's sound files) as the asset manager keeps them once downloaded
-	// (plain files: only their presence counts), while the scene runs; the stand-in doesn't serve
-	// the asset list they come by. Its tables outlive the session, so the loads go after.
-	static void WithLoadsDone(Action run)
-	{
-		System.Collections.IDictionary loads = (System.Collections.IDictionary)typeof(AssetManager).GetField("mAssetBundleLoad", Private.Any).GetValue(null);
-		Type data = typeof(AssetManager).GetNestedType("AssetBundleData", Private.Any);
-		foreach (object load in loads.Values)
-		{
-			object d = Activator.CreateInstance(data, true);
-			Private.Set(d, "loaded", true);
-			Private.Set(load, "bdl", d);
-		}
-		try { run(); }
-		finally { loads.Clear(); }
-	}
-
 	// Home's entry as SceneManager runs it, after the title's clearStaticWork: the WAIT step asks for
 	// the nicknames, friends, missions, challenges, presents, news and home badges, each only while
 	// the server's update mask flags it (the title raises them all, MF_HOME_BATCH too); the badges
 	// answered are what Home's discount-gacha notice checks (CmnMenu.chkHomeBadge). A later visit
 	// asks only for what the answers flagged since (SLEEP's calls are made: LIVE, the way there,
 	// needs art and a deck not given here). The art: blank placeholders, with the parts WAIT's
-	// build takes from its inspector.
+	// build takes from its inspector; the sounds, which can't load without the asset list, are
+	// dropped as not found (as the selector and battle tests drop theirs).
 	[Fact]
 	public void HomeEntryAsksForWhatTheServerFlagged()
 	{
@@ -160,7 +144,7 @@ public class JobTests2
 			SceneHome.clearStaticWork();
 			SceneHome home = Scene<SceneHome>();
 			home.Update();
-			WithLoadsDone(() => Run(home, home.IsLive));
+			Run(home, () => { AssetUtil.UnloadAssetBundle(null, typeof(SceneHome), true); return home.IsLive(); });
 			Assert.True(Engine.StepUntil(() => DataManager.GetHomeBadge() != null && DataManager.GetNewsInfoData() != null, 60));
 			Assert.Equal(1, DataManager.GetHomeBadge()[HomeBadgeType.ENABLE_DISCOUNT_TOLL_GACHA]);
 			Assert.True(CmnMenu.GetInstance().chkHomeBadge(HomeBadgeType.ENABLE_DISCOUNT_TOLL_GACHA));
