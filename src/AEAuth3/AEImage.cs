@@ -455,6 +455,10 @@ namespace AEAuth3
                     // changed since their last read.
                     m_updateTick++;
                 }
+                else
+                {
+                    m_engine = null;
+                }
             }
         }
 
