@@ -163,6 +163,7 @@ namespace AEAuth3
 
             if (m_cachedPlayer != player)
             {
+                SetLayerHide((m_origFlags & 1) == 0);
                 m_cachedPlayer = player;
                 m_cachedComp = null;
                 m_cachedLayer = null;
@@ -180,6 +181,7 @@ namespace AEAuth3
             // leaves the object untouched.
             if (m_cachedComp != comp || m_prevName != layerName)
             {
+                SetLayerHide((m_origFlags & 1) == 0);
                 m_prevName = layerName;
                 m_cachedComp = comp;
                 m_cachedLayer = m_cachedPlayer.GetLayer(layerName);
