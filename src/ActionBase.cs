@@ -1156,13 +1156,14 @@ public abstract class ActionBase
 				if( !unit.IsAvailable() ) { continue; }
 				tmpList.Add( unit );
 			}
-			// A randomPickedNum of 0 or less still picks one unit. Picks are drawn without
-			// removal, so the same unit can be chosen more than once.
+			// A randomPickedNum of 0 or less still picks one unit. Each picked unit is removed
+			// from the pool, so the same unit is never chosen more than once.
 			int		pickupCount = Mathf.Max( 1, randomPickedNum );
 			while( tmpList.Count > 0 )
 			{
 				int		pos = rnd.Next( tmpList.Count );
 				targetList.Add( tmpList[pos] );
+				tmpList.RemoveAt( pos );
 				if( --pickupCount <= 0 )
 				{
 					break;	// 終了
