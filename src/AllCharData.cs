@@ -555,6 +555,10 @@ public class AllCharData : BaseData
             mUserTacticalForm = list;
 
         }
+        else if (null == mUserTacticalForm)
+        {
+            mUserTacticalForm = new Dictionary<int, ProtocolUserTacticalForm>();
+        }
 
         IList<TacticalFormData.TacticalFormParam> paramAll = TacticalForm.GetTacticalFormParamAll();
 
