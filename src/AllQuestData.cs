@@ -235,6 +235,7 @@ public partial class AllQuestData : BaseData
 					questItem.isOpen = true;
 					questItem.questState = BsConstans.QUEST_STATE.CLEAR;
 					questItem.chapter = chapterItem;
+					this.questList[questItem.questId] = questItem;
 				}
 				// Add throws on a duplicate chapter id, so chapter ids must be unique across all
 				// categories, not just within one.
