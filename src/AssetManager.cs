@@ -1754,7 +1754,7 @@ public class AssetManager : ProjectBehaviour {
 						data.bdl = null;
 						data.obj = o;
 						data.cnt = 1;
-						data.loaded = false;
+						data.loaded = true;
 						mAssetBundleData.Add( key, data );
 					}
 					val.bdl = data;
@@ -2115,6 +2115,9 @@ public class AssetManager : ProjectBehaviour {
 		if (mResourceCharBattleDatas != null) {
 			if(UseCharBattleCoroutine()) {
 				mResourceCharBattleDatasCoroutine = StartCoroutine(SetResourceCharBattleDatasCoroutine());
+				if (mResourceCharBattleDatas == null) {
+					mResourceCharBattleDatasCoroutine = null;
+				}
 			} else {
 				for (int i = 0; i < mResourceCharBattleDatas.Length; i++) {
 					if(mResourceCharBattleDatas[i] == null) {
@@ -2419,6 +2422,9 @@ public class AssetManager : ProjectBehaviour {
 		if (mResourceCharBattleSkill != null) {
 			if(UseCharBattleCoroutine()) {
 				mResourceCharBattleSkillCoroutine = StartCoroutine(SetResourceCharBattleSkillCoroutine());
+				if (mResourceCharBattleSkill == null) {
+					mResourceCharBattleSkillCoroutine = null;
+				}
 			} else {
 				for (int i = 0; i < mResourceCharBattleSkill.Length; i++) {
 					if(mResourceCharBattleSkill[i] == null) {
