@@ -451,7 +451,7 @@ public class AuthTestController : MonoBehaviour {
 						
 						mAuthStage = AssetUtil.InstantiateAssetBundle(mStageList[stageIndex]);
 						if (mAuthStage == null) {
-							continue;
+							break;
 						}
 						mAuthStage.name = mStageList[stageIndex];
 						currentStageName = mStageList[stageIndex];
@@ -498,7 +498,7 @@ public class AuthTestController : MonoBehaviour {
 						
 						mAuthSky = AssetUtil.InstantiateAssetBundle(mSkyList[skyIndex]);
 						if (mAuthSky == null) {
-							continue;
+							break;
 						}
 						mAuthSky.name = mSkyList[skyIndex];
 						currentSkyName = mSkyList[skyIndex];
