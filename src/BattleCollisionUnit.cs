@@ -26,9 +26,14 @@ public class BattleCollisionUnit : BattleCollision {
 	}
 
 	/// <summary>
-	/// Hands the check to the other collision, so a unit against a unit depends on that class.
+	/// Checks a unit against a unit directly; any other collision is handed the check.
 	/// </summary>
 	public bool HitCheck (BattleCollision inCollision) {
+		BattleCollisionUnit unit = inCollision as BattleCollisionUnit;
+		if (unit != null) {
+			float range = radius + unit.Radius;
+			return (position - unit.Position).sqrMagnitude <= range * range;
+		}
 		return inCollision.HitCheck (this);
 	}
 
