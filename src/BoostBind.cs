@@ -113,7 +113,7 @@ public class BoostBind
 	//-------------------Func---------------------
 	void CheckArg(object _Obj, ref UseDefaultArg _ArgType)
 	{
-		if (_Obj.GetType() == typeof(UseDefaultArg))
+		if (_Obj is UseDefaultArg)
 		{
 			_ArgType = (UseDefaultArg)_Obj;
 		}
@@ -121,6 +121,10 @@ public class BoostBind
 		{
 			_ArgType = UseDefaultArg.ARG_None;
 		}
+	}
+	private static bool IsArgOf<P>(object _Obj)
+	{
+		return _Obj == null ? default(P) == null : _Obj.GetType() == typeof(P);
 	}
 	/// <summary>
 	/// Fills p1 from either the preset or the chosen incoming argument. The match is by exact
@@ -136,16 +140,16 @@ public class BoostBind
 		switch (Type)
 		{
 		case UseDefaultArg.ARG_1:
-			// A null incoming argument makes GetType throw here.
+			// A null incoming argument is passed through when P1 can hold null.
 			object _Obj1 = _T1 as object;
-			if (_Obj1.GetType() == typeof(P1))
+			if (IsArgOf<P1>(_Obj1))
 				p1 = (P1)_Obj1;
 			break;
 
 		case UseDefaultArg.ARG_None:
 			// A literal preset of a different type, for example a long bound to an int parameter,
 			// is silently ignored rather than converted.
-			if (_Obj.GetType() == typeof(P1))
+			if (IsArgOf<P1>(_Obj))
 				p1 = (P1)_Obj;
 			break;
 		}
@@ -302,7 +306,7 @@ public class BoostBind
 		{
 		case UseDefaultArg.ARG_1:
 			object _Obj1 = _T1 as object;
-			if (_Obj1.GetType() == typeof(P1))
+			if (IsArgOf<P1>(_Obj1))
 				p1 = (P1)_Obj1;
 			break;
 
@@ -310,12 +314,12 @@ public class BoostBind
 		// (8, 9) calls f(9, 3).
 		case UseDefaultArg.ARG_2:
 			object _Obj2 = _T2 as object;
-			if (_Obj2.GetType() == typeof(P1))
+			if (IsArgOf<P1>(_Obj2))
 				p1 = (P1)_Obj2;
 			break;
 
 		case UseDefaultArg.ARG_None:
-			if (_Obj.GetType() == typeof(P1))
+			if (IsArgOf<P1>(_Obj))
 				p1 = (P1)_Obj;
 			break;
 		}
@@ -455,24 +459,24 @@ public class BoostBind
 		{
 		case UseDefaultArg.ARG_1:
 			object _Obj1 = _T1 as object;
-			if (_Obj1.GetType() == typeof(P1))
+			if (IsArgOf<P1>(_Obj1))
 				p1 = (P1)_Obj1;
 			break;
 
 		case UseDefaultArg.ARG_2:
 			object _Obj2 = _T2 as object;
-			if (_Obj2.GetType() == typeof(P1))
+			if (IsArgOf<P1>(_Obj2))
 				p1 = (P1)_Obj2;
 			break;
 
 		case UseDefaultArg.ARG_3:
 			object _Obj3 = _T3 as object;
-			if (_Obj3.GetType() == typeof(P1))
+			if (IsArgOf<P1>(_Obj3))
 				p1 = (P1)_Obj3;
 			break;
 
 		case UseDefaultArg.ARG_None:
-			if (_Obj.GetType() == typeof(P1))
+			if (IsArgOf<P1>(_Obj))
 				p1 = (P1)_Obj;
 			break;
 		}
@@ -609,30 +613,30 @@ public class BoostBind
 		{
 		case UseDefaultArg.ARG_1:
 			object _Obj1 = _T1 as object;
-			if (_Obj1.GetType() == typeof(P1))
+			if (IsArgOf<P1>(_Obj1))
 				p1 = (P1)_Obj1;
 			break;
 
 		case UseDefaultArg.ARG_2:
 			object _Obj2 = _T2 as object;
-			if (_Obj2.GetType() == typeof(P1))
+			if (IsArgOf<P1>(_Obj2))
 				p1 = (P1)_Obj2;
 			break;
 
 		case UseDefaultArg.ARG_3:
 			object _Obj3 = _T3 as object;
-			if (_Obj3.GetType() == typeof(P1))
+			if (IsArgOf<P1>(_Obj3))
 				p1 = (P1)_Obj3;
 			break;
 
 		case UseDefaultArg.ARG_4:
 			object _Obj4 = _T4 as object;
-			if (_Obj4.GetType() == typeof(P1))
+			if (IsArgOf<P1>(_Obj4))
 				p1 = (P1)_Obj4;
 			break;
 
 		case UseDefaultArg.ARG_None:
-			if (_Obj.GetType() == typeof(P1))
+			if (IsArgOf<P1>(_Obj))
 				p1 = (P1)_Obj;
 			break;
 		}
