@@ -190,6 +190,7 @@ public class BsGUIBgAnime : ProjectBehaviour
 		lastTexPath = inPath;
 		if( AssetUtil.CheckAssetBundleLoaded(lastTexPath) )
 		{
+			step = STEP.FINISH;
 			if( is01 )
 			{
 				bg01.mainTexture = AssetUtil.GetAssetBundle( lastTexPath ) as Texture2D;
