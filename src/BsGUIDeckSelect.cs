@@ -514,7 +514,10 @@ public class BsGUIDeckSelect :
         if (phaseManager.SelectedIsBossChallenge)
         {
             // ボスチャレンジ上乗せ
-            addRatio += DataManager.GetAllEventData().GetEventChallengeManager().getMasterData().GetBonusBuffRatio(phaseManager.GetselectedFriendInfo().charData.id, phaseManager.GetselectedFriendInfo().charData.userData.promoteNum);
+            if (phaseManager.GetselectedFriendInfo() != null)
+            {
+                addRatio += DataManager.GetAllEventData().GetEventChallengeManager().getMasterData().GetBonusBuffRatio(phaseManager.GetselectedFriendInfo().charData.id, phaseManager.GetselectedFriendInfo().charData.userData.promoteNum);
+            }
         }
         else
         {
@@ -2370,9 +2373,9 @@ public class BsGUIDeckSelect :
             }
             isWaitLoad = true;
 
-            // Restores the last chosen class. The value is used as a position in multiClassList,
-            // so it must stay below that list's count.
-            classIndex = DataManager.CurrentDeckJob;
+            // Restores the last chosen class. The saved class is looked up in multiClassList; a
+            // class not in the list falls back to the first position.
+            classIndex = Mathf.Max(0, multiClassList.IndexOf((MediumData.MATCHING_CLASS)DataManager.CurrentDeckJob));
             ClassChange();
             if (isClassWindow)
             {
