@@ -72,11 +72,14 @@ public class BsGUIEndCongratulation : ProjectBehaviour {
         tilte.text = inTitleName;
         UISprite item_icon = ProjectUtil.GetComponentFromObj<UISprite>(transform, "CardIcon");
         ItemModel item_model = ItemUtil.GetItemModel(inItemId);
+        if(icon != null){
+            Destroy(icon);
+            icon = null;
+        }
         // Builds the card the same way as the dungeon complete popup, but parents it under
         // CardIcon.
         if(ItemUtil.GetItemKind(inItemId) == ItemKind.CHARA){
-            // icon is never destroyed here, so each character reward adds another card under
-            // CardIcon.
+            // The previous card is destroyed above, so CardIcon holds only this card.
             icon = AssetUtil.InstantiateAssetBundle("Card_Icon",transform);
             ProjectUtil.SetLayer(icon,LayerMask.NameToLayer("CmnWindow"));
             ProjectUtil.OffsetDepth(icon.transform,200);
