@@ -708,7 +708,7 @@ public class BsGUIEventPageChallenge : BsGUIEventPage
       else if(!this.isDispReward)
       {
         this.selectIndex = this.challengeManager.getStatusList().Count - 1;
-        for(;0 <= this.selectIndex;this.selectIndex--)
+        for(;0 < this.selectIndex;this.selectIndex--)
         {
           if(1 > this.challengeManager.getStatusList()[this.selectIndex])
           {
