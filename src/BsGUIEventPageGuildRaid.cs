@@ -684,6 +684,7 @@ public class BsGUIEventPageGuildRaid : BsGUIEventPage
 			
 			ProjectUtil.findObj(leftTrf,"Btn_challenge").GetComponent<UIButton>().enabled = true;
 			ProjectUtil.findObj(rightTrf, "btn_retire").GetComponent<UIButton>().enabled = true;
+			ProjectUtil.findObj(rightTrf, "EnemyInfo").Find("btn_info").GetComponent<UIButton>().enabled = true;
 
 			// 参加人数等を表示
 			int num = guildRaidManager.getCurrentEnemy().memberList.Count;
@@ -706,8 +707,8 @@ public class BsGUIEventPageGuildRaid : BsGUIEventPage
 			// ボスが存在しない場合はボスHPを表示しない（非表示にする）
 			ProjectUtil.findObj(leftTrf,"Btn_challenge").GetComponent<UIButton>().enabled = false;
 			ProjectUtil.findObj(rightTrf, "btn_retire").GetComponent<UIButton>().enabled = false;
-			// The boss info button is turned off here but never turned back on in DispUpdateBoss.
-			// After a no-boss state, it stays off until something else enables it.
+			// The boss info button is turned off here and turned back on in the boss branch above.
+			// After a no-boss state, it stays off until a boss is shown again.
 			ProjectUtil.findObj(rightTrf, "EnemyInfo").Find("btn_info").GetComponent<UIButton>().enabled = false;
 			ProjectUtil.findObj(rightTrf, "EnemyInfo").Find("img_attribute").gameObject.SetActive(false);
 
