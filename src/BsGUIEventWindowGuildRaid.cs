@@ -547,8 +547,8 @@ public class BsGUIEventWindowGuildRaid : ProjectBehaviour
 		}
 		else
 		{
-			// Retire mode requires a current boss here.
-			nowLv = guildRaidManager.getCurrentEnemy().mstData.dispLevel;
+			// With no current boss, the confirmation shows 0 as the current level.
+			nowLv = guildRaidManager.getCurrentEnemy() != null ? guildRaidManager.getCurrentEnemy().mstData.dispLevel : 0;
 		}
 
 		if ( isEnough )
