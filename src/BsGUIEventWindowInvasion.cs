@@ -366,6 +366,7 @@ public class BsGUIEventWindowInvasion : ProjectBehaviour
                 break;
             }
 
+            damAuth.transform.gameObject.SetActive(true);
             var damTex = AssetUtil.GetAssetBundle(beforeBossImage);
             ProjectUtil.findObj(damAuth.transform, "Img_Enemy").GetComponent<UITexture>().mainTexture = (Texture)damTex;
             ProjectUtil.findObj(damAuth.transform, "Img_Enemy_add01").GetComponent<UITexture>().mainTexture = (Texture)damTex;
