@@ -350,10 +350,12 @@ public class BsGUIEventWindowPreRaid : ProjectBehaviour
             windowTrf[index].gameObject.SetActive(isActive);
         }
 
-        // Every call, for any window and including the deferred hide from ProjectUpdate, drops a
-        // pending boss texture request. SetDataBossInfo therefore has to run after the boss window
-        // is opened, or an image that was not yet loaded is never fetched.
-        isReqBossInfoTex = false;
+        // Closing the boss window, including the deferred hide from ProjectUpdate, drops a pending
+        // boss texture request. Opening it keeps the request set by SetDataBossInfo.
+        if (inType == WINDOW_PRERAID.BOSS_INFO && !isActive)
+        {
+            isReqBossInfoTex = false;
+        }
 
         switch (inType)
         {
