@@ -386,6 +386,8 @@ public class BsGUIFriendList : ProjectBehaviour {
             guildMemberList = guildMemberBaseList;
             break;
         case SORT_TYPE.EVENT:
+            friendDataList = null;
+            guildMemberList = null;
             if (friendBaseDataList != null)
             {
                 friendDataList = new List<BsFriendData>(friendBaseDataList);
