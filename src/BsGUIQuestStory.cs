@@ -67,7 +67,7 @@ public class BsGUIQuestStory : ProjectBehaviour
 			}
 		}
 		else{
-			gameObject.SetActive(false);
+			gameObject.SetActive(isActive);
 		}
 		
 		gauge.gameObject.SetActive(isActive);					// 表示タイミングがおかしいため
