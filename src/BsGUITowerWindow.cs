@@ -283,6 +283,7 @@ public class BsGUITowerWindow : ProjectBehaviour
 			// Only entries above 1 are listed, and the shown count is one less than the stored
 			// value. For example, a value of 3 shows "2回", and a value of 1 or 0 adds no row.
 			if (info.Value <= 1) continue;	//	登頂回促が1回より上の時だけ表示する
+			if (pManager.getJoinGuildMember( info.Key ) == null) continue;
 
 			GameObject		obj		= AssetUtil.InstantiateAssetBundle("GuildTower_List_player");
 			
@@ -460,6 +461,7 @@ public class BsGUITowerWindow : ProjectBehaviour
 		memberScrollCtrl.Clear();		
 		foreach( string userId in inFloor.arrivalMemberList )
 		{
+			if( pManager.getJoinGuildMember( userId ) == null ){ continue; }
 			GameObject		obj		= AssetUtil.InstantiateAssetBundle("GuildTower_List_player");
 			obj.transform.Find("txt_username").GetComponent<UILabel>().text	= pManager.getJoinGuildMember( userId ).userName;
 			obj.transform.Find("mark_you").gameObject.SetActive				( userId == DataManager.GetUserData().friendId );
