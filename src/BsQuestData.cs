@@ -98,6 +98,7 @@ public class BsQuestData
 		this.difficulty = data.difficulty;
 		this.staminaConsume = data.staminaConsume;
 		this.clearTime = data.clearTime;
+		this.first = data.first;
 		this.waveNum = data.waveNum;
 		this.enemyIdList = data.enemyIdList;
 		this.itemIdList = data.itemIdList;
