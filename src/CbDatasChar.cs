@@ -49,7 +49,7 @@ public class CharBattleEditDatas
     /// Deep copy: characters and mediums get new objects. charDataList, formationPosX and
     /// appearCondition must be non-null, while mediumList and pvpMedium may be null.
     /// </summary>
-    public CharBattleEditDatas( CharBattleEditDatas inData )
+    public CharBattleEditDatas( CharBattleEditDatas inData ) : this()
     {
         this.charDataList = new List<UserCharaData>();
         foreach (UserCharaData data in inData.charDataList)
