@@ -633,7 +633,7 @@ public class ChapterData
 				continue;
 			}
 
-			if (questList[i].isOpen)
+			if (!questList[i].isOpen)
 			{
 				continue;
 			}
