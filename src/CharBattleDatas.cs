@@ -113,9 +113,10 @@ public class CharBattleDatas
 				formationData.addSoulArtsGauge = inEditCharList[i].CityParam.addSoulArtsGauge;
 			}
 
-			// Only logs; a null list still throws on the Count below.
+			// Logs and skips an entry whose list is null.
 			if (inEditCharList[i].charDataList == null) {
 				UnityEngine.Debug.LogError(string.Format("侵攻戦用ダミーデータオブジェクトが見つかりません(CharBattleDatas.cs)"));
+				continue;
 			}
 			for (int j = 0; j < inEditCharList[i].charDataList.Count; j++) {
 				// The cap counts positions already in the formation, so with friend entries merged
