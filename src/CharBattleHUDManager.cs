@@ -127,7 +127,7 @@ public class CharBattleHUDManager : ProjectBehaviour
 		if (touchedUnit != null) {
 			// When several displays receive the same touch, the unit with the smaller z wins, so
 			// the one nearest the camera stays selected.
-			if (touchedUnit.transform.position.z >= hud.Unit.transform.position.z) {
+			if (touchedUnit.transform.position.z <= hud.Unit.transform.position.z) {
 				return;
 			}
 		}
