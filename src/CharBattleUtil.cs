@@ -96,7 +96,7 @@ public class CharBattleUtil
 					Vector3 pos = startPos * ((float)(divNum - i) / (float)divNum) + endPos * ((float)i / (float)divNum);
 					pos.y += addY;
 					path.Add(pos);
-					addY += firstSpeed - accel * i;
+					addY += firstSpeed - accel * (i < halfNum ? i : i + 1);
 				}
 			}
 			else
@@ -115,7 +115,7 @@ public class CharBattleUtil
 					{
 						path.Add(pos);
 					}
-					addY += firstSpeed - accel * i;
+					addY += firstSpeed - accel * (i < halfNum ? i : i + 1);
 				}
 			}
 		}
