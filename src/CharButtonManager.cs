@@ -203,9 +203,10 @@ public class CharButtonManager : ProjectBehaviour
 			}
 			
 			//控えが１枠余分に作った時に、控え表示
-			if (_charList[_charList.Count-1].IsReserver){
+			List<CharController> ownCharList = inCurrentFormation.CharList;
+			if (ownCharList[ownCharList.Count-1].IsReserver){
 				reserverButton = firstButtonObj.AddComponent<ReserverButton>();
-				reserverButton.Initialize(_charList[_charList.Count-1], this, charAtlasManager);
+				reserverButton.Initialize(ownCharList[ownCharList.Count-1], this, charAtlasManager);
 				reserverButton.gameObject.SetActive(true);
 				
 				charButtonList.Add(reserverButton);
