@@ -647,7 +647,7 @@ public class CharCardMiddle : MonoBehaviour {
                             }
                         }
                         name = mInfo.charName;
-                        // The colour list is fetched once and kept in mColor for later passes.
+                        // The colour list is kept in mColor; setup clears it for the next character.
                         if(mColor == null) {
                             mColor = CloneMstManager.GetInstance().GetMstCharaColor(mInfo.id);
                         }
@@ -1219,6 +1219,7 @@ public class CharCardMiddle : MonoBehaviour {
             mRemove.Add(new string(mAuth.ToCharArray()));
         }
         mCardNam = mCardMsk = mFrameNam = mFrameMsk = mLineNam = mLineMsk = mRefNam = mAuth = null;
+        mColor = null;
         // Called at once so that the first-use setup and the load start happen in the same frame
         // as the change.
         isDisp();
