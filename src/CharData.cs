@@ -617,18 +617,21 @@ public class CharPromoteData
 	}
 
 	/// <summary>
-	/// Sets not named in the list stay null, and GetSetData can then return null for them.
+	/// Sets not named in the list stay empty, with all slots holding the invalid id.
 	/// </summary>
 	public CharPromoteData(List<ProtocolMstCharaPromoteEquip> inData)
 	{
 		setData = new PromoteSet[PROMOTE_SET_MAX];
+		for( int i = 0; i < setData.Length; ++i )
+		{
+			setData[i] = new PromoteSet();
+		}
 		if( inData != null )
 		{
 			for( int i = 0; i < inData.Count; ++i )
 			{
-				// The new set is stored at the list index, but the ids go to the set at
-				// promoteNum, which must already exist when the two differ.
-				setData[i] = new PromoteSet();
+				// The new set and its ids are both stored at the set's promoteNum.
+				setData[inData[i].promoteNum] = new PromoteSet();
 				setData[inData[i].promoteNum].promoteId = inData[i].promoteId;
 			}
 		}
