@@ -134,7 +134,7 @@ public class CharDispController
 		}
 		if (pelvisBone != null)
 		{
-			pelvisBone.localPosition = new Vector3(0, -1000.0f, 0);
+			pelvisBone.localEulerAngles = new Vector3(0, pelvisBone.localEulerAngles.y, pelvisBone.localEulerAngles.z);
 		}
 
 		return true;
