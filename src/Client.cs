@@ -293,6 +293,7 @@ public class Client : ProjectBehaviour
 	/// </summary>
 	public void Connect()
 	{
+		mIsTimeout = false;
 		StartCoroutine( ConnectInternal() );
 	}
 	
@@ -403,7 +404,10 @@ public class Client : ProjectBehaviour
 		// CRC計算
 		Dictionary<string, string> headerDic = new Dictionary<string, string>();
 		headerDic.Add("User-Agent",mUserAgent);
-		headerDic.Add("x-rd2-crc", CRC32.GetValue(mSendData, 0, mSendData.Length).ToString("x"));
+		if( mSendData != null )
+		{
+			headerDic.Add("x-rd2-crc", CRC32.GetValue(mSendData, 0, mSendData.Length).ToString("x"));
+		}
 		headerDic.Add("Connection","close");
 		headerDic.Add("content-type","application/octet-stream");
 
