@@ -283,7 +283,7 @@ public class CmnMissionClearAuth : ProjectBehaviour {
 			//報酬
 			if(ItemUtil.GetItemKind(missionData.itemId) == ItemKind.CHARA) {
 				//カード
-				Transform card = Object.Instantiate(AssetUtil.InstantiateAssetBundle("Card_Icon")).transform;
+				Transform card = AssetUtil.InstantiateAssetBundle("Card_Icon").transform;
 				// The card icon is pushed 20 depth steps up so it draws over the list bar.
 				ProjectUtil.OffsetDepth(card, 20);
 
