@@ -162,7 +162,7 @@ public class CmnWindow : ProjectBehaviour {
     public string CmnWindowText { set { mTxt.text = value.ToString(); } }
 
     //ウィンドウのタイトルを変更する
-    public string CmnWindowTitleText { set { mTitleName.text = value.ToString(); } }
+    public string CmnWindowTitleText { set { mTitleName.text = value; } }
 
     public bool BlackOver {
         set {
