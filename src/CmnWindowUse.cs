@@ -69,7 +69,7 @@ public class CmnWindowUse : ProjectBehaviour {
                    break;
 
                // Runs one frame after phase 1. mConnectPhase then goes past 2, and the default
-               // case ignores it until ClickYes resets it to 0.
+               // case ignores it from then on.
                case 2:
                    CloseWindow();
                    isRequest = false;
@@ -107,6 +107,7 @@ public class CmnWindowUse : ProjectBehaviour {
         // once the request has run.
         if (mIsStamina)
         {
+            if (mClickYesFlag) return;
             isRequest = true;
             mConnectPhase = 0;
             mClickYesFlag = true;
