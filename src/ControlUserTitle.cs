@@ -94,7 +94,10 @@ public class ControlUserTitle : ProjectBehaviour {
 					break;
 
 				case 1:
-					if( AssetUtil.CheckAssetBundleLoaded(mEffName) == true ){
+					// A waiting banner may have copied the clip in phase 2 and unloaded the bundle.
+					if( mList[mEffName] != null ){
+						mLoadPhase++;
+					} else if( AssetUtil.CheckAssetBundleLoaded(mEffName) == true ){
 						// The clip is copied before the bundle is unloaded, so the cached clip
 						// stays usable after the unload.
 						mList[ mEffName ] = UnityEngine.Object.Instantiate( AssetUtil.GetAssetBundle(mEffName) ) as SourceClip;
@@ -104,6 +107,12 @@ public class ControlUserTitle : ProjectBehaviour {
 					break;
 
 				case 2:
+					// A bundle whose requesting banner changed title before phase 1 ended is
+					// copied into the cache here, so waiting banners still get the clip.
+					if( mList[mEffName] == null && AssetUtil.CheckAssetBundleLoaded(mEffName) == true ){
+						mList[ mEffName ] = UnityEngine.Object.Instantiate( AssetUtil.GetAssetBundle(mEffName) ) as SourceClip;
+						AssetUtil.UnloadAssetBundle( mEffName , AssetManager.OWNER.Data, true );
+					}
 					if( mList[mEffName] != null ){
 						mThisObj.transform.Find("Usertitle_eff_New").gameObject.SetActive(true);
 						mThisObj.transform.Find("Usertitle_eff_New").GetComponent<NGUIAEImage>().sourceClip = mList[ mEffName ];
