@@ -72,6 +72,8 @@ public class EventInfoCmd : AbstractCmd
 			EventData empty = new EventData();
 			//イベントデータコールバック処理
 			this.cbData(empty);
+			// ユーザーイベントデータも初期化する
+			this.cbUser(new UserEventData(), null);
 		}
 
 		AllEventData allEvent = DataManager.GetAllEventData();
