@@ -67,10 +67,9 @@ public class EventPreRaidManager {
 		public int enemyLevel { get { return enemyInfo.level; } }
 		public List<ProtocolItemData> rewardList { get { return enemyInfo.rewardList; } }
 		/// <summary>
-		/// This reads enemyInfo.level, so it can be called only when the master lookup in the
-		/// constructor found an enemy.
+		/// This returns false when the master lookup in the constructor found no enemy.
 		/// </summary>
-		public bool isEnableReceiveReward { get { return enemyLevel > 0; } }
+		public bool isEnableReceiveReward { get { return enemyInfo != null && enemyLevel > 0; } }
 	}
 
 	public class EnemyInfo
