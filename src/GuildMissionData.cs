@@ -104,9 +104,11 @@ public class GuildMissionManager {
               .Find(item => item.iid == oneData.mstData.missionIndexId);
 
             // クライアントが持っているシーズンにサーバーのデータを入れる
-            oneData.clearNum = one.num;
-            oneData.clearStatus = (GuildMissionClearStatus)one.st.c;
-            oneData.rewardStatus = (GuildMissionRewardStatus)one.st.r;
+            if (one != null) {
+              oneData.clearNum = one.num;
+              oneData.clearStatus = (GuildMissionClearStatus)one.st.c;
+              oneData.rewardStatus = (GuildMissionRewardStatus)one.st.r;
+            }
 
             // 該当のレベルに追加
             levelData.missionList.Add(oneData);
