@@ -45,7 +45,7 @@ public class ItemComposeShopData : BaseData {
             // リストをコピージェネリックを利用してListクラス利用
             itemComposeShopList = new List<ItemComposeShopOneData>();
 
-            foreach( ProtocolItemComposeShopData one in itemList ) {
+            foreach( ProtocolItemComposeShopData one in itemList ?? new List<ProtocolItemComposeShopData>() ) {
                 ProtocolMstItemComposeShopData shopData =
                     itemCompose.Find(item => item.id == one.id );
                 // Server entries with no master row are dropped.
