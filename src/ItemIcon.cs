@@ -14,10 +14,12 @@ public class ItemIcon : MonoBehaviour
 		if(Ii == null) Ii = tmp.gameObject.AddComponent<ItemIcon>();
         if (acs == null)
         {
+            Ii.AcsGroup = null;
             Ii.Item = item;
         }
         else
         {
+            Ii.Item = null;
             Ii.AcsGroup = acs;
         }
 	}
