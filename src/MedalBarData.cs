@@ -169,14 +169,17 @@ public class MedalBarData : ProjectBehaviour
                 }
                 // カード情報を流し込む
                 ProjectUtil.findObj(cardIcon.transform, "Card").GetComponent<CharCardIcon>().info = charData;
-                // Each call adds another BsGUIButtonCommonParam, and with btnFlag another click
-                // handler, so reusing an icon leaves several components; GetComponent in the click
-                // handler reads the first one.
-                BsGUIButtonCommonParam param = cardIcon.AddComponent<BsGUIButtonCommonParam>();
+                // BsGUIButtonCommonParam and, with btnFlag, the click handler are added once per
+                // icon and reused on later calls; GetComponent in the click handler reads this one.
+                BsGUIButtonCommonParam param = cardIcon.GetComponent<BsGUIButtonCommonParam>();
+                if (param == null)
+                {
+                    param = cardIcon.AddComponent<BsGUIButtonCommonParam>();
+                }
                 param.id = charData.id;
 
                 // 詳細表示ボタンの追加
-                if (btnFlag)
+                if (btnFlag && cardIcon.GetComponent<NGUIOnClick>() == null)
                 {
                     cardIcon.AddComponent<NGUIOnClick>().addLong(ClickCharaIconDetailInfo);
                 }
