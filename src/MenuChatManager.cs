@@ -220,9 +220,9 @@ public class MenuChatManager : ProjectBehaviour {
             }
         }
 
-        // Paging wraps around; with 0 pages, mPage becomes -1 and then 0 on each click.
+        // Paging wraps around; with 0 pages, mPage stays 0.
         if (--mPage < 0) {
-            mPage = mPageMax - 1;
+            mPage = mPageMax > 0 ? mPageMax - 1 : 0;
         }
         setPage();
 
