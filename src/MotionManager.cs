@@ -389,7 +389,7 @@ public class MotionManager
 
         MotionData data = GetInstance().charaMotionList[chara];
         string motName = data.GetMotionName( type );
-		return ( motName != null )? data.anim[motName].length : 0.0f;
+		return ( motName != null && data.ContainsMotion(motName) )? data.anim[motName].length : 0.0f;
 	}
 	// モーション再生時間を取得
 	public static float GetAnimationTimePast(GameObject chara)
