@@ -77,8 +77,15 @@ public class NGUIDepth : ProjectBehaviour {
     /// </summary>
     public override void Initialize()
     {
+        int depth = mDepth;
+        if (mDepthList != null)
+        {
+            setDepth(0);
+        }
+        mDepth = 0;
         mDepthList = new List<depthInfo>();
         makeList(this.transform);
+        setDepth(depth);
     }
 
     /// <summary>
