@@ -469,6 +469,11 @@ public class NetworkManager : ProjectBehaviour
 			ret = false;
 			cmd.result = CONNECT_RESULT.FAIL_TIMEOUT;
 			break;
+		// メンテナンス中
+		case CONNECT_RESULT.FAIL_MAINTE:
+			ret = false;
+			cmd.result = CONNECT_RESULT.FAIL_MAINTE;
+			break;
 		// 処理がおかしい
 		case CONNECT_RESULT.FAIL_ERROR_EXCEPTION:
 			ret = false;
