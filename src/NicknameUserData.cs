@@ -23,12 +23,12 @@ public class NicknameUserData
 		progressDenominator = data.progressDenominator;
 		progressString = string.Empty;
 		progressRatio = 0f;
-		// When the numerator is zero, the string stays empty and the ratio stays 0, which also
+		// When the denominator is zero, the string stays empty and the ratio stays 0, which also
 		// avoids dividing by zero.
-		if (progressNumerator != 0)
+		if (progressDenominator != 0)
 		{
-			progressString =  progressDenominator.ToString() + "/" + progressNumerator.ToString();
-			progressRatio = (float)progressDenominator / (float)progressNumerator;
+			progressString =  progressNumerator.ToString() + "/" + progressDenominator.ToString();
+			progressRatio = (float)progressNumerator / (float)progressDenominator;
 		}
 	}
 
