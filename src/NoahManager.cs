@@ -183,8 +183,8 @@ public class NoahManager : ProjectBehaviour
 	public static void ConnectCommit()
 	{
 		connectRetryCount = 0;
-		// Passes ConnectCallBack, not CommitCallBack, so a success here does not call SetGuid.
-		ConnectCommitInternal(inst.ConnectCallBack);
+		// Passes CommitCallBack, so a success here calls SetGuid with any stored user id.
+		ConnectCommitInternal(inst.CommitCallBack);
 	}
 
 	public static void ConnectCommitInternal(NoahUnity.NoahPlugin.ConnectCallback callback)
