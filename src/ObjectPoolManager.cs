@@ -39,7 +39,7 @@ public class ObjectPoolManager : ProjectBehaviour
                 {
                     continue;
                 }
-                else if (!it.transform.parent.Equals(ObjectPoolManager.inst.poolGameObject.transform))
+                else if (it.transform.parent != ObjectPoolManager.inst.poolGameObject.transform)
                 {
                     continue;
                 }
