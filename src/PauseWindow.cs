@@ -388,12 +388,14 @@ public class PauseWindow : ProjectBehaviour
             cardImageSprite.atlas = charAtlasManager.GetCharAtlas(medButton.MediumId);
             cardImageSprite.spriteName = cardImageName + "_big";
 
-            // XXX: UIAtlas が切替わった際、サイズが正しく反映されていないので強制的に更新する
-            UISpriteData spr = cardImageSprite.atlas.GetSprite(cardImageSprite.spriteName);
-            if (spr != null)
-            {
-                cardImageSprite.width = spr.width;
-                cardImageSprite.height = spr.height;
+            if (cardImageSprite.atlas != null) {
+                // XXX: UIAtlas が切替わった際、サイズが正しく反映されていないので強制的に更新する
+                UISpriteData spr = cardImageSprite.atlas.GetSprite(cardImageSprite.spriteName);
+                if (spr != null)
+                {
+                    cardImageSprite.width = spr.width;
+                    cardImageSprite.height = spr.height;
+                }
             }
             
             // 名前 data == null パーティ勢だったらnull
