@@ -235,6 +235,7 @@ public class QuestData
 		difficulty = data.difficulty;
 		staminaConsume = data.staminaConsume;
 		clearTime = 0;
+		first = new List<int>();
 		waveNum = data.waveNum;
 		enemyIdList = data.enemyIdList;
 		itemIdList = data.itemIdList;
