@@ -176,8 +176,12 @@ public class ReCharListScrollView : FitsScrollView
 			SetPosition(x);
 			
 			// Speed falls by buttonBrakeRate each frame: 200, then 160, then 128 and so on,
-			// staying above zero but ever smaller.
+			// and stops once it drops below one unit per frame.
 			buttonNowSpeed -= buttonNowSpeed * buttonBrakeRate;
+			if (buttonNowSpeed < 1f)
+			{
+				buttonNowSpeed = 0f;
+			}
 		}
 	}
 	
