@@ -60,7 +60,9 @@ public class ReGUIChapterList : ProjectBehaviour
 			num++;
 		}
 		// Uses the button index, not the chapter index, because the highlight lives on the button.
-		SetObjCurrent( currentIndex , true );
+		if( currentIndex < buttonObjs.Count ){
+			SetObjCurrent( currentIndex , true );
+		}
 	}
 	
 	private void SetScrollCollisionActive(bool inActive){
@@ -298,6 +300,9 @@ public class ReGUIChapterList : ProjectBehaviour
 			widget.depth = 2;
 			
 			scrollCtrl.Add( buttonObjs[idx] );
+		}
+		if( currentIndex >= buttonObjs.Count ){
+			currentIndex = 0;
 		}
 		DispUpdate();
 	}
