@@ -44,6 +44,11 @@ public class ReGUILeftDisp : ProjectBehaviour
     public void ProjectUpdate()
     {
         cmnTex.ProjectUpdate();
+        if (isOutAnim && (anim == null || !anim.isPlaying))
+        {
+            isOutAnim = false;
+            this.gameObject.SetActive(false);
+        }
     }
     public void SetActive(bool isActive, bool isAnim = true)
     {
@@ -81,7 +86,7 @@ public class ReGUILeftDisp : ProjectBehaviour
     public void SetStoryTex(string inPath)
     {
         //同じものならテクスチャ再ロードは行わない
-        if (AssetUtil.CheckAssetBundleLoaded(lastTexPath))
+        if (lastTexPath == inPath && AssetUtil.CheckAssetBundleLoaded(lastTexPath))
         {
             return;
         }
