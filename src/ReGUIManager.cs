@@ -33,6 +33,8 @@ public class ReGUIManager
 
     ReGUISkip skip = null;
 
+    bool isMoviePlaying = false;
+
     /// <summary>
     /// 各オブジェクト生成
     /// </summary>
@@ -119,6 +121,7 @@ public class ReGUIManager
         // the back-key phase.
         isOff |= SceneManager.GetInstance().IsLiveScene(typeof(SceneHeroInfo)) && !SceneManager.GetInstance().Fade;
         isOff |= SceneManager.GetInstance().IsLiveScene(typeof(SceneMikoInfo)) && !SceneManager.GetInstance().Fade;
+        isOff |= isMoviePlaying;
         // SetActive is called only when the state actually has to change.
         if (rootObj.activeSelf == isOff)
         {
@@ -256,6 +259,7 @@ public class ReGUIManager
     {
         if (inDisp)
         {
+            isMoviePlaying = true;
             rootObj.SetActive(false);
             // skip is used directly, so GetSkipIncetance must already have run; ProjectUpdate does
             // this every frame.
@@ -285,6 +289,7 @@ public class ReGUIManager
         {
             // Closing always restarts this screen's BGM and stops the movie, whether the movie was
             // skipped or finished.
+            isMoviePlaying = false;
             rootObj.SetActive(true);
             skip.SetActive(false);
             SoundManager.PlayBGM("srb_bgm010");
