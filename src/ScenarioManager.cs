@@ -434,6 +434,11 @@ public class ScenarioManager
                 break;
 
             case ScenarioConstans.ORDER_TYEP.AUTH:
+                // An AUTH row stops only when it actually started playback and set its wait.
+                isStop = (this.waitParam.type == ScenarioConstans.ORDER_TYEP.AUTH);
+                break;
+
+            case ScenarioConstans.ORDER_TYEP.MOVIE:
             case ScenarioConstans.ORDER_TYEP.SELECT:
             case ScenarioConstans.ORDER_TYEP.WAIT:
                 isStop = true;
@@ -1370,8 +1375,8 @@ public class ScenarioManager
         //アイテムあるか
         ItemModel baseData = ItemUtil.GetItemModel(data.intParam[0]);
         // If the item, its character data, the skill object or the SoulArtsCode is missing, the
-        // row does nothing and sets no wait. Play then runs straight on, because IsStopOrder still
-        // stops here.
+        // row does nothing and sets no wait. Play then runs straight on, because IsStopOrder does
+        // not stop here without the wait.
         if (baseData == null)
         {
             return;
