@@ -1038,6 +1038,7 @@ public class SceneBattleSelector : AbstractScene
 									}
 									
 									isJumpHero = (!isAllCrear && !isSinario);
+									if( !isJumpHero ) jumpHeroId = -1;
 								}
 
 
@@ -2194,6 +2195,7 @@ public class SceneBattleSelector : AbstractScene
 				SceneHeroSpiritParam p = new SceneHeroSpiritParam();
 				p.mode = SceneHeroSpiritParam.MODE.PROMOTE;
 				p.chara = jumpHeroId;
+				jumpHeroId = -1;
 				mNextSceneParam = p;
 				step = STEP.SLEEP;
 			}
