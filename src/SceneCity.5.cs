@@ -595,7 +595,7 @@ public partial class SceneCity : AbstractScene
 		DateTime base_time = TimeManager.Now;
 		// A time one year ahead is used to get the production ceiling, so current output can be
 		// shown as a share of it.
-		DateTime second_time = new DateTime(base_time.Year+1,base_time.Month,base_time.Day);
+		DateTime second_time = new DateTime(base_time.Year,base_time.Month,base_time.Day).AddYears(1);
 		foreach(UserCityFacility uf in mUserFacility) {
 			ProtocolMstCityFacilityPackData fdat = GetCityFacilityData(uf.facilityId);
 			if(fdat==null)
