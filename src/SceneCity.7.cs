@@ -900,11 +900,11 @@ public partial class SceneCity : AbstractScene
 			{
 				// Only the largest unit is shown: 1 day 5 hours shows as "1日"; under an hour,
 				// minutes only.
-				if (t.TotalDays > 0)
+				if (t.TotalDays >= 1)
 				{
 					txtTime.text = t.Days.ToString() + "日";
 				}
-				else if (t.TotalHours > 0)
+				else if (t.TotalHours >= 1)
 				{
 					txtTime.text = t.Hours.ToString() + "時間";
 				}
