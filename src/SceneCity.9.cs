@@ -204,11 +204,11 @@ public partial class SceneCity : AbstractScene
 		{
 			num_item.text = string.Empty;
 		}
-		else if (endtime.TotalDays > 0)
+		else if (endtime.TotalDays >= 1)
 		{
 			num_item.text = endtime.Days.ToString() + "日";
 		}
-		else if (endtime.TotalHours > 0)
+		else if (endtime.TotalHours >= 1)
 		{
 			num_item.text = endtime.Hours.ToString() + "時間";
 		}
