@@ -419,7 +419,7 @@ public partial class SceneGacha : AbstractScene
 			if (this.spiritList[this.gachaCount].limitOverNum != 0)
 			{
 				// Waits until either banner's front animation reaches 2.2 before loading and
-				// playing the voice. The phase only advances when a voice is set.
+				// playing the voice. The voice is only played when one is set.
 				if (!(this.mAuth.transform.Find("Gacha_Rebirth").Find("Front").GetComponent<NGUIAEImage>().playTime >= 2.2f) && !(this.mAuth.transform.Find("Gacha_RebirthMax").Find("Front").GetComponent<NGUIAEImage>().playTime >= 2.2f))
 				{
 					break;
@@ -428,8 +428,8 @@ public partial class SceneGacha : AbstractScene
 				{
 					SoundManager.LoadCueSheet(this.mVoice);
 					SoundManager.PlayVoice(this.mVoice, this.mVoiceType);
-					this.mAuthPhase++;
 				}
+				this.mAuthPhase++;
 			}
 			else
 			{
@@ -595,6 +595,7 @@ public partial class SceneGacha : AbstractScene
 			this.mAuth.transform.Find("Gacha_Rebirth").Find("Back").GetComponent<NGUIAEImage>().playTime = 0f;
 			this.mAuth.transform.Find("Gacha_Rebirth").Find("Back").GetComponent<NGUIAEImage>()
 				.playInTime = 0f;
+			this.mAuth.transform.Find("Gacha_RebirthMax").gameObject.SetActive(false);
 			this.mAuth.transform.Find("Gacha_RebirthMax").Find("Front").GetComponent<NGUIAEImage>().playLoop = false;
 			this.mAuth.transform.Find("Gacha_RebirthMax").Find("Front").GetComponent<NGUIAEImage>().playInTime = 0f;
 			this.mAuth.transform.Find("Gacha_RebirthMax").Find("Front").GetComponent<NGUIAEImage>().playOutTime = 0f;
