@@ -186,9 +186,12 @@ public class SceneGachaItemResultManager : ProjectBehaviour
 		SceneGachaMikoLineup component = gameObject.GetComponent<SceneGachaMikoLineup>();
 		component.mediumData = data;
 		component.id = id;
-		// A click handler is added on every call, so reusing a slot adds one more long-press
-		// callback each time.
-		gameObject.AddComponent<NGUIOnClick>().addLong(new NGUIOnClick.Callback(this.ClickMikoIconDetailInfo));
+		// A click handler is added only once, so reusing a slot keeps a single long-press
+		// callback.
+		if (gameObject.GetComponent<NGUIOnClick>() == null)
+		{
+			gameObject.AddComponent<NGUIOnClick>().addLong(new NGUIOnClick.Callback(this.ClickMikoIconDetailInfo));
+		}
 		this.phase = 0;
 	}
 
@@ -403,6 +406,11 @@ public class SceneGachaItemResultManager : ProjectBehaviour
 	private SceneGachaItemResultManager.RareType CheckRareItem(int _Id)
 	{
 		SceneGachaItemResultManager.RareType rareType = SceneGachaItemResultManager.RareType.RareType_None;
+		Transform mikoCardIcon = this.Items[_Id].transform.Find("MikoCard_Icon");
+		if (mikoCardIcon != null && mikoCardIcon.gameObject.activeSelf)
+		{
+			return rareType;
+		}
 		if (this.nowGachaData != null)
 		{
 			GachaDisplayData displayData = this.nowGachaData.displayData;
