@@ -72,7 +72,7 @@ public class SceneGachaLineup : ProjectBehaviour
 	private bool initAsset()
 	{
 		// イベントに使いたいオブジェクトの取得ができていない場合は処理を中止して次フレームに回す
-		if (mLineupContainer == null || mCardIcon == null || mItemIcon == null)
+		if (mLineupContainer == null || mCardIcon == null || mItemIcon == null || mMikoCardIcon == null)
 		{
 			return false;
 		}
