@@ -278,7 +278,7 @@ public partial class SceneGuild : AbstractScene
 			string lab = att?"出席":"プレイ";
 
 			ProjectUtil.GetComponentFromObj<UILabel> ( tmp , "txt_login" ).text = "最終" + lab;
-			ProjectUtil.GetComponentFromObj<UILabel> ( tmp , "num_login" ).text = time2str ( att?usr.guildData.lastAttendTime.Ticks:usr.lastUpdateTime , lab );
+			ProjectUtil.GetComponentFromObj<UILabel> ( tmp , "num_login" ).text = ( usr == null )?string.Empty:time2str ( att?usr.guildData.lastAttendTime.Ticks:usr.lastUpdateTime , lab );
 		}
 	}	
 
@@ -577,7 +577,7 @@ public partial class SceneGuild : AbstractScene
 	int sortRankingFlr ( FriendUserData a , FriendUserData b )
 	{
 		int rst = sortRankingData ( a , b );
-		if ( rst == 0 )
+		if ( ( rst == 0 ) && ( a.guildData != null ) )
 			rst = sortTowerResult ( a , b );
 
 		return rst;
@@ -586,7 +586,7 @@ public partial class SceneGuild : AbstractScene
 	int sortRankingMat ( FriendUserData a , FriendUserData b )
 	{
 		int rst = sortRankingData ( a , b );
-		if ( rst == 0 )
+		if ( ( rst == 0 ) && ( a.guildData != null ) )
 			if ( ( rst = b.guildData.inFacilityItemNum.CompareTo ( a.guildData.inFacilityItemNum ) ) == 0 )
 				if ( ( rst = a.guildData.facilitySortIndex.CompareTo ( b.guildData.facilitySortIndex ) ) == 0 )
 					rst = a.friendId.CompareTo ( b.friendId );
@@ -597,7 +597,7 @@ public partial class SceneGuild : AbstractScene
 	int sortRankingLvl ( FriendUserData a , FriendUserData b )
 	{
 		int rst = sortRankingData ( a , b );
-		if ( rst == 0 )
+		if ( ( rst == 0 ) && ( a.guildData != null ) )
 			if ( ( rst = b.guildData.guildLevel.CompareTo ( a.guildData.guildLevel ) ) == 0 )
 				rst = sortTowerResult ( a , b );
 
@@ -605,9 +605,9 @@ public partial class SceneGuild : AbstractScene
 	}
 
 	/// <summary>
-	/// Users without guild data are placed last, ordered by friend id. 0 is returned only when both
-	/// have guild data, so the specific ranking comparers may dereference guildData only after this
-	/// check.
+	/// Users without guild data are placed last, ordered by friend id. 0 is returned when both have
+	/// guild data, or for users without it that share a friend id, so the specific ranking
+	/// comparers check guildData before dereferencing it.
 	/// </summary>
 	int sortRankingData ( FriendUserData a , FriendUserData b )
 	{
