@@ -823,7 +823,7 @@ public partial class SceneGuild : AbstractScene {
 					}
 				}
 				bool clearOn = (data != null) && (data.clearStatus == GuildMissionClearStatus.FINISH_CLEAR || data.clearStatus == GuildMissionClearStatus.NOW_CLEAR);
-				setMissionSequence(mBtnMissionInfoSeq, (mMissionOld || clearOn || alreadyComp || alreadyLock) ? GuildMissionOneMstData.TransferType.NONE : data.mstData.transferType);
+				setMissionSequence(mBtnMissionInfoSeq, (data == null || mMissionOld || clearOn || alreadyComp || alreadyLock) ? GuildMissionOneMstData.TransferType.NONE : data.mstData.transferType);
 				ProjectUtil.findObj(mWinMissionInfo.transform, "mark_clear").gameObject.SetActive(clearOn);
 				string stateStr = string.Empty;
 				if (data != null) {
