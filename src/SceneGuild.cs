@@ -600,9 +600,9 @@ public partial class SceneGuild : AbstractScene {
 					}
 
 				}else{
-					// When the request fails early in the sequence, the guild request is sent
-					// again. Once the sequence is past -3, the cached join state only chooses the
-					// mode, if one is not set yet.
+					// When a first load or a staged refresh (below -2) fails, the cached join
+					// state only chooses the mode, if one is not set yet. When an action's request
+					// (-2 or -1) fails, the guild request is sent again and the mode reset.
 					if(mInit < -2) {
 						if(mMode == MODE.INIT) {
 							mMode	= mData.isJoinGuild() ? MODE.LOBBY : MODE.ENTRY;
