@@ -416,6 +416,7 @@ public partial class SceneHeroSpirit : AbstractScene {
 				for(int i = 0; i < 5; i++) {
 					recommendInfo rci = mRecommendList[i];
 					if(rci.obj == null) continue;
+					if(mMode == MODE.MULTI && i >= 2 && i < 4) continue;
 					CharData chara = mHeroList[int.Parse(rci.obj.name.Substring(4))].data;
 					if(chara == null) continue;
 					string title = "英霊力";
