@@ -550,8 +550,8 @@ public partial class SceneHeroSpirit : AbstractScene
     }
     void ClickAcsRmv()
     {
-        // The condition is true whenever btnOK1 passes or btnOK2 fails.
-        if (btnOK1() || btnOK2() == false)
+        // The condition is true only when both btnOK1 and btnOK2 pass.
+        if (btnOK1() && btnOK2())
         {
             // Leaving removal mode discards the current selection.
             mAcsRmv = !mAcsRmv;
