@@ -167,7 +167,7 @@ public partial class SceneHeroSpirit : AbstractScene
 			// The highlight colour is passed only when the level after the upgrade is higher than
 			// the level shown. With null, the text keeps its normal colour.
 			string abilityColor = (num4 > int.Parse(ProjectUtil.GetComponentFromObj<UILabel>(transform3, "num_lv").text)) ? "13ff00" : null;
-			ProjectUtil.GetComponentFromObj<UILabel>(transform3, "txt_info").text = SceneHeroInfo.abilitySklMsg(itemPvpAbility2.GetItemInfo(), actAbilityParameters, num4, abilityColor);
+			ProjectUtil.GetComponentFromObj<UILabel>(transform3, "txt_info").text = ((itemPvpAbility2 == null) ? string.Empty : SceneHeroInfo.abilitySklMsg(itemPvpAbility2.GetItemInfo(), actAbilityParameters, num4, abilityColor));
 			if (original2 != null)
 			{
 				UnityEngine.Object.Destroy(original2);
