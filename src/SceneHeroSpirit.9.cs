@@ -711,8 +711,8 @@ public partial class SceneHeroSpirit : AbstractScene {
 					}
 					//ギルド情報を取得
 					GuildTowerInfo tower_guildInfo = DataManager.getGuildBasicManager().getGuildTowerInfo();
-					// This reads the guild user data without the null check used above.
-					GuildUserTower tower_userInfo = DataManager.getGuildBasicManager().getMyGuildUserData().mineInfo.tower;
+					// This reads the guild user data with the same null check used above.
+					GuildUserTower tower_userInfo = DataManager.getGuildBasicManager().getMyGuildUserData() != null ? DataManager.getGuildBasicManager().getMyGuildUserData().mineInfo.tower : null;
 					if( tower_guildInfo != null && tower_userInfo != null ){
 						//アリーナボーナスのパラメータ取得
 						tCostSum += tower_guildInfo.GetFloorInfo( tower_userInfo.playEnableHierarchy - 1 ).GetArc( _hero.data.rarelity );
