@@ -391,7 +391,7 @@ public class SceneLoginBonus : AbstractScene
 				}
 				// Events are presented one at a time in list order, with mCntEventLogin as the
 				// cursor. Each *_FINISH step or a skip advances the cursor and returns here.
-				if (DataManager.GetLoginBonus().eventList.Count != 0)
+				if (DataManager.GetLoginBonus().eventList != null && DataManager.GetLoginBonus().eventList.Count != 0)
 				{
 					//イベント全部消化してたら終了
 					if (mCntEventLogin >= DataManager.GetLoginBonus().eventList.Count)
@@ -809,6 +809,7 @@ public class SceneLoginBonus : AbstractScene
 			case EFFECT_STEP.CAMPAIGN_INITIALIZE:
 			{
 				//テスト用
+				mCmnCampaign.SetActive(true);
 				ccs = ProjectUtil.findObj(mCmnCampaign.transform, "CharImage_Left").gameObject.AddComponent<CharCardScenario>();
 				// A numeric charaTexturePath is used as a character id; anything else is used as a
 				// texture name.
