@@ -1415,7 +1415,10 @@ public class SceneManager : ProjectBehaviour
 		case SCENE_STEP.REMOVE:
 			// Remembers the scene to rebuild after everything is destroyed.
 			mRefresh					= scn_key;
-			mSceneParentObj.SetActive(false);
+			if(mSceneParentObj != null)
+			{
+				mSceneParentObj.SetActive(false);
+			}
 			RemoveNow();
 			RemoveAll();
 
