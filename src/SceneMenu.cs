@@ -194,6 +194,7 @@ public class SceneMenu : AbstractScene{
                 if (mDL > 0)
                 {
                     AssetManager.GetInstance().CancelAllAssetBundle();
+                    Screen.sleepTimeout = SleepTimeout.SystemSetting;
                 }
             }
             else
@@ -412,6 +413,7 @@ public class SceneMenu : AbstractScene{
             if (mDL > 1 && mDL < 4)
             {
                 AssetManager.GetInstance().CancelAllAssetBundle();
+                Screen.sleepTimeout = SleepTimeout.SystemSetting;
             }
             mDL = 0;
             SoundManager.Play("srb_se_cancel", false, null);
