@@ -389,7 +389,9 @@ public class SceneMenuItem : AbstractScene {
 				ProjectUtil.findComponent<UICamera>(mScene.transform).enabled = true;
 
                 //一度リストを作り直してから開く
-                setItemList();
+                mNowItemList.Clear();
+                UpdateNowList(nowTab);
+                pageChange = true;
 
 				mStep = STEP.LIVE;
 			}
@@ -1084,6 +1086,11 @@ public class SceneMenuItem : AbstractScene {
 
     private void ClickCancel()
     {
+        if (mSellItem && mSellPhase == 2)
+        {
+            ClickSellFinish();
+            return;
+        }
         mWinItemClose = true;
         mWinItem.GetComponent<Animation>().Play("cmn_window_close_black");
         SoundManager.Play("srb_se_cancel", false);
