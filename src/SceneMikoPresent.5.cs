@@ -602,8 +602,12 @@ public partial class SceneMikoPresent : AbstractScene
 	{
 		ItemAcsRecipe ra = mCraftData.GetRecipeData( a );
 		ItemAcsRecipe rb = mCraftData.GetRecipeData( b );
-		// Orders by the recipe's sortIndex; a recipe id with no data would fail here before the
-		// null check in the caller.
+		// Orders by the recipe's sortIndex; a recipe id with no data sorts last and is skipped
+		// by the null check in the caller.
+		if( ra == null || rb == null )
+		{
+			return ( ra == null ).CompareTo( rb == null );
+		}
 		return ra.sortIndex.CompareTo( rb.sortIndex );
 	}
 
