@@ -733,9 +733,6 @@ public class SceneTitle : AbstractScene
 						CharUtil.SetCharLevelData();
 						CharUtil.SetMikoFaceData();
 						TacticalForm.SetTacticalFormData();
-						// The Data bundles are unloaded only after every table above has read from
-						// them.
-						AssetUtil.UnloadAssetBundle(null, AssetManager.OWNER.Data, true);
 						PvpCryptData.SetAllData();
 					}
 				}
@@ -749,6 +746,13 @@ public class SceneTitle : AbstractScene
 				CharUtil.SetNameListData();
 				CharUtil.SetLimitOverParam();
 				AssetManager.GetInstance().SetCharBattleSkill();
+
+				// The Data bundles are unloaded only after every table above has read from
+				// them.
+				if(DataManager.GetCloseModeState().IsOpenMemories() == false)
+				{
+					AssetUtil.UnloadAssetBundle(null, AssetManager.OWNER.Data, true);
+				}
 
 				AssetUtil.LoadAssetBundle("Common/GUI/Cmn_Menu", AssetManager.OWNER.CmnMenu, 0);
 				AssetUtil.LoadAssetBundle("Common/GUI/Cmn_Btn_home", AssetManager.OWNER.CmnMenu, 0);
