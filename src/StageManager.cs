@@ -1050,7 +1050,7 @@ public class StageManager
 					// the camera.
 					if(pos.z - objStartOffset < deleteDist)
 					{
-						if(objData.putRoot.activeSelf == false)
+						if(enableStagePutObj && objData.putRoot.activeSelf == false)
 						{
 							objData.putRoot.SetActive(true);
 						}
