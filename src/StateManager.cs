@@ -98,16 +98,15 @@ public class StateManager {
 	
 	//次のステートでなければ動作を行わなかったので実行をしてあげる。		
 	public void ChangeState (int _NextStateId) {
-		// The check uses the argument, but init runs on nextState; StateUpDate always passes
-		// nextState, so the two match there.
+		// The check and init both use the argument; a request made from a callback stays pending.
 		if(nowState != _NextStateId){//今と違うステートか
 			if(null != SearchListInfo(_NextStateId)){//登録済みのステート側に対して処理を行っているか
+				nextState = -1;
 				if(nowState >= 0){
 					EndFunc(nowState);
 				}
-				InitFunc(nextState);
-				nowState = nextState;
-				nextState = -1;
+				InitFunc(_NextStateId);
+				nowState = _NextStateId;
 			}
 		}
 	}
