@@ -355,7 +355,10 @@ public class SuGUIMainWindow : ProjectBehaviour
 		}
 
 		// 画像の破棄
-		isReqBossInfoTex = false;
+		if (inType == WINDOW_PRERAID.BOSS_INFO)
+		{
+			isReqBossInfoTex = isActive && !string.IsNullOrEmpty(bossInfoTexPath) && (bossInfoTex.mainTexture == null);
+		}
 
 		switch (inType)
 		{
