@@ -67,13 +67,6 @@ public class SuGUIManager
 			// オブジェクトがエネーブルならプロジェクトアップデート
 			this.GetChapterListIncetance().ProjectUpdate();
 		}
-		
-		// チャプターリストオブジェクト
-		if (this.GetChapterListIncetance().gameObject.activeInHierarchy)
-		{
-			// オブジェクトがエネーブルならプロジェクトアップデート
-			this.GetChapterListIncetance().ProjectUpdate();
-		}
 
 		// 個別GUI表示管理
 		if (CmnWindow.GetInstance().isActive())
