@@ -149,6 +149,7 @@ public class SuGuiMain: ProjectBehaviour
 	//	表示データクラス
 	public List<MapInfo> mapInfoList;					// マップ情報のリスト
 	List<string> loadTexPathList;						// ロードするテクスチャのパスをかくクラス
+	List<string> waitTexPathList;						// 他で読み込み中のテクスチャのパス
 	bool isEnableButtons;								// トグルボタンを動かせるか
 	bool isDispPitari;									// ぴったりチャンスを表示したかどうか
 	int  justGoalItemId;								// ぴったりチャンスのアイテムID
@@ -1074,6 +1075,7 @@ public class SuGuiMain: ProjectBehaviour
 	{
 		// リストを作成
 		loadTexPathList = new List<string>();
+		waitTexPathList = new List<string>();
 
 		// プレイしているステージのデータを取得する
 		SugorokuDataManager sdm = DataManager.GetSugorokuDataManager();
@@ -1113,6 +1115,11 @@ public class SuGuiMain: ProjectBehaviour
 			AssetUtil.LoadAssetBundle(_LoadTexPath, AssetManager.OWNER.SceneBattleSelector, 3);
 			loadTexPathList.Add(_LoadTexPath);
 		}
+		else if(!AssetUtil.CheckAssetBundleLoaded(_LoadTexPath))
+		{
+			// 他で読み込み中のものは完了を待つ
+			waitTexPathList.Add(_LoadTexPath);
+		}
 	}
 
 	// ロードが完了したか
@@ -1120,6 +1127,13 @@ public class SuGuiMain: ProjectBehaviour
 	{
 		bool result = true;
 		foreach(string assetPath in loadTexPathList)
+		{
+			if(!AssetUtil.CheckAssetBundleLoaded(assetPath))
+			{
+				result = false;
+			}
+		}
+		foreach(string assetPath in waitTexPathList)
 		{
 			if(!AssetUtil.CheckAssetBundleLoaded(assetPath))
 			{
