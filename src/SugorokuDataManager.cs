@@ -147,6 +147,10 @@ public class SugorokuDataManager
 					rewardList.Add( new ProtocolItemData(  sugorokuMapSquareList[ getSquareIndex ].itemId, sugorokuMapSquareList[ getSquareIndex ].itemNum ) );
 				}
 			}
+			if( isGoal && res.rewardItemList != null )
+			{
+				rewardList.AddRange( res.rewardItemList );
+			}
 		}
 	}
 
