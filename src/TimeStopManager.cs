@@ -28,7 +28,7 @@ public class TimeStopManager {
         if(isGameStop != reqGameStop){
             // Taken before isGameStop changes, so touch input is toggled only when the overall
             // stopped state actually flips.
-            bool oldStop = IsAnyStop();
+            bool oldStop = isSystemStop || isGameStop;
             EffectManager.GamePause(reqGameStop);
             MotionManager.GamePause(reqGameStop);
             isGameStop = reqGameStop;
