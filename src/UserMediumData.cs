@@ -10,6 +10,8 @@ public class UserMediumData {
 
 	public UserMediumData(UserMediumData inData) {
 		charaId			= inData.charaId;
+		level			= inData.level;
+		exp				= inData.exp;
 		skillLevel		= inData.skillLevel;
 	}
 
