@@ -552,6 +552,10 @@ namespace AEAuth3
 
 					m_updateTick++;
 				}
+				else
+				{
+					m_engine = null;
+				}
 			}
 		}
 
