@@ -106,6 +106,7 @@ namespace AEAuth3
 
 			if (m_cachedPlayer != player)
 			{
+				SetLayerHide((m_origFlags & 1) == 0);
 				m_cachedPlayer = player;
 				m_cachedComp = null;
 				m_cachedLayer = null;
@@ -123,6 +124,7 @@ namespace AEAuth3
 			// leaves the object untouched.
 			if (m_cachedComp != comp || m_prevName != m_LayerName)
 			{
+				SetLayerHide((m_origFlags & 1) == 0);
 				m_prevName = m_LayerName;
 				m_cachedComp = comp;
 				m_cachedLayer = m_cachedPlayer.GetLayer(m_LayerName);
