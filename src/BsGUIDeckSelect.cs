@@ -528,7 +528,10 @@ public class BsGUIDeckSelect :
                     phaseManager.SelectedCategory == BsConstans.QUEST_CATEGORY.SUB ||
                     phaseManager.SelectedCategory == BsConstans.QUEST_CATEGORY.CHAR)
                 {
-                    addRatio += DataManager.GetAllEventData().GetEventChallengeManager().getMasterData().GetBonusPointRatio(phaseManager.GetselectedFriendInfo().charData.id);
+                    if (phaseManager.GetselectedFriendInfo() != null)
+                    {
+                        addRatio += DataManager.GetAllEventData().GetEventChallengeManager().getMasterData().GetBonusPointRatio(phaseManager.GetselectedFriendInfo().charData.id);
+                    }
                 }
             }
             else
