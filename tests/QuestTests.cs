@@ -81,6 +81,48 @@ public class QuestTests
 		Assert.False(quests.questList[103].isOpen);
 		Assert.Same(quests.chapterList[1], q101.chapter);
 	}
+
+	// Memories mode (offline, the recollection opened): the offline build lists every quest of
+	// the table by its id, open and cleared.
+	[Fact]
+	public void OfflineBuildListsEveryQuestById()
+	{
+		Engine.Fresh();
+		FieldInfo prefs = typeof(PlayerPrefsCustom).GetField("mInstance", BindingFlags.NonPublic | BindingFlags.Static);
+		prefs.SetValue(null, null);
+		GameObject main = new GameObject("Main");
+		main.AddComponent<AssetManager>();
+		main.AddComponent<DataManager>();
+		main.AddComponent<CloneMstManager>();
+		AssetManager.GetInstance().Initialize();
+		DataManager.GetInstance().Initialize();
+		CloneMstManager.GetInstance().cloneMstData.mQuestInfo.mCmd.ProcessData("{\"mstDataList\":[]}");
+		CloneMstManager.GetInstance().mRevesionBySetup = new Dictionary<CloneMstData.ID, int> { { CloneMstData.ID.QUEST_INFO, 0 } };
+		DataManager.GetCloseModeState().IsOffLine = true;
+		DataManager.GetCloseModeState().SaveByStorage();
+
+		GameObject table = new GameObject("QuestDataTableFix");
+		table.AddComponent<QuestDataTable>().questDataTable = new List<ChapterTable> {
+			new ChapterTable { chapterDataTable = new List<ChapterEditData> { Chapter(1, 101, 102), Chapter(2, 201) } } };
+		AllQuestData quests = new AllQuestData();
+		LoadedAsset.Put(table);
+		try
+		{
+			quests.SetQuestBaseData();
+		}
+		finally
+		{
+			LoadedAsset.Remove(table.name);
+			prefs.SetValue(null, null);
+		}
+
+		List<int> ids = new List<int>(quests.questList.Keys);
+		ids.Sort();
+		Assert.Equal(new[] { 101, 102, 201 }, ids);
+		Assert.True(quests.questList[201].isOpen);
+		Assert.Equal(BsConstans.QUEST_STATE.CLEAR, quests.questList[101].questState);
+		Assert.Same(quests.chapterList[2], quests.questList[201].chapter);
+	}
 }
 
 /// <summary>
