@@ -266,9 +266,12 @@ public class BsGUILeftTower : ProjectBehaviour {
 				}
 
 				FriendUserData info1 = data.getJoinGuildMember(userName);
+				// A name that no longer resolves to a current guild member is skipped.
+				if (info1 == null)
+				{
+					continue;
+				}
 				UILabel memberText = ProjectUtil.findObj(memberInfo, "txt_membernamer" + (i + 1).ToString("D2")).GetComponent<UILabel>();
-				// Each name must resolve to a current guild member; otherwise info1 is null and
-				// this line throws.
 				memberText.text = info1.userName;
 				++i;
 			}
