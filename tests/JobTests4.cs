@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -201,6 +202,43 @@ public class JobTests4
 			Assert.Equal(30, user.eventId);
 			Assert.Equal(0, user.eventPoint);
 			Assert.True(DataManager.GetAllEventData().IsDispTutorial());
+		}
+	}
+
+	// Pre-raid event page: the boss info button fills the boss window and then opens it (as
+	// BsGUIEventPagePreRaid.ClickBossInfo does); a boss image still loading then is put in place by
+	// the window's update once its bundle has loaded.
+	[Fact]
+	public void PreRaidBossInfoShowsTheBossImageOnceItLoads()
+	{
+		using (OnlineSession s = Session())
+		{
+			JobTests2.Art("Event/EventPreRaid_List_ScoreItem", "Common/Card_Icon");
+			GameObject root = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Event/EventWindow_PreRaid"));
+			BsGUIEventWindowPreRaid window = root.AddComponent<BsGUIEventWindowPreRaid>();
+			window.Initialize(null, new GameObject("Camera").AddComponent<Camera>());
+			window.SetActive(true);
+
+			window.SetDataBossInfo(1000, "Boss", CharController.ATTRIBUTE.RED, "boss_image", 10, new List<ProtocolItemData>());
+			window.SetActiveWindow(BsGUIEventWindowPreRaid.WINDOW_PRERAID.BOSS_INFO, true, true);
+			UITexture image = (UITexture)F(window, "bossInfoTex");
+			Assert.Null(image.mainTexture);
+			// The image's bundle loads: its load request (as the page's LoadAssetBundle makes it)
+			// and the loaded texture.
+			Texture2D boss = new Texture2D(4, 4) { name = "boss_image" };
+			IDictionary loads = (IDictionary)typeof(AssetManager).GetField("mAssetBundleLoad", Any).GetValue(null);
+			loads[boss.name] = Activator.CreateInstance(typeof(AssetManager).GetNestedType("AssetBundleLoad", Any), true);
+			LoadedAsset.Put(boss);
+			try
+			{
+				window.ProjectUpdate();
+				Assert.Same(boss, image.mainTexture);
+			}
+			finally
+			{
+				loads.Remove(boss.name);
+				LoadedAsset.Remove(boss.name);
+			}
 		}
 	}
 

@@ -136,7 +136,7 @@ public static class LoadedAsset
 		return (IDictionary)typeof(AssetManager).GetField("mAssetBundleData", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 	}
 
-	public static void Put(GameObject obj)
+	public static void Put(UnityEngine.Object obj)
 	{
 		Type t = typeof(AssetManager).GetNestedType("AssetBundleData", BindingFlags.NonPublic);
 		object data = Activator.CreateInstance(t, true);
