@@ -297,8 +297,8 @@ public class GuildRankingMember : FitsScrollView
   // スクロールインデックスを指定
   public override void SetPositionIndex(int inIndex)
   {
-    // カレントのインデックスを1つ前に設定し、更新を行う
-    oldCurrentIndex = inIndex - 1;
+    // 移動方向に応じてカレントのインデックスを1つずらして設定し、更新を行う
+    oldCurrentIndex = (inIndex < oldCurrentIndex) ? inIndex + 1 : inIndex - 1;
     base.SetPositionIndex(inIndex);
   }
 
