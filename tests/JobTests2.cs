@@ -533,4 +533,38 @@ public class JobTests2
 			Assert.Equal("スタミナを回復しました", CmnWindow.GetInstance().transform.Find("Cmn_window_New/WindowAll/txt_info").GetComponent<UILabel>().text);
 		}
 	}
+
+	// The stamina item's use window (CmnWindowStamina's "yes" opens it) tapped "yes" again and again
+	// until it has closed: the item is used once, one recovery sent. The art: a blank placeholder,
+	// the window given the parts its inspector sets.
+	[Fact]
+	public void StaminaItemUseWindowSendsOneRecoveryHoweverOftenYesIsTapped()
+	{
+		using (OnlineSession s = LoggedIn())
+		{
+			for (int i = 0; i < 2; i++)
+				s.Server.Queue("recovery_stamina_request", "{\"cmd\":\"recovery_stamina_request\",\"userData\":{\"status\":{\"stamina\":57,\"userLevel\":12}}}");
+			GameObject art = Resources.Load<GameObject>("Prefabs/Common/GUI/Cmn_Window_Use");
+			CmnWindowUse use = art.AddComponent<CmnWindowUse>();
+			Field(use, "mItemIcon", art.transform.Find("ItemIcon").GetComponent<UISprite>());
+			Field(use, "mNumBefore", art.transform.Find("num_before").GetComponent<UILabel>());
+			Field(use, "mNumAfter", art.transform.Find("num_after").GetComponent<UILabel>());
+			Field(use, "mYesBtn", art.transform.Find("Btn_yes").GetComponent<UIButton>());
+			Field(use, "mNoBtn", art.transform.Find("Btn_no").GetComponent<UIButton>());
+			LoadedAsset.Put(art);
+
+			CmnWindow.GetInstance().SetCmnWindowUseOpen(true, 20003, 5, 1, "確認", "以下のアイテムを使用して\nスタミナを回復します", true);
+			Assert.True(Engine.StepUntil(() => CmnWindow.GetInstance().mWindowUseStep == CmnWindow.INFO_OPEN_STEP.LIVE, 10));
+			Host.Run(1);
+			Transform yes = CmnWindow.GetInstance().transform.Find("CmnWindowUse/Btn_yes");
+			Assert.True(Engine.StepUntil(() => {
+				if (!CmnWindow.GetInstance().isCmnWindowUseActive()) return true;
+				yes.SendMessage("OnClick");
+				return false;
+			}, 60));
+			Assert.True(Engine.StepUntil(() => !DataManager.IsUpdating(), 60));
+			Assert.Single(s.Sent("recovery_stamina_request"));
+			Assert.Contains("\"useItem\":true,\"itemId\":20003,\"itemCount\":1", s.Sent("recovery_stamina_request")[0]);
+		}
+	}
 }
