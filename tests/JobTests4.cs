@@ -189,6 +189,21 @@ public class JobTests4
 		}
 	}
 
+	// A character's data registered as the title registers it, with the promote sets the master
+	// lists by their number (here set 2 alone): each set is read by its number, the others empty.
+	[Fact]
+	public void ACharactersPromoteSetsAreReadByTheirNumber()
+	{
+		using (OnlineSession s = Session(M(CloneMstData.ID.CHARA_PROMOTE_EQUEP, "[{\"charaId\":1001,\"promoteNum\":2,\"promoteId\":[10010,10011,0,0,0,0]}]")))
+		{
+			CharUtil.ClearCharBaseData();
+			Chara(1001, CharController.CHAR_TYPE.HERO, CharController.ATTRIBUTE.RED, 1000, 300, 100, "");
+			CharPromoteData promote = ((CharBaseData)CharUtil.GetCharaBaseData(1001)).promoteData;
+			Assert.Equal(10011, promote.GetPromoteId(2, 1));
+			Assert.Equal(ItemData.ITEM_ID_INVALID, promote.GetPromoteId(0, 0));
+		}
+	}
+
 	// A running event the user has no record of yet: EventInfo answers without userEventData and
 	// the command makes a zero record (tutorial not finished) for the event.
 	[Fact]
