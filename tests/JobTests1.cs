@@ -250,15 +250,15 @@ public class JobTests1 : IDisposable
 		}
 	}
 
-	// Ads: the boot's DEVICE_CHECK step connects Noah also in close mode; the stand-in answers
-	// ERROR_NET_UNAVAILABLE, NoahManager retries three times and stays unconnected, so the
-	// title's banner doesn't open and there is no Noah id to register with push.
+	// Ads: the boot's DEVICE_CHECK step makes Noah's commit connection also in close mode; the
+	// stand-in answers ERROR_NET_UNAVAILABLE, NoahManager's commit handler takes it once and stays
+	// unconnected, so the title's banner doesn't open and there is no Noah id to register with push.
 	[Fact]
-	public void NoahRetriesAnUnavailableNetworkThreeTimesAndStaysOff()
+	public void NoahCommitOnAnUnavailableNetworkStaysOff()
 	{
 		NoahManager.logText = string.Empty;
 		ClosedStart();
-		Assert.Equal(4, NoahManager.logText.Split(new[] { "OnConnect\nERROR_NET_UNAVAILABLE" }, StringSplitOptions.None).Length - 1);
+		Assert.Equal(1, NoahManager.logText.Split(new[] { "OnCommit\nERROR_NET_UNAVAILABLE" }, StringSplitOptions.None).Length - 1);
 		Assert.False(NoahManager.OpenBanner());
 		Assert.Null(NoahManager.GetNoahId());
 	}
