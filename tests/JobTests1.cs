@@ -299,7 +299,8 @@ public class JobTests1 : IDisposable
 	// Story player, recollect mode (memories): SceneScenario, added as SceneManager adds a scene
 	// and updated each frame, sends no QuestScenario, loads the episode (the test's ScenarioData
 	// prefab and the GUI's blank art put as loaded bundles) and plays its rows to the end: a BGM,
-	// then half a second's wait. Then it goes back to the recollection's list.
+	// an action row whose item isn't there (it plays nothing and doesn't stop), then half a
+	// second's wait. Then it goes back to the recollection's list.
 	[Fact]
 	public void RecollectedEpisodePlaysItsRowsToTheEnd()
 	{
@@ -308,6 +309,7 @@ public class JobTests1 : IDisposable
 		ScenarioData data = episode.AddComponent<ScenarioData>();
 		ScenarioSheetData seat = new ScenarioSheetData { outLineText = "Outline" };
 		seat.RowDatas.Add(Row(ScenarioConstans.ORDER_TYEP.BGM, 1));
+		seat.RowDatas.Add(Row(ScenarioConstans.ORDER_TYEP.AUTH, 0));
 		seat.RowDatas.Add(Row(ScenarioConstans.ORDER_TYEP.WAIT, 0, 0.5f));
 		data.seatDatas = new List<ScenarioSheetData> { seat };
 		data.charDatas = new List<ScenarioCharData>();
