@@ -127,13 +127,18 @@ public class BsPVPFriendScrollView : FitsScrollView {
             buttonNowSpeed = 0.0f;
         }
 
-        // Button scrolling slows by buttonBrakeRate of its speed each frame until touched.
+        // Button scrolling slows by buttonBrakeRate of its speed each frame until touched, and
+        // stops once it drops below one unit per frame.
         if( buttonNowSpeed > 0.0f )
         {
             float now_Y = this.panel.transform.localPosition.y;
             now_Y += buttonNowSpeed * buttonSign;
             this.SetPosition( now_Y );
             buttonNowSpeed -= buttonNowSpeed * buttonBrakeRate;
+            if( buttonNowSpeed < 1.0f )
+            {
+                buttonNowSpeed = 0.0f;
+            }
         }
     }
 
