@@ -130,8 +130,13 @@ public class BsPVPRankingScrollView : FitsScrollView {
             float now_Y = this.panel.transform.localPosition.y;
             now_Y += buttonNowSpeed * buttonSign;
             this.SetPosition( now_Y );
-            // Button scroll speed drops by buttonBrakeRate per frame.
+            // Button scroll speed drops by buttonBrakeRate per frame and stops below one unit per
+            // frame.
             buttonNowSpeed -= buttonNowSpeed * buttonBrakeRate;
+            if( buttonNowSpeed < 1.0f )
+            {
+                buttonNowSpeed = 0.0f;
+            }
         }
     }
 
