@@ -122,8 +122,12 @@ public class BsPreRaidRewardScrollView : FitsScrollView
 			posY += this.buttonNowSpeed * this.buttonSign;
 			this.SetPosition(posY);
 			// The speed shrinks by buttonBrakeRate of itself each frame. With the defaults it goes
-			// 200, 160, 128 and so on.
+			// 200, 160, 128 and so on, and stops once it drops below one unit per frame.
 			this.buttonNowSpeed -= this.buttonNowSpeed * this.buttonBrakeRate;
+			if (this.buttonNowSpeed < 1f)
+			{
+				this.buttonNowSpeed = 0f;
+			}
 		}
 	}
 
