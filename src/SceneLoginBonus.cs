@@ -433,6 +433,7 @@ public class SceneLoginBonus : AbstractScene
 			case EFFECT_STEP.COMEBACK_INITIALIZE:
 			{
 				//テスト用
+				mComeback.SetActive(true);
 				ccs = ProjectUtil.findObj(mComeback.transform, "CharImage_Left").gameObject.AddComponent<CharCardScenario>();
 				ccs.id = 2003;
 				ccs.face = CharCardScenario.FACE.FINE;
@@ -648,6 +649,7 @@ public class SceneLoginBonus : AbstractScene
 			case EFFECT_STEP.STARTDASH_INITIALIZE:
 			{
 				//テスト用
+				mStartDash.SetActive(true);
 				ccs = ProjectUtil.findObj(mStartDash.transform, "CharImage_Right").gameObject.AddComponent<CharCardScenario>();
 				ccs.id = 2000;
 				ccs.face = CharCardScenario.FACE.FINE;
