@@ -744,9 +744,12 @@ public class BsGUIEventWindowGuildRaid : ProjectBehaviour
 				isOutAnim[index] = true;
 			}
 		}
-		// Any window change drops a pending boss-info texture. SetDataBossInfo therefore has to
-		// run after the BOSS_INFO window is opened for a late-loading image to be applied.
-		isReqBossInfoTex = false;
+		// Closing BOSS_INFO drops a pending boss-info texture; opening it asks again for an image
+		// not yet applied. Other windows leave the request alone.
+		if ( inType == WINDOW_GUILDRAID.BOSS_INFO )
+		{
+			isReqBossInfoTex = isActive && !string.IsNullOrEmpty(bossInfoTexPath) && (bossInfoTex.mainTexture == null);
+		}
 
 		switch(inType)
 		{
