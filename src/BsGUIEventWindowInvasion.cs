@@ -1294,9 +1294,12 @@ public class BsGUIEventWindowInvasion : ProjectBehaviour
 	    	}
         }
 
-        // Any open or close through here clears the boss-info texture request set by
-        // SetDataBossInfo.
-        isReqBossInfoTex = false;
+        // Closing BOSS_INFO clears the boss-info texture request set by SetDataBossInfo; opening
+        // it asks again for an image not yet applied. Other windows leave the request alone.
+        if (inType == WINDOW_INVASION.BOSS_INFO)
+        {
+            isReqBossInfoTex = isActive && !string.IsNullOrEmpty(bossInfoTexPath) && (bossInfoTex.mainTexture == null);
+        }
     }
 
     public void SetDataBossReload(bool isStone, int num)
