@@ -42,7 +42,7 @@ public class TimeStopManager {
     public void SetSystemStop(bool isStop){
         // Captured before either flag changes. Touch is updated only on a real transition, and
         // only once a GUI manager has been given.
-        bool oldStop = IsAnyStop();
+        bool oldStop = isSystemStop || isGameStop;
         TimeManager.Pause = isStop;
         isSystemStop = isStop;
         if(oldStop != IsAnyStop() && charBattleGUIManager != null){
