@@ -107,8 +107,9 @@ public class JobTests4
 	// Board-game event: SceneSugoroku's LOADCHAPTER step fetches the board (SugorokuAction type 3:
 	// the chapters, maps and squares, and the player's place); the board screen's draw-card state
 	// sends SugorokuAction type 2 on the chosen path, and the answer's landing square (1-based, on
-	// that path's squares) gives the square's item and is where the piece moves. The screen's art
-	// isn't here: its states are entered directly on a bare SuGuiMain.
+	// that path's squares) gives the square's item and is where the piece moves; a draw reaching
+	// the goal gives the answer's goal rewards. The screen's art isn't here: its states are entered
+	// directly on a bare SuGuiMain.
 	[Fact]
 	public void SugorokuDrawCardMovesToTheLandingSquareAndGivesItsItem()
 	{
@@ -145,6 +146,18 @@ public class JobTests4
 			Assert.Equal(2, reward.rewardList[0].num);
 			Call(main, "InitStateMelMelMove");
 			Assert.Equal(2, F(main, "nextMasu"));
+
+			// A draw that reaches the goal gives the rewards the answer lists.
+			s.Server.Queue("sugoroku_action_request", "{\"cmd\":\"sugoroku_action_request\",\"cmdType\":2,\"chapterId\":3,\"mapId\":7,\"junction\":1,"
+				+ "\"cardNum\":3,\"afterIndex\":3,\"isGoal\":1,\"changeUserItemDataList\":[],\"rewardItemList\":[{\"itemId\":20001,\"num\":500}],"
+				+ "\"userSugorokuData\":{\"isPlaying\":1,\"chapter_id\":[3],\"map_id\":[7],\"current_index\":[3],\"current_junction\":[1]}}");
+			Call(main, "InitStateDrawCardConnectWait");
+			Assert.True(Engine.StepUntil(() => !DataManager.IsUpdating(), 60));
+			reward = board.getReceiveRewardList();
+			Assert.True(reward.isGoal);
+			ProtocolItemData goal = Assert.Single(reward.rewardList);
+			Assert.Equal(20001, goal.itemId);
+			Assert.Equal(500, goal.num);
 		}
 	}
 
