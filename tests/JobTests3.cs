@@ -208,6 +208,27 @@ public class JobTests3
 		}
 	}
 
+	// SceneMikoPresent's craft list (makeRecipeList): the enabled recipes in the recipe master's
+	// order; an enabled id the master lacks is left out.
+	[Fact]
+	public void MikoCraftListLeavesOutAnEnabledRecipeWithoutData()
+	{
+		using (OnlineSession s = JobTests2.LoggedIn("", "", JobTests2.Mst(CloneMstData.ID.ACS_RECIPE, "[{\"itemId\":90001,\"itemName\":\"Ring\",\"sortIndex\":1}]")))
+		{
+			Set(DataManager.getItemCraftManager(), "mEnableRecipeList", new List<int> { 90001, 90002 });
+			SceneMikoPresent scene = Scene<SceneMikoPresent>();
+			Set(scene, "mCraftData", DataManager.getItemCraftManager());
+			FitsScrollView list = (FitsScrollView)F(scene, "mScrRecipe");
+			list.gameObject.AddComponent<UIPanel>();
+			list.gameObject.AddComponent<UIGrid>();
+			list.Initialize(((UICamera)F(scene, "mCamWin")).gameObject.AddComponent<Camera>(), null);
+			((GameObject)F(scene, "mBarRecipe")).AddComponent<NGUIOnClick>();
+			Call(scene, "makeRecipeList");
+			Assert.Equal(1, list.GetObjNum());
+			Assert.Equal("000-90001", list.GetObj(0).name);
+		}
+	}
+
 	// ---- Gacha -------------------------------------------------------------------------------
 
 	// SceneGacha's draw: the lineup is the server's gacha info over the gacha master (the play
