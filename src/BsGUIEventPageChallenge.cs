@@ -425,9 +425,9 @@ public class BsGUIEventPageChallenge : BsGUIEventPage
     // 難度
     int difficulty  = this.challengeManager.getMasterData().getDispLevel(quest.questId);
     // 必要ランク
-    int dummy = 0;
-    // dummy receives a second value from getNeedOpenRank and is passed on to the open window.
-    int needRank = this.challengeManager.getMasterData().getNeedOpenRank(this.selectIndex,out dummy);
+    int beforeDispLevel;
+    // beforeDispLevel receives the previous quest's display level from getNeedOpenRank and is passed on to the open window.
+    int needRank = this.challengeManager.getMasterData().getNeedOpenRank(this.selectIndex,out beforeDispLevel);
 
     // 攻撃回数
     int needNum = 0;
@@ -479,7 +479,7 @@ public class BsGUIEventPageChallenge : BsGUIEventPage
       break;
     }
     // ウィンドウオープン
-    this.eventWindow.SetOpenData(this.btnState, difficulty, dummy, needRank, needNum, itemResourceId, limit, isEnemy,noticeShort);
+    this.eventWindow.SetOpenData(this.btnState, difficulty, beforeDispLevel, needRank, needNum, itemResourceId, limit, isEnemy,noticeShort);
     this.eventWindow.SetActiveWindow(BsGUIEventWindowChallenge.WINDOW_CHALLENGE.OPEN, true, true);
 
     SoundManager.Play("srb_se_click", false, null);
