@@ -32,11 +32,11 @@ public partial class SceneGuild : AbstractScene
 	/// <summary>
 	/// 強化前の施設を表示する
 	/// </summary>
-	void setFacilityBefore ( Transform tmp , GuildFacilityData gfd )
+	void setFacilityBefore ( Transform window , GuildFacilityData gfd )
 	{
 		int nxt , max;
 		MstGuildFacility gf = getFacility ( gfd , out nxt , out max );
-		setFacility ( ProjectUtil.findObj ( tmp , "Before" ) , gfd , gf , nxt );
+		setFacility ( ProjectUtil.findObj ( window , "Before" ) , gfd , gf , nxt );
 	}
 
 	/// <summary>
@@ -44,7 +44,7 @@ public partial class SceneGuild : AbstractScene
 	/// before the upgrade. lvl becomes the level reached. Returns the exp of the next level, or 0
 	/// at the top level; item then holds the coins the facility can no longer take.
 	/// </summary>
-	int setFacilityAfter ( Transform tmp , GuildFacilityId id , ref int lvl , ref int item )
+	int setFacilityAfter ( Transform window , GuildFacilityId id , ref int lvl , ref int item )
 	{
 		GuildFacilityData gfd = null;
 		GuildBaseData gb = mData.getJoinGuildBaseData ();
@@ -61,7 +61,7 @@ public partial class SceneGuild : AbstractScene
 		aft.level = lvl;
 		aft.exp = ( nxt <= 0 )?0:exp;
 		aft.staticList = ( gfd == null )?null:gfd.staticList;
-		setFacility ( ProjectUtil.findObj ( tmp , "After" ) , aft , gf , nxt );
+		setFacility ( ProjectUtil.findObj ( window , "After" ) , aft , gf , nxt );
 
 		return nxt;
 	}
