@@ -345,8 +345,7 @@ public class UserCityFacility
 		// either lookup fails.
 		ProtocolMstCityFacilityPackData facilityData = CloneMstManager.GetInstance().GetMstCityData().cityFacilityPackList.Find(item => item.csvCityFacilityData.facilityId == this.facilityId);
 		if(facilityData != null){
-			CityFacilityLevel nertCityFacilityLevel = facilityData.csvCityFacilityLevelList.Find(item => item.level == this.level);
-			return nertCityFacilityLevel;
+			return facilityData.csvCityFacilityLevelList.Find(item => item.level == this.level);
 		}
 		return null;
 	}
