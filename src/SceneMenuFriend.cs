@@ -462,16 +462,16 @@ public class SceneMenuFriend : AbstractScene {
     else if (hor > 0) str = str + hor.ToString() + "時間";
     else str = str + min.ToString() + "分";
     ProjectUtil.GetComponentFromObj<UILabel>(tmp, "num_login").text = str + "前";
-    var tmp2 = ProjectUtil.findObj(tmp, "icon_chara");
+    var cardIcon = ProjectUtil.findObj(tmp, "icon_chara");
     // An existing icon is reused on the confirmation bar. New icons get the click hook once, which
     // prevents duplicate handlers when bars are reused.
-    if (tmp2.childCount > 0) tmp2 = tmp2.GetChild(0);
+    if (cardIcon.childCount > 0) cardIcon = cardIcon.GetChild(0);
     else {
-      tmp2 = UnityEngine.Object.Instantiate(mCardIcon).transform;
-      tmp2.GetComponent<NGUIOnClick>().add(ClickHero);
+      cardIcon = UnityEngine.Object.Instantiate(mCardIcon).transform;
+      cardIcon.GetComponent<NGUIOnClick>().add(ClickHero);
     }
-    tmp2.name = fud.charaData.charaId.ToString("D4");
-    tmp2.SetParent(ProjectUtil.findObj(tmp, "icon_chara"), false);
+    cardIcon.name = fud.charaData.charaId.ToString("D4");
+    cardIcon.SetParent(ProjectUtil.findObj(tmp, "icon_chara"), false);
     var fl = new FriendList();
     fl.tim = (Int32)bufTim;
     fl.rnk = fud.userLevel;
@@ -480,7 +480,7 @@ public class SceneMenuFriend : AbstractScene {
     var mod = ItemUtil.GetItemModel(fud.charaData.charaId) as CharBaseData;
     // A chara id with no model gives null data, so the icon shows nothing for it.
     fl.data = mod == null ? null : new CharData(mod, fud.charaData, DataManager.mCityParam);
-    fl.icon = ProjectUtil.GetComponentFromObj<CharCardIcon>(tmp2, "Card");
+    fl.icon = ProjectUtil.GetComponentFromObj<CharCardIcon>(cardIcon, "Card");
     return fl;
   }
   /// <summary>
