@@ -599,13 +599,13 @@ public class HsScroll : ProjectBehaviour {
 	/// <returns>指座標.</returns>
 	private float getTouchPos()
 	{
-		Vector3 tmp = transform.localPosition;
+		Vector3 savedPos = transform.localPosition;
 		// The transform is briefly moved to the touch's world position to read it in local space,
 		// then put back. The restore must follow the read, or the scroll would jump to the finger.
 		transform.position = UICamera.lastWorldPosition;
-		Vector3 tmp2 = transform.localPosition;
-		transform.localPosition = tmp;
-		return (movement == MOVEMENT.HORIZONTAL) ? tmp2.x : tmp2.y;
+		Vector3 touchPos = transform.localPosition;
+		transform.localPosition = savedPos;
+		return (movement == MOVEMENT.HORIZONTAL) ? touchPos.x : touchPos.y;
 	}
 
 	/// <summary> 押下状態の設定.</summary>
