@@ -40,7 +40,7 @@ public static class Private
 {
 	public const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
 
-	public static object F(object o, string name) { return o.GetType().GetField(name, Any).GetValue(o); }
+	public static object Get(object o, string name) { return o.GetType().GetField(name, Any).GetValue(o); }
 	public static void Set(object o, string name, object v) { o.GetType().GetField(name, Any).SetValue(o, v); }
 	public static object Call(object o, string name, params object[] a) { return o.GetType().GetMethod(name, Any).Invoke(o, a); }
 }

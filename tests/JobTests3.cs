@@ -39,7 +39,7 @@ public class JobTests3
 		CmnWindow window = new GameObject("CmnWindow").AddComponent<CmnWindow>();
 		window.enabled = false;
 		Set(window, "mWindow", new GameObject("Cmn_window_New"));
-		((GameObject)F(window, "mWindow")).SetActive(false);
+		((GameObject)Get(window, "mWindow")).SetActive(false);
 		new GameObject("Cmn_Menu(Clone)").AddComponent<CmnMenu>().Initialize();
 		List<KeyValuePair<CloneMstData.ID, string>> tables = new List<KeyValuePair<CloneMstData.ID, string>>(masters);
 		tables.Add(new KeyValuePair<CloneMstData.ID, string>(CloneMstData.ID.MEDIUM_LEVEL, "[]"));
@@ -70,10 +70,10 @@ public class JobTests3
 		{
 			SceneHeroSpirit scene = Scene<SceneHeroSpirit>();
 			Call(scene, "initDeck");
-			UserDeck party = ((List<UserDeck>)F(scene, "mDeckSingle"))[0];
+			UserDeck party = ((List<UserDeck>)Get(scene, "mDeckSingle"))[0];
 			party.charaId[2] = 1003;
 			party.leaderIndex = 2;
-			Set(scene, "mStep", Enum.Parse(F(scene, "mStep").GetType(), "CONNECT"));
+			Set(scene, "mStep", Enum.Parse(Get(scene, "mStep").GetType(), "CONNECT"));
 			// The answers, in the order the step sends: party, relics, multi, tower, PvP.
 			s.Server.Queue("userdeck_single_end_request", "{\"userDeckList\":[{\"deckId\":1,\"name\":\"A\",\"leaderIndex\":2,\"charaId\":[1001,1002,1003,0,0]}],\"mainDeckIndex\":0}");
 			s.Server.Queue("userdeck_single_end_request", "{\"userDeckList\":[]}");
@@ -118,13 +118,13 @@ public class JobTests3
 			stack.transform.SetParent(new GameObject("110001").transform, false);
 			stack.transform.parent.SetParent(slot, false);
 			Set(scene, "mScrGrowthInfo", list.AddComponent<ResetScrollGrid>());
-			Set(scene, "mInfoType", Enum.Parse(F(scene, "mInfoType").GetType(), "LVUP"));
+			Set(scene, "mInfoType", Enum.Parse(Get(scene, "mInfoType").GetType(), "LVUP"));
 			Set(scene, "mGrowth", 1001);
 			Set(scene, "mGrowthConfirm", true);
 			s.Server.Queue("hero_grow_request", "{\"charaData\":{\"charaId\":1001,\"level\":5,\"exp\":120},\"growResult\":2,\"changeItemList\":[{\"itemId\":110001,\"num\":7}]}");
 			Call(scene, "ClickGrowthOk");
 
-			Assert.Equal(1, F(scene, "mGrowthAuth"));
+			Assert.Equal(1, Get(scene, "mGrowthAuth"));
 			Assert.True(Engine.StepUntil(() => !DataManager.IsUpdating(), 120));
 			Assert.Contains("\"charaId\":1001,\"useItemDataList\":[{\"itemId\":110001,\"num\":3}]", Assert.Single(s.Sent("hero_grow_request")));
 			Assert.Equal(5, DataManager.GetUserCharadata(1001).level);
@@ -151,10 +151,10 @@ public class JobTests3
 			SceneParam param = (SceneParam)Activator.CreateInstance(typeof(SceneMikoInfo).Assembly.GetType("SceneMikoInfoParam"), true);
 			Set(param, "pvpData", DataManager.GetPvpMediumManager().GetDataByDbid(77));
 			scene.SetSceneParam(param);
-			Set(scene, "mPvpData", F(param, "pvpData"));
-			Set(scene, "mStep", Enum.Parse(F(scene, "mStep").GetType(), "LIVE"));
+			Set(scene, "mPvpData", Get(param, "pvpData"));
+			Set(scene, "mStep", Enum.Parse(Get(scene, "mStep").GetType(), "LIVE"));
 			Set(scene, "mInfoType", 0);
-			new GameObject("Btn_sns").transform.SetParent(((GameObject)F(scene, "mMikoInfoPvp")).transform, false);
+			new GameObject("Btn_sns").transform.SetParent(((GameObject)Get(scene, "mMikoInfoPvp")).transform, false);
 			s.Server.Queue("user_pvp_medium_cmd", "{\"cmdType\":2,\"changePvpCardData\":[{\"daId\":77,\"mdId\":5001,\"lf\":1,\"abLst\":[]}]}");
 			Call(scene, "ClickInfoMenuLock");
 			scene.ClickReturn();
@@ -177,13 +177,13 @@ public class JobTests3
 		using (OnlineSession s = Session("\"userCharaList\":[],\"userMediumList\":[{\"charaId\":5001,\"level\":1,\"exp\":0}],\"userDeckList\":[]"))
 		{
 			SceneMikoPresent scene = Scene<SceneMikoPresent>();
-			Camera camera = ((UICamera)F(scene, "mCamWin")).gameObject.AddComponent<Camera>();
-			FitsScrollView list = (FitsScrollView)F(scene, "mScrPresent");
+			Camera camera = ((UICamera)Get(scene, "mCamWin")).gameObject.AddComponent<Camera>();
+			FitsScrollView list = (FitsScrollView)Get(scene, "mScrPresent");
 			list.gameObject.AddComponent<UIPanel>();
 			list.gameObject.AddComponent<UIGrid>();
 			list.Initialize(camera, null);
 			list.Add(new GameObject("20601"));
-			new GameObject("txt_lv").AddComponent<UILabel>().transform.SetParent((Transform)F(scene, "mSelMiko"), false);
+			new GameObject("txt_lv").AddComponent<UILabel>().transform.SetParent((Transform)Get(scene, "mSelMiko"), false);
 			Set(scene, "mMikoSerif", new MikoSerifData.MikoSerif());
 			Set(scene, "mPreRewardList", new List<Transform>());
 			Set(scene, "mMikoId", 5001);
@@ -197,14 +197,14 @@ public class JobTests3
 			s.Server.Queue("miko_present_request", "{\"responseStatus\":1,\"itemData\":{\"itemId\":20601,\"num\":3},\"userMedium\":{\"charaId\":5001,\"level\":2,\"exp\":150}}");
 			Call(scene, "updateCenterItem");
 
-			Assert.Equal("DROP", F(scene, "mAuth").ToString());
+			Assert.Equal("DROP", Get(scene, "mAuth").ToString());
 			Assert.True(Engine.StepUntil(() => !DataManager.IsUpdating(), 120));
 			Assert.Contains("\"charaId\":5001,\"itemId\":20601,\"itemNum\":2}", Assert.Single(s.Sent("miko_present_request")));
 			Call(scene, "updateCenterItem");
-			Assert.Equal(2, F(scene, "mMikoLv"));
-			Assert.Equal(150, F(scene, "mMikoExp"));
-			Assert.Equal("START", F(scene, "mAuth").ToString());
-			Assert.EndsWith("の親愛度がLV.2になりました！", ((UILabel)F(scene, "mLblPreLvUp")).text);
+			Assert.Equal(2, Get(scene, "mMikoLv"));
+			Assert.Equal(150, Get(scene, "mMikoExp"));
+			Assert.Equal("START", Get(scene, "mAuth").ToString());
+			Assert.EndsWith("の親愛度がLV.2になりました！", ((UILabel)Get(scene, "mLblPreLvUp")).text);
 		}
 	}
 
@@ -218,11 +218,11 @@ public class JobTests3
 			Set(DataManager.getItemCraftManager(), "mEnableRecipeList", new List<int> { 90001, 90002 });
 			SceneMikoPresent scene = Scene<SceneMikoPresent>();
 			Set(scene, "mCraftData", DataManager.getItemCraftManager());
-			FitsScrollView list = (FitsScrollView)F(scene, "mScrRecipe");
+			FitsScrollView list = (FitsScrollView)Get(scene, "mScrRecipe");
 			list.gameObject.AddComponent<UIPanel>();
 			list.gameObject.AddComponent<UIGrid>();
-			list.Initialize(((UICamera)F(scene, "mCamWin")).gameObject.AddComponent<Camera>(), null);
-			((GameObject)F(scene, "mBarRecipe")).AddComponent<NGUIOnClick>();
+			list.Initialize(((UICamera)Get(scene, "mCamWin")).gameObject.AddComponent<Camera>(), null);
+			((GameObject)Get(scene, "mBarRecipe")).AddComponent<NGUIOnClick>();
 			Call(scene, "makeRecipeList");
 			Assert.Equal(1, list.GetObjNum());
 			Assert.Equal("000-90001", list.GetObj(0).name);
@@ -247,22 +247,22 @@ public class JobTests3
 			Assert.True(Engine.StepUntil(() => DataManager.GetGachaLineupData() != null, 120));
 			SceneGacha scene = Scene<SceneGacha>();
 			GachaData gacha = Assert.Single(DataManager.GetGachaLineupData().GetGachaDataList());
-			((List<GachaData.PlayParam>)F(scene, "gachaParamMultiple")).Add(gacha.GetPlayParam(GachaData.PlayType.MULTI));
+			((List<GachaData.PlayParam>)Get(scene, "gachaParamMultiple")).Add(gacha.GetPlayParam(GachaData.PlayType.MULTI));
 			GameObject list = new GameObject("ScrollView");
 			list.AddComponent<UIScrollView>();
 			list.AddComponent<UIPanel>();
-			((UIScrollViewController)F(scene, "scrollCtrl")).Initialize(list);
+			((UIScrollViewController)Get(scene, "scrollCtrl")).Initialize(list);
 			GameObject buttons = new GameObject("RightButtons");
-			buttons.transform.SetParent(((GameObject)F(scene, "mGachaAll")).transform, false);
+			buttons.transform.SetParent(((GameObject)Get(scene, "mGachaAll")).transform, false);
 			new GameObject("ScrollView").AddComponent<BoxCollider>().transform.SetParent(buttons.transform, false);
-			Set(scene, "mMode", Enum.Parse(F(scene, "mMode").GetType(), "MODE_MAX"));
-			Set(scene, "mSelectGachaAmount", Enum.Parse(F(scene, "mSelectGachaAmount").GetType(), "MANY"));
+			Set(scene, "mMode", Enum.Parse(Get(scene, "mMode").GetType(), "MODE_MAX"));
+			Set(scene, "mSelectGachaAmount", Enum.Parse(Get(scene, "mSelectGachaAmount").GetType(), "MANY"));
 			Set(scene, "mSelectGachaId", gacha.id);
 			s.Server.Queue("gacha_action_request", "{\"gachaResultList\":[{\"itemData\":{\"itemId\":1001,\"num\":1}},{\"itemData\":{\"itemId\":20401,\"num\":2}}],"
 				+ "\"getBonusItemList\":[],\"userCharaList\":[{\"charaId\":1001,\"level\":1}],\"changeItemData\":[{\"itemId\":20401,\"num\":2}]}");
 			Call(scene, "ClickInfoYes");
 
-			Assert.True((bool)F(scene, "isGachaResult"));
+			Assert.True((bool)Get(scene, "isGachaResult"));
 			Assert.True(Engine.StepUntil(() => !DataManager.IsUpdating(), 120));
 			Assert.Contains("\"tutorialFlag\":false,\"gachaId\":301,\"playTypeIndex\":1}", Assert.Single(s.Sent("gacha_action_request")));
 			Assert.Equal(new[] { 1001, 20401 }, DataManager.GetGachaLineupData().GetLastGachaResult().gachaResultList.ConvertAll(r => r.itemData.itemId));
@@ -315,13 +315,13 @@ public class JobTests3
 			window.ItemData = item;
 			Set(window, "maxNum", 4);
 			Set(window, "mSlideMinUnit", 0.25f);
-			((UISlider)F(window, "mSlideBar")).value = 0.5f;
+			((UISlider)Get(window, "mSlideBar")).value = 0.5f;
 			s.Server.Queue("item_shop_end_request", "{\"itemShopResponseStatus\":1,\"shopCategoryList\":[1],\"shopItemList\":[{\"id\":7,\"nowExchangeNum\":3}],"
 				+ "\"changeUserItemDataList\":[{\"itemId\":20004,\"num\":30},{\"itemId\":20001,\"num\":2000}]}");
 			Host.Run(2);
 			art.transform.Find("item/Btn_yes").gameObject.SendMessage("OnClick");
 
-			Assert.True(Engine.StepUntil(() => !(bool)F(window, "flag"), 120));
+			Assert.True(Engine.StepUntil(() => !(bool)Get(window, "flag"), 120));
 			Assert.Contains("\"id\":7,\"buyNum\":2}", Assert.Single(s.Sent("item_shop_end_request")));
 			Assert.Equal(ItemShopData.ResponseStatus.OK, DataManager.GetItemShopDataBuyStatus());
 			Assert.True(art.transform.Find("txt_ok").gameObject.activeSelf);
@@ -352,7 +352,7 @@ public class JobTests3
 			UserCityFacility ground = Assert.Single(DataManager.GetUserCityData().userCityFacilityList);
 
 			SceneCity scene = Scene<SceneCity>();
-			CityFieldManager field = (CityFieldManager)F(scene, "mField");
+			CityFieldManager field = (CityFieldManager)Get(scene, "mField");
 			Set(field, "mSelObj", new GameObject("0005"));
 			Set(field, "mSelFacility", new UserCityFacility(ground));
 			foreach (string met in new[] { "mBtmUpgrade", "mUpgradeRank", "mUpgradeGold", "mUpgradeMat" }) Set(scene, met, true);
@@ -360,8 +360,8 @@ public class JobTests3
 				+ "{\"dataId\":5,\"facilityId\":40011,\"level\":1,\"status\":2,\"areaId\":2}]},\"updateItemList\":[{\"itemId\":20001,\"num\":400}]}}");
 			Call(scene, "ClickUpgrade");
 
-			Assert.Single((List<int>)F(scene, "mCmd"));
-			Assert.True(Engine.StepUntil(() => DataManager.GetUserCityData().isRequestActionDone(((List<int>)F(scene, "mCmd"))[0]), 120));
+			Assert.Single((List<int>)Get(scene, "mCmd"));
+			Assert.True(Engine.StepUntil(() => DataManager.GetUserCityData().isRequestActionDone(((List<int>)Get(scene, "mCmd"))[0]), 120));
 			Assert.Contains("\"actionType\":4,\"dataId\":5,\"facilityId\":0", Assert.Single(s.Sent("user_city_action_request")));
 			Assert.Equal((int)SceneCity.FACILITY_STATUS.UPGRADE, ground.status);
 			Assert.Equal(400, DataManager.GetUserItem(20001).num);

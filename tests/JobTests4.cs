@@ -35,7 +35,7 @@ public class JobTests4
 		using (OnlineSession s = Session())
 		{
 			GuildChatManager chat = GuildChatManager.GetInstance();
-			Assert.Equal(s.Server.BaseUrl + "chat", F(F(chat, "client"), "mUrl"));
+			Assert.Equal(s.Server.BaseUrl + "chat", Get(Get(chat, "client"), "mUrl"));
 			s.Server.Queue("chat_read_request", "{\"cmd\":\"chat_read_request\",\"chatData\":{\"guildId\":5,\"logChatList\":["
 				+ "{\"userName\":\"A\",\"text\":\"hi\",\"postTime\":1500000000000},{\"userName\":\"B\",\"text\":\"yo\",\"postTime\":1500000001000}],"
 				+ "\"logMultiList\":[],\"logActivityList\":[],\"lastChatLogId\":12,\"lastMultiLogId\":3,\"lastActivityLogId\":4}}");
@@ -52,7 +52,7 @@ public class JobTests4
 			string[] reads = s.Sent("chat_read_request");
 			Assert.Contains("\"lastChatLogId\":0,\"lastMultiLogId\":0,\"lastActivityLogId\":0", reads[0]);
 			Assert.Contains("\"lastChatLogId\":12,\"lastMultiLogId\":3,\"lastActivityLogId\":4", reads[1]);
-			Queue<GuildChatData.LogChat> log = (Queue<GuildChatData.LogChat>)F(chat, "chatLog");
+			Queue<GuildChatData.LogChat> log = (Queue<GuildChatData.LogChat>)Get(chat, "chatLog");
 			Assert.Equal(new[] { "hi", "yo", "hello" }, Array.ConvertAll(log.ToArray(), l => l.text));
 			Assert.Equal(ProjectUtil.ConvertTimeToTicks(1500000002000L), log.ToArray()[2].postTime);
 		}
@@ -99,8 +99,8 @@ public class JobTests4
 			Assert.Equal(42, found.publicId);
 			Assert.Equal("Knights of Dawn", found.guildName);
 			Assert.Equal(12, found.memberNum);
-			Assert.Equal("SEARCH", F(scene, "mMode").ToString());
-			Assert.False((bool)F(scene, "mGldSearch"));
+			Assert.Equal("SEARCH", Get(scene, "mMode").ToString());
+			Assert.False((bool)Get(scene, "mGldSearch"));
 		}
 	}
 
@@ -145,7 +145,7 @@ public class JobTests4
 			Assert.Equal(20281, reward.rewardList[0].itemId);
 			Assert.Equal(2, reward.rewardList[0].num);
 			Call(main, "InitStateMelMelMove");
-			Assert.Equal(2, F(main, "nextMasu"));
+			Assert.Equal(2, Get(main, "nextMasu"));
 
 			// A draw that reaches the goal gives the rewards the answer lists.
 			s.Server.Queue("sugoroku_action_request", "{\"cmd\":\"sugoroku_action_request\",\"cmdType\":2,\"chapterId\":3,\"mapId\":7,\"junction\":1,"
@@ -249,7 +249,7 @@ public class JobTests4
 
 			window.SetDataBossInfo(1000, "Boss", CharController.ATTRIBUTE.RED, "boss_image", 10, new List<ProtocolItemData>());
 			window.SetActiveWindow(BsGUIEventWindowPreRaid.WINDOW_PRERAID.BOSS_INFO, true, true);
-			UITexture image = (UITexture)F(window, "bossInfoTex");
+			UITexture image = (UITexture)Get(window, "bossInfoTex");
 			Assert.Null(image.mainTexture);
 			// The image's bundle loads: its load request (as the page's LoadAssetBundle makes it)
 			// and the loaded texture.
@@ -324,7 +324,7 @@ public class JobTests4
 			s.Server.Queue("app_config_request", "{\"cmd\":\"app_config_request\",\"appConfig\":{\"continueHeroStonePrice\":5}}");
 			Assert.True(Engine.StepUntil(() => DataManager.GetUserDeck() != null && DataManager.GetAppConfig() != null, 60));
 			SceneBattleSelector selector = Selector(quests, 1, 101);
-			BsPhaseManager phase = (BsPhaseManager)F(selector, "phaseManager");
+			BsPhaseManager phase = (BsPhaseManager)Get(selector, "phaseManager");
 			FriendUserData helper = new FriendUserData(new ProtocolFriendUserData { friendId = "F-77", userName = "Ally", charaData = new ProtocolUserCharaData { charaId = 3001 } });
 			Set(phase, "friendList", new List<BsFriendData> { new BsFriendData { friendId = "F-77", baseData = helper } });
 			phase.SelectedFriendIndex = 0;
@@ -376,17 +376,17 @@ public class JobTests4
 				+ "\"userDeckTowerList\":[],\"userDeckProveList\":[],\"userDeckPvpList\":[]}");
 			Assert.True(Engine.StepUntil(() => DataManager.GetUserDeck() != null, 60));
 			SceneBattleSelector selector = Selector(quests, 5, 501);
-			BsPhaseManager phase = (BsPhaseManager)F(selector, "phaseManager");
+			BsPhaseManager phase = (BsPhaseManager)Get(selector, "phaseManager");
 			phase.SelectedCategory = BsConstans.QUEST_CATEGORY.MULTI;
 			phase.SelectedIsMaster = true;
 			Set(phase, "selectedDeckIndex", 2);
 			Set(phase, "selectedClassType", MediumData.MATCHING_CLASS.TANKER);
 			Assert.Equal(typeof(SceneCoopMatching), selector.NextScene());
 			object party = selector.GetNextSceneParam();
-			Assert.Same(quests.questList[501], F(party, "questData"));
-			Assert.Equal(1, F(party, "playerClassIndex"));
-			Assert.Equal(new[] { 0, 2, 0 }, F(party, "deckIndexArray"));
-			Assert.Equal(true, F(party, "isMaster"));
+			Assert.Same(quests.questList[501], Get(party, "questData"));
+			Assert.Equal(1, Get(party, "playerClassIndex"));
+			Assert.Equal(new[] { 0, 2, 0 }, Get(party, "deckIndexArray"));
+			Assert.Equal(true, Get(party, "isMaster"));
 
 			// The deck's heroes' and mediums' data as the title's setup registers it from the data
 			// bundles (a class skill a class for the mediums).
@@ -413,25 +413,25 @@ public class JobTests4
 			CmnWindow.GetInstance().Initialize();
 			typeof(SceneManager).GetMethod("AddScene", Any).Invoke(SceneManager.GetInstance(), new object[] { typeof(SceneCoopMatching), party });
 			System.Collections.IDictionary scenes = (System.Collections.IDictionary)typeof(SceneManager).GetField("mSceneData", Any).GetValue(null);
-			SceneCoopMatching scene = (SceneCoopMatching)F(scenes[typeof(SceneCoopMatching)], "scene");
+			SceneCoopMatching scene = (SceneCoopMatching)Get(scenes[typeof(SceneCoopMatching)], "scene");
 			// Shown as SceneManager's FINISH shows the next scene, and run here rather than in the background.
-			((GameObject)F(scenes[typeof(SceneCoopMatching)], "parent")).SetActive(true);
+			((GameObject)Get(scenes[typeof(SceneCoopMatching)], "parent")).SetActive(true);
 			scenes.Remove(typeof(SceneCoopMatching));
 			// Its bundles can't load in this session (no asset list): dropped as not found.
-			JobTests2.Run(scene, () => { AssetUtil.UnloadAssetBundle(null, typeof(SceneCoopMatching), true); return F(scene, "mStep").ToString() == "ROOM"; });
+			JobTests2.Run(scene, () => { AssetUtil.UnloadAssetBundle(null, typeof(SceneCoopMatching), true); return Get(scene, "mStep").ToString() == "ROOM"; });
 			AuthenticManager.VsServerData vs = Assert.Single(AuthenticManager.GetInstance().VsServerBase);
 			Assert.Equal("127.0.0.1:" + new Uri(s.Server.BaseUrl).Port, vs.url + ":" + vs.port);
 			// The titles the players' title parts ask for.
 			s.Server.Queue("user_nickname_list_request", "{\"cmd\":\"user_nickname_list_request\",\"nicknameDataList\":[]}");
 			MultiDataManager data = MultiDataManager.GetInstance();
 			JobTests2.Run(scene, () => data.ReceivedUserDataCount > 0);
-			Assert.Equal(new[] { 2, 0, 0 }, F(scene, "deckList"));
-			Assert.Equal(new short[] { 0, -1, -1 }, F(scene, "liveList"));
+			Assert.Equal(new[] { 2, 0, 0 }, Get(scene, "deckList"));
+			Assert.Equal(new short[] { 0, -1, -1 }, Get(scene, "liveList"));
 			Assert.Equal("123456789", data.GetMultiUserData(1).friendId);
 			Assert.Equal(new[] { 1001, 1002 }, data.GetMultiDeckData(1).charDataList.ConvertAll(c => c.charaId));
 
-			((UIButton)F(F(scene, "matchingGUIManager"), "buttonNG")).SendMessage("OnClick");
-			JobTests2.Run(scene, () => F(scene, "mStep").ToString() == "ERROR");
+			((UIButton)Get(Get(scene, "matchingGUIManager"), "buttonNG")).SendMessage("OnClick");
+			JobTests2.Run(scene, () => Get(scene, "mStep").ToString() == "ERROR");
 			Assert.True(MatchingManager.IsReady());
 			Assert.Equal("退出しました。", CmnWindow.GetInstance().transform.Find("Cmn_window_New/WindowAll/txt_info").GetComponent<UILabel>().text);
 			JobTests2.Run(scene, () => { CmnWindow.GetInstance().transform.Find("Cmn_window_New/WindowAll/Btn_ok").SendMessage("OnClick"); return scene.IsEnd(); });
@@ -505,14 +505,14 @@ public class JobTests4
 					AssetUtil.UnloadAssetBundle(null, AssetManager.OWNER.CharBattlePreload, true);
 					if (!DataManager.IsUpdating()) scene.Update();
 				};
-				Func<string> step = () => F(scene, "mStep").ToString();
+				Func<string> step = () => Get(scene, "mStep").ToString();
 				Assert.True(Engine.StepUntil(() => { if (step() != "INIT_MANAGER") frame(); return step() == "INIT_MANAGER"; }, 30));
 				Assert.Throws<NullReferenceException>(() => scene.Update());
-				GameManager game = (GameManager)F(scene, "gameManager");
+				GameManager game = (GameManager)Get(scene, "gameManager");
 				game.MaxWave = 1;
 				game.LoadAsset();
-				Set(scene, "mStep", Enum.Parse(F(scene, "mStep").GetType(), "LOAD"));
-				TeamManager teams = (TeamManager)F(scene, "teamManager");
+				Set(scene, "mStep", Enum.Parse(Get(scene, "mStep").GetType(), "LOAD"));
+				TeamManager teams = (TeamManager)Get(scene, "teamManager");
 				CharController monster = teams.GetTeamByType(TeamController.TEAM_TYPE.ENEMY).CurrentFormation.CharList[0];
 				int afterFirstHit = 0;
 				// Until QuestEnd is answered (the result screens after it are art).
@@ -594,7 +594,7 @@ public class JobTests4
 		cam.AddComponent<CC_AnalogTV>(); cam.AddComponent<CC_FastVignette>(); cam.AddComponent<CC_BrightnessContrastGamma>(); cam.AddComponent<CC_RadialBlur>(); cam.AddComponent<MultipleGaussianBloom>();
 		art.Add(cam);
 		foreach (string effect in (string[])typeof(UnitBase).GetField("effectNameList", Any).GetValue(null)) art.Add(new GameObject(effect));
-		foreach (object effect in (Array)typeof(CharEffectController).GetField("effectInfoList", Any).GetValue(null)) art.Add(new GameObject((string)F(effect, "name")));
+		foreach (object effect in (Array)typeof(CharEffectController).GetField("effectInfoList", Any).GetValue(null)) art.Add(new GameObject((string)Get(effect, "name")));
 		art.ForEach(LoadedAsset.Put);
 		return art.ConvertAll(a => a.name);
 	}

@@ -100,9 +100,9 @@ public class MenuTests
 			SceneBattleSelector selector = JobTests2.Scene<SceneBattleSelector>();
 			JobTests2.Run(selector, () => {
 				AssetUtil.UnloadAssetBundle(null, typeof(SceneBattleSelector), true);
-				return F(selector, "step").ToString() == "LIVE"; });
-			BsPhaseManager phase = (BsPhaseManager)F(selector, "phaseManager");
-			BsGUIManager gui = (BsGUIManager)F(selector, "guiManager");
+				return Get(selector, "step").ToString() == "LIVE"; });
+			BsPhaseManager phase = (BsPhaseManager)Get(selector, "phaseManager");
+			BsGUIManager gui = (BsGUIManager)Get(selector, "guiManager");
 			Assert.Equal(BsConstans.BS_PHASE.MODE_SELECT, phase.Phase);
 			Transform page = gui.GetModeSelectIncetance().transform;
 
