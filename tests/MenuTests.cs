@@ -76,9 +76,9 @@ public class MenuTests
 	[Fact]
 	public void TheQuestSelectorsModePageOpensItsModes()
 	{
-		using (OnlineSession s = JobTests2.LoggedIn("", "", JobTests4.QuestMasters))
+		using (OnlineSession s = HomeAndMenuTests.LoggedIn("", "", QuestGuildEventTests.QuestMasters))
 		{
-			JobTests4.Quests(s);
+			QuestGuildEventTests.Quests(s);
 			s.Server.Queue("quest_info_request", "{\"cmd\":\"quest_info_request\",\"questDataList\":[{\"qid\":101,\"om\":3},{\"qid\":501,\"om\":3}],\"chapterDataList\":[],"
 				+ "\"userDungeonDataList\":[],\"multiChapterList\":[],\"multiModeSchedule\":{\"ostm\":[0],\"cstm\":[1440]}}");
 			s.Server.Queue("event_info_request", "{\"cmd\":\"event_info_request\",\"eventInfo\":{\"eventId\":0},\"bonusCharaList\":[]}");
@@ -88,7 +88,7 @@ public class MenuTests
 			s.Server.Queue("gacha_info_request", "{\"cmd\":\"gacha_info_request\",\"info\":{\"infoList\":[]}}");
 			Assert.True(Engine.StepUntil(() => DataManager.GetFriendAllData() != null, 60));
 			DataManager.GetFriendAllData().helperDataList = new List<FriendUserData>();
-			JobTests2.Art("BattleSelector/GUI/GUI_BattleSelector_Cmn", "BattleSelector/GUI/GUI_BattleSelectorWindow_Cmn", "BattleSelector/GUI/BattleSelector_Main",
+			HomeAndMenuTests.Art("BattleSelector/GUI/GUI_BattleSelector_Cmn", "BattleSelector/GUI/GUI_BattleSelectorWindow_Cmn", "BattleSelector/GUI/BattleSelector_Main",
 				"BattleSelector/GUI/BattleSelectorWindow_Main", "Common/GUI/Cmn_Auth_complete", "BattleSelector/GUI/Auth_Congratulation", "BattleSelector/GUI/Auth_StoryClear",
 				"HeroSpirit/GUI/HeroInfo_List_Itemown", "CardAll/Card_Icon", "BattleSelector/GUI/BattleSelector_Btn_Chapter", "BattleSelector/GUI/ProveItem_List",
 				"BattleSelector/GUI/ProveRanking_List_ScoreItem", "BattleSelector/GUI/ProveRanking_List_ScoreItem_Item", "BattleSelector/GUI/ProveRanking_List_HighScoreItem",
@@ -97,8 +97,8 @@ public class MenuTests
 			Click(menu, "Btn_menu");
 			Click(menu, "Menu/menu_btn_contents_quest");
 			Assert.Equal(typeof(SceneBattleSelector), menu.getSceneType(menu.getMenu()));
-			SceneBattleSelector selector = JobTests2.Scene<SceneBattleSelector>();
-			JobTests2.Run(selector, () => {
+			SceneBattleSelector selector = HomeAndMenuTests.Scene<SceneBattleSelector>();
+			HomeAndMenuTests.Run(selector, () => {
 				AssetUtil.UnloadAssetBundle(null, typeof(SceneBattleSelector), true);
 				return Get(selector, "step").ToString() == "LIVE"; });
 			BsPhaseManager phase = (BsPhaseManager)Get(selector, "phaseManager");

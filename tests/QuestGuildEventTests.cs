@@ -12,7 +12,7 @@ using static Private;
 /// through the scenes' own steps and handlers and the managers they call, against the game server
 /// stand-in.
 /// </summary>
-public class JobTests4
+public class QuestGuildEventTests
 {
 	// The online session (with the sound manager and server window of SceneManager's INIT step),
 	// the given masters loaded through CloneMstManager's setup, logged in past the tutorial.
@@ -241,7 +241,7 @@ public class JobTests4
 	{
 		using (OnlineSession s = Session())
 		{
-			JobTests2.Art("Event/EventPreRaid_List_ScoreItem", "Common/Card_Icon");
+			HomeAndMenuTests.Art("Event/EventPreRaid_List_ScoreItem", "Common/Card_Icon");
 			GameObject root = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Event/EventWindow_PreRaid"));
 			BsGUIEventWindowPreRaid window = root.AddComponent<BsGUIEventWindowPreRaid>();
 			window.Initialize(null, new GameObject("Camera").AddComponent<Camera>());
@@ -400,7 +400,7 @@ public class JobTests4
 				medium.classSkillList = Array.ConvertAll(medium.classSkillList, _ => new MediumData.ClassSkillData());
 				CharUtil.SetCharaBaseData(medium);
 			}
-			JobTests2.Art("Common/GUI/Cmn_Window", "MultiMatching/GUI/GUI_MultiMatching", "MultiMatching/GUI/GUI_ChatWindow", "MultiMatching/RenderChara");
+			HomeAndMenuTests.Art("Common/GUI/Cmn_Window", "MultiMatching/GUI/GUI_MultiMatching", "MultiMatching/GUI/GUI_ChatWindow", "MultiMatching/RenderChara");
 			GameObject title = Resources.Load<GameObject>("Prefabs/Common/GUI/UserTitle");
 			Set(title.AddComponent<ControlUserTitle>(), "mThisObj", title);
 			LoadedAsset.Put(title);
@@ -418,23 +418,23 @@ public class JobTests4
 			((GameObject)Get(scenes[typeof(SceneCoopMatching)], "parent")).SetActive(true);
 			scenes.Remove(typeof(SceneCoopMatching));
 			// Its bundles can't load in this session (no asset list): dropped as not found.
-			JobTests2.Run(scene, () => { AssetUtil.UnloadAssetBundle(null, typeof(SceneCoopMatching), true); return Get(scene, "mStep").ToString() == "ROOM"; });
+			HomeAndMenuTests.Run(scene, () => { AssetUtil.UnloadAssetBundle(null, typeof(SceneCoopMatching), true); return Get(scene, "mStep").ToString() == "ROOM"; });
 			AuthenticManager.VsServerData vs = Assert.Single(AuthenticManager.GetInstance().VsServerBase);
 			Assert.Equal("127.0.0.1:" + new Uri(s.Server.BaseUrl).Port, vs.url + ":" + vs.port);
 			// The titles the players' title parts ask for.
 			s.Server.Queue("user_nickname_list_request", "{\"cmd\":\"user_nickname_list_request\",\"nicknameDataList\":[]}");
 			MultiDataManager data = MultiDataManager.GetInstance();
-			JobTests2.Run(scene, () => data.ReceivedUserDataCount > 0);
+			HomeAndMenuTests.Run(scene, () => data.ReceivedUserDataCount > 0);
 			Assert.Equal(new[] { 2, 0, 0 }, Get(scene, "deckList"));
 			Assert.Equal(new short[] { 0, -1, -1 }, Get(scene, "liveList"));
 			Assert.Equal("123456789", data.GetMultiUserData(1).friendId);
 			Assert.Equal(new[] { 1001, 1002 }, data.GetMultiDeckData(1).charDataList.ConvertAll(c => c.charaId));
 
 			((UIButton)Get(Get(scene, "matchingGUIManager"), "buttonNG")).SendMessage("OnClick");
-			JobTests2.Run(scene, () => Get(scene, "mStep").ToString() == "ERROR");
+			HomeAndMenuTests.Run(scene, () => Get(scene, "mStep").ToString() == "ERROR");
 			Assert.True(MatchingManager.IsReady());
 			Assert.Equal("退出しました。", CmnWindow.GetInstance().transform.Find("Cmn_window_New/WindowAll/txt_info").GetComponent<UILabel>().text);
-			JobTests2.Run(scene, () => { CmnWindow.GetInstance().transform.Find("Cmn_window_New/WindowAll/Btn_ok").SendMessage("OnClick"); return scene.IsEnd(); });
+			HomeAndMenuTests.Run(scene, () => { CmnWindow.GetInstance().transform.Find("Cmn_window_New/WindowAll/Btn_ok").SendMessage("OnClick"); return scene.IsEnd(); });
 			Assert.Equal(typeof(SceneBattleSelector), scene.NextScene());
 		}
 	}

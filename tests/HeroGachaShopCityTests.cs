@@ -9,7 +9,7 @@ using static Private;
 /// Jobs of the hero, priestess, gacha, shop and town screens, through the scenes' own steps and
 /// handlers and the managers they call, against the game server stand-in.
 /// </summary>
-public class JobTests3
+public class HeroGachaShopCityTests
 {
 	// A scene as SceneManager.AddScene makes it (its parent object, Initialize), with the art its
 	// WAIT step finds in its GUI prefabs (not here) as blank objects in its fields.
@@ -213,7 +213,7 @@ public class JobTests3
 	[Fact]
 	public void MikoCraftListLeavesOutAnEnabledRecipeWithoutData()
 	{
-		using (OnlineSession s = JobTests2.LoggedIn("", "", JobTests2.Mst(CloneMstData.ID.ACS_RECIPE, "[{\"itemId\":90001,\"itemName\":\"Ring\",\"sortIndex\":1}]")))
+		using (OnlineSession s = HomeAndMenuTests.LoggedIn("", "", HomeAndMenuTests.Mst(CloneMstData.ID.ACS_RECIPE, "[{\"itemId\":90001,\"itemName\":\"Ring\",\"sortIndex\":1}]")))
 		{
 			Set(DataManager.getItemCraftManager(), "mEnableRecipeList", new List<int> { 90001, 90002 });
 			SceneMikoPresent scene = Scene<SceneMikoPresent>();

@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class JobTests1 : IDisposable
+public class ClosedServiceTests : IDisposable
 {
 	/// <summary>
 	/// A start of the game on this device past the service end, the player's boot run to the

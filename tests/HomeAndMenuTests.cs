@@ -7,7 +7,7 @@ using Xunit;
 /// The jobs of the home hub, the menus and the common windows, through the game's own code in an
 /// online session behind the service-end check.
 /// </summary>
-public class JobTests2
+public class HomeAndMenuTests
 {
 	// The online session as SceneTitle leaves it: the masters loaded (empty but the given ones),
 	// the user level and item tables made (no level art: empty), logged in past the tutorial with
