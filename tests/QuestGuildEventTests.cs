@@ -207,7 +207,7 @@ public class QuestGuildEventTests
 	[Fact]
 	public void ACharactersPromoteSetsAreReadByTheirNumber()
 	{
-		using (OnlineSession s = Session(M(CloneMstData.ID.CHARA_PROMOTE_EQUEP, "[{\"charaId\":1001,\"promoteNum\":2,\"promoteId\":[10010,10011,0,0,0,0]}]")))
+		using (OnlineSession s = Session(HomeAndMenuTests.Mst(CloneMstData.ID.CHARA_PROMOTE_EQUEP, "[{\"charaId\":1001,\"promoteNum\":2,\"promoteId\":[10010,10011,0,0,0,0]}]")))
 		{
 			CharUtil.ClearCharBaseData();
 			Chara(1001, CharController.CHAR_TYPE.HERO, CharController.ATTRIBUTE.RED, 1000, 300, 100, "");
@@ -270,11 +270,9 @@ public class QuestGuildEventTests
 		}
 	}
 
-	static KeyValuePair<CloneMstData.ID, string> M(CloneMstData.ID id, string json) { return new KeyValuePair<CloneMstData.ID, string>(id, json); }
-
 	// The quest masters the quest build reads (none running).
 	internal static readonly KeyValuePair<CloneMstData.ID, string>[] QuestMasters = {
-		M(CloneMstData.ID.QUEST_CAMPAIGN, "[]"), M(CloneMstData.ID.CHAPTER_GROUP, "[]"), M(CloneMstData.ID.QUEST_INFO, "[]"), M(CloneMstData.ID.MEDIUM_LEVEL, "[]"), M(CloneMstData.ID.DEMMY_DECK, "[]") };
+		HomeAndMenuTests.Mst(CloneMstData.ID.QUEST_CAMPAIGN, "[]"), HomeAndMenuTests.Mst(CloneMstData.ID.CHAPTER_GROUP, "[]"), HomeAndMenuTests.Mst(CloneMstData.ID.QUEST_INFO, "[]"), HomeAndMenuTests.Mst(CloneMstData.ID.MEDIUM_LEVEL, "[]"), HomeAndMenuTests.Mst(CloneMstData.ID.DEMMY_DECK, "[]") };
 
 	// The quest data as the title builds it (the user level table, SetAllQuestData over the
 	// QuestDataTableFix table: a story chapter 1 with battle quest 101, a multi chapter 5 with
@@ -365,7 +363,7 @@ public class QuestGuildEventTests
 	[Fact]
 	public void CoopMatchingLogsInWithThePartyChoicesSendsTheDeckAndLeaves()
 	{
-		using (OnlineSession s = Session(BattleMasters().Append(M(CloneMstData.ID.NICKNAME, "[]")).ToArray()))
+		using (OnlineSession s = Session(BattleMasters().Append(HomeAndMenuTests.Mst(CloneMstData.ID.NICKNAME, "[]")).ToArray()))
 		{
 			AllQuestData quests = Quests(s);
 			// The multi decks, six a class, the third tanker deck with two heroes and two mediums.
@@ -548,11 +546,11 @@ public class QuestGuildEventTests
 		foreach (int id in new[] { 1001, 1002, 5001 })
 			for (int n = 0; n < CharPromoteData.PROMOTE_SET_MAX; n++) promote.Add("{\"charaId\":" + id + ",\"promoteNum\":" + n + ",\"promoteId\":[0,0,0,0,0,0]}");
 		List<KeyValuePair<CloneMstData.ID, string>> masters = new List<KeyValuePair<CloneMstData.ID, string>>(QuestMasters);
-		masters.Add(M(CloneMstData.ID.CHARA_PROMOTE_EQUEP, "[" + string.Join(",", promote) + "]"));
-		masters.Add(M(CloneMstData.ID.CITY, "[{\"cityAreaPackList\":[],\"cityFacilityPackList\":[]}]"));
+		masters.Add(HomeAndMenuTests.Mst(CloneMstData.ID.CHARA_PROMOTE_EQUEP, "[" + string.Join(",", promote) + "]"));
+		masters.Add(HomeAndMenuTests.Mst(CloneMstData.ID.CITY, "[{\"cityAreaPackList\":[],\"cityFacilityPackList\":[]}]"));
 		foreach (CloneMstData.ID id in new[] { CloneMstData.ID.HERO_EXPANSION, CloneMstData.ID.CHARA_COLOR, CloneMstData.ID.CHARA_COLOR_CATEGORY,
 			CloneMstData.ID.CHARA_PROMOTE_PARAM, CloneMstData.ID.CHARA_PROMOTE_PARAM_EXTRA, CloneMstData.ID.ITEM_PROMOTE_EXTRA, CloneMstData.ID.ACCESSORY, CloneMstData.ID.ACCESSORY_CONFIG })
-			masters.Add(M(id, "[]"));
+			masters.Add(HomeAndMenuTests.Mst(id, "[]"));
 		return masters.ToArray();
 	}
 
