@@ -293,7 +293,7 @@ public class CanipodManager  {
 	}
 	
 	// 自分が持っている値を取得.
-	public List<UserWonderPot> GetUserWonderpot( CanipodType _CanipodType, bool _IsUseConnet = true ) {
+	public List<UserWonderPot> GetUserWonderpot( CanipodType _CanipodType, bool _IsUseConnect = true ) {
 		List<UserWonderPot> GottenUserWonderPotList = new List<UserWonderPot>();
 
 		int PodTypeIndex = (int)_CanipodType;
@@ -305,7 +305,7 @@ public class CanipodManager  {
 		List<UserWonderPot> UseUserWonderPotList = null;
 		// The flag chooses between GetLoginBonus and GetLoginBonusByNoRequest; callers pick
 		// whichever source they need.
-		if( _IsUseConnet ) {
+		if( _IsUseConnect ) {
 			AllLoginBonusData LoginBonus = DataManager.GetLoginBonus();
 			if( null != LoginBonus ) {
 				UseUserWonderPotList = LoginBonus.userWonderPotList;
