@@ -316,7 +316,7 @@ public class GuildBasicManager
 
 	// ギルドの編集系は左から開始基準
 	// 立ち上げ
-	public void RequestActionEstablishGuild(string guildName, GuildActivityPolicy gap, GuildApprovalRule gar, string commect)
+	public void RequestActionEstablishGuild(string guildName, GuildActivityPolicy gap, GuildApprovalRule gar, string comment)
 	{
 		// 最後のリクエスト情報を初期化
 		isSuccessByLastRequest = false;
@@ -328,7 +328,7 @@ public class GuildBasicManager
 				guildName		= guildName,
 				activityPolicy	= (int)gap,
 				approvalRule	= (int)gar,
-				guildComment	= commect,
+				guildComment	= comment,
 			}, CallBackCmd ) );
 		DataManager.AddUpdateId( updateId );
 	}
@@ -468,7 +468,7 @@ public class GuildBasicManager
 	}
 
 	// ギルドパラメータの設定
-	public void RequestActionSettingGuildConfig( int guildPublicId, string guildName, GuildActivityPolicy gap, GuildApprovalRule gar, string commect )
+	public void RequestActionSettingGuildConfig( int guildPublicId, string guildName, GuildActivityPolicy gap, GuildApprovalRule gar, string comment )
 	{
 		// 最後のリクエスト情報を初期化
 		isSuccessByLastRequest = false;
@@ -479,7 +479,7 @@ public class GuildBasicManager
 		request.guildName		= guildName;
 		request.activityPolicy	= (int)gap;
 		request.approvalRule	= (int)gar;
-		request.guildComment	= commect;
+		request.guildComment	= comment;
 		
 		int updateId = NetworkManager.Request( new GuildBaseActionCmd( request, CallBackCmd ) );
 		DataManager.AddUpdateId( updateId );
