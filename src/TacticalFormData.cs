@@ -301,7 +301,7 @@ public class TacticalForm
 }
 public class UserDeck {
     /// <summary>
-    /// Marks a deck built from dummy data; isDemmyDeck compares against it.
+    /// Marks a deck built from dummy data; isDummyDeck compares against it.
     /// </summary>
     public readonly static int DUMMY_DECK_ID = -1;
     //  デッキID
@@ -316,7 +316,7 @@ public class UserDeck {
     public int tacticalForm;
 
     //  ダミーデッキかどうか
-    public bool isDemmyDeck { get { return deckId == DUMMY_DECK_ID; } }
+    public bool isDummyDeck { get { return deckId == DUMMY_DECK_ID; } }
 
     // コンストラクタ
     public UserDeck() { }
