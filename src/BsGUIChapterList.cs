@@ -721,9 +721,9 @@ public class BsGUIChapterList : ProjectBehaviour
 		this.scrollCtrl.Initialize(inCamera, ProjectUtil.findObj(base.transform, "Scroll_Bar").GetComponent<UIScrollBar>());
 		this.scrollCtrl.enabled = true;
 		this.scrollCtrl.SetActive(false);
-		// Scrolling stays locked until tutorial step 43. ProjectUpdate recomputes this lock every
+		// Scrolling stays locked until tutorial step Max. ProjectUpdate recomputes this lock every
 		// frame from the open windows.
-		this.scrollCtrl.IsLock = ((int)DataManager.GetUserData().TutorialNo < 43);
+		this.scrollCtrl.IsLock = (DataManager.GetUserData().TutorialNo < UserData.TutorialData.Max);
 		this.currentIndex = 0;
 		// -1 means no requested start chapter. SetActive then focuses the first open row.
 		this.startCurrentChapterId = -1;
@@ -1293,9 +1293,9 @@ public class BsGUIChapterList : ProjectBehaviour
 			// After this, currentIndex is the chapter index of the focused row. The side panels
 			// below use it.
 			currentIndex = this.buttonObjs[num].GetComponent<BsGUIButtonCommonParam>().id;
-			// Hard mode is offered only from tutorial step 28 and once some listed chapter has
+			// Hard mode is offered only from tutorial step TD_HardQuestOpenEnd and once some listed chapter has
 			// hard quests open. Otherwise the mode is forced back to NORMAL.
-			bool flag = (int)DataManager.GetUserData().TutorialNo >= 28;
+			bool flag = DataManager.GetUserData().TutorialNo >= UserData.TutorialData.TD_HardQuestOpenEnd;
 			if (flag)
 			{
 				flag = false;

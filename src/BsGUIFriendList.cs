@@ -158,7 +158,7 @@ public class BsGUIFriendList : ProjectBehaviour {
     public void ClickDetailButton(GameObject obj)
     {
         //チュートリアル中ならずに抜ける
-        if ((int)DataManager.GetUserData().TutorialNo <= (int)UserData.TutorialData.TD_3rdBattle)   //※クエストチュートリアルが終わったらリストの詳細確認が押せるようにする
+        if (DataManager.GetUserData().TutorialNo <= UserData.TutorialData.TD_3rdBattle)   //※クエストチュートリアルが終わったらリストの詳細確認が押せるようにする
         {
             return;
         }

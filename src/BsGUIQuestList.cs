@@ -914,9 +914,9 @@ public class BsGUIQuestList : ProjectBehaviour {
 
 		//各GUIがアクティブ中はロックする
 		bool isLock;
-		// The list stays locked before tutorial step 14, and while any overlay window or menu is
+		// The list stays locked before tutorial step TD_1stChapter, and while any overlay window or menu is
 		// open.
-		isLock  = ((int)DataManager.GetUserData().TutorialNo < 14);
+		isLock  = (DataManager.GetUserData().TutorialNo < UserData.TutorialData.TD_1stChapter);
 		isLock |= questDetail.isActiveAndEnabled;
 		if(staminaWindow != null)
 		{
@@ -1209,9 +1209,9 @@ public class BsGUIQuestList : ProjectBehaviour {
 
 		if(isActive)
 		{
-			// The difficulty buttons can appear only from tutorial step 28, and only if some hard
+			// The difficulty buttons can appear only from tutorial step TD_HardQuestOpenEnd, and only if some hard
 			// slot is open and truly HARD.
-			bool isExistsHard = ((int)DataManager.GetUserData().TutorialNo >= 28);
+			bool isExistsHard = (DataManager.GetUserData().TutorialNo >= UserData.TutorialData.TD_HardQuestOpenEnd);
 			if(isExistsHard)
 			{
 				isExistsHard = false;

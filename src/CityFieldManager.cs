@@ -586,9 +586,9 @@ public class CityFieldManager:ProjectBehaviour
 			} else if (td.click && mTouchData.Count == 1) {
 				Transform tp = td.obj == null ? null : td.obj.transform.parent;
 				Transform ss = mSelObj == null ? null : mSelObj.transform;
-				// Tapping to select happens only after tutorial number 19, and never while
+				// Tapping to select happens only after tutorial number TD_CityEnd, and never while
 				// something is held.
-				if (tp != ss && mHoldObj == null && 19 < (int)DataManager.GetUserData().TutorialNo) {
+				if (tp != ss && mHoldObj == null && UserData.TutorialData.TD_CityEnd < DataManager.GetUserData().TutorialNo) {
 					cancelFacility();
 					if (tp != null && tp.parent == mFacilityData) {
 						if (mUserFacility.TryGetValue(int.Parse(tp.name), out mSelFacility)) {
@@ -1734,10 +1734,10 @@ public class CityFieldManager:ProjectBehaviour
 				head = uf.level;
 			}
 		}
-		// The three special houses appear only once the tutorial number reaches 21.
-		mLuce.SetActive(21 <= (int)DataManager.GetUserData().TutorialNo);
-		mRenato.SetActive(21 <= (int)DataManager.GetUserData().TutorialNo);
-		mMiranda.SetActive(21 <= (int)DataManager.GetUserData().TutorialNo);
+		// The three special houses appear only once the tutorial number reaches TD_SubQuestOpen.
+		mLuce.SetActive(UserData.TutorialData.TD_SubQuestOpen <= DataManager.GetUserData().TutorialNo);
+		mRenato.SetActive(UserData.TutorialData.TD_SubQuestOpen <= DataManager.GetUserData().TutorialNo);
+		mMiranda.SetActive(UserData.TutorialData.TD_SubQuestOpen <= DataManager.GetUserData().TutorialNo);
 
 		long now = TimeManager.Now.Ticks;
 		bool mod = false;

@@ -650,8 +650,8 @@ public class CmnWindowCanipod : ProjectBehaviour
      /*-----------------------------------------------*/
      private void ClickQuest()
     {
-        // Below tutorial number 22, only a notice is shown and no scene jump is set up.
-        if ((int)DataManager.GetUserData().TutorialNo < 22)
+        // Below tutorial number TD_SubQuestOpenEnd, only a notice is shown and no scene jump is set up.
+        if (DataManager.GetUserData().TutorialNo < UserData.TutorialData.TD_SubQuestOpenEnd)
         {
             CmnWindow.GetInstance().SetWindowContents(true, "確認", "サブクエストが解放されていないため、\n特別クエストに挑戦できません。\n\n※サブクエストは\nストーリー２章クリアで解放されます。", CmnWindow.BUTTON_TYPE.BUTTON_TYPE_OK, true);
         }

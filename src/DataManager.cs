@@ -883,9 +883,9 @@ public class DataManager : ProjectBehaviour
 			return isNowTutorial;
 		}
 
-		// Tutorial numbers of 13 and lower count as still in the tutorial. With no user data
+		// Tutorial numbers of TD_ScenarioEnd and lower count as still in the tutorial. With no user data
 		// loaded the answer is false.
-		if ((int)userData.TutorialNo <= 13) {
+		if (userData.TutorialNo <= UserData.TutorialData.TD_ScenarioEnd) {
 			isNowTutorial = true;
 		}
 		

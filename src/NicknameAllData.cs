@@ -68,7 +68,7 @@ public class NicknameAllData : BaseData
 	public bool isDispNewBadge()
 	{
 		// チュートリアル未クリア時は表示しない
-		if ((DataManager.GetUserData() != null) && ((int)DataManager.GetUserData().TutorialNo < 15))
+		if ((DataManager.GetUserData() != null) && (DataManager.GetUserData().TutorialNo < UserData.TutorialData.TD_CityOpen))
 		{
 			// The tutorial check only applies when user data exists; without user data the check
 			// falls through to the title list.

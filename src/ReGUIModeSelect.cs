@@ -266,13 +266,13 @@ public class ReGUIModeSelect : ProjectBehaviour
             {
                 //============================================================
                 //現在ここの判定条件がチュートリアル管理番号
-                is13chaOpen = (int)DataManager.GetUserData().TutorialNo >= (int)UserData.TutorialData.TD_EndingMovie;
+                is13chaOpen = DataManager.GetUserData().TutorialNo >= UserData.TutorialData.TD_EndingMovie;
             }
             edButtonObj.SetActive(is13chaOpen);
 
             if (!is14chaOpen)
             {
-                is14chaOpen = (int)DataManager.GetUserData().TutorialNo >= (int)UserData.TutorialData.TD_2ndEndingMovie;
+                is14chaOpen = DataManager.GetUserData().TutorialNo >= UserData.TutorialData.TD_2ndEndingMovie;
             }
             ed2ButtonObj.SetActive(is14chaOpen);
         }

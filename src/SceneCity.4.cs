@@ -639,29 +639,29 @@ public partial class SceneCity : AbstractScene
 									mCharBgName = "bg_marlcot_normal";
 									serif = new List<CityCharData.CharSerif>( mCharData.charSerifLuce );
 									// Each threshold adds the lines for one tutorial stage,
-									// highest first. For example, TutorialNo 26 adds
+									// highest first. For example, TutorialNo TD_1stMikoOpenEnd adds
 									// charSerifLuce5 and nothing else.
-									if ( (int)DataManager.GetUserData().TutorialNo >= 29 )
+									if ( DataManager.GetUserData().TutorialNo >= UserData.TutorialData.TD_2ndMikoOpen )
 									{
 										serif.AddRange( mCharData.charSerifLuce7 );
 									}
-									else if ( (int)DataManager.GetUserData().TutorialNo >= 27 )
+									else if ( DataManager.GetUserData().TutorialNo >= UserData.TutorialData.TD_HardQuestOpen )
 									{
 										serif.AddRange( mCharData.charSerifLuce6 );
 									}
-									else if ( (int)DataManager.GetUserData().TutorialNo >= 25 )
+									else if ( DataManager.GetUserData().TutorialNo >= UserData.TutorialData.TD_1stMikoOpen )
 									{
 										serif.AddRange( mCharData.charSerifLuce5 );
 									}
-									else if ( (int)DataManager.GetUserData().TutorialNo >= 23 )
+									else if ( DataManager.GetUserData().TutorialNo >= UserData.TutorialData.TD_MultiQuestOpen )
 									{
 										serif.AddRange( mCharData.charSerifLuce4 );
 									}
-									else if ( (int)DataManager.GetUserData().TutorialNo >= 21 )
+									else if ( DataManager.GetUserData().TutorialNo >= UserData.TutorialData.TD_SubQuestOpen )
 									{
 										serif.AddRange( mCharData.charSerifLuce3 );
 									}
-									else if ( (int)DataManager.GetUserData().TutorialNo >= 15 )
+									else if ( DataManager.GetUserData().TutorialNo >= UserData.TutorialData.TD_CityOpen )
 									{
 										serif.AddRange( mCharData.charSerifLuce2 );
 									}

@@ -498,7 +498,7 @@ public partial class SceneCity : AbstractScene
 					mField.cancelFacility();
 					cf = null;
 				}
-				else if((int)DataManager.GetUserData ().TutorialNo < 21) {
+				else if(DataManager.GetUserData ().TutorialNo < UserData.TutorialData.TD_SubQuestOpen) {
 					ProtocolMstCityFacilityPackData fdat =
 						GetCityFacilityData(cf.facilityId);
 					if (fdat == null || fdat.csvCityFacilityData.facilityType == (

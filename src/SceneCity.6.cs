@@ -78,7 +78,7 @@ public partial class SceneCity : AbstractScene {
 				}
 				// チュートリアルが終了していない場合は強化できない
 				if(facilityPack.csvCityFacilityData.facilityType == 0 &&
-				   (int)DataManager.GetUserData().TutorialNo < 21) {
+				   DataManager.GetUserData().TutorialNo < UserData.TutorialData.TD_SubQuestOpen) {
 					continue;
 				}
 				// 持ってるリストに追加
@@ -159,7 +159,7 @@ public partial class SceneCity : AbstractScene {
 			(mTutorial != TUTORIAL.NONE || mFriendData != null || mGreeting) &&
 			!mChar;
 		// チュートリアルが終了していないと終了
-		if((int)DataManager.GetUserData().TutorialNo < 15) {
+		if(DataManager.GetUserData().TutorialNo < UserData.TutorialData.TD_CityOpen) {
 			// These checks run after the combined condition and can only turn the buttons off.
 			userBtn	= false;
 		}

@@ -589,9 +589,9 @@ public partial class SceneCity : AbstractScene
 		
 		Transform btm = ProjectUtil.findObj(mAnmRightBtn.transform, "BtnAll");
 		
-		// The tutorial is skipped once past step 19, in the first chapter, or when visiting a
+		// The tutorial is skipped once past step TD_CityEnd, in the first chapter, or when visiting a
 		// friend, and the side buttons are re-enabled.
-		if ((int)DataManager.GetUserData().TutorialNo > 19 ||
+		if (DataManager.GetUserData().TutorialNo > UserData.TutorialData.TD_CityEnd ||
 		    DataManager.GetUserData().TutorialNo == UserData.TutorialData.TD_1stChapter ||
 		    mFriendData != null)
 		{

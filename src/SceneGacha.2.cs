@@ -30,8 +30,8 @@ public partial class SceneGacha : AbstractScene
 			AssetUtil.LoadAssetBundles(SceneGacha.LoadList, base.GetType(), cueNo);
 			AssetUtil.LoadSound("srb_bgm010", base.GetType(), cueNo);
 			AssetUtil.LoadSound("se_gacha", base.GetType(), cueNo);
-			// The tutorial GUI bundle is only loaded while the tutorial number is below 43.
-			if ((int)DataManager.GetUserData().TutorialNo < 43)
+			// The tutorial GUI bundle is only loaded while the tutorial number is below Max.
+			if (DataManager.GetUserData().TutorialNo < UserData.TutorialData.Max)
 			{
 				AssetUtil.LoadAssetBundle("Tutorial/GUI/GUI_Tutorial_Gacha", base.GetType(), cueNo);
 			}

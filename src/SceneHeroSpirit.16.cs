@@ -145,8 +145,8 @@ public partial class SceneHeroSpirit : AbstractScene {
 		{
 			return;
 		}
-		// Info screens stay locked until the tutorial has reached step 14.
-		if ((int)DataManager.GetUserData().TutorialNo < 14)
+		// Info screens stay locked until the tutorial has reached step TD_1stChapter.
+		if (DataManager.GetUserData().TutorialNo < UserData.TutorialData.TD_1stChapter)
 		{
 			return;
 		}
@@ -267,7 +267,7 @@ public partial class SceneHeroSpirit : AbstractScene {
 		{
 			return;
 		}
-		if ((int)DataManager.GetUserData().TutorialNo < 14)
+		if (DataManager.GetUserData().TutorialNo < UserData.TutorialData.TD_1stChapter)
 		{
 			return;
 		}

@@ -325,13 +325,13 @@ public partial class SceneHeroSpirit : AbstractScene
 						if (!CmnWindow.GetInstance().isActive()) {
 							if (!DataManager.GetUserData().IsFinishSingleTutorial(UserData.SingleTutorial.ST_FirstTypeInfo)) {
 								// Guides are shown only once the tutorial has advanced far enough
-								// (14 for type info, 22 for positions), and each shows at most
+								// (TD_1stChapter for type info, TD_SubQuestOpenEnd for positions), and each shows at most
 								// once because it is marked finished right away.
-								if ((int)DataManager.GetUserData().TutorialNo >= 14) {
+								if (DataManager.GetUserData().TutorialNo >= UserData.TutorialData.TD_1stChapter) {
 									CmnWindow.GetInstance().SetCmnWindowInfoOpen(true, CmnWindowInfoOpen.NOW_SCENE.TYPE_INFO);
 									DataManager.GetUserData().EndSingleTutorial(UserData.SingleTutorial.ST_FirstTypeInfo);
 								}
-							} else if ((!DataManager.GetUserData().IsFinishSingleTutorial(UserData.SingleTutorial.ST_FirstPartyPosition)) && ((int)DataManager.GetUserData().TutorialNo >= 22)) {
+							} else if ((!DataManager.GetUserData().IsFinishSingleTutorial(UserData.SingleTutorial.ST_FirstPartyPosition)) && (DataManager.GetUserData().TutorialNo >= UserData.TutorialData.TD_SubQuestOpenEnd)) {
 								CmnWindow.GetInstance().SetCmnWindowInfoOpen(true, CmnWindowInfoOpen.NOW_SCENE.POSITION);
 								DataManager.GetUserData().EndSingleTutorial(UserData.SingleTutorial.ST_FirstPartyPosition);
 								// Stores the current tactic tab count under PREFS_KEY when the

@@ -102,9 +102,9 @@ public partial class SceneHeroSpirit : AbstractScene {
 		mTutorialClick = false;
 		mTutorialIdx = -1;
 		mTutorialHero = 0;
-		// The mask is built only while the tutorial number is below 43. setTutorial still decides
+		// The mask is built only while the tutorial number is below Max. setTutorial still decides
 		// per step whether any sequence runs.
-		if((int)DataManager.GetUserData().TutorialNo < 43) {
+		if(DataManager.GetUserData().TutorialNo < UserData.TutorialData.Max) {
 			mTutorialMask = AssetUtil.InstantiateAssetBundle("GUI_Tutorial_Hero", mScene.transform);
 			ProjectUtil.SetLayer(mTutorialMask, LayerMask.NameToLayer("CmnWindow"));
 			GameObject obj;
@@ -130,9 +130,9 @@ public partial class SceneHeroSpirit : AbstractScene {
 		}
 		mTutorialIdx = -1;
 		mTutorialHero = 0;
-		// Past tutorial 19, or at the first-chapter value, no guide runs. Below 19, any value
+		// Past tutorial TD_CityEnd, or at the first-chapter value, no guide runs. Below TD_CityEnd, any value
 		// other than the three hero tutorials returns to home.
-		if((int)DataManager.GetUserData().TutorialNo > 19 || DataManager.GetUserData().TutorialNo == UserData.TutorialData.TD_1stChapter) {
+		if(DataManager.GetUserData().TutorialNo > UserData.TutorialData.TD_CityEnd || DataManager.GetUserData().TutorialNo == UserData.TutorialData.TD_1stChapter) {
 			mTutorial = TUTORIAL.NONE;
 		} else{
 			mTutorialArrow.SetActive(false);

@@ -359,7 +359,7 @@ public partial class SceneHeroSpirit : AbstractScene
             {
                 mScnTop.gameObject.SetActive(true);
                 // マルチ開放チェック
-                bool blRet = (int)DataManager.GetUserData().TutorialNo >= 24;
+                bool blRet = DataManager.GetUserData().TutorialNo >= UserData.TutorialData.TD_MultiQuestOpenEnd;
                 mBtnMulti.isEnabled = blRet;
                 ProjectUtil.findObj(mBtnMulti.transform, "mark_lock").gameObject.SetActive(!blRet);
                 blRet = DataManager.GetUserData().IsFinishSingleTutorial(UserData.SingleTutorial.ST_ProveOpen);

@@ -663,7 +663,7 @@ public class SceneManager : ProjectBehaviour
 				}
 				// 本能10回順になるまでの間は1章のTipsを出す
 				else if (DataManager.GetCloseModeState().GetState() == DataManager.CloseModeState.STATE.IN_SERVICE &&
-					(int)DataManager.GetUserData().TutorialNo <= 14)
+					DataManager.GetUserData().TutorialNo <= UserData.TutorialData.TD_1stChapter)
 				{
 					var _tips = new List<CmnWindowTipsData.TipsText>();
 					foreach (var itr in mTipsList)
@@ -1495,9 +1495,9 @@ public class SceneManager : ProjectBehaviour
 				foreach(Type ty in mResidentScene)
 				{
 					// City is kept loaded only before the first-guild-open tutorial is done, and
-					// only once TutorialNo is at least 15. Guild is kept loaded only after that
+					// only once TutorialNo is at least TD_CityOpen. Guild is kept loaded only after that
 					// tutorial is done.
-					if (ty == typeof(SceneCity) && (flgFinishFstGuildOpen || (int)DataManager.GetUserData().TutorialNo < 15))	// 街は常駐シーンだが、未発見時は常駐させない
+					if (ty == typeof(SceneCity) && (flgFinishFstGuildOpen || DataManager.GetUserData().TutorialNo < UserData.TutorialData.TD_CityOpen))	// 街は常駐シーンだが、未発見時は常駐させない
 					{
 						continue;
 					}

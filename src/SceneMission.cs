@@ -641,10 +641,10 @@ public class SceneMission : AbstractScene
 			this.mMissionNormalList.Add(bar);
 		}
 		// If no mission is cleared and no tab is chosen, the default tab is daily once TutorialNo
-		// is at least 24, and normal before that.
+		// is at least TD_MultiQuestOpenEnd, and normal before that.
 		if (this.mSel == SceneMission.MODE.NONE)
 		{
-			this.mSel = (((int)DataManager.GetUserData().TutorialNo >= 24) ? SceneMission.MODE.DAILY : SceneMission.MODE.NORMAL);
+			this.mSel = ((DataManager.GetUserData().TutorialNo >= UserData.TutorialData.TD_MultiQuestOpenEnd) ? SceneMission.MODE.DAILY : SceneMission.MODE.NORMAL);
 		}
 	}
 
