@@ -2545,7 +2545,7 @@ public class CharController : UnitBase
 		bool bDamaged = base.ReceiveDamage(inBasePower, inAddPower, inPowerCoefficient, inType, inCriticalCoefficient, inSynergyCoefficient, inReduceRate, inHitRate, inAttackScale, inAttackedUnit, isSkill, ref bCritical);
 
 		if(bDamaged) {
-			if((int)gameManager.GameState >= (int)GameManager.GAME_STATUS.PLAYING) {
+			if(gameManager.GameState >= GameManager.GAME_STATUS.PLAYING) {
 
 				// アニメーションモーション割り込み
 				charDispController.ReqCharaDamage();

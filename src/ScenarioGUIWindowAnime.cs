@@ -63,7 +63,7 @@ public class ScenarioGUIWindowAnime : ProjectBehaviour
 
         prefabIndex = ((int)inType) - 1;
 
-        if((int)inType == (int)ScenarioConstans.WINDOW_TYPE.NONE)
+        if(inType == ScenarioConstans.WINDOW_TYPE.NONE)
         {
             gameObject.SetActive(false);
             return;
