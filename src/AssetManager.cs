@@ -1353,7 +1353,7 @@ public class AssetManager : ProjectBehaviour {
 				}
 				// Ticks are 100 ns, so dividing by 10,000,000 gives seconds. The 20-second limit
 				// runs from the start or from the last retry.
-				long t = (System.DateTime.Now.Ticks - tim) / 10000000;
+				long t = (System.DateTime.Now.Ticks - tim) / System.TimeSpan.TicksPerSecond;
 				if(t > WWW_TIMEOUT)
 				{
 					mError = "TimeOut(" + url + ")";

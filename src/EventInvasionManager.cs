@@ -425,7 +425,7 @@ public class EventInvasionManager
 			calcChargeBaseTick = ProjectUtil.ConvertTimeToTicks( user.chargeBaseTime );
 			// Seconds are converted to ticks, since one second is 10,000,000 ticks; an interval of
 			// 0 would divide by zero below.
-			calcChargeIntervalTime = mst.invBase.chargeShotInterval * 10000000L;
+			calcChargeIntervalTime = mst.invBase.chargeShotInterval * TimeSpan.TicksPerSecond;
 			calcChargeMaxStock = mst.invBase.chargeShotStockNum;
 		}
 

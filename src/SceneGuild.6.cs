@@ -85,7 +85,7 @@ public partial class SceneGuild : AbstractScene
 		tim = TimeManager.Now.Ticks - tim;
 		// The elapsed value is not clamped. A timestamp later than now gives negative parts, and
 		// every branch fails except the minutes one, which then shows a negative number.
-		tim /= 10000000; 
+		tim /= TimeSpan.TicksPerSecond; 
 		long day = tim / 86400;
 		long hor = tim % 86400 / 3600; 
 		long min = tim % 3600 / 60;

@@ -2321,7 +2321,7 @@ public class SceneHome : AbstractScene {
 		if(mCaniSale > 0){
 			// Ticks are 100 ns, so dividing by 10,000,000 gives seconds. Example: 3725 s shows
 			// "01:02:05". Past end times show zero, and 100 hours or more give wider hour digits.
-			long tim = (mCaniSale - TimeManager.Now.Ticks)/10000000;
+			long tim = (mCaniSale - TimeManager.Now.Ticks)/TimeSpan.TicksPerSecond;
 			if(tim < 0){
 				tim = 0;
 			}

@@ -672,7 +672,7 @@ public class SceneMission : AbstractScene
 			{
 				remain = 0L;
 			}
-			remain /= 10000000L;
+			remain /= TimeSpan.TicksPerSecond;
 			// The checks are strict and the division truncates. 60 s shows "60秒". 90000 s becomes
 			// 1500 min, then 25 h, then 1 day. Exactly 24 h shows "24時間".
 			if (remain > 60L)

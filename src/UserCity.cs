@@ -380,8 +380,7 @@ public class UserCityFacility
 		double neednum = (double)(1.0f * 1000 /*milli*/ * 60 /*秒*/ * 60 /*分 = 1時間*/ * 10 /*tick*/ * 1000 /*nanosec*/) / cfl.effectValue[0];
 		long nexttick = (long)(ProjectUtil.ConvertTimeToTicks(this.actionStartTime) + neednum);
 		// Seconds until the next unit is produced. This goes negative once that time has passed.
-		long result = (nexttick - now.Ticks) / 10000000L;
-		return result;
+		return (nexttick - now.Ticks) / TimeSpan.TicksPerSecond;
 	}
 
 	/// <summary>
@@ -397,7 +396,7 @@ public class UserCityFacility
 			{
 				long nowTicks = now.Ticks;
 				long finishTicks = ProjectUtil.ConvertTimeToTicks(this.actionFinishTime);
-				return (finishTicks - nowTicks)/10000000L;
+				return (finishTicks - nowTicks)/TimeSpan.TicksPerSecond;
 			}
 			default:
 				break;
