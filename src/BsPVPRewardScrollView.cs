@@ -514,7 +514,7 @@ public class BsPVPRewardScrollView : FitsScrollView
 				this.activeObjNum = this.rewardData.rankingRewardList.Count;
 				if (this.bar != null)
 				{
-					this.bar.barSize = 1f / (float)this.activeObjNum;
+					this.bar.barSize = 1f / this.activeObjNum;
 				}
 			}
 			break;
@@ -528,7 +528,7 @@ public class BsPVPRewardScrollView : FitsScrollView
 				this.activeObjNum = this.rewardData.scoreRankRewardList.Count;
 				if (this.bar != null)
 				{
-					this.bar.barSize = 1f / (float)this.activeObjNum;
+					this.bar.barSize = 1f / this.activeObjNum;
 				}
 			}
 			break;
@@ -542,7 +542,7 @@ public class BsPVPRewardScrollView : FitsScrollView
 				this.activeObjNum = this.rewardData.firstRankRewardList.Count;
 				if (this.bar != null)
 				{
-					this.bar.barSize = 1f / (float)this.activeObjNum;
+					this.bar.barSize = 1f / this.activeObjNum;
 				}
 			}
 			break;

@@ -272,7 +272,7 @@ public class BsPreRaidRewardScrollView : FitsScrollView
 			if (hasBar)
 			{
 				// The bar size is the share of one row in the whole list.
-				this.bar.barSize = 1f / (float)this.activeObjNum;
+				this.bar.barSize = 1f / this.activeObjNum;
 			}
 		}
 	}

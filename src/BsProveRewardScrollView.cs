@@ -478,7 +478,7 @@ public class BsProveRewardScrollView : FitsScrollView
 				bool hasBar = this.bar != null;
 				if (hasBar)
 				{
-					this.bar.barSize = 1f / (float)this.activeObjNum;
+					this.bar.barSize = 1f / this.activeObjNum;
 				}
 			}
 			break;
@@ -497,7 +497,7 @@ public class BsProveRewardScrollView : FitsScrollView
 				bool hasBar = this.bar != null;
 				if (hasBar)
 				{
-					this.bar.barSize = 1f / (float)this.activeObjNum;
+					this.bar.barSize = 1f / this.activeObjNum;
 				}
 			}
 			break;
@@ -511,7 +511,7 @@ public class BsProveRewardScrollView : FitsScrollView
 				bool hasBar = this.bar != null;
 				if (hasBar)
 				{
-					this.bar.barSize = 1f / (float)this.activeObjNum;
+					this.bar.barSize = 1f / this.activeObjNum;
 				}
 			}
 			break;

@@ -249,7 +249,7 @@ public class BsTowerRankingScrollView : FitsScrollView
 			bool hasBar = this.bar != null;
 			if (hasBar)
 			{
-				this.bar.barSize = 1f / (float)this.activeObjNum;
+				this.bar.barSize = 1f / this.activeObjNum;
 			}
 		}
 	}

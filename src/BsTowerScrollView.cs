@@ -284,7 +284,7 @@ public class BsTowerScrollView : FitsScrollView
 		if(bar != null)
 		{
 			// With zero slots this divides by zero and gives an infinite bar size.
-			bar.barSize = 1.0f / (float)activeObjNum;
+			bar.barSize = 1.0f / activeObjNum;
 		}
 	}
 	public override void SetPositionIndex(int inIndex)

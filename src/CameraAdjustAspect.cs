@@ -10,12 +10,12 @@ public class CameraAdjustAspect : MonoBehaviour
 {
 	public const int defaultWidth = 1280;
 	public const int defaultHeight = 720;
-	public const float defaultAspectRatio = (float)defaultWidth / (float)defaultHeight;
+	public const float defaultAspectRatio = (float)defaultWidth / defaultHeight;
 
 	void Start()
 	{
 		Camera cam = GetComponent<Camera>();
-		float aspect = (float)Screen.width / (float)Screen.height;
+		float aspect = (float)Screen.width / Screen.height;
 		if (cam != null && aspect < defaultAspectRatio) {
 			float height = aspect / defaultAspectRatio;
 			cam.rect = new Rect(0.0f, (1.0f - height) * 0.5f, 1.0f, height);
@@ -28,7 +28,7 @@ public class CameraAdjustAspect : MonoBehaviour
 	/// </summary>
 	public static float AdjustFieldOfView(float fov)
 	{
-		float aspect = (float)Screen.width / (float)Screen.height;
+		float aspect = (float)Screen.width / Screen.height;
 		if (!(aspect < defaultAspectRatio)) {
 			return fov;
 		}

@@ -264,7 +264,7 @@ public class CharListScrollView : FitsScrollView
 
 		if( bar != null )
 		{
-			bar.barSize = 1.0f / (float)activeObjNum;
+			bar.barSize = 1.0f / activeObjNum;
 		}
 	}
 }

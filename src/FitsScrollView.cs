@@ -250,7 +250,7 @@ public class FitsScrollView : MonoBehaviour
 			}
 		}
 		if (bar != null) {
-			bar.barSize = 1.0f / (float)activeObjNum;
+			bar.barSize = 1.0f / activeObjNum;
 		}
 	}
 

@@ -311,7 +311,7 @@ public class GuildRankingGuild : FitsScrollView
     if (bar != null)
     {
       // With an empty list activeObjNum is 0 and the division gives infinity.
-      bar.barSize = 1.0f / (float)activeObjNum;
+      bar.barSize = 1.0f / activeObjNum;
     }
   }
 

@@ -290,7 +290,7 @@ public class GuildRankingMember : FitsScrollView
 
     if (bar != null)
     {
-      bar.barSize = 1.0f / (float)activeObjNum;
+      bar.barSize = 1.0f / activeObjNum;
     }
   }
 

@@ -342,7 +342,7 @@ public class LogScrollView : FitsScrollView {
 	public override void CalcActiveObjNum() {
 		activeObjNum = objs.Count;
 		if (bar != null) {
-			bar.barSize = 1.0f / (float)activeObjNum;
+			bar.barSize = 1.0f / activeObjNum;
 		}
 	}
 }
