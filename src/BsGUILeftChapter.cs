@@ -649,8 +649,7 @@ public class BsGUILeftChapter : ProjectBehaviour {
 
 	public bool IsActiveAndEnabled()
 	{
-		bool isActive = dungeonFriend.isActiveAndEnabled;
-		return isActive;
+		return dungeonFriend.isActiveAndEnabled;
 	}
 
 	public void SetChapterData(ChapterData inData)

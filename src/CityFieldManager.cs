@@ -2233,8 +2233,7 @@ public class CityFieldManager:ProjectBehaviour
 	//-------------------------------------------------------------------
 	public List<UserCityFacility> getUserFacility()
 	{
-		List<UserCityFacility> lst = new List<UserCityFacility>(mUserFacility.Values);
-		return lst;
+		return new List<UserCityFacility>(mUserFacility.Values);
 	}
 
 	//-------------------------------------------------------------------

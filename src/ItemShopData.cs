@@ -194,7 +194,6 @@ public class ItemShopData : BaseData {
     /// Always returns an empty string.
     /// </summary>
     public string GetCampaignStringByLicense() {
-        string strAnnounce = string.Empty;
-        return strAnnounce;
+        return string.Empty;
     }
 }
