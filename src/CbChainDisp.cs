@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 
-using Event = System.Object;
-
 /// <summary>
 /// Chain overlay driven by CbComboController: it is shown while combo time remains and replays the
 /// card, skill text, animation and sound each time ComboNum changes.

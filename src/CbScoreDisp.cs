@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 
-using Event = System.Object;
-
 /// <summary>
 /// Score overlay: it counts the displayed score up toward the real score, plays the high-score
 /// cut-in then loop once the best score is passed, and shows the turn-phase cut-in.
