@@ -4,8 +4,8 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Paths through names mended to what exists, with values the other spellings would have got wrong.</summary>
-public class NameMendTests
+/// <summary>A guild action's cmdType on the wire and its reply; the gacha scene's start waits for an idle network.</summary>
+public class GuildAndGachaRequestTests
 {
 	// The user data and characters the guild and gacha code read, over the masters they are read with.
 	static OnlineSession LoggedIn(params KeyValuePair<CloneMstData.ID, string>[] masters)
