@@ -37,8 +37,8 @@ public class GuildAndGachaRequestTests
 		}
 	}
 
-	// SceneGacha's former NetStat.WAIT is NETWORK_STATUS.NONE: the scene starts (gacha start,
-	// time_config_request) when the network is idle, and waits while a command is in flight.
+	// The gacha scene starts (gacha start, time_config_request) when the network is idle
+	// (NETWORK_STATUS.NONE), and waits while a command is in flight.
 	[Fact]
 	public void TheGachaSceneSendsItsStartOnlyWhenTheNetworkIsIdle()
 	{
