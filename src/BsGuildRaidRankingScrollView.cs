@@ -140,6 +140,10 @@ public class BsGuildRaidRankingScrollView : FitsScrollView {
             // The speed drops by buttonBrakeRate each frame: 200, 160, 128 and so on, so it coasts
             // to a stop.
             buttonNowSpeed -= buttonNowSpeed * buttonBrakeRate;
+            if( buttonNowSpeed < 1.0f )
+            {
+                buttonNowSpeed = 0.0f;
+            }
         }
     }
 

@@ -199,8 +199,12 @@ public class BsPVPRewardScrollView : FitsScrollView
 			num5 += this.buttonNowSpeed * this.buttonSign;
 			this.SetPosition(num5);
 			// Speed decays geometrically. At 200 with a rate of 0.2 it goes 200, 160, 128, ... It
-			// never reaches exactly zero, only shrinks.
+			// stops once it drops below one unit per frame.
 			this.buttonNowSpeed -= this.buttonNowSpeed * this.buttonBrakeRate;
+			if (this.buttonNowSpeed < 1f)
+			{
+				this.buttonNowSpeed = 0f;
+			}
 		}
 	}
 

@@ -241,6 +241,10 @@ public class BsProveRewardScrollView : FitsScrollView
 			this.SetPosition(posY);
 			// The speed decays geometrically: 200, 160, 128 and so on with the defaults.
 			this.buttonNowSpeed -= this.buttonNowSpeed * this.buttonBrakeRate;
+			if (this.buttonNowSpeed < 1f)
+			{
+				this.buttonNowSpeed = 0f;
+			}
 		}
 	}
 

@@ -137,6 +137,10 @@ public class BsTowerRankingScrollView : FitsScrollView
 			posY += this.buttonNowSpeed * this.buttonSign;
 			this.SetPosition(posY);
 			this.buttonNowSpeed -= this.buttonNowSpeed * this.buttonBrakeRate;
+			if (this.buttonNowSpeed < 1f)
+			{
+				this.buttonNowSpeed = 0f;
+			}
 		}
 	}
 

@@ -139,9 +139,12 @@ public class BsTowerScrollView : FitsScrollView
 			nowPos += (float)(buttonNowSpeed) * buttonSign;
 			SetPosition(nowPos);
 			// The speed shrinks by buttonBrakeRate each frame. At 80 and 0.2 it goes 80, 64, 51.2,
-			// and so on. It never reaches exactly zero, so the glide fades off rather than
-			// stopping.
+			// and so on. It stops once it drops below one unit per frame.
 			buttonNowSpeed -= ((float)buttonNowSpeed * buttonBrakeRate);
+			if(buttonNowSpeed < 1.0f)
+			{
+				buttonNowSpeed = 0.0f;
+			}
 		}
 	}
 

@@ -141,6 +141,10 @@ public class CharListScrollView : FitsScrollView
 			nowPos += (float)(buttonNowSpeed) * buttonSign;
 			SetPosition(nowPos);
 			buttonNowSpeed -= ((float)buttonNowSpeed * buttonBrakeRate);
+			if(buttonNowSpeed < 1.0f)
+			{
+				buttonNowSpeed = 0.0f;
+			}
 		}
 	}
 

@@ -136,8 +136,12 @@ public class GuildRankingGuild : FitsScrollView
       value += buttonNowSpeed * buttonSign;
       SetPosition(value);
       // The speed loses buttonBrakeRate of itself each frame, 80 then 64 then 51.2 and so on. It
-      // only gets close to 0, so each frame still moves the panel a little.
+      // stops once it drops below one unit per frame.
       buttonNowSpeed -= buttonNowSpeed * buttonBrakeRate;
+      if (buttonNowSpeed < 1)
+      {
+        buttonNowSpeed = 0;
+      }
     }
   }
 

@@ -118,6 +118,10 @@ public class GuildRankingMember : FitsScrollView
       value += buttonNowSpeed * buttonSign;
       SetPosition(value);
       buttonNowSpeed -= buttonNowSpeed * buttonBrakeRate;
+      if (buttonNowSpeed < 1)
+      {
+        buttonNowSpeed = 0;
+      }
     }
   }
 

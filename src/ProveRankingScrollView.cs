@@ -131,6 +131,10 @@ public class ProveRankingScrollView : FitsScrollView
 			// The speed decays by a fixed fraction each frame. With 200 and 0.2 it goes 200, 160,
 			// 128 and so on.
 			buttonNowSpeed -= buttonNowSpeed * buttonBrakeRate;
+			if (buttonNowSpeed < 1.0f)
+			{
+				buttonNowSpeed = 0.0f;
+			}
 		}
 	}
 	
