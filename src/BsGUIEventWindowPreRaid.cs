@@ -351,10 +351,11 @@ public class BsGUIEventWindowPreRaid : ProjectBehaviour
         }
 
         // Closing the boss window, including the deferred hide from ProjectUpdate, drops a pending
-        // boss texture request. Opening it keeps the request set by SetDataBossInfo.
-        if (inType == WINDOW_PRERAID.BOSS_INFO && !isActive)
+        // boss texture request; opening it asks again for an image not yet applied. Other windows
+        // leave the request alone.
+        if (inType == WINDOW_PRERAID.BOSS_INFO)
         {
-            isReqBossInfoTex = false;
+            isReqBossInfoTex = isActive && !string.IsNullOrEmpty(bossInfoTexPath) && (bossInfoTex.mainTexture == null);
         }
 
         switch (inType)
