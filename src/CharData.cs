@@ -630,8 +630,7 @@ public class CharPromoteData
 		{
 			for( int i = 0; i < inData.Count; ++i )
 			{
-				// The new set and its ids are both stored at the set's promoteNum.
-				setData[inData[i].promoteNum] = new PromoteSet();
+				// The ids go to the set at the set's promoteNum.
 				setData[inData[i].promoteNum].promoteId = inData[i].promoteId;
 			}
 		}
