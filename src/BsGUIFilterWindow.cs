@@ -71,10 +71,9 @@ public class BsGUIFilterWindow : ProjectBehaviour
 		if(passwordInput.transform.Find("num_filter").GetComponent<UILabel>().text.Length < 4 && !passwordInput.isSelected )
 		{
 			// Pads a shorter password label with leading zeros, e.g. "7" becomes "0007". Skipped
-			// while the field has focus so typing is not disturbed; a non-numeric label makes
-			// int.Parse throw.
+			// while the field has focus so typing is not disturbed; an empty label becomes "0000".
 			int num;
-			num = int.Parse(passwordInput.transform.Find("num_filter").GetComponent<UILabel>().text);
+			int.TryParse(passwordInput.transform.Find("num_filter").GetComponent<UILabel>().text, out num);
 
 			passwordInput.transform.Find("num_filter").GetComponent<UILabel>().text = num.ToString("D4");
 		}
@@ -86,9 +85,9 @@ public class BsGUIFilterWindow : ProjectBehaviour
 		// end.
 		SetActive(false);
 
-		// The labels are parsed, so non-numeric text throws here before anything is saved.
-		DataManager.GetOptionData().matchingFilter.filterNum = int.Parse(filterInput.transform.Find("num_filter").GetComponent<UILabel>().text);
-		DataManager.GetOptionData().matchingFilter.passwordNum = int.Parse(passwordInput.transform.Find("num_filter").GetComponent<UILabel>().text);
+		// The labels are parsed; an empty field is saved as 0.
+		int.TryParse(filterInput.transform.Find("num_filter").GetComponent<UILabel>().text, out DataManager.GetOptionData().matchingFilter.filterNum);
+		int.TryParse(passwordInput.transform.Find("num_filter").GetComponent<UILabel>().text, out DataManager.GetOptionData().matchingFilter.passwordNum);
 		DataManager.GetOptionData().matchingFilter.isFilter = filterBtnObj.transform.Find("img_check").gameObject.activeSelf;
 		DataManager.GetOptionData().matchingFilter.isPassword = passwordBtnObj.transform.Find("img_check").gameObject.activeSelf;
 
