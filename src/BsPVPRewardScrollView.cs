@@ -258,6 +258,9 @@ public class BsPVPRewardScrollView : FitsScrollView
 			break;
 		case BsGUIPVPWindow.ITEM_TYPE.RANK_UP:
 		{
+			// Reset here, then raised while visible rows are bound as earned. It points one past
+			// the last earned row seen so far, capped at the last entry.
+			this.nextHiScoreIndex = 0;
 			for (int k = 0; k < this.rewardData.firstRankRewardList.Count; k++)
 			{
 				Transform transform3 = null;
@@ -273,9 +276,6 @@ public class BsPVPRewardScrollView : FitsScrollView
 					this.objs.Add(null);
 				}
 			}
-			// Reset here, then raised while visible rows are bound as earned. It points one past
-			// the last earned row seen so far, capped at the last entry.
-			this.nextHiScoreIndex = 0;
 			break;
 		}
 		}
