@@ -2316,7 +2316,7 @@ public class CityFieldManager:ProjectBehaviour
 				} else if (mSelFacility.status == (int)SceneCity.FACILITY_STATUS.KEEP) {
 					mSelFacility.status = (int)SceneCity.FACILITY_STATUS.NONE;
 					apiId = DataManager.GetUserCityData().RequestActionSetMove(mSelFacility.dataId, mSelFacility.facilityId, mSelFacility.areaId, mSelFacility.posX, mSelFacility.posY);
-				} else if (mSelFacility.status == (int)SceneCity.FACILITY_STATUS.NONE || mSelFacility.dataId >= 99999) {
+				} else if (mSelFacility.status == (int)SceneCity.FACILITY_STATUS.NONE && mSelFacility.dataId >= 99999) {
 					cancelFacility();
 				} else {
 					apiId = DataManager.GetUserCityData().RequestActionSetMove(mSelFacility.dataId, mSelFacility.facilityId, mSelFacility.areaId, mSelFacility.posX, mSelFacility.posY);
