@@ -234,6 +234,11 @@ public class ContinueWindow : ProjectBehaviour {
 			break;
 		case Proc.CONTINUE_WAIT:
 
+			// コンティニュー要求の応答待ち
+			if (DataManager.IsUpdating()) {
+				break;
+			}
+
 			// ゲームを継続
 			gameManager.Continue(true);
 
