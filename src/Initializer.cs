@@ -227,16 +227,8 @@ public class Initializer : ProjectBehaviour
 			{
 				Debug.Log("FetchOBB!");
 				GooglePlayDownloader.FetchOBB();
+				// UpdateStateObbCheck waits for the file frame by frame.
 				mObbLoad = true;
-			
-				while (true)
-				{
-					mainPath = GooglePlayDownloader.GetMainOBBPath(expPath);
-					if (!string.IsNullOrEmpty(mainPath))
-					{
-						break;
-					}
-				}
 			}
 		}
 #endif // UNITY_ANDROID
