@@ -140,29 +140,6 @@ public class ScenarioGUIAllEffect : ProjectBehaviour
                 animeOverList[animeOverIndex].Play(ALL_OVER_EFFECT_ANIME_NAME_B[animeOverIndex]);
             }
         }
-
-        // The over and under index ranges can differ, so animeOverIndex is checked against
-        // animeOverList.Length.
-        if (animeOverIndex >= 0 && animeOverIndex < animeOverList.Length)
-        {
-            if (animeOverList[animeOverIndex] != null)
-            {
-                animeOverList[animeOverIndex].Stop();
-            }
-            objOverList[animeOverIndex].SetActive(false);
-        }
-
-        if (inType > ScenarioConstans.ALL_OVER_EFFECT_TYPE.NONE)
-        {
-            animeUnderIndex = (int)inType - 1;
-            objOverList[animeUnderIndex].SetActive(true);
-
-            if (animeUnderList[animeUnderIndex] != null)
-            {
-                ProjectUtil.SetAnimationSpeed(animeUnderList[animeUnderIndex], ScenarioConstans.SPEED_RATE[(int)inSpeedType]);
-                animeUnderList[animeUnderIndex].Play(ALL_UNDER_EFFECT_ANIME_NAME_B[animeUnderIndex]);
-            }
-        }
     }
 
     // 希望があればEnum指定でEffectを与えていく形
