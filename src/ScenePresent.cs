@@ -453,10 +453,10 @@ public class ScenePresent : AbstractScene
                                 }
                                 CmnWindow.GetInstance().SetWindowContents(true, "確認", titleMessage, CmnWindow.BUTTON_TYPE.BUTTON_TYPE_OK, true);
                             }
-                        }
-                        else
-                        {
-                            CmnWindow.GetInstance().SetWindowContents(true, "確認", "プレゼントを受け取り切れませんでした", CmnWindow.BUTTON_TYPE.BUTTON_TYPE_OK, true);
+                            else
+                            {
+                                CmnWindow.GetInstance().SetWindowContents(true, "確認", "プレゼントを受け取り切れませんでした", CmnWindow.BUTTON_TYPE.BUTTON_TYPE_OK, true);
+                            }
                         }
                     }
                 }
