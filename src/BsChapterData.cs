@@ -67,6 +67,7 @@ public class BsChapterData  {
         {
             if( questList[ loop ].isOpen == false ) { continue; }
             if( questList[loop].questState == BsConstans.QUEST_STATE.CLEAR ) { continue; }
+            if( questList[loop].questState == BsConstans.QUEST_STATE.COMPLETE ) { continue; }
 
             ret++;
         }
@@ -82,7 +83,8 @@ public class BsChapterData  {
         bool ret = true;
         for( int loop = 0; loop < questList.Count; loop++ )
         {
-            if( questList[ loop ].questState != BsConstans.QUEST_STATE.CLEAR )
+            if( questList[ loop ].questState != BsConstans.QUEST_STATE.CLEAR &&
+                questList[ loop ].questState != BsConstans.QUEST_STATE.COMPLETE )
             {
                 ret = false;
                 break;

@@ -45,7 +45,8 @@ public class BsCharData  {
             for( int loop2 = 0; loop2 < chapterList[ loop ].questList.Count; loop2++ )
             {
                 questNum++;
-                if( chapterList[ loop ].questList[ loop2 ].questState == BsConstans.QUEST_STATE.CLEAR )
+                if( chapterList[ loop ].questList[ loop2 ].questState == BsConstans.QUEST_STATE.CLEAR ||
+                    chapterList[ loop ].questList[ loop2 ].questState == BsConstans.QUEST_STATE.COMPLETE )
                 {
                     clearNum++;
                 }

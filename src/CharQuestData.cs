@@ -64,13 +64,13 @@ public class CharQuestData
 		//クリアクエスト数
 		int clearNum = 0;
 
-		// Every quest counts, scenarios too, but only CLEAR, not COMPLETE, counts as cleared.
+		// Every quest counts, scenarios too; CLEAR and COMPLETE count as cleared.
 		for (int i = 0; i < chapterList.Count; i++)
 		{
 			for (int j = 0; j < chapterList[i].questList.Count; j++)
 			{
 				questNum++;
-				if (chapterList[i].questList[j].questState == BsConstans.QUEST_STATE.CLEAR)
+				if (chapterList[i].questList[j].questState == BsConstans.QUEST_STATE.CLEAR || chapterList[i].questList[j].questState == BsConstans.QUEST_STATE.COMPLETE)
 				{
 					clearNum++;
 				}
