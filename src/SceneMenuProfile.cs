@@ -1367,9 +1367,9 @@ public class SceneMenuProfile : AbstractScene
             }
             else
             {
-                // Wrapping back from the first page goes to the last one. With zero pages this
-                // makes the page -1.
-                mTitlePage = mTitlePageDenominator - 1;
+                // Wrapping back from the first page goes to the last one. With zero pages the
+                // page stays 0.
+                mTitlePage = Mathf.Max(mTitlePageDenominator - 1, 0);
                 mTitleUpdate = true;
             }
 
