@@ -520,6 +520,9 @@ public static class ProjectUtil
         // Decrypted output can never be longer than the ciphertext, so a buffer of the input
         // length is enough.
         int tmpReadLength = tmpCryptoStream.Read(tmpReadData,0,tmpReadData.Length);
+        // The zero padding of the last block is dropped.
+        while(tmpReadLength > 0 && tmpReadData[tmpReadLength - 1] == 0)
+            tmpReadLength--;
 
         //処理サイズが同じなら返す
         if(tmpReadLength == tmpReadData.Length)
