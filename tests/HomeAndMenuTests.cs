@@ -312,6 +312,54 @@ public class HomeAndMenuTests
 		}
 	}
 
+	// The profile's title picker (SceneMenuProfile on its art: blank placeholders, the title boxes
+	// and titles given the object their inspectors set; the title guide seen): with six front
+	// titles and no set title, the set tab shows an empty list, page 1 of 0, and its
+	// previous-page button leaves it there, the list repainted.
+	[Fact]
+	public void ProfileTitlePickerPagesBackOnAnEmptyTab()
+	{
+		string mst = "", owned = "";
+		for (int id = 50002; id < 50008; id++)
+		{
+			mst += (id == 50002 ? "" : ",") + "{\"nicknameId\":" + id + ",\"kind\":1,\"nicknameStr\":\"T" + id + "\"}";
+			owned += (id == 50002 ? "" : ",") + "{\"nicknameId\":" + id + ",\"release\":true}";
+		}
+		using (OnlineSession s = LoggedIn(",\"singleTutorialFlag\":" + (long)UserData.SingleTutorial.ST_FirstUserTitle, "", Mst(CloneMstData.ID.NICKNAME, "[" + mst + "]")))
+		{
+			for (int i = 0; i < 2; i++)	// the scene's entry, then the picker's
+				s.Server.Queue("user_nickname_list_request", "{\"cmd\":\"user_nickname_list_request\",\"nicknameDataList\":[" + owned + "]}");
+			s.Server.Queue("user_chara_request", "{\"cmd\":\"user_chara_request\",\"userCharaList\":[],\"userDeckList\":[{\"deckId\":1,\"leaderIndex\":0,\"charaId\":[1001,0,0,0,0]}],"
+				+ "\"mainDeckIndex\":0,\"userDeckMultiList\":[],\"userDeckTowerList\":[],\"userDeckProveList\":[],\"userDeckPvpList\":[]}");
+			Assert.True(Engine.StepUntil(() => DataManager.GetUserDeck() != null, 60));
+			GameObject art = Resources.Load<GameObject>("Prefabs/Menu/GUI/GUI_TitleAll");
+			for (int i = 1; i <= 6; i++)
+			{
+				GameObject box = art.transform.Find("TitleAll/menu_all/title_menu0" + i).gameObject;
+				Field(box.AddComponent<SceneMenuTitleBox>(), "mThisObj", box);
+			}
+			GameObject title = Resources.Load<GameObject>("Prefabs/Common/GUI/UserTitle");
+			Field(title.AddComponent<ControlUserTitle>(), "mThisObj", title);
+			LoadedAsset.Put(art);
+			LoadedAsset.Put(title);
+			Art("Menu/GUI/GUI_Profile", "Common/GUI/UserTitle_mini");
+			SceneMenuProfile profile = Scene<SceneMenuProfile>();
+			Run(profile, () => Private.Get(profile, "mStep").ToString() == "LIVE");
+			ProjectUtil.findObj(((GameObject)Private.Get(profile, "mGuiProfile")).transform, "Btn_changetitle").SendMessage("OnClick");
+			Run(profile, () => (int)Private.Get(profile, "mChangeTitlePhase") == 3);
+
+			Transform picker = ((GameObject)Private.Get(profile, "mGuiTitle")).transform.Find("TitleAll");
+			UILabel page = picker.Find("number/txt_number").GetComponent<UILabel>();
+			picker.Find("tab_set").SendMessage("OnClick");
+			Run(profile, () => !(bool)Private.Get(profile, "mTitleUpdate"));
+			Assert.Equal("001/000", page.text);
+			picker.Find("btn_pointer01").SendMessage("OnClick");
+			Run(profile, () => !(bool)Private.Get(profile, "mTitleUpdate"));
+			Assert.Equal("001/000", page.text);
+			Assert.False(picker.Find("menu_all/title_menu01").gameObject.activeSelf);
+		}
+	}
+
 	// The friend screen's search, offer, accept and remove (its handlers' calls; SceneMenuFriend's
 	// sounds never load here): each sends the friend's ID, and the lists the server answers
 	// replace the screen's friends and offers.
@@ -351,8 +399,9 @@ public class HomeAndMenuTests
 	}
 
 	// The present box's receive-all button: the box asks for its list on entry, the button sends
-	// the receive-all, the items the server adds are owned, and the screen reports what came
-	// (stones and gold summed). The art: blank placeholders.
+	// the receive-all; an answer that granted nothing says the presents could not be received,
+	// and once that is closed, the next receive-all's items are owned and the screen reports what
+	// came (stones and gold summed), not the failure. The art: blank placeholders.
 	[Fact]
 	public void PresentBoxReceivesAll()
 	{
@@ -361,16 +410,25 @@ public class HomeAndMenuTests
 			Art("Present/GUI/GUI_Present", "Present/GUI/Present_Btn_ListBar", "CardAll/Card_Icon", "CharBattle/Stage/st_005_a/st_005_sa_a", "CharBattle/Stage/sky/sky_noon_a");
 			string presents = "[{\"itemId\":20001,\"num\":50,\"insertTime\":1500000000000},{\"itemId\":20005,\"num\":3,\"insertTime\":1500000000001}]";
 			s.Server.Queue("present_list_request", "{\"cmd\":\"present_list_request\",\"presentList\":" + presents + ",\"recvPresentHistList\":[]}");
+			s.Server.Queue("present_end_request", "{\"cmd\":\"present_end_request\",\"presentList\":" + presents + ",\"recvPresentList\":[],\"recvPresentHistList\":[]}");
 			s.Server.Queue("present_end_request", "{\"cmd\":\"present_end_request\",\"presentList\":[],\"recvPresentList\":" + presents + ",\"recvPresentHistList\":" + presents
 				+ ",\"changeUserItemDataList\":[{\"itemId\":20001,\"num\":150},{\"itemId\":20005,\"num\":3}]}");
 			ScenePresent box = Scene<ScenePresent>();
 			Run(box, box.IsLive);
 			Assert.Equal(2, DataManager.GetUserPresentData().getUserPresentList().Count);
 
-			ProjectUtil.findObj(GameObject.Find("ScenePresent").transform, "Btn_getall").SendMessage("OnClick");
-			UILabel message = CmnWindow.GetInstance().transform.Find("Cmn_window_New/WindowAll/txt_info").GetComponent<UILabel>();
+			Transform getAll = ProjectUtil.findObj(GameObject.Find("ScenePresent").transform, "Btn_getall");
+			Transform window = CmnWindow.GetInstance().transform.Find("Cmn_window_New/WindowAll");
+			UILabel message = window.Find("txt_info").GetComponent<UILabel>();
+			getAll.SendMessage("OnClick");
 			Run(box, () => CmnWindow.GetInstance().isActive());
-			Assert.Contains("\"allRecv\":true", s.Sent("present_end_request")[0]);
+			Assert.Equal("プレゼントを受け取り切れませんでした", message.text);
+			Run(box, () => { window.Find("Btn_ok").SendMessage("OnClick"); return !CmnWindow.GetInstance().isActive(); });
+
+			getAll.SendMessage("OnClick");
+			Run(box, () => CmnWindow.GetInstance().isActive());
+			Assert.Equal(2, s.Sent("present_end_request").Length);
+			Assert.Contains("\"allRecv\":true", s.Sent("present_end_request")[1]);
 			Assert.Equal(150, DataManager.GetUserItem(20001).GetNum());
 			Assert.Equal(3, DataManager.GetUserItem(20005).GetNum());
 			Assert.Equal("英霊石×3\nゴールド×50\nを受け取りました\n\n", message.text);
