@@ -97,6 +97,32 @@ public class HeroGachaShopCityTests
 		}
 	}
 
+	// The character quests the quest select's character list reads (the quest table as the title
+	// loads it, filled by the QuestInfo fetch): a COMPLETE quest counts as cleared in the progress
+	// the list's cards show as "N%" and sort on.
+	[Fact]
+	public void CharQuestProgressCountsCompletedQuestsAsCleared()
+	{
+		using (OnlineSession s = QuestGuildEventTests.Session(QuestGuildEventTests.QuestMasters))
+		{
+			GameObject table = new GameObject("QuestDataTableFix");
+			ChapterEditData chapter = new ChapterEditData { chapterId = 2, charId = 1001 };
+			foreach (int id in new[] { 201, 202, 203, 204 }) chapter.questList.Add(new QuestEditData { questId = id, questType = BsConstans.QUEST_TYPE.BATTLE });
+			List<ChapterTable> categories = new List<ChapterTable>();
+			for (int i = 0; i <= (int)BsConstans.QUEST_CATEGORY.CHAR; i++) categories.Add(new ChapterTable { chapterDataTable = new List<ChapterEditData>() });
+			categories[(int)BsConstans.QUEST_CATEGORY.CHAR].chapterDataTable.Add(chapter);
+			table.AddComponent<QuestDataTable>().questDataTable = categories;
+			LoadedAsset.Put(table);
+			DataManager.SetAllQuestData();
+			LoadedAsset.Remove(table.name);
+			// Two COMPLETE, one CLEAR, one NONE_CLEAR.
+			s.Server.Queue("quest_info_request", "{\"cmd\":\"quest_info_request\",\"questDataList\":[{\"qid\":201,\"om\":3,\"qs\":3},{\"qid\":202,\"om\":3,\"qs\":3},"
+				+ "{\"qid\":203,\"om\":3,\"qs\":2},{\"qid\":204,\"om\":3,\"qs\":1}],\"chapterDataList\":[{\"chapterId\":2}],\"userDungeonDataList\":[],\"multiChapterList\":[]}");
+			Assert.True(Engine.StepUntil(() => DataManager.GetAllQuestData() != null, 60));
+			Assert.Equal(75, DataManager.GetAllQuestData().questCharList[1001].GetProgressPer());
+		}
+	}
+
 	// ---- Hero detail -------------------------------------------------------------------------
 
 	// SceneHeroInfo's level-up: the confirm button (ClickGrowthOk) reads the chosen items from
@@ -368,6 +394,40 @@ public class HeroGachaShopCityTests
 			CityRateParam bonus = SceneCity.CalcCityParam(DataManager.GetUserCityData().userCityFacilityList);
 			Assert.Equal(0.05f, bonus.hp, 4);
 			Assert.Equal(0.02f, bonus.magicAttack, 4);
+		}
+	}
+
+	// SceneCity's move: a placed idle facility (status NONE) held on the field and dropped on a
+	// free cell (the area and cell as checkPosition leaves them; the frame loop's arrange id for
+	// it), the arrange OK button (ClickArrangeOk) sends UserCityAction SET_MOVE with the new place,
+	// and the answer's place is merged into the user's town.
+	[Fact]
+	public void CityMoveOfAPlacedFacilitySendsTheMove()
+	{
+		using (OnlineSession s = Session(null))
+		{
+			s.Server.Queue("user_city_info_request", "{\"userCityData\":{\"userCityFacilityList\":[{\"dataId\":5,\"facilityId\":40011,\"level\":1,\"status\":0,\"areaId\":2}]}}");
+			Assert.True(Engine.StepUntil(() => DataManager.GetUserData() != null && DataManager.GetUserCityData() != null, 120));
+			UserCityFacility ground = Assert.Single(DataManager.GetUserCityData().userCityFacilityList);
+
+			SceneCity scene = Scene<SceneCity>();
+			CityFieldManager field = (CityFieldManager)Get(scene, "mField");
+			GameObject held = new GameObject("0005");
+			Set(field, "mSelObj", held);
+			Set(field, "mHoldObj", held);
+			Set(field, "mSelFacility", new UserCityFacility(ground));
+			Set(field, "mSelArea", 3);
+			Set(field, "mSelPosX", 20);
+			Set(field, "mSelPosY", 40);
+			Set(scene, "mArrangeID", 5);
+			s.Server.Queue("user_city_action_request", "{\"result\":{\"errorState\":0,\"actionType\":8,\"userCityData\":{\"userCityFacilityList\":["
+				+ "{\"dataId\":5,\"facilityId\":40011,\"level\":1,\"status\":0,\"areaId\":3,\"posX\":20,\"posY\":40}]},\"updateItemList\":[]}}");
+			Call(scene, "ClickArrangeOk");
+
+			Assert.Single((List<int>)Get(scene, "mCmd"));
+			Assert.True(Engine.StepUntil(() => DataManager.GetUserCityData().isRequestActionDone(((List<int>)Get(scene, "mCmd"))[0]), 120));
+			Assert.Contains("\"actionType\":8,\"dataId\":5,\"facilityId\":40011,\"areaId\":3,\"val0\":20,\"val1\":40", Assert.Single(s.Sent("user_city_action_request")));
+			Assert.Equal(3, ground.areaId);
 		}
 	}
 }
