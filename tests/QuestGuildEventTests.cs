@@ -537,6 +537,50 @@ public class QuestGuildEventTests
 		}
 	}
 
+	// Continue after a lost battle: the continue window's yes button (its handler) sends
+	// QuestContinue, and the battle stays stopped (GameManager in CONTINUE, the camera still blurred)
+	// while the answer is in flight; once it has arrived the window resumes the battle (PLAYING,
+	// blur off). The battle's GUI is art (see the battle test above), so the window's parts are set
+	// as its Initialize and Open leave them, and the stopped battle's managers as GameManager's
+	// CONTINUE step leaves them (no team left to revive); the frames run the window's update as the
+	// battle GUI's update does.
+	[Fact]
+	public void ContinueResumesTheBattleOnlyAfterTheServerAnswers()
+	{
+		using (OnlineSession s = Session(QuestMasters))
+		{
+			Quests(s);
+			GameManager game = new GameManager();
+			Set(game, "gameState", GameManager.GAME_STATUS.CONTINUE);
+			TeamManager teams = new TeamManager();
+			Set(teams, "teamList", new List<TeamController>());
+			Set(game, "teamManager", teams);
+			Set(game, "skillManager", new SkillManager());
+			Set(game, "charBattleGUIManager", new CharBattleGUIManager());
+			game.SpeedRate = 1f;
+			ContinueWindow window = new GameObject("Window_Continue").AddComponent<ContinueWindow>();
+			UnityStandardAssets.ImageEffects.Blur blur = new GameObject("MainCamera").AddComponent<UnityStandardAssets.ImageEffects.Blur>();
+			Set(window, "continueData", new ContinueWindow.Data { needStone = 1 });
+			Set(window, "gameManager", game);
+			Set(window, "anim", window.gameObject.AddComponent<Animation>());
+			Set(window, "mainCameraBlur", blur);
+			Set(window, "proc", Enum.Parse(typeof(ContinueWindow).GetNestedType("Proc", Any), "OPEN"));
+			blur.enabled = true;
+			s.Server.Hold();
+			s.Server.Queue("quest_continue_request", "{\"cmd\":\"quest_continue_request\",\"updateResult\":1}");
+			Call(window, "ClickContinue");
+			Assert.True(Engine.StepUntil(() => { window.ProjectUpdate(); return s.Sent("quest_continue_request").Length == 1; }, 30));
+			for (int i = 0; i < 5; i++) { window.ProjectUpdate(); Host.Step(); }
+			Assert.Equal(GameManager.GAME_STATUS.CONTINUE, game.GameState);
+			Assert.True(blur.enabled);
+
+			s.Server.Release();
+			Assert.True(Engine.StepUntil(() => { window.ProjectUpdate(); return game.GameState == GameManager.GAME_STATUS.PLAYING; }, 60));
+			Assert.False(DataManager.IsUpdating());
+			Assert.False(blur.enabled);
+		}
+	}
+
 	// The masters a battle reads: the quest masters, the promote sets of the characters (five
 	// empty sets each), a town without facilities and the empty hero, colour, promote and
 	// accessory tables.

@@ -123,6 +123,52 @@ public class QuestTests
 		Assert.Equal(BsConstans.QUEST_STATE.CLEAR, quests.questList[101].questState);
 		Assert.Same(quests.chapterList[2], quests.questList[201].chapter);
 	}
+
+	// Story player, full-screen effects (ALL_EFFECT rows), an episode replayed from the
+	// recollection list online: SceneScenario, added as SceneManager adds a scene (the episode and
+	// the GUI's blank art put as loaded bundles), plays a white flash under the scene, then the
+	// fade-to-black over it, then clears the under effect. The fade stays shown, and clearing the
+	// under effect hides the flash (the over row didn't make itself the under effect).
+	[Fact]
+	public void ScenarioOverEffectRowLeavesTheUnderEffectItsOwn()
+	{
+		using (OnlineSession s = QuestGuildEventTests.Session())
+		{
+			GameObject episode = new GameObject("Scenario_M_chapter001_01");
+			ScenarioData data = episode.AddComponent<ScenarioData>();
+			ScenarioSheetData seat = new ScenarioSheetData { outLineText = "Outline" };
+			foreach (int[] p in new[] { new[] { 1, (int)ScenarioConstans.ALL_UNDER_EFFECT_TYPE.FLASH }, new[] { 0, (int)ScenarioConstans.ALL_OVER_EFFECT_TYPE.FADEOUT_BLACK }, new[] { 1, 0 } })
+			{
+				ScenarioRowData row = new ScenarioRowData { orderType = ScenarioConstans.ORDER_TYEP.ALL_EFFECT };
+				row.intParam[0] = p[0];
+				row.intParam[1] = p[1];
+				seat.RowDatas.Add(row);
+			}
+			data.seatDatas = new List<ScenarioSheetData> { seat };
+			data.charDatas = new List<ScenarioCharData>();
+			data.allAnimeList = new List<ScenarioConstans.ALL_ANIME_TYPE>();
+			data.windowList = new List<ScenarioConstans.WINDOW_TYPE>();
+			data.allEffectList = new List<ScenarioConstans.ALL_OVER_EFFECT_TYPE> { ScenarioConstans.ALL_OVER_EFFECT_TYPE.FADEOUT_BLACK };
+			data.bgEffectList = new List<ScenarioConstans.BG_ADD_EFFECT_TYPE>();
+			data.authStageList = new List<ScenarioConstans.AUTH_STAGE_TYPE>();
+			data.authSkyList = new List<ScenarioConstans.AUTH_SKY_TYPE>();
+			LoadedAsset.Put(episode);
+			foreach (string gui in new[] { "GUI/GUI_Scenario_eff", "GUI/GUI_Scenario_UI", "GUI/Scenario_List_naration", "GUI/Scenario_List_select", "GUI/Scenario_List_serif", "GUI/Scenario_List_text", "GUI/ALL_Eff/eff_Fadeout_black_black" })
+				LoadedAsset.Put(Resources.Load<GameObject>("Prefabs/Scenario/" + gui));
+			LoadedAsset.Put(Resources.Load<GameObject>("Prefabs/Common/GUI/Cmn_Btn_Skip"));
+
+			SceneManager.GetInstance().ActiveScene(typeof(SceneScenario), new SceneScenarioParam { Id = episode.name, isRecollect = true });
+			AbstractScene scene = ((SceneManager.SceneData)((IDictionary)typeof(SceneManager).GetField("mSceneData", Private.Any).GetValue(null))[typeof(SceneScenario)]).scene;
+			// The sound bank can't load in this session (no asset list): dropped as not found.
+			Assert.True(Engine.StepUntil(() => AssetUtil.IsLoadingAssetBundle(typeof(SceneScenario)), 30));
+			AssetUtil.UnloadAssetBundle(AssetManager.SOUND_PATH + "se_scenario" + AssetManager.SOUND_ACB, typeof(SceneScenario));
+			Assert.True(Engine.StepUntil(() => scene.IsLive(), 30));
+			Assert.True(Engine.StepUntil(() => scene.IsEnd(), 60));
+			ScenarioGUIAllEffect all = ((ScenarioGUIManager)Private.Get(scene, "guiManager")).GetAllEffectIncetance();
+			Assert.True(((GameObject[])Private.Get(all, "objOverList"))[1].activeSelf);
+			Assert.False(((GameObject[])Private.Get(all, "objUnderList"))[2].activeSelf);
+		}
+	}
 }
 
 /// <summary>
