@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -137,6 +139,71 @@ public class UiTests
 		}
 		skill.ProjectUpdate();
 		Assert.Equal(staysOpen, win.activeSelf);
+	}
+
+	// The co-op deck screen's matching filter dialog (BsGUIDeckSelect builds it when the phase
+	// manager opens the deck select for a recruiter's multi quest; art blank placeholders, the card
+	// parts plain, each field's UIInput given its num_filter label as the inspector does). Both
+	// numbers cleared and the fields left: the screen's update pads the password to 0000, and yes
+	// saves both as 0 and runs the deck screen's callback (the filter button turns on).
+	[Fact]
+	public void MatchingFilterSavesClearedNumbersAsZero()
+	{
+		using (OnlineSession s = QuestGuildEventTests.Session(QuestGuildEventTests.QuestMasters))
+		{
+			AllQuestData quests = QuestGuildEventTests.Quests(s);
+			string decks = string.Join(",", Enumerable.Range(0, 18).Select(i => "{\"deckJob\":" + i / 6 + ",\"deckId\":" + (i % 6 + 1) + ",\"name\":\"P\",\"mediumId\":[2001,2002]}"));
+			s.Server.Queue("user_chara_request", "{\"cmd\":\"user_chara_request\",\"userCharaList\":[],\"userDeckList\":[{\"deckId\":1,\"charaId\":[0,0,0,0,0]}],\"mainDeckIndex\":0,"
+				+ "\"userDeckMultiList\":[" + decks + "],\"userDeckTowerList\":[],\"userDeckProveList\":[],\"userDeckPvpList\":[]}");
+			Assert.True(Engine.StepUntil(() => DataManager.GetUserDeck() != null, 60));
+			HomeAndMenuTests.Art("BattleSelector/GUI/GUI_BattleSelector_Cmn", "BattleSelector/GUI/GUI_BattleSelectorWindow_Cmn", "BattleSelector/GUI/BattleSelector_Main",
+				"BattleSelector/GUI/BattleSelectorWindow_Main", "Common/GUI/Cmn_Auth_complete", "BattleSelector/GUI/Auth_Congratulation", "BattleSelector/GUI/Auth_StoryClear");
+			foreach (string c in new[] { "Card_Middle", "Card_Icon" }) {
+				GameObject card = Resources.Load<GameObject>("Prefabs/CardAll/" + c);
+				new GameObject("Card").transform.SetParent(card.transform, false);
+				LoadedAsset.Put(card);
+			}
+			BsPhaseManager phase = new BsPhaseManager();
+			BsGUIManager gui = new BsGUIManager();
+			var mediums = new Dictionary<int, SceneBattleSelector.MikoInfo> { { 2001, new SceneBattleSelector.MikoInfo() }, { 2002, new SceneBattleSelector.MikoInfo() } };
+			phase.Initialize(gui, quests, new Dictionary<int, CharData>(), mediums, DataManager.GetUserDeck(), DataManager.GetUserDeckProve(), DataManager.GetUserDeckMulti(), DataManager.GetUserDeckPvp());
+			gui.Initialize(phase, BsConstans.JUMP_STATE.NORMAL);
+			phase.SelectedCategory = BsConstans.QUEST_CATEGORY.MULTI;
+			phase.SelectedIsMaster = true;
+			phase.SelectedChapterId = 5;
+			phase.StartClassSelect(501, false);
+			BsGUIDeckSelect deck = gui.GetDeckSelectIncetance();
+			OptionData option = DataManager.GetOptionData();
+			option.matchingFilter.filterNum = 1200;
+			option.matchingFilter.passwordNum = 42;
+			option.matchingFilter.isPassword = true;
+
+			Transform button = deck.transform.Find("Btn_filter");
+			Tap(button);
+			Transform win = ((Component)Private.Get(deck, "filterWindow")).transform;
+			foreach (string side in new[] { "Left", "Right" }) {
+				UIInput field = win.Find(side + "/Btn_num").GetComponent<UIInput>();
+				field.label = field.transform.Find("num_filter").GetComponent<UILabel>();
+				field.SendMessage("OnSelect", true);
+				field.value = "";
+				field.SendMessage("OnSelect", false);
+			}
+			deck.ProjectUpdate();
+			Assert.Equal("0000", win.Find("Right/Btn_num/num_filter").GetComponent<UILabel>().text);
+			Tap(win.Find("btn_yes"));
+			Assert.Equal(0, option.matchingFilter.filterNum);
+			Assert.Equal(0, option.matchingFilter.passwordNum);
+			Assert.True(option.matchingFilter.isPassword);
+			Assert.False(button.Find("txt_off").gameObject.activeSelf);
+			Assert.Equal("selcmn_filter_act", button.Find("Background").GetComponent<UISprite>().spriteName);
+		}
+	}
+
+	static void Tap(Transform button)
+	{
+		button.SendMessage("OnPress", true);
+		button.SendMessage("OnPress", false);
+		button.SendMessage("OnClick");
 	}
 
 	// The scenario's auto button flips once per tap: on the press, not again on the release.
