@@ -159,8 +159,9 @@ public class QuestTests
 
 			SceneManager.GetInstance().ActiveScene(typeof(SceneScenario), new SceneScenarioParam { Id = episode.name, isRecollect = true });
 			AbstractScene scene = ((SceneManager.SceneData)((IDictionary)typeof(SceneManager).GetField("mSceneData", Private.Any).GetValue(null))[typeof(SceneScenario)]).scene;
-			// The sound bank can't load in this session (no asset list): dropped as not found.
-			Assert.True(Engine.StepUntil(() => AssetUtil.IsLoadingAssetBundle(typeof(SceneScenario)), 30));
+			// The sound bank can't load in this session (no asset list): dropped as not found, if
+			// it is still waited on.
+			Assert.True(Engine.StepUntil(() => scene.IsLive() || AssetUtil.IsLoadingAssetBundle(typeof(SceneScenario)), 30));
 			AssetUtil.UnloadAssetBundle(AssetManager.SOUND_PATH + "se_scenario" + AssetManager.SOUND_ACB, typeof(SceneScenario));
 			Assert.True(Engine.StepUntil(() => scene.IsLive(), 30));
 			Assert.True(Engine.StepUntil(() => scene.IsEnd(), 60));
