@@ -288,6 +288,32 @@ public class ClosedServiceTests : IDisposable
 		}
 	}
 
+	// A recollected episode: the test's ScenarioData prefab with the seat's rows and the
+	// full-screen over effects it lists, put as loaded bundles with their art and the GUI's blank
+	// art; SceneScenario added as SceneManager adds a scene, and returned.
+	internal static AbstractScene StartEpisode(ScenarioSheetData seat, int questId, params ScenarioConstans.ALL_OVER_EFFECT_TYPE[] allEffects)
+	{
+		GameObject episode = new GameObject("Scenario_M_chapter001_01");
+		ScenarioData data = episode.AddComponent<ScenarioData>();
+		data.seatDatas = new List<ScenarioSheetData> { seat };
+		data.charDatas = new List<ScenarioCharData>();
+		data.allAnimeList = new List<ScenarioConstans.ALL_ANIME_TYPE>();
+		data.windowList = new List<ScenarioConstans.WINDOW_TYPE>();
+		data.allEffectList = new List<ScenarioConstans.ALL_OVER_EFFECT_TYPE>(allEffects);
+		data.bgEffectList = new List<ScenarioConstans.BG_ADD_EFFECT_TYPE>();
+		data.authStageList = new List<ScenarioConstans.AUTH_STAGE_TYPE>();
+		data.authSkyList = new List<ScenarioConstans.AUTH_SKY_TYPE>();
+		LoadedAsset.Put(episode);
+		foreach (string gui in new[] { "GUI_Scenario_eff", "GUI_Scenario_UI", "Scenario_List_naration", "Scenario_List_select", "Scenario_List_serif", "Scenario_List_text" })
+			LoadedAsset.Put(Resources.Load<GameObject>("Prefabs/Scenario/GUI/" + gui));
+		foreach (ScenarioConstans.ALL_OVER_EFFECT_TYPE effect in allEffects)
+			LoadedAsset.Put(Resources.Load<GameObject>("Prefabs/Scenario/GUI/ALL_Eff/" + ScenarioGUIAllEffect.ALL_OVER_EFFECT_ANIME_NAME_B_OBJ[(int)effect - 1]));
+		LoadedAsset.Put(Resources.Load<GameObject>("Prefabs/Common/GUI/Cmn_Btn_Skip"));
+
+		SceneManager.GetInstance().ActiveScene(typeof(SceneScenario), new SceneScenarioParam { Id = episode.name, questId = questId, isRecollect = true });
+		return ((SceneManager.SceneData)((System.Collections.IDictionary)Static(typeof(SceneManager), "mSceneData"))[typeof(SceneScenario)]).scene;
+	}
+
 	static ScenarioRowData Row(ScenarioConstans.ORDER_TYEP type, int intParam0, float floatParam0 = 0)
 	{
 		ScenarioRowData row = new ScenarioRowData { orderType = type };
@@ -305,27 +331,11 @@ public class ClosedServiceTests : IDisposable
 	public void RecollectedEpisodePlaysItsRowsToTheEnd()
 	{
 		ClosedStart(RepaymentRun);
-		GameObject episode = new GameObject("Scenario_M_chapter001_01");
-		ScenarioData data = episode.AddComponent<ScenarioData>();
 		ScenarioSheetData seat = new ScenarioSheetData { outLineText = "Outline" };
 		seat.RowDatas.Add(Row(ScenarioConstans.ORDER_TYEP.BGM, 1));
 		seat.RowDatas.Add(Row(ScenarioConstans.ORDER_TYEP.AUTH, 0));
 		seat.RowDatas.Add(Row(ScenarioConstans.ORDER_TYEP.WAIT, 0, 0.5f));
-		data.seatDatas = new List<ScenarioSheetData> { seat };
-		data.charDatas = new List<ScenarioCharData>();
-		data.allAnimeList = new List<ScenarioConstans.ALL_ANIME_TYPE>();
-		data.windowList = new List<ScenarioConstans.WINDOW_TYPE>();
-		data.allEffectList = new List<ScenarioConstans.ALL_OVER_EFFECT_TYPE>();
-		data.bgEffectList = new List<ScenarioConstans.BG_ADD_EFFECT_TYPE>();
-		data.authStageList = new List<ScenarioConstans.AUTH_STAGE_TYPE>();
-		data.authSkyList = new List<ScenarioConstans.AUTH_SKY_TYPE>();
-		LoadedAsset.Put(episode);
-		foreach (string gui in new[] { "GUI_Scenario_eff", "GUI_Scenario_UI", "Scenario_List_naration", "Scenario_List_select", "Scenario_List_serif", "Scenario_List_text" })
-			LoadedAsset.Put(Resources.Load<GameObject>("Prefabs/Scenario/GUI/" + gui));
-		LoadedAsset.Put(Resources.Load<GameObject>("Prefabs/Common/GUI/Cmn_Btn_Skip"));
-
-		SceneManager.GetInstance().ActiveScene(typeof(SceneScenario), new SceneScenarioParam { Id = episode.name, questId = 101, isRecollect = true });
-		AbstractScene scene = ((SceneManager.SceneData)((System.Collections.IDictionary)Static(typeof(SceneManager), "mSceneData"))[typeof(SceneScenario)]).scene;
+		AbstractScene scene = StartEpisode(seat, 101);
 		// SceneManager updates the scenes it keeps, beside the current one (the title).
 		Assert.True(Engine.StepUntil(() => scene.IsLive(), 30));
 		int frames = 0;

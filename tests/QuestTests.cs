@@ -134,8 +134,6 @@ public class QuestTests
 	{
 		using (OnlineSession s = QuestGuildEventTests.Session())
 		{
-			GameObject episode = new GameObject("Scenario_M_chapter001_01");
-			ScenarioData data = episode.AddComponent<ScenarioData>();
 			ScenarioSheetData seat = new ScenarioSheetData { outLineText = "Outline" };
 			foreach (int[] p in new[] { new[] { 1, (int)ScenarioConstans.ALL_UNDER_EFFECT_TYPE.FLASH }, new[] { 0, (int)ScenarioConstans.ALL_OVER_EFFECT_TYPE.FADEOUT_BLACK }, new[] { 1, 0 } })
 			{
@@ -144,21 +142,7 @@ public class QuestTests
 				row.intParam[1] = p[1];
 				seat.RowDatas.Add(row);
 			}
-			data.seatDatas = new List<ScenarioSheetData> { seat };
-			data.charDatas = new List<ScenarioCharData>();
-			data.allAnimeList = new List<ScenarioConstans.ALL_ANIME_TYPE>();
-			data.windowList = new List<ScenarioConstans.WINDOW_TYPE>();
-			data.allEffectList = new List<ScenarioConstans.ALL_OVER_EFFECT_TYPE> { ScenarioConstans.ALL_OVER_EFFECT_TYPE.FADEOUT_BLACK };
-			data.bgEffectList = new List<ScenarioConstans.BG_ADD_EFFECT_TYPE>();
-			data.authStageList = new List<ScenarioConstans.AUTH_STAGE_TYPE>();
-			data.authSkyList = new List<ScenarioConstans.AUTH_SKY_TYPE>();
-			LoadedAsset.Put(episode);
-			foreach (string gui in new[] { "GUI/GUI_Scenario_eff", "GUI/GUI_Scenario_UI", "GUI/Scenario_List_naration", "GUI/Scenario_List_select", "GUI/Scenario_List_serif", "GUI/Scenario_List_text", "GUI/ALL_Eff/eff_Fadeout_black_black" })
-				LoadedAsset.Put(Resources.Load<GameObject>("Prefabs/Scenario/" + gui));
-			LoadedAsset.Put(Resources.Load<GameObject>("Prefabs/Common/GUI/Cmn_Btn_Skip"));
-
-			SceneManager.GetInstance().ActiveScene(typeof(SceneScenario), new SceneScenarioParam { Id = episode.name, isRecollect = true });
-			AbstractScene scene = ((SceneManager.SceneData)((IDictionary)typeof(SceneManager).GetField("mSceneData", Private.Any).GetValue(null))[typeof(SceneScenario)]).scene;
+			AbstractScene scene = ClosedServiceTests.StartEpisode(seat, 0, ScenarioConstans.ALL_OVER_EFFECT_TYPE.FADEOUT_BLACK);
 			// The sound bank can't load in this session (no asset list): dropped as not found, if
 			// it is still waited on.
 			Assert.True(Engine.StepUntil(() => scene.IsLive() || AssetUtil.IsLoadingAssetBundle(typeof(SceneScenario)), 30));
